@@ -1,0 +1,9 @@
+namespace Obout.ComboBox
+{
+    public enum ComboBoxFilterType
+    {
+        None,
+        Contains,
+        StartsWith
+    }
+}

@@ -1,0 +1,8 @@
+namespace Obout.ComboBox
+{
+    public enum ComboBoxMode
+    {
+        ComboBox,
+        TextBox
+    }
+}

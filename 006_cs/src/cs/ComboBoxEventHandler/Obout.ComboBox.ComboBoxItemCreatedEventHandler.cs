@@ -1,0 +1,4 @@
+namespace Obout.ComboBox
+{
+    public delegate void ComboBoxItemCreatedEventHandler(object sender, ComboBoxItemEventArgs e);
+}

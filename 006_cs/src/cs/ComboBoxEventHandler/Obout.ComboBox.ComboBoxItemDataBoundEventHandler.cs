@@ -1,0 +1,4 @@
+namespace Obout.ComboBox
+{
+    public delegate void ComboBoxItemDataBoundEventHandler(object sender, ComboBoxItemEventArgs e);
+}

@@ -1,0 +1,4 @@
+namespace Obout.ComboBox
+{
+    public delegate void ComboBoxLoadingItemsEventHandler(object sender, ComboBoxLoadingItemsEventArgs e);
+}

@@ -1,0 +1,4 @@
+namespace Obout.ComboBox
+{
+    public delegate void ComboBoxSelectedIndexChangedEventHandler(object sender, ComboBoxItemEventArgs e);
+}
