@@ -3,7 +3,6 @@ using System.Linq;
 using System.Data.SqlClient;
 using System.Web.UI.WebControls;
 using System.Web.UI;
-using FH_Utils.Database;
 using System.Data;
 
 public class clsMELVIFEN_ClaseBase : clsMELVIFEN_Bitacora_Base

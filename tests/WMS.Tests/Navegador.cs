@@ -1,0 +1,70 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Text.RegularExpressions;
+using System.Web;
+
+namespace WMS.Tests
+{
+    /// <summary>Un usuario en el navegador: abre páginas de WMS y hace postbacks de WebForms.</summary>
+    public class Navegador
+    {
+        public static readonly string Sitio = Environment.GetEnvironmentVariable("WMS_URL") ?? "http://127.0.0.1:8080/";
+
+        private readonly HttpClient cliente;
+        private string pagina;
+
+        public string Html { get; private set; }
+        public string Redireccion { get; private set; }
+
+        public Navegador()
+        {
+            var manejador = new HttpClientHandler { CookieContainer = new CookieContainer(), AllowAutoRedirect = false };
+            cliente = new HttpClient(manejador) { BaseAddress = new Uri(Sitio), Timeout = TimeSpan.FromMinutes(2) };
+        }
+
+        public string Abre(string ruta)
+        {
+            pagina = ruta;
+            return Lee(cliente.GetAsync(ruta).Result);
+        }
+
+        /// <summary>Envía el formulario de la página con los campos indicados, pulsando el control (un ImageButton o Button) o, con evento, por __doPostBack.</summary>
+        public string Envia(string control, IDictionary<string, string> campos = null, bool evento = false)
+        {
+            var datos = Regex.Matches(Html, "<input[^>]*type=\"hidden\"[^>]*>")
+                .Cast<Match>()
+                .Select(m => new KeyValuePair<string, string>(Atributo(m.Value, "name"), HttpUtility.HtmlDecode(Atributo(m.Value, "value"))))
+                .Where(c => c.Key != null && (campos == null || !campos.ContainsKey(c.Key)))
+                .ToList();
+            if (campos != null) datos.AddRange(campos);
+            if (evento)
+            {
+                datos.RemoveAll(c => c.Key == "__EVENTTARGET");
+                datos.Add(new KeyValuePair<string, string>("__EVENTTARGET", control));
+            }
+            else
+            {
+                datos.Add(new KeyValuePair<string, string>(control + ".x", "5"));
+                datos.Add(new KeyValuePair<string, string>(control + ".y", "5"));
+                datos.Add(new KeyValuePair<string, string>(control, control));
+            }
+            return Lee(cliente.PostAsync(pagina, new FormUrlEncodedContent(datos)).Result);
+        }
+
+        private string Lee(HttpResponseMessage respuesta)
+        {
+            Redireccion = respuesta.Headers.Location == null ? null : respuesta.Headers.Location.ToString();
+            Html = respuesta.Content.ReadAsStringAsync().Result;
+            return Html;
+        }
+
+        private static string Atributo(string etiqueta, string nombre)
+        {
+            var m = Regex.Match(etiqueta, "\\s" + nombre + "=\"([^\"]*)\"");
+            return m.Success ? m.Groups[1].Value : null;
+        }
+    }
+}
