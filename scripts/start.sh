@@ -6,7 +6,7 @@
 set -e
 ROOT="$(cd "$(dirname "$0")/.." && pwd)"
 RUN="$ROOT/.run"
-mkdir -p "$RUN/nginx-body" "$RUN/nginx-fastcgi" "$RUN/nginx-proxy" "$RUN/correo"
+mkdir -p "$RUN/nginx-body" "$RUN/nginx-fastcgi" "$RUN/nginx-proxy" "$RUN/correo/tmp" "$RUN/correo/new" "$RUN/correo/cur"
 
 # Compilación
 (cd "$ROOT/007_WMSm" && [ -d node_modules/jquery ] || npm install --no-audit --no-fund --silent)
@@ -26,7 +26,7 @@ if [ "$WMS_RECARGAR" = 1 ] || ! su postgres -c "psql -lqt" | cut -d'|' -f1 | gre
 fi
 
 cd "$RUN"
-nohup python3 -m aiosmtpd -n -l 127.0.0.1:2525 -c aiosmtpd.handlers.Mailbox "$RUN/correo" > "$RUN/smtp.log" 2>&1 &
+nohup /usr/bin/python3 -m aiosmtpd -n -l 127.0.0.1:2525 -c aiosmtpd.handlers.Mailbox "$RUN/correo" > "$RUN/smtp.log" 2>&1 &
 nohup dotnet "$RUN/sqlserver/SqlServerStandIn.dll" > "$RUN/sqlserver.log" 2>&1 &
 
 # Aplicaciones web: ruta virtual y carpeta

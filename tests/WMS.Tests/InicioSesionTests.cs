@@ -1,6 +1,4 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using Xunit;
 
@@ -64,8 +62,7 @@ namespace WMS.Tests
         [Fact]
         public void RecuperarLaContrasenaEnviaUnCorreoYUnCorreoMalFormadoMuestraElMensaje()
         {
-            var carpeta = Environment.GetEnvironmentVariable("WMS_CORREO");
-            var antes = Directory.GetFiles(carpeta, "*", SearchOption.AllDirectories).Length;
+            var antes = Buzon.Cuenta();
             var navegador = new Navegador();
             navegador.Abre(Pagina);
 
@@ -74,13 +71,7 @@ namespace WMS.Tests
 
             navegador.Envia("imgRecupera", new Dictionary<string, string> { { "txtPws", "verificador@lorrenia.test" } });
             Assert.Contains("Se enviaron las claves de acceso al correo indicado", navegador.Html);
-            string[] correos = null;
-            for (var i = 0; i < 50 && (correos == null || correos.Length == antes); i++)
-            {
-                System.Threading.Thread.Sleep(200);
-                correos = Directory.GetFiles(carpeta, "*", SearchOption.AllDirectories);
-            }
-            var correo = File.ReadAllText(correos.OrderBy(File.GetLastWriteTimeUtc).Last());
+            var correo = Buzon.EsperaNuevo(antes);
             Assert.Contains("To: verificador@lorrenia.test", correo);
             Assert.Contains("veri46", correo);
         }
