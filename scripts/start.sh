@@ -14,8 +14,7 @@ dotnet build "$ROOT/WMS.slnx" -nologo -v q -clp:ErrorsOnly
 dotnet build "$ROOT/stubs/sqlserver" -c Release -nologo -v q -clp:ErrorsOnly -o "$RUN/sqlserver"
 
 # Detiene lo que haya quedado de otro arranque
-for p in fastcgi-mono-server4 SqlServerStandIn aiosmtpd; do pkill -f "$p" || true; done
-[ -f "$RUN/nginx.pid" ] && kill "$(cat "$RUN/nginx.pid")" 2>/dev/null || true
+for p in "$RUN"/*.pid; do [ -f "$p" ] && kill "$(cat "$p")" 2>/dev/null || true; done
 sleep 1
 
 # PostgreSQL y la base de datos
@@ -27,11 +26,14 @@ fi
 
 cd "$RUN"
 nohup /usr/bin/python3 -m aiosmtpd -n -l 127.0.0.1:2525 -c aiosmtpd.handlers.Mailbox "$RUN/correo" > "$RUN/smtp.log" 2>&1 &
+echo $! > "$RUN/smtp.pid"
 nohup dotnet "$RUN/sqlserver/SqlServerStandIn.dll" > "$RUN/sqlserver.log" 2>&1 &
+echo $! > "$RUN/sqlserver.pid"
 
 # Aplicaciones web: ruta virtual y carpeta
 APPS="/:$ROOT/007_WMSm,/FH_wsDMS:$ROOT/005_myTextDB/FH_wsDMS,/wsWMS_IXLATO:$ROOT/005_myTextDB/wsWMS_IXLATO"
 nohup fastcgi-mono-server4 /applications="$APPS" /socket=tcp:127.0.0.1:9000 > "$RUN/fastcgi.log" 2>&1 &
+echo $! > "$RUN/fastcgi.pid"
 sed -e "s|RUNDIR|$RUN|g; s|ROOT|$ROOT|g" "$ROOT/scripts/nginx.conf" > "$RUN/nginx.conf"
 nginx -c "$RUN/nginx.conf"
 
