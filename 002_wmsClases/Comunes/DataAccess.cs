@@ -12,6 +12,17 @@ public class DataAccess
 
     public string Sentencia { get; set; }
 
+    /// <summary>
+    ///     Datos de conexion que dejo ObtieneTokens: servidor, base de datos, usuario y contraseña.
+    /// </summary>
+    public string Token1 { get; private set; }
+
+    public string Token2 { get; private set; }
+
+    public string Token3 { get; private set; }
+
+    public string Token4 { get; private set; }
+
     public string CadenaConeccion()
     {
         SqlConnectionStringBuilder cadena = new SqlConnectionStringBuilder(ConfigurationManager.ConnectionStrings["WMS"].ConnectionString);
@@ -22,6 +33,21 @@ public class DataAccess
         }
 
         return cadena.ConnectionString;
+    }
+
+    /// <summary>
+    ///     Deja en Token1..Token4 el servidor, la base de datos, el usuario y la contraseña con que se llega a la
+    ///     base de datos indicada (los informes se conectan con ellos).
+    /// </summary>
+    public void ObtieneTokens(string baseDeDatos)
+    {
+        DataBase = baseDeDatos;
+        SqlConnectionStringBuilder cadena = new SqlConnectionStringBuilder(CadenaConeccion());
+
+        Token1 = cadena.DataSource;
+        Token2 = cadena.InitialCatalog;
+        Token3 = cadena.UserID;
+        Token4 = cadena.Password;
     }
 
     public DataSet GetData(ref DataSet ds)

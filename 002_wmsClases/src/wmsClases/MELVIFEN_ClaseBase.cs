@@ -5,7 +5,7 @@ using System.Web.UI.WebControls;
 using System.Web.UI;
 using System.Data;
 
-public class clsMELVIFEN_ClaseBase : clsMELVIFEN_Bitacora_Base
+public partial class clsMELVIFEN_ClaseBase : clsMELVIFEN_Bitacora_Base
 {
     public IDbTransaction oTran;
     public IDbConnection oConexion;
