@@ -1,5 +1,4 @@
 using System;
-using FENRADEX.wmsAccesoDatos;
 
 public class clsMELVIFEN_B2B_3B3_V12 : clsMELVIFEN_ClaseBase {
 	private int _ID_B2B_3B3_V12;

@@ -1,6 +1,5 @@
 using System;
 using System.Data;
-using MELVIFEN.wmsDataLayer;
 public class clsMELVIFEN_Fac_DistribucionCabEdit
 {
     private int lIid_id_Tabulador;

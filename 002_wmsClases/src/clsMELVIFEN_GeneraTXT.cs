@@ -1,7 +1,7 @@
 using System;
 using System.Data;
 using System.IO;
-using MELVIFEN.wmsDataLayer;
+using MELVIFEN.wmsClases;
 
 public class clsMELVIFEN_GeneraTXT : clsMELVIFEN_ClaseBase
 {

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using MELVIFEN.wmsDataLayer;
 using ICSharpCode.SharpZipLib.Core;
 using ICSharpCode.SharpZipLib.Zip;
 

@@ -1,5 +1,4 @@
 using System;
-using MELVIFEN.Catalogos;
 
 namespace MELVIFEN.Procedimientoos
 {
@@ -336,7 +335,7 @@ namespace MELVIFEN.Procedimientoos
         public void EnviaNotificacionInicioServicio(string nID_Incidencia)
         {
 
-            string _sCorreoDestino = Catalogos.clsMELVIFEN_Cat_GestionParametro.ObtieneParametro("ID_CorreosNotificacionServicoVehicularInicia").ToString();
+            string _sCorreoDestino = clsMELVIFEN_Cat_GestionParametro.ObtieneParametro("ID_CorreosNotificacionServicoVehicularInicia").ToString();
             if (_sCorreoDestino.Trim().Length == 0)
             {
                 return;

@@ -1,8 +1,6 @@
 namespace KnowledgeWMS {
 using System;
 using System.Data;
-using FHWEBOps;    //Agregado para las clases de accesso a datos
-using KnowledgeWMS.App_Code;
 
     public class clsMELVIFEN_Cat_Localidad {
         public clsMELVIFEN_Cat_Localidad(){ }

@@ -1,7 +1,6 @@
 namespace KnowledgeWMS {
 using System;
 using System.Data;
-using FHWEBOps;    //Agregado para las clases de accesso a datos
 
     public class clsMELVIFEN_Cat_LocalidadGrupo {
         public clsMELVIFEN_Cat_LocalidadGrupo(){ }

@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using System.Data.SqlClient;
-using FH.Data;
 /// <summary>
 /// Summary description for clsMELVIFEN_GestionHabilitaObjeto
 /// </summary>

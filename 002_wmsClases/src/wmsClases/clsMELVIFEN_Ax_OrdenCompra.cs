@@ -4,8 +4,6 @@ using AxaptaCOMConnector;
 using System.Data;
 using System.Web;
 using System.Data.SqlClient;
-using FH.Seguridad;
-using CallTraduction;
 
 namespace MELVIFEN.wmsClases {
     public class clsMELVIFEN_Ax_OrdenCompra : clsMELVIFEN_AxDataAccess {

@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using System.Web;
-using MELVIFEN.Tablas;
 
 public class clsMELVIFEN_PermisoFuncion
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using System.Data.SqlClient;
-using DataAccessLayer;
 
 public class clsMELVIFEN_PersonaCapacitacion
 {

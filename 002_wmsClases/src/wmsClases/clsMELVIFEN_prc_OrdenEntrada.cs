@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Web;
+using MELVIFEN.wmsClases;
 namespace Fletera
 {
     public class clsMELVIFEN_prc_OrdenEntrada:clsMELVIFEN_ClaseBase

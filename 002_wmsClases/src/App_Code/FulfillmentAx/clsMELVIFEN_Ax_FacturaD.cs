@@ -1,4 +1,5 @@
 using System;
+using MELVIFEN.wmsClases;
 using System.Web;
 using System.Data;
 using System.IO;

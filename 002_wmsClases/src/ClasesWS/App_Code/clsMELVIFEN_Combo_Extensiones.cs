@@ -3,7 +3,6 @@ using System.Linq;
 using System.Web;
 using System.Web.UI.WebControls;
 using System.Data;
-using Configuracion;
 using System.Web.UI;
 
 public static class clsMELVIFEN_Combo_Extensiones

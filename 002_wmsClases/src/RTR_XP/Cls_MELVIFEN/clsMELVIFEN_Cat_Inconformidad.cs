@@ -1,8 +1,6 @@
 namespace KnowledgeWMS {
 using System;
 using System.Data;
-using FHWEBOps;
-using KnowledgeWMS.App_Code;
 
     public class clsMELVIFEN_Cat_Inconformidad : clsMELVIFEN_ClaseBase {
         private int m_ID_Inconformidad = -1;

@@ -1,5 +1,3 @@
-using FHWEBOps;
-using KnowledgeWMS.App_Code;
 using System;
 using System.Data;
 

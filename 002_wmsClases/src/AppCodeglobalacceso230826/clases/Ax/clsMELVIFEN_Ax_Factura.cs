@@ -1,4 +1,5 @@
 using System;
+using MELVIFEN.wmsClases;
 using System.Collections.Generic;
 using System.Web;
 using System.Data.SqlClient;

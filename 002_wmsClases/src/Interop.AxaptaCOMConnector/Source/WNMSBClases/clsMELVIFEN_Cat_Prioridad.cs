@@ -1,7 +1,6 @@
 using System.Data;
 using System.Web;
 using System.Data.SqlClient;
-using FENRADEX.Framework;
 
     public class clsMELVIFEN_Cat_Prioridad
     {

@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.Web;
 using System.Data.SqlClient;
-using FENRADEX.Framework;
 
     public class clsMELVIFEN_Cat_Proceso
     {

@@ -1,4 +1,3 @@
-using FH.Seguridad;
 using System;
 using System.Data;
 using System.Data.SqlClient;

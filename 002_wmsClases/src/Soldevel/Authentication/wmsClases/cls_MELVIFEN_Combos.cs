@@ -1,5 +1,6 @@
 using System;
 using System.Web.UI.WebControls;
+using MELVIFEN.wmsClases;
 namespace Wms_Classes
 {
    public static  class cls_MELVIFEN_Combos

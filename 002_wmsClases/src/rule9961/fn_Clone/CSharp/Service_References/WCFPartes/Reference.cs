@@ -736,6 +736,8 @@ namespace MELVIFEN.wmsClases.WCFPartes {
     }
 }
 
+// CatalogoPartesRequest y CatalogoPartesResponse: se compila la copia del proxy, WCFPartes/frmWST_PartesClient.cs.
+#if WCFPARTES_MENSAJES_REFERENCE
 namespace MELVIFEN.wmsClases.WCFPartes {
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
@@ -778,3 +780,4 @@ namespace MELVIFEN.wmsClases.WCFPartes {
         }
     }
 }
+#endif

@@ -1,6 +1,4 @@
 using System;
-using clsMensaje;
-using Sisban.KERNEL.BL;
 
 public class clsMELVIFEN_ManifiestoOperador : clsMELVIFEN_ClaseBase
 {
