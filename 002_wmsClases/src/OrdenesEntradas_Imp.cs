@@ -9,17 +9,10 @@ using System.Web.UI.WebControls;
 using System.Web.UI;
 using FlexCel.Core;
 using FlexCel.XlsAdapter;
-using FlexCel.Render;
-using FlexCel.Pdf;
 using System.Data.SqlClient;
-using FH.Seguridad;
 
 public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
 {
-    private static string EscaparTextoSql(string valor)
-    {
-        return valor == null ? "" : valor.Replace("'", "''");
-    }
 
     private static string ValidarNumeroSql(string valor)
     {

@@ -4,72 +4,8 @@ using System.Data;
 using AjaxControlToolkit;
 using FlexCel.XlsAdapter;
 
-public class clsMELVIFEN_Imp_Producto : clsMELVIFEN_ClaseBase
+public partial class clsMELVIFEN_Imp_Producto : clsMELVIFEN_ClaseBase
 {
-    private string clienteGrupo = string.Empty;
-    private string clienteGrupoValor = string.Empty;
-
-    private IDbTransaction oTran;
-    private IDbConnection odbConnection;
-
-    private FlexCel.XlsAdapter.XlsFile flxlPartidas;
-    private DataAccess oData;
-
-    private string ProductoFamilia = string.Empty;
-    private string Fabricante = string.Empty;
-    private string Pais = string.Empty;
-    private string ProductoTipo = string.Empty;
-    private string Marca = string.Empty;
-    private string UnidadMedida = string.Empty;
-    private string EntidadNegocio = string.Empty;
-    private string ProductoPresentacion = string.Empty;
-    private string ProductoComportamiento = string.Empty;
-    private string MaterialPeligroso = string.Empty;
-    private string ClaveProducto = string.Empty;
-    private string ClaveProducto2 = string.Empty;
-    private string Descripcion = string.Empty;
-    private string ContenidoPorUnidad = string.Empty;
-    private string ContenidoPorPallet = string.Empty;
-    private string ContenidoPorCaja = string.Empty;
-    private string Color = string.Empty;
-    private string PesoNeto = string.Empty;
-    private string PesoBruto = string.Empty;
-    private string Coleccion = string.Empty;
-    private string SubColeccion = string.Empty;
-    private string Grupo = string.Empty;
-    private string SubGrupo = string.Empty;
-    private string Temporada = string.Empty;
-    private string Modelo = string.Empty;
-    private string Alto = string.Empty;
-    private string Largo = string.Empty;
-    private string Ancho = string.Empty;
-    private string UPC = string.Empty;
-    private string UPCUnidad = string.Empty;
-    private string Costounitario = string.Empty;
-    private string EAN = string.Empty;
-    private string SKU = string.Empty;
-
-    private string valorDinero = string.Empty;
-    private string conceptoDinero = "LISTA";
-    private string moneda = string.Empty;
-    private int log = 0;
-    private int proce = 0;
-    private string fileName = string.Empty;
-    public AsyncFileUpload fuLent { get; set; }
-
-    public string NombreArchivo { get; set; }
-
-    public string ValidaColumnaExcel { get; set; }
-    public int ErrorCelda { get; set; }
-
-    private DataSet dsImp;
-
-    private string savePath = @"c:\tmp\";
-
-    private static string EscapaSql(string valor)
-    {
-        return valor == null ? valor : valor.Replace("'", "''");
-    }
 
     private void EjecutaSP_Importa_Producto(string IDPersona, int iLinea)
     {

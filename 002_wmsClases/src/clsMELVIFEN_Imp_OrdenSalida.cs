@@ -5,10 +5,6 @@ using System.Web.UI;
 using System.Data;
 public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importacion
 {
-    private static string SqlTexto(string valor)
-    {
-        return valor == null ? "" : valor.Replace("'", "''");
-    }
 
     public bool OrdenSalidaHAGGARsears(string Server_MapPath, string IDPersona, AsyncFileUpload fuLEnt, System.Web.UI.Page oPagina, string Entidad, int id_entidad, string almacen, string servidorpro,string tipoSalida)
     {

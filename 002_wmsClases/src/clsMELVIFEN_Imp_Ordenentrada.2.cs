@@ -7,12 +7,9 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
-using MELVIFEN.Utiles.ManejoErrores;
-using MELVIFEN.Utiles.BaseDatos;
 
 using FlexCel.Core;
 using FlexCel.XlsAdapter;
-using FlexCel.Report;
 
 
 

@@ -4,10 +4,7 @@ using System.Data;
 using System.Data.SqlClient;
 using System.IO;
 using FlexCel.Core;
-using FlexCel.Pdf;
 using System.Configuration;
-using FlexCel.Render;
-using FlexCel.Report;
 using FlexCel.XlsAdapter;
 using System.Web.UI;
 using System.Web;
@@ -621,11 +618,6 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
             cnx.Close();
         }
         return a;
-    }
-
-    private static string TextoSql(string valor)
-    {
-        return valor == null ? "" : valor.Replace("'", "''");
     }
 
 }

@@ -8,16 +8,12 @@ using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.Script.Serialization;
 
-using CallTraduction;
 
 
 
 
-using FH.Seguridad;
-using AxaptaCOMConnector;
 
 
-using obout_ComboBox_Net;
 
 using FlexCel.Core;
 using FlexCel.XlsAdapter;

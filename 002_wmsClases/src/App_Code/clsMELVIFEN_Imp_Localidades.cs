@@ -1,17 +1,10 @@
 using System;
 using System.Linq;
 using System.Web;
-using CallTraduction;
 using System.Data.SqlClient;
 using System.Data;
 using FlexCel;
 using FlexCel.Core;
-using FlexCel.Pdf;
-using FlexCel.Report;
-using FlexCel.Render;
-using FlexCel.Chart;
-using FlexCel.Svg;
-using FlexCel.Axml;
 using FlexCel.XlsAdapter;
 
 public class clsMELVIFEN_Imp_Localidades

@@ -11,7 +11,6 @@ using System.Data.SqlClient;
 using System.Web.UI;
 using System.Data.Odbc;
 using FlexCel.XlsAdapter;
-using FlexCel.Data;
 using FlexCel.Core;
 using AjaxControlToolkit;
 using System.Web;

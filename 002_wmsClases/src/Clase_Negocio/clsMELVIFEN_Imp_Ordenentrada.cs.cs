@@ -10,8 +10,6 @@ using FlexCel.Core;
 using FlexCel.XlsAdapter;
 using AjaxControlToolkit;
 
-namespace MELVIFEN.wmsClases
-{
     public partial class clsMELVIFEN_Imp_Ordenentrada :clsMELVIFEN_ClaseBase 
     {
 
@@ -397,4 +395,3 @@ namespace MELVIFEN.wmsClases
         }
 
     }
-}

@@ -8,13 +8,10 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
-using Excel;
 using FlexCel;
 using FlexCel.Core;
 using FlexCel.XlsAdapter;
-using FlexCel.Render;
 using ICSharpCode;
-using FH.Sistema.IMP;
 
 public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importacion
 {

@@ -3,7 +3,6 @@ using System.Data;
 using FlexCel.XlsAdapter;
 using ICSharpCode.SharpZipLib.Zip;
 using FlexCel.Core;
-using AxaptaCOMConnector;
 using AjaxControlToolkit;
 using System.Web;
 
@@ -453,11 +452,6 @@ public bool OrdenDeEntradaArchivoFH_RALTEVIO_DPT(string Server_MapPath, string I
 
     }//fin de file has
     return true;
-}
-
-private static string EscaparSql(string valor)
-{
-    return valor == null ? "" : valor.Replace("'", "''");
 }
 
 

@@ -6,26 +6,19 @@ using System.Configuration;
 
 using FlexCel.Core;
 using FlexCel.XlsAdapter;
-using CallTraduction;
 using System.Net.Mail;
 
 using AjaxControlToolkit;
 
-using iTextSharp.text;
-using iTextSharp.text.pdf;
 
-using CrystalDecisions.CrystalReports.Engine;
 
 
 using System.IO.Compression;
-using Interop.AxaptaCOMConnector;
 using System.Xml.Serialization;
-using FH.Seguridad.Clases;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using System.Web.UI;
 using System.Web;
-using obout_ComboBox_NET;
 using System.ServiceModel;
 
 

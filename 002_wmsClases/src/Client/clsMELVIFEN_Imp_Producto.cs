@@ -7,7 +7,7 @@ using AjaxControlToolkit;
 using System.Web.UI.WebControls;
 using System.Web.UI;
 using System.Web;
-public class clsMELVIFEN_Imp_Producto : clsMELVIFEN_ClaseBase
+public partial class clsMELVIFEN_Imp_Producto : clsMELVIFEN_ClaseBase
 {
     private System.Data.SqlClient.SqlConnection m_Coneccion;
     private System.Data.SqlClient.SqlTransaction m_Transaccion;

@@ -6,7 +6,6 @@ using FlexCel.Core;
 using FlexCel.XlsAdapter;
 using System.IO;
 using AjaxControlToolkit;
-using FENRADEX.logis;
 
 public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
 {

@@ -1,16 +1,12 @@
 using System;
 using System.Data;
-using FENRADEX.Manejo_Excepciones;
 
 // Namespaces Propietarios
-using FENRADEX.DataAccess;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using FlexCel.XlsAdapter;
 using System.Data.SqlClient;
-using FlexCel.Report;
-using CallTraduction;
 using ICSharpCode.SharpZipLib.Zip;
 using AjaxControlToolkit;
 

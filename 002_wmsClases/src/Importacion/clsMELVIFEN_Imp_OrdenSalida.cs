@@ -7,7 +7,6 @@ using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
-using clsMELVIFEN_ConfiguracionesRuta;
 using FlexCel.Core;
 using FlexCel.XlsAdapter;
 
@@ -629,8 +628,4 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
         return true;
     }
 
-    private static string EscaparSql(string valor)
-    {
-        return valor == null ? null : valor.Replace("'", "''");
-    }
 }

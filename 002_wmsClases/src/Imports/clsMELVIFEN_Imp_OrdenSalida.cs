@@ -195,8 +195,4 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
       return true;
     }
 
-    private static string EscapaSql(string valor)
-    {
-      return valor.Replace("'", "''");
-    }
   }

@@ -3,20 +3,14 @@ using FlexCel.Core;
 using System;
 using System.Linq;
 using System.Web.UI;
-using FlexCel.Report;
 using FlexCel.XlsAdapter;
 using System.Drawing.Imaging;
 using System.Data;
-using FHFunciones;
 using System.Xml.Serialization;
 using System.Data.SqlClient;
 
 public partial class clsMELVIFEN_Imp_OrdenSalida:clsMELVIFEN_ClaseBase_Importacion
 {
-        private static string EscapaSql(string valor)
-        {
-            return valor.Trim().Replace("'", "''");
-        }
 
         public bool OrdenSalidaMibelixTPE(string Server_MapPath, string IDPersona, AjaxControlToolkit.AsyncFileUpload fuLEnt, System.Web.UI.Page oPagina, string Entidad, int id_entidad, string almacen, string servidorpro, string fechaCorte)
         {

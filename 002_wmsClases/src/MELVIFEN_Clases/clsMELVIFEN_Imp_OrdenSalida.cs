@@ -88,11 +88,6 @@ public partial class clsMELVIFEN_Imp_OrdenSalida:clsMELVIFEN_ClaseBase_Importaci
         return fechaValidada;
     }
 
-    private static string SqlTexto(string valor)
-    {
-        return valor == null ? "" : valor.Replace("'", "''");
-    }
-
     public bool OrdenSalidaFH_SOLTERIO(string Server_MapPath, string IDPersona, AsyncFileUpload fuLEnt, Page oPagina, string Entidad, int id_entidad, string almacen, string servidorpro,string fechaCorte)
     {
         String ProcedimientoAlmacen = "";

@@ -655,8 +655,4 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
 		return true;
 	}
 
-	private static string EscaparTextoSql(string valor)
-	{
-		return valor == null ? "" : valor.Replace("'", "''");
-	}
 }

@@ -1,5 +1,3 @@
-namespace MELVIFEN.wmsClases
-{
     #region Using Directives
 
     using System;
@@ -512,4 +510,3 @@ namespace MELVIFEN.wmsClases
             return true;
         }
     }
-}

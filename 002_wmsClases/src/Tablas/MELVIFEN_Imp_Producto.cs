@@ -3,7 +3,6 @@ using System.Linq;
 using System.Data;
 using System.Data.OleDb;
 using Microsoft.Win32;
-using FENRADEX.clasesAxapta;
 using System.Data.SqlTypes;
 
 using System.Xml.XPath;
@@ -547,8 +546,4 @@ public partial class clsMELVIFEN_Imp_Producto : clsMELVIFEN_ClaseBase
         return true;
     }
 
-    private static string EscapaSql(string valor)
-    {
-        return valor == null ? "" : valor.Replace("'", "''");
-    }
 }

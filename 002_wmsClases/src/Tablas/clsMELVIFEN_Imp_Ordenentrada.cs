@@ -5,7 +5,6 @@ using System.IO;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.ServiceModel;
-using wmsClases;
 using System.Globalization;
 using FlexCel.XlsAdapter;
 

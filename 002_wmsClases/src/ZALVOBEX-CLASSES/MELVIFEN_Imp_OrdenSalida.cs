@@ -6,18 +6,12 @@ using System.Data;
 using System.Data.SqlClient;
 using System.IO;
 using AjaxControlToolkit;
-using FH.Conn.BDSQL;
 using FlexCel.XlsAdapter;
-using FlexCel.Pdf;
 using System.Web.Hosting;
 using System.Data.SqlTypes;
-using DiccionarioDatos;
-using Axapta = Interop.AxaptaCOMConnector.Axapta;
 using FlexCel.Core;
 
-namespace MELVIFEN.wmsClases
-{
-    public partial class clsMELVIFEN_Imp_OrdenSalida : MELVIFEN.wmsClases.clsMELVIFEN_ClaseBase_Importacion
+    public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importacion
     {
         public bool OrdenSalida_FH_IXROVEL_CLP(AjaxControlToolkit.AsyncFileUpload fuFile)
         {
@@ -501,4 +495,3 @@ namespace MELVIFEN.wmsClases
             }
         }
     }
-}

@@ -9,10 +9,6 @@ using FlexCel.Core;
 using FlexCel.XlsAdapter;
 public partial class clsMELVIFEN_Imp_Ordenentrada:clsMELVIFEN_ClaseBase
 {
-	private static string EscaparTextoSql(string valor)
-	{
-		return valor == null ? null : valor.Replace("'", "''");
-	}
 
 	public bool OrdenDeEntradaArchivoHaggar(string Server_MapPath, string IDPersona, AjaxControlToolkit.AsyncFileUpload fuLEnt, Page oPagina, string Entidad, int id_entidad, string almacen, string servidorpro)
 	{

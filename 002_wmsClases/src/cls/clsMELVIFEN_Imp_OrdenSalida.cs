@@ -7,8 +7,6 @@ using System.Data;
 
 using FlexCel.Core;
 using FlexCel.XlsAdapter;
-using FlexCel.Report;
-using FlexCel.Pdf;
 
 using AjaxControlToolkit;
 using System.Web.UI;

@@ -1,7 +1,6 @@
 using System;
 using System.Data.SqlClient;
 using System.Linq;
-using FH.Data;
 using FlexCel.Core;
 using FlexCel.XlsAdapter;
 

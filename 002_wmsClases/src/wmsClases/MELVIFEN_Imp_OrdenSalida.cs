@@ -1,15 +1,12 @@
 using System;
 using System.Data;
 using System.Data.SqlClient;
-using FH.Seguridad;
 using FlexCel.Core;
 using FlexCel.XlsAdapter;
 using System.Data.Sql;
 using System.Net.NetworkInformation;
 using System.IO.Compression;
 using System.Web.UI;
-using CrystalDecisions.CrystalReports.Engine;
-using CrystalDecisions.Shared;
 using System.Web.Configuration;
 using AjaxControlToolkit;
 

@@ -1,6 +1,5 @@
 #region
 using System;
-using FENRADEX.Seguridad;
 using System.Data.SqlClient;
 using System.Data;
 using AjaxControlToolkit;
@@ -14,19 +13,10 @@ using System.Net.NetworkInformation;
 using System.Security.Cryptography;
 using System.IO.Compression;
 using System.Web;
-using wmsClases;
 #endregion
 
-public class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importacion
+public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importacion
 {
-    DataAccess oData;
-    string str_cnx;
-    string CorreoDestinatario;
-
-    private static string EscaparSql(string valor)
-    {
-        return valor == null ? null : valor.Replace("'", "''");
-    }
 
     public bool OrdenSalidaRALTEVIO_PIP(string Server_MapPath, string IDPersona, AjaxControlToolkit.AsyncFileUpload fuLEnt, System.Web.UI.Page oPagina, string Entidad, string servidorpro)
     {

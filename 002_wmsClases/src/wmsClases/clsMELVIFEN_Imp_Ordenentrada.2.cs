@@ -5,10 +5,6 @@ using System.Data;
 
 public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
 {
-    private static string EscaparSql(string valor)
-    {
-        return valor == null ? "" : valor.Replace("'", "''");
-    }
 
     private static string EscaparNumeroSql(string valor)
     {

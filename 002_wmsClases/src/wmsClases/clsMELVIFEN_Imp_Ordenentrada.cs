@@ -12,10 +12,6 @@ using AjaxControlToolkit;
 
 public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
 {
-    private static string EscaparSql(string valor)
-    {
-        return valor == null ? "" : valor.Replace("'", "''");
-    }
 
     public bool OrdenDeEntradaArchivoOUTSHINE(String Server_MapPath,  string IDPersona, AsyncFileUpload fuLEnt, System.Web.UI.Page oPagina,string Entidad, int id_entidad, string almacen, string servidorpro)
     {

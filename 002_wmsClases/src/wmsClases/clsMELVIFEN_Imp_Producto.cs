@@ -6,16 +6,13 @@ using System.Data.SqlClient;
 
 #endregion Controles relacionados con la funcionalidad de la aplicacion Datos
 #region Framework Pelnonix
-using Pelnonix;
 #endregion Fin Framework Pelnonix
 
 
 
 using System.IO.Ports;
 using FlexCel.Core;
-using FlexCel.Pdf;
 using FlexCel.XlsAdapter;
-using FlexCel.Render;
 
 
 public partial class clsMELVIFEN_Imp_Producto : clsMELVIFEN_ClaseBase

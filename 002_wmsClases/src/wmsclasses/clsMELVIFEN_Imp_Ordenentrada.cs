@@ -13,22 +13,11 @@ using System.Security.Cryptography;
 using System.Data.SqlTypes;
 
 using FlexCel.Core;
-using FlexCel.Pdf;
-using FlexCel.Render;
-using FlexCel.Report;
-using FlexCel.Winforms;
 using FlexCel.XlsAdapter;
 
 
-public class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
+public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
 {
-    private DataAccess oData;
-    private string str_cnx;
-
-    private static string EscaparSql(string valor)
-    {
-        return valor == null ? null : valor.Replace("'", "''");
-    }
 
     public bool OrdenDeEntradaArchivoSOLTERIO(string Server_MapPath, string IDPersona, AjaxControlToolkit.AsyncFileUpload fuLEnt, Page oPagina, string Entidad, int id_entidad, string almacen, string servidorpro)
     {

@@ -173,7 +173,7 @@ public class clsMELVIFEN_Imp_ProductoPrecio : clsMELVIFEN_ClaseBase
                 return false;
             }
 
-            this.Sentencia = "EXEC sp_MELVIFEN_ImpProductoPrecio_Actualiza @Ipp_ArchivoExcel = '" + this.fileName.ToString().Trim().Replace("'", "''") + "',@ID_PersonaUsuario = " + this.ID_PersonaUsuario.ToString();
+            this.Sentencia = "EXEC sp_MELVIFEN_ImpProductoPrecio_Actualiza @Ipp_ArchivoExcel = '" + this.fileName.ToString().Trim().Replace("'", "''") + "',@ID_PersonaUsuario = " + ID_PersonaUsuario.ToString();
             if (!this.ExecConResultadoStd())
             {
                 this.Rollback();

@@ -3,20 +3,13 @@ using System.Linq;
 using System.Web;
 using System.Data;
 using System.Data.SqlClient;
-using FH.Conn;      //Para leer los archivos de conexion
-using FH.Listas;    //Para convertir string a var generics
-using FH.Seguridad; //Para encriptar
-using FH.Conn;      //Para leer los archivos de conexion
 using AjaxControlToolkit;
 using System.Web.UI;
 using System.Web.Security;
 using ICSharpCode.SharpZipLib.Zip;
 
-using DataAccess = FH.Conn.DataAccess;
 using dsOperacion = System.Data.DataSet;
 using FlexCel.Core;
-using FlexCel.Pdf;
-using FlexCel.Render;
 using System.Net.Mail;
 
 /// <summary>

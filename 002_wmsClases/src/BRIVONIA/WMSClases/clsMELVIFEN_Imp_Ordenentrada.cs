@@ -9,7 +9,6 @@ using System.Web.UI.WebControls;
 using System.Web.Security;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
-using FH.Seguridad;
 
 
 /// <summary>

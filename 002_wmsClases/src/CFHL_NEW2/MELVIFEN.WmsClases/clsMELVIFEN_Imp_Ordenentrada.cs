@@ -6,7 +6,7 @@ using System.Linq;
 using System.Web;
 using System.Data.SqlClient;
 #endregion
-public class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
+public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
 {
        private SqlConnection m_Coneccion = null;
         private SqlTransaction m_Transaccion = null;

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using FENRADEX.Auditoria.Interfaz;
 using System.Data.SqlClient;
 using System.Data;
 using System.Web.UI.WebControls;
@@ -8,19 +7,12 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI;
 using FlexCel.Core;
 using FlexCel.XlsAdapter;
-using FlexCel.Report;
-using FlexCel.Render;
 using System.Web;
-using FlexCel.Pdf;
-using FlexCel.Winforms;
 using AjaxControlToolkit;
 
 
-public class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
+public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
 {
-
-    private DataAccess oData;
-    private string str_cnx ;
 
     private static string SqlTexto(string valor)
     {

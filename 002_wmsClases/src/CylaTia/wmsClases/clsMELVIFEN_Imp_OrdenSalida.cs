@@ -8,7 +8,6 @@ using System.Linq;
 
 
 
-using obout_ASPNET_CS;
 
 using System.Web.UI;
 
@@ -21,15 +20,10 @@ using System.Web;
 
 using FlexCel.Core;
 
-using FlexCel.Export;
 
-using FlexCel.Pdf;
 
-using FlexCel.Report;
 
-using FlexCel.Render;
 
-using FlexCel.Winforms;
 
 using FlexCel.XlsAdapter;
 

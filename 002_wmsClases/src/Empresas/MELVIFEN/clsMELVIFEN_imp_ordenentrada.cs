@@ -11,14 +11,9 @@ using System.Web.UI.HtmlControls;
 using System.Data;
 using System.ServiceModel;
 using AjaxControlToolkit;
-using FlexCel.Report;
 using FlexCel.Core;
 using FlexCel.XlsAdapter;
-using FlexCel.Render;
-using AxaptaCOMConnector;
-using FlexCel.Pdf;
 using System.Xml.Xsl;
-using CallTraduction;
 
 public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
 {

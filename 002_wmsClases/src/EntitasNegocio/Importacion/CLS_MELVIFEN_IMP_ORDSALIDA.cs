@@ -10,8 +10,6 @@ using System.Web.UI.HtmlControls;
 using System.IO;
 using System.Data.SqlClient;
 
-using MELVIFEN.IntegracionAXA;
-using Intellectual;
 using AjaxControlToolkit;
 using System.Net.Mail;
 

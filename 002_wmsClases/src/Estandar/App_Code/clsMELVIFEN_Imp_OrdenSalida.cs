@@ -10,10 +10,6 @@ using System.Web.UI;
 
 public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importacion
 {
-     private static string EscapaSql(string valor)
-     {
-        return valor.Replace("'", "''");
-     }
 
      public bool OrdenSalidaRALTEVIO_AGRO(string Server_MapPath, string IDPersona, AsyncFileUpload fuLEnt, System.Web.UI.Page oPagina, string Entidad, string servidorpro)
      {

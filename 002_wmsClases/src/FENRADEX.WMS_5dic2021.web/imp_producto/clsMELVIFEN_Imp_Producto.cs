@@ -10,9 +10,6 @@ using System.Web.UI.WebControls;
 using AjaxControlToolkit;
 using FlexCel.Core;
 using FlexCel.XlsAdapter;
-using FlexCel.Pdf;
-using FlexCel.Render;
-using FlexCel.Report;
 
 
 using MELVIFEN.wmsClases;

@@ -11,7 +11,7 @@ using FlexCel;
 using FlexCel.Core;
 using FlexCel.XlsAdapter;
 
-public class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
+public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
 {
     public bool OrdenDeEntradaArchivoFH_RALTEVIO_BL(string Server_MapPath, string IDPersona, AjaxControlToolkit.AsyncFileUpload fuLEnt, System.Web.UI.Page oPagina,string Entidad,int id_entidad,string almacen, string servidorpro)
     {

@@ -10,7 +10,6 @@ using System.IO;
 using FlexCel;
 using FlexCel.XlsAdapter;
 using FlexCel.Core;
-using FH.Seguridad;
 
 
 public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importacion
@@ -750,10 +749,5 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
             res = false;
         }
         return res;
-    }
-
-    private static string TextoSql(string valor)
-    {
-        return valor == null ? null : valor.Replace("'", "''");
     }
 }

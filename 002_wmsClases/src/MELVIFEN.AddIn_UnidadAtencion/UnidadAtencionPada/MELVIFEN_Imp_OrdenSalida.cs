@@ -11,8 +11,6 @@ using AjaxControlToolkit;
 
 
 using FlexCel.Core;
-using FlexCel.Pdf;
-using FlexCel.Render;
 using FlexCel.XlsAdapter;
 
 using MELVIFEN.wmsClases;

@@ -1,9 +1,6 @@
 using System;
 using System.Linq;
 using FlexCel.Core;
-using FlexCel.Pdf;
-using FlexCel.Render;
-using FlexCel.Report;
 using System.Data;
 using System.Web.UI.WebControls;
 using AjaxControlToolkit;
@@ -11,10 +8,6 @@ using FlexCel.XlsAdapter;
 
 public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importacion
 {
-    private static string EscapaSql(string valor)
-    {
-        return valor == null ? null : valor.Replace("'", "''");
-    }
 
     public bool OrdenSalidaELVERIX(string Server_MapPath, string IDPersona, AsyncFileUpload fuLEnt, System.Web.UI.Page oPagina, string Entidad, string servidorpro)
     {

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Data;
-using FH.Seguridad;
 using System.Security.Cryptography;
 using System.Data.SqlClient;
 using System.Web;

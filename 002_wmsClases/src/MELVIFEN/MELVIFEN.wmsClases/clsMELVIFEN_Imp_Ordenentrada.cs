@@ -2,12 +2,10 @@ using System;
 using System.Data;
 using System.Web.UI;
 using System.Linq;
-using FENRADEX.Seguridad;
 using System.Web;
 using FlexCel.Core;
 using FlexCel.XlsAdapter; //paquete de office
 using System.Web.UI.WebControls;
-using AxaptaCOMLib;
 using System.Data.SqlClient;
 using Microsoft.SqlServer.Server;
 using System.Xml.Serialization;

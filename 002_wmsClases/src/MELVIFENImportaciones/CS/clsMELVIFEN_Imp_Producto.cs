@@ -9,7 +9,6 @@ using FlexCel.XlsAdapter;
 using System.Data.OleDb;
 using System.Web;
 using System.Web.UI;
-using obout_ComboBox_Net;
 
 	
 public partial class clsMELVIFEN_Imp_Producto : clsMELVIFEN_ClaseBase

@@ -4,14 +4,11 @@ using System.Web.UI.WebControls;
 using System.Data;
 using System.Web;
 using System.Net.Mail;
-using IAXWrapper;
 using AjaxControlToolkit;
 
 
-public class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
+public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
 {
-    DataAccess oData;
-    string str_cnx;
 
     private static string SqlText(string valor)
     {

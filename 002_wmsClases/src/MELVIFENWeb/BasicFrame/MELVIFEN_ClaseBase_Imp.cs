@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Web.Configuration;
 using System.Web.Security;
-using FENRADEX.Seguridad;
 
 
 using System.Data.SqlClient;
@@ -13,9 +12,6 @@ using System.Net.Mail;
 //' * Descripción: Esta clase importa entidades de negocio para Wms
 //' *              NOTA: La clase importa archivos xlsx, generados por Excel 2007
 //' 
-using FO_DISTR;
-using FENRADEX.Seguridad;
-using CallTraduction;
 using System.Data.SqlClient;
 
 using System.Xml.Xsl;

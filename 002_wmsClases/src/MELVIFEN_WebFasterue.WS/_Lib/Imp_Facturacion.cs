@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using System.Data.SqlClient;
-using MELVIFEN_WebFasterue.Lib;
 using FlexCel.Core;
 using FlexCel.XlsAdapter;
 using AjaxControlToolkit;

@@ -10,16 +10,10 @@ using System.Web;
 using System.Web.Security;
 using System.Net.Mail;
 
-using FH.Seguridad;
 using FlexCel.Core;
 using FlexCel.XlsAdapter;
-public class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
+public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
 {
-
-    private static string EscaparComillas(string valor)
-    {
-        return valor == null ? valor : valor.Replace("'", "''");
-    }
 
     public bool OrdenDeEntradaArchivoFH_RALTEVIO_AGRO(string Server_MapPath, string IDPersona, AsyncFileUpload fuLEnt, Page oPagina, string Entidad, int id_entidad, String almacen, String servidorpro)
     {

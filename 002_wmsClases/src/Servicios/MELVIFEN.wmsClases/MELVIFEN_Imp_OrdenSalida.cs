@@ -4,18 +4,13 @@ using System.Web.UI;
 using System.Data;
 using System.Data.SqlClient;
 using FlexCel.Core;
-using FlexCel.Report;
 using System.Web;
 using System.Web.UI.WebControls;
-using iTextSharp.text.pdf;
-using iTextSharp.text;
 using System.ServiceModel;
 using System.ServiceModel.Channels;
 using System.ServiceModel.Security;
 using System.ServiceModel.Description;
 using AjaxControlToolkit;
-using FlexCel.Pdf;
-using call_traduction;
 
 public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importacion
 {
@@ -632,8 +627,4 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
         return true;
     }
 
-    private static string EscaparTextoSql(string valor)
-    {
-        return valor == null ? "" : valor.Replace("'", "''");
-    }
 }

@@ -7,9 +7,6 @@ using System.Data.SqlClient;
 using System.Data;
 using FlexCel.Core;
 using System.Data.SqlTypes; 
-using FlexCel.Report;
-using FlexCel.Pdf;
-using FlexCel.Render;
 using FlexCel.XlsAdapter;
 using AjaxControlToolkit;
 /// <summary>

@@ -9,10 +9,6 @@ using System.Web.UI.HtmlControls;
 
 public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importacion
 {
-    private static string SqlTexto(string valor)
-    {
-        return valor == null ? "" : valor.Replace("'", "''");
-    }
 
     private static string SqlNumero(string valor)
     {

@@ -9,7 +9,6 @@ using System.Data.SqlClient;
 using System.Security.Cryptography;
 using System.Web;
 using System.Web.Caching;
-using FH.Seguridad;
 
 
 

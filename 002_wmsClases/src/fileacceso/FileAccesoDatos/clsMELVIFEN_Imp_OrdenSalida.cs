@@ -10,17 +10,13 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using AjaxControlToolkit;
-using FlexCel.Pdf;
 using FlexCel.Core;
 using FlexCel.XlsAdapter;
 
-public class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importacion
+public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importacion
 {
-    private DataAccess oData;
-    private string str_cnx;
 
     #region "modifico"
-    private string CorreoDestinatario;
 
     #endregion
 

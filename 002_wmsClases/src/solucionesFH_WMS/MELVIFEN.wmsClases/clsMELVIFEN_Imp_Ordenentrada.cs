@@ -2,7 +2,6 @@ using System;
 using FlexCel.XlsAdapter;
 using System.Data;
 using System.Data.SqlClient;
-using ClassFHLWMSGeneral;
 
 public partial class clsMELVIFEN_Imp_Ordenentrada: clsMELVIFEN_ClaseBase
     {
@@ -833,8 +832,4 @@ public partial class clsMELVIFEN_Imp_Ordenentrada: clsMELVIFEN_ClaseBase
             return true;
     }
 
-    private static string EscaparComillasSql(string valor)
-    {
-        return valor == null ? null : valor.Replace("'", "''");
-    }
 }

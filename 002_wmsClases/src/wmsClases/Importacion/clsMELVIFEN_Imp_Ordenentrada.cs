@@ -5,10 +5,7 @@ using System.Data.OleDb;
 using System.Drawing.Imaging;
 using System.Web;
 using FlexCel.Core;
-using wmsClases;
-using FENRADEX.Seguridad;
 using System.Net.Mail;
-using wmsClases.ReOrdenRecepcion;
 
 /// <summary>
 /// Metodos para Ordenes de Entradas Importaciones
@@ -645,8 +642,4 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
         return true;
     }
 
-    private static string EscaparSql(string valor)
-    {
-        return valor == null ? null : valor.Replace("'", "''");
-    }
 }

@@ -3,16 +3,12 @@ using System;
 using System.Web.UI.WebControls;
 using System.Data;
 using System.Data.SqlClient;
-using FENRADEX.clsDatos;
 using System.Globalization;
 using System.Web.UI.HtmlControls;
 using System.Web;
 using System.Web.UI;
 using System.Security.Cryptography;
 using System.Xml.Serialization;
-using SecurityApi;
-using ClaseGeneral;
-using wmsClases;
 using AjaxControlToolkit; 
 using FlexCel.Core;
 using FlexCel.XlsAdapter;
@@ -509,10 +505,5 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
     return true;
     }
 
-    private static string SqlTexto(string valor)
-    {
-        return valor == null ? null : valor.Replace("'", "''");
-    }
-    
     #endregion
 } 

@@ -1,6 +1,5 @@
 using System;
 using System.Web;
-using FH.Seguridad;
 using System.Data;
 using System.Web.UI.WebControls;
 using System.Data.SqlClient;
@@ -10,7 +9,6 @@ using FlexCel.XlsAdapter;
 using System.Web.UI.HtmlControls;
 using AjaxControlToolkit;
 using System.Data.SqlTypes;
-using CrystalDecisions.CrystalReports.Engine;
 
 /// <summary>
 /// Descripción breve de clsMELVIFEN_Imp_OrdenSalida

@@ -3,14 +3,8 @@ using System.Linq;
 using System.Data;
 using System.Web.UI;
 
-namespace MELVIFEN.wmsClases
-{
    public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
     {
-        private static string EscaparSql(string valor)
-        {
-            return valor == null ? null : valor.Replace("'", "''");
-        }
 
         private static string DiasSql(object valor)
         {
@@ -537,4 +531,3 @@ namespace MELVIFEN.wmsClases
         }
 
     }
-}

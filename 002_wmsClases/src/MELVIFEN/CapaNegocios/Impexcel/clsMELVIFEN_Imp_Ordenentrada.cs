@@ -659,8 +659,4 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
         return true;
     }
 
-    private static string EscaparSql(string valor)
-    {
-        return valor == null ? valor : valor.Replace("'", "''");
-    }
 }

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Web.Configuration;
 using System.Web.Security;
-using FENRADEX.Seguridad;
 
 
 using System.Data.SqlClient;
@@ -12,9 +11,6 @@ using System.Net.Mail;
 //' * Clase:       MELVIFEN_Imp_EPL
 //' * Descripción: Esta clase importa archivo EPL
 //' 
-using FO_DISTR;
-using FENRADEX.Seguridad;
-using CallTraduction;
 using System.Data.SqlClient;
 
 using System.Xml.Xsl;

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Web;
 using System.Data;
 using System.Data.SqlClient;
-using Sistema;
 using FlexCel.Core;
 using FlexCel.XlsAdapter;
 using System.Web.UI;

@@ -2,7 +2,7 @@ using System;
 using AjaxControlToolkit;
 using FlexCel.XlsAdapter;
 
-public class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importacion
+public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importacion
 {
     public bool OrdenSalidaFH_TALTEDEX(AsyncFileUpload fuFile)
     {

@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using System.Data.OleDb;
-using FH.Seguridad;
 using System.Web.UI;
 
 using FlexCel.Core;

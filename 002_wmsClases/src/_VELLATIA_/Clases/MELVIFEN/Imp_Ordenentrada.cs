@@ -6,8 +6,6 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Security.Cryptography;
 using FlexCel.Core;
-using FlexCel.Render;
-using FlexCel.Report;
 using FlexCel.XlsAdapter;
 
 

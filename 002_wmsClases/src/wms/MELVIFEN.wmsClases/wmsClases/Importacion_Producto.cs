@@ -4,13 +4,11 @@ using System.Web.UI;
 using System.Data.SqlClient;
 using System.Data.OleDb;
 using FlexCel.Core;
-using FlexCel.Report;
 using System.Drawing;
 using System.Drawing.Text;
 using FlexCel.XlsAdapter;
 using AjaxControlToolkit;
 using System.Web.UI.WebControls;
-using CallTraduction;
 
 public partial class clsMELVIFEN_Imp_Producto  : clsMELVIFEN_ClaseBase
 {

@@ -5,14 +5,8 @@ using System.Web.UI;
 
 
 
-namespace wmsServicios
-{
     public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
     {
-        private static string EscaparTextoSql(string valor)
-        {
-            return valor == null ? null : valor.Replace("'", "''");
-        }
 
         public bool OrdenDeEntradaArchivoMibelixTelefonia(string Server_MapPath, string IDPersona, AjaxControlToolkit.AsyncFileUpload fuLEnt, System.Web.UI.Page oPagina,string Entidad,int id_entidad,string almacen, string servidorpro)
         {
@@ -670,4 +664,3 @@ namespace wmsServicios
         return true;   
         }   
     }
-}

@@ -11,11 +11,6 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
 {
 
 
-    private static String TextoSql(String valor)
-    {
-        return valor == null ? null : valor.Replace("'", "''");
-    }
-
 
     public Boolean OrdenDeEntradaArchivoTALTEDEX(
             String Server_MapPath,

@@ -14,7 +14,6 @@ using AjaxControlToolkit;
 using FlexCel.XlsAdapter;
 
 using FlexCel.Core;
-using FlexCel.Render;
 
 public class clsMELVIFEN_Imp_EntidadNegocio : clsMELVIFEN_ClaseBase
 {

@@ -9,10 +9,6 @@ using FlexCel.XlsAdapter;
 
 public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importacion
 {
-    private static string TextoSql(string valor)
-    {
-        return valor.Replace("'", "''");
-    }
 
     public bool OrdenSalidaCalranexPreventa2014(string Server_MapPath, string IDPersona, AsyncFileUpload fuLEnt, System.Web.UI.Page oPagina,string Entidad, string servidorpro)
     {
