@@ -1,5 +1,4 @@
 using System.Data;
-using AccessCapa;
 
 public class clsMELVIFEN_Cat_Genero : clsMELVIFEN_ClaseBase
 {

@@ -3,7 +3,6 @@ using System;
 using System.Data;
 using System.Web.UI;
 
-using AccessCapa;
 
 public class clsMELVIFEN_Cat_Estados
 {

@@ -1,4 +1,3 @@
-using AccessCapa;
 
 public class clsMELVIFEN_Cat_Prenda : clsMELVIFEN_ClaseBase
 {

@@ -2,7 +2,6 @@ using System;
 
 using System.Data;
 
-using AccessCapa;
 
 public class clsMELVIFEN_Cat_EstacionProduccionPersona
 {

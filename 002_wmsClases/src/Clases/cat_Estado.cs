@@ -4,7 +4,6 @@ using System.Linq;
 using System.Data;
 using System.Web.UI;
 
-using AccessCapa;
 
 public class clsMELVIFEN_Cat_Estado : clsMELVIFEN_ClaseBase
 {

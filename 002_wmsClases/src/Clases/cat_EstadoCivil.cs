@@ -1,6 +1,5 @@
 using System.Data;
 
-using AccessCapa;
 
 public class clsMELVIFEN_Cat_EstadoCivil
 {

@@ -19,7 +19,7 @@ namespace MELVIFEN.Procedimientoos
         private string m_Busqueda = "";      
         private string m_BasedeDatos = "";
 
-        MELVIFEN.DataAccess.DataAccess oData = new MELVIFEN.DataAccess.DataAccess();
+        DataAccess oData = new DataAccess();
         System.Data.DataSet dsPerExt = new System.Data.DataSet();
 
         //Propiedades de los campos

@@ -7,7 +7,7 @@ public class clsMELVIFEN_Cat_EstacionProduccion
     {
     }
 
-    AccessCapa.DataAccess oData = new AccessCapa.DataAccess();
+    DataAccess oData = new DataAccess();
     #region variables Locales
 
     private int oID_EstacionProduccion;
