@@ -109,7 +109,7 @@ public class clsMELVIFEN_ClaseBase_Importacion : clsMELVIFEN_ClaseBase
                     strErrorDesc = "Se esperaba " + definicionColumnas[i].strColExcel.Trim() + " como nombre de la columna " + i.ToString() + ".";
 
                     archivoXls.SetCellValue(1, columnaEcribirError, strErrorDesc);
-                    archivoXls.Save("c:\\tmp\\log_" + fileName.Trim());
+                    archivoXls.Save(carpetaGuardaArchivo + "log_" + fileName.Trim());
                     return false;
                 }
             }
@@ -134,7 +134,7 @@ public class clsMELVIFEN_ClaseBase_Importacion : clsMELVIFEN_ClaseBase
                     strErrorDesc = "Se esperaba " + definicionColumnas[i].strColExcel.Trim() + " como nombre de la columna " + i.ToString() + ".";
 
                     archivoXls.SetCellValue(filaCabeceras, columnaEcribirError, strErrorDesc);
-                    archivoXls.Save("c:\\tmp\\log_" + fileName.Trim());
+                    archivoXls.Save(carpetaGuardaArchivo + "log_" + fileName.Trim());
                     return false;
                 }
             }
@@ -300,7 +300,7 @@ public class clsMELVIFEN_ClaseBase_Importacion : clsMELVIFEN_ClaseBase
                         else
                         {
                             archivoXls.SetCellValue(noDeLinea, columnaEcribirError, errMessage + " en la columna " + definicionColumnas[i].strColExcel + "(" + i.ToString() + ").");
-                            archivoXls.Save("c:\\tmp\\log_" + fileName.Trim());
+                            archivoXls.Save(carpetaGuardaArchivo + "log_" + fileName.Trim());
                             return "";
                         }
                     }
