@@ -4,7 +4,6 @@ using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Text.RegularExpressions;
-using System.Web;
 
 namespace WMS.Tests
 {
@@ -36,7 +35,7 @@ namespace WMS.Tests
         {
             var datos = Regex.Matches(Html, "<input[^>]*type=\"hidden\"[^>]*>")
                 .Cast<Match>()
-                .Select(m => new KeyValuePair<string, string>(Atributo(m.Value, "name"), HttpUtility.HtmlDecode(Atributo(m.Value, "value"))))
+                .Select(m => new KeyValuePair<string, string>(Atributo(m.Value, "name"), WebUtility.HtmlDecode(Atributo(m.Value, "value"))))
                 .Where(c => c.Key != null && (campos == null || !campos.ContainsKey(c.Key)))
                 .ToList();
             if (campos != null) datos.AddRange(campos);
