@@ -9,7 +9,7 @@ RUN="$ROOT/.run"
 mkdir -p "$RUN/nginx-body" "$RUN/nginx-fastcgi" "$RUN/nginx-proxy" "$RUN/correo/tmp" "$RUN/correo/new" "$RUN/correo/cur"
 
 # Compilación
-(cd "$ROOT/007_WMSm" && [ -d node_modules/jquery ] || npm install --no-audit --no-fund --silent)
+(cd "$ROOT/007_WMSm" && [ -d node_modules/bootstrap ] || npm install --no-audit --no-fund --silent)
 dotnet build "$ROOT/WMS.slnx" -nologo -v q -clp:ErrorsOnly
 dotnet build "$ROOT/stubs/sqlserver" -c Release -nologo -v q -clp:ErrorsOnly -o "$RUN/sqlserver"
 
