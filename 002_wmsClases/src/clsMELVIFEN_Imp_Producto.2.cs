@@ -12,6 +12,7 @@ using System.Web.Script.Serialization;
 
 
 
+using AxaptaCOMConnector;
 
 
 

@@ -3,6 +3,7 @@ using System.Data;
 using FlexCel.XlsAdapter;
 using ICSharpCode.SharpZipLib.Zip;
 using FlexCel.Core;
+using AxaptaCOMConnector;
 using AjaxControlToolkit;
 using System.Web;
 

@@ -10,7 +10,10 @@ using System.Net.Mail;
 
 using AjaxControlToolkit;
 
+using iTextSharp.text;
+using iTextSharp.text.pdf;
 
+using CrystalDecisions.CrystalReports.Engine;
 
 
 using System.IO.Compression;

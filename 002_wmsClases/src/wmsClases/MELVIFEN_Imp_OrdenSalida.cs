@@ -7,6 +7,8 @@ using System.Data.Sql;
 using System.Net.NetworkInformation;
 using System.IO.Compression;
 using System.Web.UI;
+using CrystalDecisions.CrystalReports.Engine;
+using CrystalDecisions.Shared;
 using System.Web.Configuration;
 using AjaxControlToolkit;
 

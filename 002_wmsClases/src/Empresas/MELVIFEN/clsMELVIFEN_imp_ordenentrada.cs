@@ -13,6 +13,7 @@ using System.ServiceModel;
 using AjaxControlToolkit;
 using FlexCel.Core;
 using FlexCel.XlsAdapter;
+using AxaptaCOMConnector;
 using System.Xml.Xsl;
 
 public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase

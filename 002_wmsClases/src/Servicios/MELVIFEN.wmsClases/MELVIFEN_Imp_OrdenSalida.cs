@@ -6,6 +6,8 @@ using System.Data.SqlClient;
 using FlexCel.Core;
 using System.Web;
 using System.Web.UI.WebControls;
+using iTextSharp.text.pdf;
+using iTextSharp.text;
 using System.ServiceModel;
 using System.ServiceModel.Channels;
 using System.ServiceModel.Security;

@@ -9,6 +9,7 @@ using FlexCel.XlsAdapter;
 using System.Web.UI.HtmlControls;
 using AjaxControlToolkit;
 using System.Data.SqlTypes;
+using CrystalDecisions.CrystalReports.Engine;
 
 /// <summary>
 /// Descripción breve de clsMELVIFEN_Imp_OrdenSalida
