@@ -1,0 +1,1 @@
+<%@ WebService Language="C#" Class="PriveLio.TalraNo_Etiquetado" %>
