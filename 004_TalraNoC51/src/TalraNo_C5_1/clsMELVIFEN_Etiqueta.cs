@@ -109,7 +109,7 @@ public class clsMELVIFEN_Etiqueta
         DataTable dt;
         try
         {
-            dt = Consulta("EXEC sp_MELVIFEN_EtiquetaBulto @Bulto = " + Texto(Bulto) + ", @TipoEti = " + Texto(TipoEti));
+            dt = Consulta("EXEC sp_MELVIFEN_EtiquetaBulto @Bulto = " + Texto(Bulto));
         }
         catch (Exception ex)
         {
@@ -127,7 +127,7 @@ public class clsMELVIFEN_Etiqueta
         zpl.Append("^FO40,30^A0N,40,40^FD" + BasedeDatos + " " + TipoEti + "^FS\n");
         zpl.Append("^FO40,85^A0N,30,30^FDTicket: " + dr["ID_Incidencia"] + "  Factura: " + dr["Oen_Factura"] + "^FS\n");
         zpl.Append("^FO40,125^A0N,30,30^FDPO: " + dr["Oed_PO"] + "  Productos: " + dr["Productos"] + "  Piezas: " + dr["Piezas"] + "^FS\n");
-        zpl.Append("^FO40,175^BCN,100,Y,N,N^FD" + dr["Bulto"] + "^FS\n");
+        zpl.Append("^FO40,175^BCN,100,Y,N,N^FD" + dr["Oed_Carton"] + "^FS\n");
         zpl.Append("^PQ" + Copias() + "^XZ\n");
 
         if (!RawPrinterHelper.SendStringToPrinter(Impresora, zpl.ToString()))
@@ -179,7 +179,7 @@ public class clsMELVIFEN_Etiqueta
         zpl.Append("^XA^CI28\n");
         zpl.Append("^FO40,30^A0N,35,35^FD" + dr["Prd_ClaveProducto"] + " " + TipoEti + "^FS\n");
         zpl.Append("^FO40,75^A0N,28,28^FD" + dr["Prd_Descripcion"] + "^FS\n");
-        zpl.Append("^FO40,115^A0N,28,28^FDBulto: " + dr["Bulto"] + "^FS\n");
+        zpl.Append("^FO40,115^A0N,28,28^FDBulto: " + dr["Oed_Carton"] + "^FS\n");
         zpl.Append("^FO40,160^BEN,100,Y,N^FD" + dr["Prd_EAN"] + "^FS\n");
         zpl.Append("^PQ" + Copias() + "^XZ\n");
 
@@ -233,19 +233,19 @@ public class clsMELVIFEN_Etiqueta
         DataRow dr = dt.Rows[0];
         StringBuilder zpl = new StringBuilder();
         zpl.Append("^XA^CI28\n");
-        zpl.Append("^FO40,30^A0N,40,40^FDPedimento: " + dr["Oen_Pedimento"] + "^FS\n");
-        zpl.Append("^FO40,85^A0N,30,30^FDFecha: " + Fecha(dr["Oen_FechaPedimento"]) + "  Aduana: " + dr["Oen_Aduana"] + "^FS\n");
+        zpl.Append("^FO40,30^A0N,40,40^FDPedimento: " + dr["Oed_Pedimento"] + "^FS\n");
+        zpl.Append("^FO40,85^A0N,30,30^FDFecha: " + Fecha(dr["Oed_PedimentoFecha"]) + "  Aduana: " + dr["Oed_PedimentoAduana"] + "^FS\n");
         zpl.Append("^FO40,125^A0N,30,30^FDTicket: " + dr["ID_Incidencia"] + "  Factura: " + dr["Oen_Factura"] + "^FS\n");
-        zpl.Append("^FO40,165^A0N,30,30^FDBulto: " + dr["Bulto"] + "  Producto: " + dr["Prd_ClaveProducto"] + "^FS\n");
-        zpl.Append("^FO40,210^BCN,100,Y,N,N^FD" + dr["Oen_Pedimento"] + "^FS\n");
+        zpl.Append("^FO40,165^A0N,30,30^FDBulto: " + dr["Oed_Carton"] + "  Producto: " + dr["Prd_ClaveProducto"] + "^FS\n");
+        zpl.Append("^FO40,210^BCN,100,Y,N,N^FD" + dr["Oed_Pedimento"] + "^FS\n");
         zpl.Append("^PQ" + Copias() + "^XZ\n");
 
         if (!RawPrinterHelper.SendStringToPrinter(Impresora, zpl.ToString()))
         {
-            return "No se pudo enviar la etiqueta del pedimento " + dr["Oen_Pedimento"] + " a la impresora " + Impresora + ".";
+            return "No se pudo enviar la etiqueta del pedimento " + dr["Oed_Pedimento"] + " a la impresora " + Impresora + ".";
         }
 
-        return "Etiqueta del pedimento " + dr["Oen_Pedimento"] + " enviada a la impresora " + Impresora + ".";
+        return "Etiqueta del pedimento " + dr["Oed_Pedimento"] + " enviada a la impresora " + Impresora + ".";
     }
 
     #endregion
