@@ -42,7 +42,7 @@ namespace FH_wsDMS
             {
                 if (ds.Tables[0].Rows[0]["Error"].ToString() == "0")
                 {
-                    int ID_PersonaUsuario = int.Parse(ds.Tables[0].Rows[0]["ID_PersonaUsuario"].ToString());
+                    oWst_01.ID_PersonaUsuario_ = int.Parse(ds.Tables[0].Rows[0]["ID_PersonaUsuario"].ToString());
                     oWst_01.UUID_ = Cabecera.UUID.ToString();
                     oWst_01.Oen_Referencia_ = Cabecera.Oen_Referencia.ToString();
                     oWst_01.Oen_Factura_ = Cabecera.Oen_Factura.ToString();
@@ -107,6 +107,8 @@ namespace FH_wsDMS
                     MensajeDeResultado = ds.Tables[0].Rows[0]["ErrorDesc"].ToString(); ;
                 }
 
+                if (oWst_01.ID_MELVIFEN_Wst_01_Header_ > 0)
+                {
                 ds4 = oWst_01.MELVIFEN_Wst01_Genera_OrdenEntrada_();
                 if (ds4.Tables[0].Rows.Count > 0)
                 {
@@ -127,6 +129,7 @@ namespace FH_wsDMS
                 {
                     ID_Estatus = 341;
                     MensajeDeResultado = "No se genero la entrada";
+                }
                 }
             }
             else

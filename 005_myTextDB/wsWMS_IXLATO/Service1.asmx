@@ -1,0 +1,1 @@
+<%@ WebService Language="C#" Class="wsWMS_IXLATO.Service1" %>
