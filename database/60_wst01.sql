@@ -221,5 +221,5 @@ VALUES ('7c1e5a9b-3f2d-4e8a-9b10-000000010001', 104, now()) ON CONFLICT DO NOTHI
 INSERT INTO fh_lorrenia.melvifen_almacen (id_almacen, alm_descripcion)
 VALUES (10001, 'Almacén de recibo Lorrenia') ON CONFLICT DO NOTHING;
 INSERT INTO fh_lorrenia.melvifen_producto (id_producto, prd_claveproducto, prd_claveproducto2, prd_descripcion, id_personaentidad)
-VALUES (10001, 'LOR-CAM-001', '7501000100010', 'Camisa de algodón manga larga', 2899),
-       (10002, 'LOR-PAN-002', '7501000100027', 'Pantalón de mezclilla', 2899) ON CONFLICT DO NOTHING;
+VALUES (10001, 'LOR-BLU-010', '7501000100010', 'Blusa de algodón manga larga', 2899),
+       (10002, 'LOR-CHA-011', '7501000100027', 'Chamarra impermeable', 2899) ON CONFLICT DO NOTHING;

@@ -41,8 +41,8 @@ namespace WMS.Tests
                 "<Cabecera><UUID>" + uuid + "</UUID><Oen_Referencia>" + referencia + "</Oen_Referencia><Oen_Factura>F-" + referencia +
                 "</Oen_Factura><ID_PersonaEntidad>2899</ID_PersonaEntidad><ID_Procedimiento>1</ID_Procedimiento>" +
                 "<ID_Almacen>10001</ID_Almacen><ID_Estatus>0</ID_Estatus><ID_Incidencia></ID_Incidencia></Cabecera>" +
-                "<Detalle>" + string.Format(partida, 12, "LOR-CAM-001", "L-1", "2027-06-30") +
-                string.Format(partida, 5, "LOR-PAN-002", "L-2", "") + "</Detalle>");
+                "<Detalle>" + string.Format(partida, 12, "LOR-BLU-010", "L-1", "2027-06-30") +
+                string.Format(partida, 5, "LOR-CHA-011", "L-2", "") + "</Detalle>");
             return cuerpo.Descendants("Wst_03").Single();
         }
 
@@ -71,7 +71,7 @@ namespace WMS.Tests
 
             var partidas = Consulta("SELECT p.prd_claveproducto, d.oed_cantidadasn FROM melvifen_ordenentradadetalle d " +
                 "JOIN melvifen_producto p ON p.id_producto = d.id_producto WHERE d.id_incidencia = '" + ticket + "' ORDER BY d.id_ordenentradadetalle");
-            Assert.Equal(new[] { "LOR-CAM-001:12", "LOR-PAN-002:5" },
+            Assert.Equal(new[] { "LOR-BLU-010:12", "LOR-CHA-011:5" },
                 partidas.Rows.Cast<DataRow>().Select(r => r[0] + ":" + Convert.ToInt32(r[1])).ToArray());
         }
 
