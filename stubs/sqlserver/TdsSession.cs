@@ -432,7 +432,7 @@ sealed class TdsSession
             else if (type == typeof(double)) { c.Kind = ColKind.Float; c.Size = 8; }
             else if (type == typeof(decimal)) { c.Kind = ColKind.Decimal; c.Scale = -1; }
             else if (type == typeof(bool)) c.Kind = ColKind.Bit;
-            else if (type == typeof(DateTime)) c.Kind = ColKind.DateTime;
+            else if (type == typeof(DateTime) || type == typeof(DateOnly)) c.Kind = ColKind.DateTime;
             else if (type == typeof(byte[])) c.Kind = ColKind.Binary;
             if (c.Kind == ColKind.Decimal && NumericTypmod.Match(rd.GetDataTypeName(i)) is { Success: true } m)
                 c.Scale = int.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture);
@@ -442,7 +442,7 @@ sealed class TdsSession
         while (await rd.ReadAsync(ct))
         {
             var row = new object[n];
-            for (int i = 0; i < n; i++) row[i] = rd.IsDBNull(i) ? null : rd.GetValue(i);
+            for (int i = 0; i < n; i++) row[i] = rd.IsDBNull(i) ? null : rd.GetValue(i) is DateOnly d ? d.ToDateTime(TimeOnly.MinValue) : rd.GetValue(i);
             rows.Add(row);
         }
         for (int i = 0; i < n; i++)
