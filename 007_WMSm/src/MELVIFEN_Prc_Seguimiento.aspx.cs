@@ -1,7 +1,5 @@
 using System;
 using System.Data;
-using MELVIFEN_Generacion_Pedidos;
-using MELVIFEN_Cls_Funciones;
 using System.Net.Mail;
 using System.Drawing;
 using System.Web.UI;
@@ -172,7 +170,7 @@ namespace WMS_m
             DataAccess oData = new DataAccess();
             DataSet Dts = new DataSet();
             oData.DataBase = "FH_Distribucion";
-            oData.Sentencia = "exec sp_MELVIFEN_ManifiestoVigilancia '" + EscapaSql(Session["Incidencia_Manifiesto"].ToString()) + "'";
+            oData.Sentencia = "exec sp_MELVIFEN_ManifiestoVigilancia '" + EscapaSql(Convert.ToString(Session["Incidencia_Manifiesto"])) + "'";
             oData.GetData(ref Dts);
             if (Dts.Tables.Count > 0)
             {
@@ -309,6 +307,9 @@ namespace WMS_m
                 {
                     oSeguimiento.BasedeDatos = "FH_DISTRIBUCION";
                 }
+                oSeguimiento.Id_incidencia = txtBuscarTicketSalida.Value.Trim();
+                oSeguimiento.ID_Persona = Int32.Parse(Session["ID_Persona"].ToString());
+                oSeguimiento.Notas = txtNotas.Value.Trim();
                 DataSet dts = oSeguimiento.GuardarNotas_Ticket();
             }
         }

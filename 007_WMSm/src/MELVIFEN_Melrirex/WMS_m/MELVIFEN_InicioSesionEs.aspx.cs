@@ -111,6 +111,7 @@ namespace WMS_m
                 Session.Add("AliasCuenta", lds.Tables[0].Rows[0]["Pem_Alias"].ToString().Trim());
 
                 Session["sBase"] = lds.Tables[0].Rows[0]["Pem_RazonSocial"].ToString().Trim();
+                Session["sBaseD"] = Session["sBase"];
 
                 Session["sEntidad"] = lds.Tables[0].Rows[0]["ID_PersonaEntidad"].ToString().Trim();
 

@@ -60,7 +60,7 @@ namespace WMS_m
                 vIncidencia = Session["sEntidad"].ToString() + "-" + txtID_Incidencia.Value.Trim();
                 txtID_Incidencia.Value = vIncidencia;
             }
-            Consulta.ID_Incidencia = vIncidencia;
+            Consulta.Id_incidencia = vIncidencia;
             Setds = Consulta.ConsultaTicket();
             if (Setds.Tables[0].Rows.Count > 0)
             {
