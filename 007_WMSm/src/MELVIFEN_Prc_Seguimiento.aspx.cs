@@ -68,7 +68,7 @@ namespace WMS_m
             }
             else
             {
-                if (ddlEstatusProceso.Items.Count > 0)
+                if (ddlEstatusProceso.Items.Count == 0)
                 {
                     oSeguimiento = new clsMELVIFEN_Prc_Seguimiento();
                     if (Session["sServidor"].ToString().Trim() != "10.10.4.5")

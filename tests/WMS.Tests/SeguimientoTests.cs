@@ -56,6 +56,19 @@ namespace WMS.Tests
         }
 
         [Fact]
+        public void BuscarElTicketEnLaPaginaDeHitosCargaSusProcesosYLosEstatus()
+        {
+            var navegador = Entra("FH_LORRENIA", "distribucion", "dist6");
+            navegador.Abre(Hitos);
+            var html = navegador.Envia("imgBuscarTicketSalida", new Dictionary<string, string> { { "txtBuscarTicketSalida", "2899-8001" } });
+            Assert.Contains("<option value=\"8\">Entrega</option>", html);
+            Assert.Contains("<option value=\"8001\">Entregado completo</option>", html);
+
+            html = navegador.Envia("imgBuscarTicketSalida", new Dictionary<string, string> { { "txtBuscarTicketSalida", "2899-777" } });
+            Assert.Contains("alert('El ticket 2899-777 no existe.')", html);
+        }
+
+        [Fact]
         public void UnHitoConGpsContactoYEstatusSeGuardaYSeListaEnLaRejilla()
         {
             var navegador = AbreHitos("FH_LORRENIA", "distribucion", "dist6", "8001");
@@ -126,6 +139,25 @@ namespace WMS.Tests
             Assert.Contains("Llegada a sitio", correo);
             Assert.Contains("02/04/2030 11:05", correo);
             Assert.Contains("MED-0500", correo);
+        }
+
+        [Fact]
+        public void UnHitoPasadaLaFechaCompromisoPideElMotivoDeRetraso()
+        {
+            var navegador = AbreHitos("FH_BOSTON", "operador", "oper6", "8003");
+            var campos = new Dictionary<string, string>
+            {
+                { "txtBuscarTicketSalida", "8200-8003" }, { "ddlProceso", "7" }, { "txtFechaSeguimiento", "16/01/2024 10:00" },
+                { "txtContacto", "" }, { "ddlEstatusProceso", "-1" }, { "ddlMotivoRetraso", "-1" }, { "hfLatitud", "42.3551" }, { "hfLongitud", "-71.0656" },
+            };
+
+            var html = navegador.Envia("imgGuardar", campos);
+            Assert.Contains("alert('Se ha superado la fecha compromiso ( 15/01/2024 18:00). Por favor indique un motivo de retraso')", html);
+
+            campos["ddlMotivoRetraso"] = "8001";
+            html = navegador.Envia("imgGuardar", campos);
+            Assert.Contains("alert('Datos Guardados')", html);
+            Assert.Contains("<td>Llegada a sitio</td><td>16/01/2024 10:00</td>", html);
         }
     }
 }
