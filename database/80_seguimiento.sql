@@ -16,10 +16,8 @@ BEGIN
         EXECUTE format('CREATE TABLE IF NOT EXISTS %I.melvifen_roll (LIKE fh_lorrenia.melvifen_roll INCLUDING ALL)', esquema);
         EXECUTE format('CREATE TABLE IF NOT EXISTS %I.melvifen_persona (LIKE fh_lorrenia.melvifen_persona INCLUDING ALL)', esquema);
         EXECUTE format('CREATE TABLE IF NOT EXISTS %I.melvifen_personaroll (LIKE fh_lorrenia.melvifen_personaroll INCLUDING ALL)', esquema);
-        EXECUTE format('CREATE TABLE IF NOT EXISTS %I.melvifen_gestionparametro (
-            id_gestionparametro int PRIMARY KEY, id_personaentidad int, id_estatus int DEFAULT 1,
-            pag_parametro varchar(100) NOT NULL, pag_valor varchar(1000), pag_descripcion varchar(200),
-            pag_fecha timestamp DEFAULT now())', esquema);
+        EXECUTE format('CREATE TABLE IF NOT EXISTS %I.melvifen_gestionparametro (pag_parametro varchar(100) PRIMARY KEY)', esquema);
+        EXECUTE format('ALTER TABLE %I.melvifen_gestionparametro ADD COLUMN IF NOT EXISTS pag_valor varchar(500)', esquema);
     END LOOP;
 END $$;
 
@@ -120,21 +118,16 @@ CREATE TABLE IF NOT EXISTS fh_gestion.melvifen_incidenciamotivoretraso (
     imr_fecha timestamp DEFAULT now()
 );
 
--- Servidor, cuenta y puerto con que se envían los avisos por correo.
-CREATE TABLE IF NOT EXISTS public.melvifen_parametroscorreo (
-    id_parametroscorreo int PRIMARY KEY,
-    pco_servidor varchar(100),
-    pco_usuario varchar(100),
-    pco_password varchar(100),
-    pco_puertosmtp int,
-    pco_usuariomensaje varchar(100)
-);
-
+-- Servidor de correo de la cuenta (sus parámetros de gestión).
 CREATE OR REPLACE FUNCTION public.sp_MELVIFEN_ParametrosCorreo()
-RETURNS TABLE (Servidor varchar, Usuario varchar, Password varchar, PuertoSMTP int, UsuarioMensaje varchar)
+RETURNS TABLE ("UsuarioMensaje" varchar, "Servidor" varchar, "Usuario" varchar, "Password" varchar, "PuertoSMTP" int)
 LANGUAGE sql STABLE AS $$
-    SELECT p.pco_servidor, p.pco_usuario, p.pco_password, p.pco_puertosmtp, p.pco_usuariomensaje
-    FROM public.melvifen_parametroscorreo p ORDER BY p.id_parametroscorreo LIMIT 1;
+    SELECT max(g.pag_valor) FILTER (WHERE g.pag_parametro = 'ID_UsuarioMensajeCorreo'),
+        max(g.pag_valor) FILTER (WHERE g.pag_parametro = 'ID_ServidorCorreo'),
+        coalesce(max(g.pag_valor) FILTER (WHERE g.pag_parametro = 'ID_UsuarioCorreo'), ''),
+        coalesce(max(g.pag_valor) FILTER (WHERE g.pag_parametro = 'ID_PasswordCorreo'), ''),
+        max(g.pag_valor) FILTER (WHERE g.pag_parametro = 'ID_PuertoCorreo')::int
+    FROM melvifen_gestionparametro g;
 $$;
 
 -- Datos de entrega del ticket con sus eventos (un renglón por evento).
@@ -343,9 +336,13 @@ INSERT INTO fh_ixbeno.melvifen_persona
     (id_persona, per_nombre, per_paterno, per_materno, per_alias, per_contrasena, per_correo, id_almacen, id_personaentidad) VALUES
     (8101, 'Iván', 'Nava', 'Soto', 'operador', 'oper6', 'operador@ixbeno.test', 8001, 8100) ON CONFLICT DO NOTHING;
 INSERT INTO fh_ixbeno.melvifen_personaroll VALUES (8101, 6, 8100) ON CONFLICT DO NOTHING;
-INSERT INTO fh_ixbeno.melvifen_gestionparametro (id_gestionparametro, id_personaentidad, pag_parametro, pag_valor, pag_descripcion) VALUES
-    (8100, 8100, 'ID_CorreosEstatusSalida', 'avisos@ixbeno.test', 'Destinatarios del aviso de salida y llegada de los tickets')
-    ON CONFLICT DO NOTHING;
+INSERT INTO fh_ixbeno.melvifen_gestionparametro (pag_parametro, pag_valor) VALUES
+    ('ID_CorreosEstatusSalida', 'avisos@ixbeno.test'),
+    ('ID_ServidorCorreo', '127.0.0.1'),
+    ('ID_PuertoCorreo', '2525'),
+    ('ID_UsuarioCorreo', 'avisos@wms.test'),
+    ('ID_UsuarioMensajeCorreo', 'avisos@wms.test')
+ON CONFLICT DO NOTHING;
 
 INSERT INTO fh_boston.melvifen_personaentidad VALUES
     (8200, 'FH_BOSTON', 'BOSTON', 'boston.png', '40820', 'FH_BOSTON', '127.0.0.1') ON CONFLICT DO NOTHING;
@@ -354,9 +351,6 @@ INSERT INTO fh_boston.melvifen_persona
     (id_persona, per_nombre, per_paterno, per_materno, per_alias, per_contrasena, per_correo, id_almacen, id_personaentidad) VALUES
     (8201, 'Bruno', 'Téllez', 'Rivas', 'operador', 'oper6', 'operador@boston.test', 8001, 8200) ON CONFLICT DO NOTHING;
 INSERT INTO fh_boston.melvifen_personaroll VALUES (8201, 6, 8200) ON CONFLICT DO NOTHING;
-
-INSERT INTO public.melvifen_parametroscorreo VALUES
-    (8000, '127.0.0.1', 'avisos@wms.test', '', 2525, 'avisos@wms.test') ON CONFLICT DO NOTHING;
 
 INSERT INTO fh_gestion.melvifen_proceso VALUES
     (13, 'Salida a ruta', 'Departure'), (7, 'Llegada a sitio', 'Arrival on site'), (8, 'Entrega', 'Delivery'),
