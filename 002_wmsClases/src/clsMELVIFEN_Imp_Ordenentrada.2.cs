@@ -10,6 +10,7 @@ using System.Web.UI.HtmlControls;
 
 using FlexCel.Core;
 using FlexCel.XlsAdapter;
+using FlexCel.Report;
 
 
 

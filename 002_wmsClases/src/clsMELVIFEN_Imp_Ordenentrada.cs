@@ -5,6 +5,7 @@ using System.Data.SqlClient;
 using System.IO;
 using FlexCel.Core;
 using System.Configuration;
+using FlexCel.Report;
 using FlexCel.XlsAdapter;
 using System.Web.UI;
 using System.Web;

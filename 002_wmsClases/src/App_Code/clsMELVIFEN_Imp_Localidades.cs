@@ -5,6 +5,7 @@ using System.Data.SqlClient;
 using System.Data;
 using FlexCel;
 using FlexCel.Core;
+using FlexCel.Report;
 using FlexCel.XlsAdapter;
 
 public class clsMELVIFEN_Imp_Localidades

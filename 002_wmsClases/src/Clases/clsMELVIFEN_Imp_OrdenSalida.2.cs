@@ -7,6 +7,7 @@ using System.Data.SqlClient;
 using System.Data.OleDb;
 
 using FlexCel.Core;
+using FlexCel.Report;
 using FlexCel.XlsAdapter;
 using AjaxControlToolkit;
 using System.Linq;

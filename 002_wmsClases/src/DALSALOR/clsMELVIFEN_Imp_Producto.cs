@@ -7,6 +7,7 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using FlexCel.XlsAdapter;
 using System.Data.SqlClient;
+using FlexCel.Report;
 using ICSharpCode.SharpZipLib.Zip;
 using AjaxControlToolkit;
 

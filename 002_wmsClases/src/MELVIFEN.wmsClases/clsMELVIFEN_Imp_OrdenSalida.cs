@@ -3,6 +3,7 @@ using FlexCel.Core;
 using System;
 using System.Linq;
 using System.Web.UI;
+using FlexCel.Report;
 using FlexCel.XlsAdapter;
 using System.Drawing.Imaging;
 using System.Data;

@@ -10,6 +10,7 @@ using System.Xml.Schema;
 using System.Xml.Serialization;
 using System.Net.NetworkInformation;
 using FlexCel.Core;
+using FlexCel.Report;
 using FlexCel.XlsAdapter;
 using System.Data.OleDb;
 using AjaxControlToolkit;

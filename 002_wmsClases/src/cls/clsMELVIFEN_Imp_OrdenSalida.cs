@@ -7,6 +7,7 @@ using System.Data;
 
 using FlexCel.Core;
 using FlexCel.XlsAdapter;
+using FlexCel.Report;
 
 using AjaxControlToolkit;
 using System.Web.UI;

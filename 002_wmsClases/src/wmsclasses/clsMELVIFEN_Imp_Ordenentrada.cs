@@ -13,6 +13,7 @@ using System.Security.Cryptography;
 using System.Data.SqlTypes;
 
 using FlexCel.Core;
+using FlexCel.Report;
 using FlexCel.XlsAdapter;
 
 

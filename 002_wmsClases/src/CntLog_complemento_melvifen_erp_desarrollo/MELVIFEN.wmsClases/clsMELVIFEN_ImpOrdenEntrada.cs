@@ -7,6 +7,7 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI;
 using FlexCel.Core;
 using FlexCel.XlsAdapter;
+using FlexCel.Report;
 using System.Web;
 using AjaxControlToolkit;
 

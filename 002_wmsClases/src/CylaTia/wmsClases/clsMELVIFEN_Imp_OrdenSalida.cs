@@ -22,6 +22,7 @@ using FlexCel.Core;
 
 
 
+using FlexCel.Report;
 
 
 

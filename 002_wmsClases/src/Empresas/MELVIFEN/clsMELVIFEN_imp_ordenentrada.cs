@@ -11,6 +11,7 @@ using System.Web.UI.HtmlControls;
 using System.Data;
 using System.ServiceModel;
 using AjaxControlToolkit;
+using FlexCel.Report;
 using FlexCel.Core;
 using FlexCel.XlsAdapter;
 using AxaptaCOMConnector;

@@ -10,6 +10,7 @@ using System.Web.UI.WebControls;
 using AjaxControlToolkit;
 using FlexCel.Core;
 using FlexCel.XlsAdapter;
+using FlexCel.Report;
 
 
 using MELVIFEN.wmsClases;

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using FlexCel.Core;
+using FlexCel.Report;
 using System.Data;
 using System.Web.UI.WebControls;
 using AjaxControlToolkit;

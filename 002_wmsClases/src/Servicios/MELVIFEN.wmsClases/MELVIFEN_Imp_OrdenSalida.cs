@@ -4,6 +4,7 @@ using System.Web.UI;
 using System.Data;
 using System.Data.SqlClient;
 using FlexCel.Core;
+using FlexCel.Report;
 using System.Web;
 using System.Web.UI.WebControls;
 using iTextSharp.text.pdf;

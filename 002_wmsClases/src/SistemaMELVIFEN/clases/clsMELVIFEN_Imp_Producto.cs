@@ -7,6 +7,7 @@ using System.Data.SqlClient;
 using System.Data;
 using FlexCel.Core;
 using System.Data.SqlTypes; 
+using FlexCel.Report;
 using FlexCel.XlsAdapter;
 using AjaxControlToolkit;
 /// <summary>

@@ -6,6 +6,7 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Security.Cryptography;
 using FlexCel.Core;
+using FlexCel.Report;
 using FlexCel.XlsAdapter;
 
 

@@ -4,6 +4,7 @@ using System.Web.UI;
 using System.Data.SqlClient;
 using System.Data.OleDb;
 using FlexCel.Core;
+using FlexCel.Report;
 using System.Drawing;
 using System.Drawing.Text;
 using FlexCel.XlsAdapter;
