@@ -1,5 +1,5 @@
 // Stand-in for TMS FlexCel's FlexCel.XlsAdapter.XlsFile (the vendor's assembly is not to be had):
-// only the members the import classes of wmsClases call. The cell work is handed to NPOI, so a real
+// only the members the import classes of wmsClases and MELVIFEN_InicioWMS call. The cell work is handed to NPOI, so a real
 // .xls or .xlsx is read, and saved again in the format it was read in.
 using System;
 using System.IO;
@@ -13,6 +13,10 @@ namespace FlexCel.XlsAdapter
         private readonly bool permiteSobrescribir;
         private IWorkbook libro;
         private int hojaActiva = 1;
+
+        public XlsFile() : this(false)
+        {
+        }
 
         /// <param name="allowOverwritingFiles">Si Save puede reemplazar un archivo que ya existe.</param>
         public XlsFile(bool allowOverwritingFiles)

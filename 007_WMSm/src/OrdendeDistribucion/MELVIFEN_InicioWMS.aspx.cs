@@ -3,7 +3,6 @@ using System.Linq;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
-using clases4k;
 using System.Data;
 using CrystalDecisions.Shared;
 using MELVIFEN;
@@ -15,7 +14,6 @@ using FlexCel.XlsAdapter;
 using FlexCel.Render;
 using System.Data.SqlClient;
 
-using MELVIFEN.WS;
 using System.Web.UI.HtmlControls;
 
 namespace WMS_m

@@ -381,7 +381,7 @@ namespace WMS_m
 						{
 							System.Data.EnumerableRowCollection<System.Data.DataRow> enumerableRowCollection = dataSet.Tables[0].AsEnumerable().Where(delegate (System.Data.DataRow r)
 							{
-								return r.Field<string>("NumeroControl").Equals(gvr.Cells[1].Text);
+								return r.Field<string>("NumeroControl").Equals(gvr.Cells[0].Text);
 							});
 							if (enumerableRowCollection.Count<System.Data.DataRow>() > 0)
 							{
@@ -621,14 +621,14 @@ namespace WMS_m
 						if (cs_MELVIFEN_RelacionArchivo.GuardaRelacionArchivo())
 						{
 							this.fuArchivos.PostedFile.SaveAs(Server.MapPath("") + "\\" + cs_MELVIFEN_RelacionArchivo.Rea_Url);
-							this.ds = cs_MELVIFEN_RelacionArchivo.BuscaRelacionArchivo();
-							if (int.Parse(this.ds.Tables[1].Rows[0]["Error"].ToString()) > 0)
+							ds = cs_MELVIFEN_RelacionArchivo.BuscaRelacionArchivo();
+							if (int.Parse(ds.Tables[1].Rows[0]["Error"].ToString()) > 0)
 							{
-								clsMELVIFEN_Utils.muestraError(this, this.ds.Tables[1].Rows[0]["ErrorDesc"].ToString().Trim());
+								clsMELVIFEN_Utils.muestraError(this, ds.Tables[1].Rows[0]["ErrorDesc"].ToString().Trim());
 							}
 							else
 							{
-								this.grdArchivos.DataSource = this.ds;
+								this.grdArchivos.DataSource = ds;
 								this.grdArchivos.DataBind();
 								this.tableSelection(this.grdArchivos, 9);
 							}

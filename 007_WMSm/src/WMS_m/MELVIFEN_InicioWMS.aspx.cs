@@ -591,7 +591,7 @@ namespace WMS_m
         {
             try
             {
-                MELVIFEN.wmsClases.clsMELVIFEN_Prc_Manifiesto obj = new MELVIFEN.wmsClases.clsMELVIFEN_Prc_Manifiesto();
+                clsMELVIFEN_Prc_Manifiesto obj = new clsMELVIFEN_Prc_Manifiesto();
                 obj.ID_Incidencia = txtBuscarTicketSalida.Value.Trim();
                 //busca el ID de la incidencia, si existe, llama a cargadatos
                 obj.BaseDeDatos = "FH_DISTRIBUCION";

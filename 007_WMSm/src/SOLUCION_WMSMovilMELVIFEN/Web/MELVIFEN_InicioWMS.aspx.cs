@@ -100,8 +100,8 @@ namespace WMS_m
         protected void btnConvertirOrdenSalida_ServerClick(object sender, EventArgs e)
         {
 
-            Document iDoc = new Document(PageSize.LETTER, 10F, 10F, 10F, 0F);
-            iDoc.SetPageSize(PageSize.LETTER.Rotate());
+            Document iDoc = new Document(PageSize.Letter, 10F, 10F, 10F, 0F);
+            iDoc.SetPageSize(PageSize.Letter.Rotate());
 
             PdfWriter iPwriter = null;
             try

@@ -26,7 +26,6 @@ using System.Web.Services;
 using System.Web.Script.Serialization;
 
 using System.Drawing.Imaging;
-using ServicioWebFH;
 using CrystalDecisions.Shared;
 using System.Data.SqlClient;
 using MELVIFEN;
