@@ -277,7 +277,8 @@ BEGIN
     ELSIF NOT r.clasificado THEN
         RETURN QUERY SELECT 0, ('El producto ' || r.claveproducto || ' no esta clasificado.')::varchar;
     ELSE
-        RETURN QUERY SELECT 0, ('El producto ' || r.claveproducto || ' de la caja ' || NumeroCaja
+        RETURN QUERY SELECT 0, ('El producto ' || r.claveproducto
+            || CASE WHEN coalesce(NumeroCaja, '') <> '' THEN ' de la caja ' || NumeroCaja ELSE '' END
             || ' está clasificado con la fracción ' || r.fraccion || '.')::varchar;
     END IF;
 END $$;
@@ -379,7 +380,7 @@ DECLARE
     resultado refcursor := 'resultado';
 BEGIN
     OPEN archivos FOR
-        SELECT r.rea_archivo || E'\\' || r.rea_url AS "Archivo", r.rea_nombrearchivo || '.' || r.rea_extensionarchivo AS "Rea_NombreArchivo",
+        SELECT r.rea_archivo || '/' || r.rea_url AS "Archivo", r.rea_nombrearchivo || '.' || r.rea_extensionarchivo AS "Rea_NombreArchivo",
             r.rea_url AS "Rea_Url", coalesce(nullif(r.rea_producto, ''), r.rea_ticketsalida) AS "Producto",
             r.rea_numerocontrol AS "Control", r.rea_factura AS "Factura", r.rea_bulto AS "Bulto", r.rea_notas AS "Notas",
             trim(coalesce(p.per_nombre, '') || ' ' || coalesce(p.per_paterno, '')) AS "Agrego",

@@ -587,14 +587,14 @@ namespace WMS_m
 						if (this.txtProductoDoc.Value.Trim().Length > 0 && this.txtTicketSalidaDoc.Value.Trim().Length == 0)
 						{
 							this.validaProductoDocExiste();
-							str = "\\Documentos\\" + this.Session["sBase"].ToString() + "\\Archivos\\";
+							str = "/Documentos/" + this.Session["sBase"].ToString() + "/Archivos/";
 							cs_MELVIFEN_RelacionArchivo.BaseDeDatos = this.Session["sBase"].ToString().Trim();
 						}
 						else if (this.txtTicketSalidaDoc.Value.Trim().Length > 0 && this.txtProductoDoc.Value.Trim().Length == 0)
 						{
 							this.validaTicketSalidaDocExiste();
 							cs_MELVIFEN_RelacionArchivo.BaseDeDatos = this.Session["sBaseD"].ToString().Trim();
-							str = "\\Documentos\\" + this.Session["sBaseD"].ToString().Trim() + "\\Archivos\\";
+							str = "/Documentos/" + this.Session["sBaseD"].ToString().Trim() + "/Archivos/";
 						}
 						else if (this.txtTicketSalidaDoc.Value.Trim().Length > 0 && this.txtProductoDoc.Value.Trim().Length > 0)
 						{
@@ -620,7 +620,7 @@ namespace WMS_m
 						cs_MELVIFEN_RelacionArchivo.Rea_TicketSalida = this.txtTicketSalidaDoc.Value.Trim();
 						if (cs_MELVIFEN_RelacionArchivo.GuardaRelacionArchivo())
 						{
-							this.fuArchivos.PostedFile.SaveAs(Server.MapPath("") + "\\" + cs_MELVIFEN_RelacionArchivo.Rea_Url);
+							this.fuArchivos.PostedFile.SaveAs(Server.MapPath("") + "/" + cs_MELVIFEN_RelacionArchivo.Rea_Url);
 							ds = cs_MELVIFEN_RelacionArchivo.BuscaRelacionArchivo();
 							if (int.Parse(ds.Tables[1].Rows[0]["Error"].ToString()) > 0)
 							{

@@ -121,10 +121,10 @@ namespace WMS_m
                         return;
                     }
 
-                    if (!System.IO.Directory.Exists(Server.MapPath("") + "\\Documentos\\" + Session["sBaseD"].ToString() + "\\OrdenesSalidaFirmadas\\"))
-                        System.IO.Directory.CreateDirectory(Server.MapPath("") + "\\Documentos\\" + Session["sBaseD"].ToString() + "\\OrdenesSalidaFirmadas\\");
+                    if (!System.IO.Directory.Exists(Server.MapPath("") + "/Documentos/" + Session["sBaseD"].ToString() + "/OrdenesSalidaFirmadas/"))
+                        System.IO.Directory.CreateDirectory(Server.MapPath("") + "/Documentos/" + Session["sBaseD"].ToString() + "/OrdenesSalidaFirmadas/");
 
-                    string sCarpetaSalida = Server.MapPath("") + "\\Documentos\\" + Session["sBaseD"].ToString().Trim() + "\\OrdenesSalidaFirmadas\\";
+                    string sCarpetaSalida = Server.MapPath("") + "/Documentos/" + Session["sBaseD"].ToString().Trim() + "/OrdenesSalidaFirmadas/";
                     string sArchivoSalida = sCarpetaSalida + "OrdenDistribucion" + txtTicketSalidaDoc.Value.Trim() + ".pdf";
                     string sCarpetaCompleta = Path.GetFullPath(sCarpetaSalida).TrimEnd(Path.DirectorySeparatorChar);
                     if (!string.Equals(Path.GetDirectoryName(Path.GetFullPath(sArchivoSalida)), sCarpetaCompleta, StringComparison.OrdinalIgnoreCase))
@@ -140,7 +140,7 @@ namespace WMS_m
 
                     foreach (GridViewRow file in grdArchivos.Rows)
                     {
-                        jpg = iTextSharp.text.Image.GetInstance(Server.MapPath("") + "\\" + grdArchivos.DataKeys[file.RowIndex]["Rea_Url"].ToString().Trim());
+                        jpg = iTextSharp.text.Image.GetInstance(Server.MapPath("") + "/" + grdArchivos.DataKeys[file.RowIndex]["Rea_Url"].ToString().Trim());
                         jpg.SetAbsolutePosition(0, 0);
                         jpg.ScaleAbsoluteHeight(iDoc.PageSize.Height);
                         jpg.ScaleAbsoluteWidth(iDoc.PageSize.Width);
