@@ -17,6 +17,7 @@ namespace WMS.Tests
 
         public string Html { get; private set; }
         public string Redireccion { get; private set; }
+        public string TipoContenido { get; private set; }
 
         public Navegador()
         {
@@ -53,9 +54,26 @@ namespace WMS.Tests
             return Lee(cliente.PostAsync(pagina, new FormUrlEncodedContent(datos)).Result);
         }
 
+        /// <summary>Envía el formulario (multipart) con un archivo en el campo indicado, por __doPostBack del control.</summary>
+        public string EnviaArchivo(string control, IDictionary<string, string> campos, string campoArchivo, string nombreArchivo, byte[] archivo)
+        {
+            var datos = new MultipartFormDataContent();
+            foreach (Match m in Regex.Matches(Html, "<input[^>]*type=\"hidden\"[^>]*>"))
+            {
+                var nombre = Atributo(m.Value, "name");
+                if (nombre != null && nombre != "__EVENTTARGET" && !campos.ContainsKey(nombre))
+                    datos.Add(new StringContent(WebUtility.HtmlDecode(Atributo(m.Value, "value") ?? "")), nombre);
+            }
+            foreach (var campo in campos) datos.Add(new StringContent(campo.Value), campo.Key);
+            datos.Add(new StringContent(control), "__EVENTTARGET");
+            datos.Add(new ByteArrayContent(archivo), campoArchivo, nombreArchivo);
+            return Lee(cliente.PostAsync(pagina, datos).Result);
+        }
+
         private string Lee(HttpResponseMessage respuesta)
         {
             Redireccion = respuesta.Headers.Location == null ? null : respuesta.Headers.Location.ToString();
+            TipoContenido = respuesta.Content.Headers.ContentType == null ? null : respuesta.Content.Headers.ContentType.MediaType;
             Html = respuesta.Content.ReadAsStringAsync().Result;
             return Html;
         }
