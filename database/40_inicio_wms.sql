@@ -201,6 +201,26 @@ LANGUAGE sql STABLE AS $$
     ORDER BY pc.factura, pc.bulto, pc.claveproducto;
 $$;
 
+-- Productos por clasificar de un control o de todos (tipos 2 y 6), con los datos que lee la página de cada uno.
+CREATE OR REPLACE FUNCTION public.sp_MELVIFEN_ConsultaClasificacionGrid(Control varchar DEFAULT '', ClaveProducto varchar DEFAULT '',
+    Tipo int DEFAULT 0, FechaInicio varchar DEFAULT NULL, FechaTermino varchar DEFAULT NULL, Clasificado int DEFAULT 0,
+    PrimeraVez int DEFAULT 0, id_PersonaUsuario int DEFAULT 0, Factura varchar DEFAULT NULL)
+RETURNS TABLE ("ID" varchar, "clasi_NumParte" varchar, "Prd_ClaveProducto" varchar, "Prd_Descripcion" varchar, "Control" varchar,
+    "Factura" varchar, "Pa_NumeroFactura" varchar, "Bulto" varchar, "Cantidad" numeric, "Prd_UPC" varchar, "Prd_EAN" varchar,
+    "Prd_SKU" varchar, "cla_ProductoPrimeraVez" boolean, "PrimeraVez" text, "Pa_ProductoPrimeraVez" text, "cla_ConfirmaPrevio" text,
+    "Clasificado" text, "Confirmado" text, "Discrepancia" text, "cla_FraccionArancelaria" varchar)
+LANGUAGE sql STABLE AS $$
+    SELECT p."ID", p."clasi_NumParte", p."clasi_NumParte", p."Prd_Descripcion", p."Control", p."Factura", p."Factura", p."Bulto",
+        p."Cantidad", p."Prd_UPC", p."Prd_EAN", p."Prd_SKU", p."cla_ProductoPrimeraVez", p."PrimeraVez", p."PrimeraVez",
+        p."cla_ConfirmaPrevio", p."Clasificado", p."Confirmado", p."Discrepancia", p."cla_FraccionArancelaria"
+    FROM public.sp_MELVIFEN_ProductosClasificacion(sp_MELVIFEN_ConsultaClasificacionGrid.Control,
+        coalesce(sp_MELVIFEN_ConsultaClasificacionGrid.Factura, ''), '') p
+    WHERE (sp_MELVIFEN_ConsultaClasificacionGrid.ClaveProducto IN ('', 'Todos')
+           OR p."clasi_NumParte" ILIKE '%' || sp_MELVIFEN_ConsultaClasificacionGrid.ClaveProducto || '%')
+      AND (sp_MELVIFEN_ConsultaClasificacionGrid.Clasificado = 1 OR p."Clasificado" = 'NO')
+      AND (sp_MELVIFEN_ConsultaClasificacionGrid.PrimeraVez = 0 OR p."PrimeraVez" = 'SI');
+$$;
+
 -- Catálogo de productos por clasificar con los filtros de la pestaña (tipo 5).
 CREATE OR REPLACE FUNCTION public.sp_MELVIFEN_ConsultaProductosClasificacion(Tipo int, NumeroControl varchar DEFAULT '',
     Factura varchar DEFAULT '', ClaveProducto varchar DEFAULT '', PersonaUsuarioClasificacion int DEFAULT 0,
