@@ -1,5 +1,6 @@
 // Stand-in for TMS FlexCel's FlexCel.Report.FlexCelReport (the vendor's assembly is not to be had):
-// only the members clsMELVIFEN_Prc_Seguimiento calls (AddTable, SetValue, Run). Run reads the template
+// only the members clsMELVIFEN_Prc_Seguimiento and MELVIFEN_InicioWMS call (AddTable, SetValue, Run,
+// ClearConnections). Run reads the template
 // with NPOI and fills its tags: <#Nombre> takes a value given with SetValue; a row holding a
 // <#Tabla.Columna> tag is repeated once per row of that table (a band of one row; with no rows the row
 // goes away). Any other tag is not supported and Run says so.
@@ -22,6 +23,19 @@ namespace FlexCel.Report
         public void AddTable(string tableName, DataTable table)
         {
             tablas[tableName] = table;
+        }
+
+        /// <summary>Agrega cada tabla del DataSet con su nombre.</summary>
+        public void AddTable(DataSet ds)
+        {
+            foreach (DataTable tabla in ds.Tables)
+                tablas[tabla.TableName] = tabla;
+        }
+
+        public void ClearConnections()
+        {
+            tablas.Clear();
+            valores.Clear();
         }
 
         public void SetValue(string name, object value)
