@@ -2,6 +2,8 @@ using System;
 using System.Data;
 using System.Web.UI;
 using Wms_Classes;
+using MELVIFEN.wmsClases;
+using MELVIFENDatosLayer;
 
 namespace WMS_m
 {
