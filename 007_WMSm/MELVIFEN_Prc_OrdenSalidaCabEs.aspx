@@ -41,6 +41,7 @@
                 <asp:BoundColumn DataField="Osa_TiempoEstimadoServicio" HeaderText="Tiempo de servicio" />
                 <asp:BoundColumn DataField="Osa_FechaCompromisoTermino" HeaderText="Compromiso" DataFormatString="{0:dd/MM/yyyy HH:mm}" />
                 <asp:BoundColumn DataField="Est_Nombre" HeaderText="Estatus" />
+                <asp:BoundColumn DataField="Osa_ReferenciaWst44" HeaderText="Referencia PRIRORIX" />
             </Columns>
         </asp:DataGrid>
     </form>

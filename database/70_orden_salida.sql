@@ -373,8 +373,7 @@ LANGUAGE sql STABLE AS $$
         (SELECT o.id_entidadnegociodirecciondestino FROM melvifen_ordensalida o WHERE o.id_incidencia = $1), $3);
 $$;
 
--- Las órdenes del usuario: por ticket o referencia (parte), fechas de registro y estatus; el rol 55 (customer)
--- ve solo las que él registró.
+-- Las órdenes por ticket o referencia (parte), fechas de registro y estatus; la del ticket buscado, primero.
 CREATE OR REPLACE FUNCTION public.sp_MELVIFEN_OrdenSalidaCabConsulta_Mobil(referencia varchar DEFAULT NULL,
     fechainicio timestamp DEFAULT NULL, fechatermino timestamp DEFAULT NULL, estatussalida int DEFAULT NULL,
     id_persona int DEFAULT NULL, id_roll int DEFAULT NULL)
@@ -405,7 +404,6 @@ LANGUAGE sql STABLE AS $$
       AND ($2 IS NULL OR o.osa_fecharegistro >= $2)
       AND ($3 IS NULL OR o.osa_fecharegistro < $3 + interval '1 day')
       AND ($4 IS NULL OR o.id_estatus = $4)
-      AND (coalesce($6, 0) <> 55 OR o.id_personausuario = $5)
     ORDER BY (o.id_incidencia = trim(coalesce($1, ''))) DESC, o.osa_fecharegistro DESC, o.id_incidencia DESC;
 $$;
 
@@ -818,9 +816,10 @@ INSERT INTO fh_lorrenia.melvifen_entidadnegocio (id_entidadnegocio, ene_razonsoc
     (7001, 'FENRADEX LOGISTICA', 1), (7002, 'Comercial del Bajío SA de CV', 2),
     (7003, 'Tiendas Aurora SA de CV', 2), (7004, 'Distribuidora Pacífico', 3)
 ON CONFLICT DO NOTHING;
+-- La dirección 1 es la del almacén de origen: el combo de direcciones la elige por omisión.
 INSERT INTO fh_lorrenia.melvifen_entidadnegociodireccion (id_entidadnegociodireccion, id_entidadnegocio, end_calle, end_cp,
     end_contacto, id_pais, end_pais, end_horasservicio, end_minutosservicio, end_horasserviciosur, end_minutosserviciosur) VALUES
-    (7011, 7001, 'Av. Central 100, Tultitlán', '54900', 'Almacén FENRADEX', 'MEX', 'MEX', 0, 0, 0, 0),
+    (1, 7001, 'Av. Central 100, Tultitlán', '54900', 'Almacén FENRADEX', 'MEX', 'MEX', 0, 0, 0, 0),
     (7021, 7002, 'Blvd. López Mateos 2300, León', '37270', 'Marta Ibarra', 'MEX', 'MEX', 6, 30, 9, 0),
     (7022, 7002, 'Calle Hidalgo 15, Silao', '36100', 'Luis Campos', 'MEX', 'MEX', 8, 0, 10, 15),
     (7031, 7003, 'Av. Reforma 505, Cuauhtémoc, CDMX', '06500', 'Patricia Solís', 'MEX', 'MEX', 4, 0, 5, 45),
@@ -852,12 +851,12 @@ INSERT INTO fh_lorrenia.melvifen_ordensalida (id_incidencia, id_personaentidad, 
     id_entidadnegociodirecciondestino, id_procedimientoalmacen, id_procedimientodistribucion, id_transportista, id_estatus,
     id_cedis, id_prioridad, osa_observaciones, osa_contactoentrega, osa_fecharegistro, osa_fechaembarque,
     osa_fechacompromisoinicio, osa_fechacompromisotermino) VALUES
-    ('2899-7001', 2899, 103, 'PED-55120', 7001, 7011, 7002, 7021, 12, 16, 1, 1, 7001, 1, 'Entregar en andén 3', 'Marta Ibarra',
+    ('2899-7001', 2899, 103, 'PED-55120', 7001, 1, 7002, 7021, 12, 16, 1, 1, 7001, 1, 'Entregar en andén 3', 'Marta Ibarra',
      now() - interval '2 days', now() - interval '2 days', now() - interval '2 days' + interval '6 hours 30 minutes',
      now() - interval '2 days' + interval '6 hours 30 minutes'),
-    ('2899-7002', 2899, 104, 'PED-55121', 7001, 7011, 7003, 7031, 12, 134, 7002, 2, 7001, 2, '', 'Patricia Solís',
+    ('2899-7002', 2899, 104, 'PED-55121', 7001, 1, 7003, 7031, 12, 134, 7002, 2, 7001, 2, '', 'Patricia Solís',
      now() - interval '1 day', now() - interval '1 day', now(), now()),
-    ('2899-7003', 2899, 7001, 'CUS-0903', 7001, 7011, 7002, 7022, 12, 203, 1, 1, 7002, 2, 'Pedido del portal', 'Luis Campos',
+    ('2899-7003', 2899, 7001, 'CUS-0903', 7001, 1, 7002, 7022, 12, 203, 1, 1, 7002, 2, 'Pedido del portal', 'Luis Campos',
      now() - interval '3 hours', now(), now() + interval '1 day', now() + interval '1 day')
 ON CONFLICT DO NOTHING;
 INSERT INTO fh_lorrenia.melvifen_ordensalidadetalle (id_ordensalidadetalle, id_incidencia, id_producto, osd_cantidad,

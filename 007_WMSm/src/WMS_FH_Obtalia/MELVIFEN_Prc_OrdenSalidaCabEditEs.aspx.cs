@@ -832,8 +832,8 @@ namespace WMS_m
                     vIntID_Producto = 0;
                     vIntOsd_Cantidad = 0;
                 }
-                cargaOrdenSalida();
                 oOSA_Masiva.Commit();
+                cargaOrdenSalida();
             }
             else
             {

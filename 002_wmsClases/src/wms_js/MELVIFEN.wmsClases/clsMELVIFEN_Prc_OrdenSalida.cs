@@ -1896,13 +1896,14 @@ public class clsMELVIFEN_Prc_OrdenSalida_Mobil : clsMELVIFEN_ClaseBase
                         }
                         else
                         {
+                            MensajeDeResultado = oInterfaz.ErrorInterFaz;
                             Rollback();
                             lb_Resultado = false;
                         }
                     }
                     else
                     {
-                        ErrorDesc = oInterfaz.ErrorInterFaz;
+                        ErrorDesc = MensajeDeResultado = oInterfaz.ErrorInterFaz;
                         Rollback();
                         lb_Resultado = false;
                     }
