@@ -63,10 +63,11 @@ ALTER TABLE fh_lorrenia.melvifen_entidadnegociodireccion
 
 -- Productos, kits (un producto con sus componentes) y existencia disponible por partida de entrada
 CREATE TABLE IF NOT EXISTS fh_lorrenia.melvifen_producto (
-    id_producto int PRIMARY KEY,
-    prd_claveproducto varchar(50) NOT NULL,
-    prd_descripcion varchar(250)
+    id_producto int PRIMARY KEY
 );
+ALTER TABLE fh_lorrenia.melvifen_producto
+    ADD COLUMN IF NOT EXISTS prd_claveproducto varchar(50),
+    ADD COLUMN IF NOT EXISTS prd_descripcion varchar(200);
 
 CREATE TABLE IF NOT EXISTS fh_lorrenia.melvifen_productokitdetalle (
     id_productokit int NOT NULL,
@@ -76,11 +77,11 @@ CREATE TABLE IF NOT EXISTS fh_lorrenia.melvifen_productokitdetalle (
 );
 
 CREATE TABLE IF NOT EXISTS fh_lorrenia.melvifen_ordenentradadetalle (
-    id_ordenentradadetalle serial PRIMARY KEY,
-    id_producto int NOT NULL
+    id_ordenentradadetalle serial PRIMARY KEY
 );
 ALTER TABLE fh_lorrenia.melvifen_ordenentradadetalle
-    ADD COLUMN IF NOT EXISTS oed_cantidad numeric(18, 3) DEFAULT 0,
+    ADD COLUMN IF NOT EXISTS id_producto int,
+    ADD COLUMN IF NOT EXISTS oed_cantidadrecibida numeric(18, 4) DEFAULT 0,
     ADD COLUMN IF NOT EXISTS oed_cantidaddisponible numeric(18, 3) DEFAULT 0;
 
 CREATE TABLE IF NOT EXISTS fh_lorrenia.melvifen_personaproductofavorito (
@@ -836,11 +837,9 @@ INSERT INTO fh_lorrenia.melvifen_producto (id_producto, prd_claveproducto, prd_d
     (7105, 'LOR-CIN-004', 'Cinturón de piel negro')
 ON CONFLICT DO NOTHING;
 INSERT INTO fh_lorrenia.melvifen_productokitdetalle VALUES (7104, 7101, 2), (7104, 7102, 1) ON CONFLICT DO NOTHING;
-INSERT INTO fh_lorrenia.melvifen_ordenentradadetalle (id_ordenentradadetalle, id_producto, oed_cantidad, oed_cantidaddisponible) VALUES
+INSERT INTO fh_lorrenia.melvifen_ordenentradadetalle (id_ordenentradadetalle, id_producto, oed_cantidadrecibida, oed_cantidaddisponible) VALUES
     (7001, 7101, 60, 50), (7002, 7102, 30, 30), (7003, 7103, 10, 0), (7004, 7105, 20, 20)
 ON CONFLICT DO NOTHING;
-DO $$ BEGIN PERFORM setval(pg_get_serial_sequence('fh_lorrenia.melvifen_ordenentradadetalle', 'id_ordenentradadetalle'),
-    greatest(7100, (SELECT max(id_ordenentradadetalle) FROM fh_lorrenia.melvifen_ordenentradadetalle))); END $$;
 
 INSERT INTO fh_lorrenia.melvifen_personaproductofavorito (id_persona, id_producto, id_estatus, id_personausuario) VALUES
     (103, 7105, 1, 103), (104, 7105, 1, 104), (7001, 7105, 1, 7001)

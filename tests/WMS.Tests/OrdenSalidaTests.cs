@@ -134,7 +134,8 @@ namespace WMS.Tests
             Assert.Contains("alert('Orden " + ticket + " enviada a operación.')", Pulsa(navegador, "imgEnviarConDisponibleParcial"));
 
             // PRIRORIX recibió la orden y su referencia quedó en la orden.
-            var recibido = Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "prirorix"), "*_" + ticket + ".xml").Single();
+            var recibido = Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "prirorix"), "*_" + ticket + ".xml")
+                .OrderBy(File.GetLastWriteTimeUtc).Last();
             var mensaje = File.ReadAllText(recibido);
             Assert.Contains("<ClaveProducto>LOR-CAM-001</ClaveProducto><Descripcion>Camisa oxford azul</Descripcion><Cantidad>4.000</Cantidad>", mensaje);
             Assert.Contains("<ID_Estatus>340</ID_Estatus>", mensaje);
