@@ -2,6 +2,8 @@ using System;
 using System.Data;
 using System.Web.UI;
 using Wms_Classes;
+using MELVIFEN.wmsClases;
+using MELVIFENDatosLayer;
 
 namespace WMS_m
 {
@@ -830,8 +832,8 @@ namespace WMS_m
                     vIntID_Producto = 0;
                     vIntOsd_Cantidad = 0;
                 }
-                cargaOrdenSalida();
                 oOSA_Masiva.Commit();
+                cargaOrdenSalida();
             }
             else
             {
