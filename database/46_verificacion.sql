@@ -2,24 +2,31 @@
 -- normas, precauciones, instrucciones de cuidado (símbolos), talla, marca, tipo de etiqueta e importador.
 -- Tablas de la cuenta FH_LORRENIA; las funciones leen las de la cuenta de la sesión (search_path).
 
--- Productos (también los usan otras pantallas) y su clasificación.
-CREATE TABLE IF NOT EXISTS fh_lorrenia.melvifen_producto (id_producto int PRIMARY KEY);
-ALTER TABLE fh_lorrenia.melvifen_producto
-    ADD COLUMN IF NOT EXISTS prd_claveproducto varchar(50),
-    ADD COLUMN IF NOT EXISTS prd_descripcion varchar(200),
-    ADD COLUMN IF NOT EXISTS prd_upc varchar(20),
-    ADD COLUMN IF NOT EXISTS prd_ean varchar(20),
-    ADD COLUMN IF NOT EXISTS prd_sku varchar(50);
+-- Productos de la cuenta y su clasificación (como los define la página de inicio) con lo que muestra la verificación.
+CREATE TABLE IF NOT EXISTS fh_lorrenia.producto (
+    producto int PRIMARY KEY,
+    claveproducto varchar(50) NOT NULL
+);
+ALTER TABLE fh_lorrenia.producto ADD COLUMN IF NOT EXISTS descripcion varchar(200);
+ALTER TABLE fh_lorrenia.producto ADD COLUMN IF NOT EXISTS upc varchar(30);
+ALTER TABLE fh_lorrenia.producto ADD COLUMN IF NOT EXISTS ean varchar(30);
+ALTER TABLE fh_lorrenia.producto ADD COLUMN IF NOT EXISTS sku varchar(30);
 
-CREATE TABLE IF NOT EXISTS fh_lorrenia.melvifen_productoclasificacion (id_producto_clasificacion serial PRIMARY KEY);
+CREATE TABLE IF NOT EXISTS fh_lorrenia.melvifen_productoclasificacion (
+    producto int PRIMARY KEY,
+    cla_fraccionarancelaria varchar(10) DEFAULT '',
+    cla_productoprimeravez boolean DEFAULT false,
+    cla_confirmaprevio boolean DEFAULT false,
+    cla_clasificado boolean DEFAULT false,
+    cla_confirmado boolean DEFAULT false,
+    cla_discrepancia boolean DEFAULT false
+);
 ALTER TABLE fh_lorrenia.melvifen_productoclasificacion
-    ADD COLUMN IF NOT EXISTS id_producto int,
     ADD COLUMN IF NOT EXISTS cla_producto_descripcioncliente varchar(500),
     ADD COLUMN IF NOT EXISTS cla_producto_descripcionwms varchar(500),
     ADD COLUMN IF NOT EXISTS cla_producto_descripcionpedimento varchar(500),
     ADD COLUMN IF NOT EXISTS cla_composicion varchar(500),
-    ADD COLUMN IF NOT EXISTS cla_productoprimeravez int DEFAULT 0,
-    ADD COLUMN IF NOT EXISTS cla_productoexotico int DEFAULT 0,
+    ADD COLUMN IF NOT EXISTS cla_productoexotico boolean DEFAULT false,
     ADD COLUMN IF NOT EXISTS imp_origin varchar(3),
     ADD COLUMN IF NOT EXISTS id_paisorigentrafico varchar(3),
     ADD COLUMN IF NOT EXISTS id_paisorigenprevio int,
@@ -65,9 +72,12 @@ ALTER TABLE fh_lorrenia.melvifen_instruccioncuidado
     ADD COLUMN IF NOT EXISTS inc_descripcion varchar(200);
 
 -- Lo verificado de cada producto, sus normas y sus precauciones.
-CREATE TABLE IF NOT EXISTS fh_lorrenia.melvifen_productoverificacion (id_productoverificacion serial PRIMARY KEY);
+CREATE TABLE IF NOT EXISTS fh_lorrenia.melvifen_productoverificacion (
+    producto int PRIMARY KEY,
+    pve_etiquetado boolean DEFAULT false,
+    pve_requiereuva boolean DEFAULT false
+);
 ALTER TABLE fh_lorrenia.melvifen_productoverificacion
-    ADD COLUMN IF NOT EXISTS id_producto int UNIQUE,
     ADD COLUMN IF NOT EXISTS id_personausuario int,
     ADD COLUMN IF NOT EXISTS id_talla int,
     ADD COLUMN IF NOT EXISTS pve_importador varchar(500),
@@ -94,7 +104,7 @@ ALTER TABLE fh_lorrenia.melvifen_productoverificacion
     ADD COLUMN IF NOT EXISTS pve_forro varchar(200),
     ADD COLUMN IF NOT EXISTS pve_rellenoaplicacionsuela varchar(200),
     ADD COLUMN IF NOT EXISTS pve_precauciones int,
-    ADD COLUMN IF NOT EXISTS pve_fecharegistro timestamp DEFAULT now();
+    ADD COLUMN IF NOT EXISTS pve_fecharegistro timestamp;
 
 CREATE TABLE IF NOT EXISTS fh_lorrenia.melvifen_normaproducto (id_normaproducto int PRIMARY KEY);
 ALTER TABLE fh_lorrenia.melvifen_normaproducto
@@ -114,9 +124,9 @@ CREATE TABLE IF NOT EXISTS fh_lorrenia.melvifen_productoprecaucion (
 -- El producto por su clave o su UPC (la página busca por UPC y guarda por clave).
 CREATE OR REPLACE FUNCTION public.fn_MELVIFEN_ProductoPorClave(pClave varchar)
 RETURNS int LANGUAGE sql STABLE AS $$
-    SELECT p.id_producto FROM melvifen_producto p
-    WHERE upper(p.prd_claveproducto) = upper(trim(pClave)) OR p.prd_upc = trim(pClave)
-    ORDER BY (upper(p.prd_claveproducto) = upper(trim(pClave))) DESC, p.id_producto
+    SELECT p.producto FROM producto p
+    WHERE upper(p.claveproducto) = upper(trim(pClave)) OR p.upc = trim(pClave)
+    ORDER BY (upper(p.claveproducto) = upper(trim(pClave))) DESC, p.producto
     LIMIT 1;
 $$;
 
@@ -193,11 +203,11 @@ RETURNS TABLE (ID_Producto int, "prd_Claveproducto" varchar, prd_SKU varchar, pr
     Pve_Ingredientes varchar, Pve_EdadRecomendada int, proad_PaisVendedor varchar, EstatusEtiqueta varchar, Usuario varchar,
     Pve_FechaRegistro timestamp)
 LANGUAGE sql STABLE AS $$
-    SELECT p.id_producto, p.prd_claveproducto, p.prd_sku, p.prd_ean,
-        coalesce(nullif(v.pve_descripcion, ''), c.cla_producto_descripcioncliente, p.prd_descripcion),
+    SELECT p.producto, p.claveproducto, p.sku, p.ean,
+        coalesce(nullif(v.pve_descripcion, ''), c.cla_producto_descripcioncliente, p.descripcion),
         c.cla_producto_descripcionwms, c.cla_producto_descripcionpedimento,
         v.pve_descripcionverificacion, c.imp_origin, c.id_paisorigentrafico, c.id_paisorigenprevio,
-        v.pve_precauciones, c.cla_productoprimeravez, c.cla_productoexotico,
+        v.pve_precauciones, c.cla_productoprimeravez::int, c.cla_productoexotico::int,
         coalesce(nullif(v.pve_composicion, ''), c.cla_composicion), v.pve_importador,
         v.pve_composicioncorte, v.pve_contenido, v.id_talla, v.pve_tallaextraordinaria, v.pve_marca,
         v.id_tipoetiqueta, v.id_tipoetiquetainsumos, v.pve_instruccionescuidadolavado, v.pve_instruccionescuidadoplanchado,
@@ -205,16 +215,14 @@ LANGUAGE sql STABLE AS $$
         v.pve_instruccionescuidadosecadonatural, v.pve_instruccionescuidadolibre, v.pve_forro,
         v.pve_rellenoaplicacionsuela, v.id_caracteristicaselectronominales, v.pve_caracteristicaselectronominales,
         v.pve_ingredientes, v.pve_edadrecomendada, c.cla_paisvendedor,
-        (CASE WHEN v.id_productoverificacion IS NULL THEN 'Sin verificar' ELSE 'Verificado' END)::varchar,
+        (CASE WHEN v.pve_fecharegistro IS NULL THEN 'Sin verificar' ELSE 'Verificado' END)::varchar,
         nullif(trim(coalesce(u.per_nombre, '') || ' ' || coalesce(u.per_paterno, '')), '')::varchar,
         v.pve_fecharegistro
-    FROM melvifen_producto p
-    LEFT JOIN melvifen_productoclasificacion c ON c.id_producto = p.id_producto
-    LEFT JOIN melvifen_productoverificacion v ON v.id_producto = p.id_producto
+    FROM producto p
+    LEFT JOIN melvifen_productoclasificacion c ON c.producto = p.producto
+    LEFT JOIN melvifen_productoverificacion v ON v.producto = p.producto
     LEFT JOIN melvifen_persona u ON u.id_persona = v.id_personausuario
-    WHERE p.id_producto = public.fn_MELVIFEN_ProductoPorClave(sp_MELVIFEN_VerificacionCabEdit2.prd_claveproducto)
-    ORDER BY c.id_producto_clasificacion DESC
-    LIMIT 1;
+    WHERE p.producto = public.fn_MELVIFEN_ProductoPorClave(sp_MELVIFEN_VerificacionCabEdit2.prd_claveproducto);
 $$;
 
 -- Guarda (alta o cambio) lo verificado del producto.
@@ -239,7 +247,7 @@ BEGIN
         RETURN;
     END IF;
 
-    INSERT INTO melvifen_productoverificacion AS v (id_producto, id_personausuario, id_talla, pve_importador, pve_marca,
+    INSERT INTO melvifen_productoverificacion AS v (producto, id_personausuario, id_talla, pve_importador, pve_marca,
         pve_tallaextraordinaria, pve_instruccionescuidadolavado, pve_instruccionescuidadoplanchado,
         pve_instruccionescuidadosecado, pve_instruccionescuidadoblanqueado, pve_instruccionescuidadoprocesoprofesional,
         pve_instruccionescuidadosecadonatural, pve_instruccionescuidadolibre, pve_composicion, pve_composicioncorte,
@@ -254,7 +262,7 @@ BEGIN
         pve_descripcion, pve_descripcionverificacion, pve_contenido, pve_ingredientes, nullif(pve_edadrecomendada, -1),
         pve_caracteristicaselectronominales, nullif(id_caracteristicaselectronominales, -1), nullif(id_tipoetiqueta, -1),
         nullif(id_tipoetiquetainsumos, -1), pve_forro, pve_rellenoaplicacionsuela, nullif(pve_precauciones, -1), now())
-    ON CONFLICT (id_producto) DO UPDATE SET
+    ON CONFLICT (producto) DO UPDATE SET
         id_personausuario = EXCLUDED.id_personausuario, id_talla = EXCLUDED.id_talla,
         pve_importador = EXCLUDED.pve_importador, pve_marca = EXCLUDED.pve_marca,
         pve_tallaextraordinaria = EXCLUDED.pve_tallaextraordinaria,
@@ -436,30 +444,30 @@ INSERT INTO fh_lorrenia.melvifen_instruccioncuidado (id_instruccioncuidado, id_t
     (6601, 6, '□|', 'Secar colgado'), (6602, 6, '□—', 'Secar extendido'), (6603, 6, '□\', 'Secar a la sombra')
 ON CONFLICT DO NOTHING;
 
-INSERT INTO fh_lorrenia.melvifen_producto (id_producto, prd_claveproducto, prd_descripcion, prd_upc, prd_ean, prd_sku) VALUES
+INSERT INTO fh_lorrenia.producto (producto, claveproducto, descripcion, upc, ean, sku) VALUES
     (6001, 'BLU-6001', 'Blusa manga larga de algodón', '750100060001', '7501000600014', 'SKU-6001'),
     (6002, 'JUG-6002', 'Carrito de juguete de fricción', '750100060002', '7501000600021', 'SKU-6002'),
     (6003, 'LAM-6003', 'Lámpara de escritorio LED', '750100060003', '7501000600038', 'SKU-6003')
 ON CONFLICT DO NOTHING;
 
-INSERT INTO fh_lorrenia.melvifen_productoclasificacion (id_producto_clasificacion, id_producto, cla_producto_descripcioncliente,
+INSERT INTO fh_lorrenia.melvifen_productoclasificacion (producto, cla_producto_descripcioncliente,
     cla_producto_descripcionwms, cla_producto_descripcionpedimento, cla_composicion, cla_productoprimeravez, cla_productoexotico,
     imp_origin, id_paisorigentrafico, id_paisorigenprevio, cla_paisvendedor) VALUES
-    (6001, 6001, 'Blusa manga larga para dama', 'Blusa ML algodón', 'Blusa de tejido de punto de algodón para mujer',
-        '100% algodón', 1, 0, 'CN', 'CHN', 6003, 'Estados Unidos'),
-    (6002, 6002, 'Carrito de juguete', 'Carrito fricción', 'Juguete de plástico con ruedas',
-        'Plástico ABS', 0, 0, 'CN', 'CHN', 6003, 'China'),
-    (6003, 6003, 'Lámpara de escritorio', 'Lámpara LED', 'Lámpara eléctrica de mesa',
-        'Aluminio y plástico', 0, 1, 'VN', 'VNM', 6004, 'Estados Unidos')
+    (6001, 'Blusa manga larga para dama', 'Blusa ML algodón', 'Blusa de tejido de punto de algodón para mujer',
+        '100% algodón', true, false, 'CN', 'CHN', 6003, 'Estados Unidos'),
+    (6002, 'Carrito de juguete', 'Carrito fricción', 'Juguete de plástico con ruedas',
+        'Plástico ABS', false, false, 'CN', 'CHN', 6003, 'China'),
+    (6003, 'Lámpara de escritorio', 'Lámpara LED', 'Lámpara eléctrica de mesa',
+        'Aluminio y plástico', false, true, 'VN', 'VNM', 6004, 'Estados Unidos')
 ON CONFLICT DO NOTHING;
 
 -- La blusa ya verificada (con sus símbolos de cuidado) y con una norma de clasificación y una de verificación.
-INSERT INTO fh_lorrenia.melvifen_productoverificacion (id_productoverificacion, id_producto, id_personausuario, id_talla,
+INSERT INTO fh_lorrenia.melvifen_productoverificacion (producto, id_personausuario, id_talla,
     pve_importador, pve_marca, pve_instruccionescuidadolavado, pve_instruccionescuidadoblanqueado,
     pve_instruccionescuidadosecado, pve_instruccionescuidadoplanchado, pve_instruccionescuidadoprocesoprofesional,
     pve_instruccionescuidadosecadonatural, pve_instruccionescuidadolibre, pve_descripcionverificacion, pve_contenido,
     id_tipoetiqueta, id_tipoetiquetainsumos, pve_fecharegistro) VALUES
-    (6001, 6001, 102, 6002, 'Importadora Lorrenia SA de CV, RFC ILO010101AB1', 'Lorrenia', 6101, 6203, 6301, 6401, 6503,
+    (6001, 102, 6002, 'Importadora Lorrenia SA de CV, RFC ILO010101AB1', 'Lorrenia', 6101, 6203, 6301, 6401, 6503,
         6601, 'Lavar por separado', 'Blusa manga larga', '1 pieza', 1, 1, '2026-01-15 10:30:00')
 ON CONFLICT DO NOTHING;
 
