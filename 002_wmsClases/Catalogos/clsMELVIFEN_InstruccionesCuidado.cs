@@ -24,7 +24,7 @@ public class clsMELVIFEN_InstruccionesCuidado : clsMELVIFEN_ClaseBase
     #region Metodos
 
     /// <summary>
-    ///     Instrucciones de un tipo de cuidado: columnas Id_InstruccionCuidado y DescripcionCuidado.
+    ///     Instrucciones de un tipo de cuidado: columnas Id_InstruccionCuidado, Simbolo y DescripcionCuidado.
     ///     Si no se indico la base de datos, usa la de la sesion.
     /// </summary>
     public DataSet InstruccionesCuidado_CargaCombo(eTiposCuidado TipoCuidado)
