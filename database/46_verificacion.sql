@@ -439,7 +439,7 @@ INSERT INTO fh_lorrenia.melvifen_instruccioncuidado (id_instruccioncuidado, id_t
     (6303, 3, '□○X', 'No secar en secadora'),
     (6401, 4, '•', 'Planchar a baja temperatura (110 °C)'), (6402, 4, '••', 'Planchar a temperatura media (150 °C)'),
     (6403, 4, 'X', 'No planchar'),
-    (6501, 5, 'Ⓐ', 'Lavado en seco con cualquier solvente'), (6502, 5, 'Ⓟ', 'Lavado en seco con percloroetileno'),
+    (6501, 5, '(A)', 'Lavado en seco con cualquier solvente'), (6502, 5, '(P)', 'Lavado en seco con percloroetileno'),
     (6503, 5, '○X', 'No lavar en seco'),
     (6601, 6, '□|', 'Secar colgado'), (6602, 6, '□—', 'Secar extendido'), (6603, 6, '□\', 'Secar a la sombra')
 ON CONFLICT DO NOTHING;
