@@ -32,6 +32,29 @@ ALTER TABLE fh_lorrenia.melvifen_productoclasificacion
     ADD COLUMN IF NOT EXISTS id_paisorigenprevio int,
     ADD COLUMN IF NOT EXISTS cla_paisvendedor varchar(100);
 
+-- Aduanas y partidas de sus controles (como las define la página de inicio): la blusa y el carrito se verifican
+-- desde el control CTL-6001 de la aduana del aeropuerto.
+CREATE TABLE IF NOT EXISTS melvifen.melvifen_aduana (
+    id_aduana int PRIMARY KEY,
+    adu_nombre varchar(100) NOT NULL,
+    adu_clave varchar(10),
+    adu_seccion varchar(10),
+    adu_basedatos varchar(50)
+);
+
+CREATE TABLE IF NOT EXISTS melvifen.melvifen_controlpartida (
+    id_controlpartida int PRIMARY KEY,
+    cpa_aduana varchar(50) NOT NULL,
+    cpa_basedatos varchar(50) NOT NULL,
+    cpa_numerocontrol varchar(30) NOT NULL,
+    cpa_factura varchar(30) NOT NULL,
+    cpa_claveproducto varchar(50) NOT NULL,
+    cpa_descripcion varchar(200),
+    cpa_bulto varchar(30),
+    cpa_cantidad numeric(12,2),
+    cpa_ubicacion varchar(30)
+);
+
 -- Catálogos de la verificación.
 CREATE TABLE IF NOT EXISTS fh_lorrenia.melvifen_pais (id_pais varchar(3) PRIMARY KEY);
 ALTER TABLE fh_lorrenia.melvifen_pais
@@ -459,6 +482,15 @@ INSERT INTO fh_lorrenia.melvifen_productoclasificacion (producto, cla_producto_d
         'Plástico ABS', false, false, 'CN', 'CHN', 6003, 'China'),
     (6003, 'Lámpara de escritorio', 'Lámpara LED', 'Lámpara eléctrica de mesa',
         'Aluminio y plástico', false, true, 'VN', 'VNM', 6004, 'Estados Unidos')
+ON CONFLICT DO NOTHING;
+
+INSERT INTO melvifen.melvifen_aduana VALUES
+    (6001, 'Aeropuerto Internacional, Ciudad de México', '470', '0', 'FH_ADUANA_AICM')
+ON CONFLICT DO NOTHING;
+
+INSERT INTO melvifen.melvifen_controlpartida VALUES
+    (6001, 'FH_ADUANA_AICM', 'FH_LORRENIA', 'CTL-6001', 'FAC-6001', 'BLU-6001', 'Blusa manga larga de algodón', 'CJ-6001', 48, 'C-01-01'),
+    (6002, 'FH_ADUANA_AICM', 'FH_LORRENIA', 'CTL-6001', 'FAC-6001', 'JUG-6002', 'Carrito de juguete de fricción', 'CJ-6002', 24, 'C-01-02')
 ON CONFLICT DO NOTHING;
 
 -- La blusa ya verificada (con sus símbolos de cuidado) y con una norma de clasificación y una de verificación.

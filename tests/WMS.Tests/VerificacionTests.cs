@@ -10,6 +10,7 @@ namespace WMS.Tests
     public class VerificacionTests
     {
         private const string Pagina = "MELVIFEN_Prc_Verificacion.aspx";
+        private const string C = "ctl00$ContentPlaceHolder1$";
 
         private static Navegador EntraComoVerificador()
         {
@@ -72,12 +73,21 @@ namespace WMS.Tests
         [Fact]
         public void ElVerificadorAbreUnProductoAgregaYQuitaNormasYPrecaucionesEligeSimbolosYGuarda()
         {
+            // Desde el inicio: la aduana, el control, su factura y el producto por verificar.
             var navegador = EntraComoVerificador();
-            var html = navegador.Abre(Pagina);
-            html = navegador.Envia("imgBuscaUPC", Formulario(html, new Dictionary<string, string> { { "txtUPC", "750100060001" } }));
+            navegador.Abre(navegador.Redireccion.Split('/').Last());
+            navegador.Envia("ctl00$ddlAduana", new Dictionary<string, string> { { "ctl00$ddlAduana", "6001" } }, evento: true);
+            navegador.Envia(C + "imgBuscarControlVeficacion", new Dictionary<string, string> { { C + "txtBuscarOrdenControlVerificacion", "CTL-6001" } });
+            navegador.Envia(Regex.Match(navegador.Html, "name=\"([^\"]*grdFacturaVerificacion\\$ctl02\\$btnFacturaV)\"").Groups[1].Value);
+            var producto = Regex.Matches(Tabla(navegador.Html, "ctl00_ContentPlaceHolder1_grdProductoControlVerificacion"), "<tr.*?</tr>", RegexOptions.Singleline).Cast<Match>().Single(r => r.Value.Contains(">BLU-6001<"));
+            navegador.Envia(Regex.Match(producto.Value, "name=\"([^\"]*btnVerificar)\"").Groups[1].Value);
+            Assert.EndsWith(Pagina, navegador.Redireccion);
 
             // El producto con sus datos de verificación, sus normas y los símbolos de cuidado elegidos.
+            var html = navegador.Abre(Pagina);
             Assert.DoesNotContain("alert(", html);
+            Assert.Contains("CTL-6001", html);
+            Assert.Contains("FAC-6001", html);
             Assert.Equal("BLU-6001", Valor(html, "txtClaveProducto"));
             Assert.Contains("Blusa manga larga para dama", html);
             Assert.Equal("6002", Elegida(html, "ddl_Talla"));
