@@ -608,7 +608,8 @@ ON CONFLICT DO NOTHING;
 INSERT INTO fh_lorrenia.melvifen_sistemafabricacion VALUES (5001, 'Pegado'), (5002, 'Cosido'), (5003, 'Vulcanizado')
 ON CONFLICT DO NOTHING;
 INSERT INTO fh_lorrenia.melvifen_tejido VALUES (5001, 'Punto'), (5002, 'Plano'), (5003, 'No tejido') ON CONFLICT DO NOTHING;
-INSERT INTO fh_lorrenia.melvifen_tipoaplicacion VALUES (5001, 'Piel'), (5002, 'Plumas'), (5003, 'Madera')
+-- El tipo de aplicación es el tipo de exótico de SIR (un byte).
+INSERT INTO fh_lorrenia.melvifen_tipoaplicacion VALUES (1, 'Piel'), (2, 'Plumas'), (3, 'Madera')
 ON CONFLICT DO NOTHING;
 
 INSERT INTO fh_lorrenia.melvifen_profepa VALUES
@@ -638,7 +639,7 @@ INSERT INTO fh_lorrenia.melvifen_productoclasificacion (producto, cla_fraccionar
     cla_productoexotico, imp_origin, id_paisorigentrafico, id_paisorigenprevio, cla_paisvendedor, id_unidadmedidacomercial,
     id_tipoaplicacion) VALUES
     (5001, '', true, '42022101', 'Bolsa piel cocodrilo', 'Bolsa de mano de piel de cocodrilo', '100% piel de cocodrilo',
-        true, 'ES', 'ESP', 6005, '6005', 5001, 5001),
+        true, 'ES', 'ESP', 6005, '6005', 5001, 1),
     (5002, '', true, '42023101', 'Estuche regalo', 'Estuche con cartera y cinturón de piel', 'Piel de bovino',
         false, 'MX', 'MEX', 6001, '6001', 5003, NULL)
 ON CONFLICT DO NOTHING;
