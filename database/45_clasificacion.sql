@@ -302,6 +302,19 @@ LANGUAGE sql STABLE AS $$
         (SELECT e.producto FROM producto e WHERE e.ean = trim(pClave) ORDER BY e.producto LIMIT 1));
 $$;
 
+-- La página de inicio lista con este procedimiento los productos por clasificar (tipo 5); la clasificación lee con él
+-- los datos de un producto (tipo 8), con otras columnas. Su lista se conserva con otro nombre y este procedimiento
+-- devuelve una u otra. La clasificación quita de la lista el producto guardado por "Prd_ClaveProducto" y manda a SIR
+-- su partida ("Imp_PartidaSIR"): las listas las llevan.
+DO $$
+BEGIN
+    IF EXISTS (SELECT 1 FROM pg_proc WHERE proname = 'sp_melvifen_consultaproductosclasificacion'
+               AND prorettype <> 'refcursor'::regtype) THEN
+        ALTER FUNCTION public.sp_melvifen_consultaproductosclasificacion(int, varchar, varchar, varchar, int, int, int,
+            varchar, varchar, int, int, int) RENAME TO fn_melvifen_consultaproductosclasificacion_lista;
+    END IF;
+END $$;
+
 CREATE OR REPLACE FUNCTION public.sp_MELVIFEN_ConsultaProductosClasificacion(Tipo int, NumeroControl varchar DEFAULT '',
     Factura varchar DEFAULT '', ClaveProducto varchar DEFAULT '', PersonaUsuarioClasificacion int DEFAULT 0,
     Clasficado int DEFAULT 0, PrimeraVez int DEFAULT 0, FechaInicio varchar DEFAULT NULL, FechaFin varchar DEFAULT NULL,
@@ -311,9 +324,37 @@ LANGUAGE plpgsql AS $$
 DECLARE
     c refcursor := 'productosclasificacion';
 BEGIN
-    OPEN c FOR SELECT * FROM public.fn_MELVIFEN_ClasificacionProducto(sp_MELVIFEN_ConsultaProductosClasificacion.ClaveProducto);
+    IF Tipo = 8 THEN
+        OPEN c FOR SELECT * FROM public.fn_MELVIFEN_ClasificacionProducto(ClaveProducto);
+    ELSE
+        OPEN c FOR SELECT l.*, l."clasi_NumParte" AS "Prd_ClaveProducto", NULL::bigint AS "Imp_PartidaSIR"
+            FROM public.fn_melvifen_consultaproductosclasificacion_lista(Tipo, NumeroControl, Factura, ClaveProducto,
+                PersonaUsuarioClasificacion, Clasficado, PrimeraVez, FechaInicio, FechaFin, Confirmado, Previo, Discrepancia) l;
+    END IF;
     RETURN NEXT c;
 END $$;
+
+-- Productos de un control (y factura) para clasificar: como los define la página de inicio, con "Prd_ClaveProducto"
+-- e "Imp_PartidaSIR" (ver arriba).
+DROP FUNCTION IF EXISTS public.sp_MELVIFEN_ProductosClasificacion(varchar, varchar, varchar);
+CREATE OR REPLACE FUNCTION public.sp_MELVIFEN_ProductosClasificacion(NumeroControl varchar DEFAULT '',
+    Factura varchar DEFAULT '', Aduana varchar DEFAULT '')
+RETURNS TABLE ("ID" varchar, "clasi_NumParte" varchar, "Prd_Descripcion" varchar, "Control" varchar, "Factura" varchar,
+    "Bulto" varchar, "Cantidad" numeric, "Prd_UPC" varchar, "Prd_EAN" varchar, "Prd_SKU" varchar,
+    "cla_ProductoPrimeraVez" boolean, "PrimeraVez" text, "cla_ConfirmaPrevio" text, "Clasificado" text,
+    "Confirmado" text, "Discrepancia" text, "cla_FraccionArancelaria" varchar, "Prd_ClaveProducto" varchar,
+    "Imp_PartidaSIR" bigint)
+LANGUAGE sql STABLE AS $$
+    SELECT pc.claveproducto, pc.claveproducto, pc.descripcion, pc.numerocontrol, pc.factura, pc.bulto, pc.cantidad,
+        pc.upc, pc.ean, pc.sku, pc.primeravez,
+        CASE WHEN pc.primeravez THEN 'SI' ELSE 'NO' END, CASE WHEN pc.confirmaprevio THEN 'SI' ELSE 'NO' END,
+        CASE WHEN pc.clasificado THEN 'SI' ELSE 'NO' END, CASE WHEN pc.confirmado THEN 'SI' ELSE 'NO' END,
+        CASE WHEN pc.discrepancia THEN 'SI' ELSE 'NO' END, pc.fraccion, pc.claveproducto, NULL::bigint
+    FROM public.fn_MELVIFEN_PartidasCuenta(sp_MELVIFEN_ProductosClasificacion.Aduana) pc
+    WHERE (sp_MELVIFEN_ProductosClasificacion.NumeroControl = '' OR pc.numerocontrol = sp_MELVIFEN_ProductosClasificacion.NumeroControl)
+      AND (sp_MELVIFEN_ProductosClasificacion.Factura = '' OR pc.factura = sp_MELVIFEN_ProductosClasificacion.Factura)
+    ORDER BY pc.factura, pc.bulto, pc.claveproducto;
+$$;
 
 -- Normas del producto (como las define la verificación).
 CREATE OR REPLACE FUNCTION public.sp_MELVIFEN_ConsultaNormasProducto(claveproducto varchar)
@@ -651,3 +692,10 @@ ON CONFLICT DO NOTHING;
 INSERT INTO fh_lorrenia.melvifen_productoprofepa VALUES (5001, 5001) ON CONFLICT DO NOTHING;
 
 INSERT INTO fh_lorrenia.melvifen_productokitdetalle VALUES (5002, 5003, 1) ON CONFLICT DO NOTHING;
+
+-- Las dos llegan en un control de la aduana de Pantaco (página de inicio).
+INSERT INTO melvifen.melvifen_controlpartida (id_controlpartida, cpa_aduana, cpa_basedatos, cpa_numerocontrol, cpa_factura,
+    cpa_claveproducto, cpa_descripcion, cpa_bulto, cpa_cantidad, cpa_ubicacion) VALUES
+    (5001, 'FH_ADUANA_PANTACO', 'FH_LORRENIA', 'CTL-5001', 'FAC-5001', 'LOR-5001', 'Bolsa de piel de cocodrilo', 'CJ-5001', 12, 'C-01-01'),
+    (5002, 'FH_ADUANA_PANTACO', 'FH_LORRENIA', 'CTL-5001', 'FAC-5001', 'LOR-5002', 'Estuche de regalo cartera y cinturón', 'CJ-5001', 30, 'C-01-01')
+ON CONFLICT DO NOTHING;
