@@ -302,19 +302,12 @@ LANGUAGE sql STABLE AS $$
         (SELECT e.producto FROM producto e WHERE e.ean = trim(pClave) ORDER BY e.producto LIMIT 1));
 $$;
 
--- La página de inicio lista con este procedimiento los productos por clasificar (tipo 5); la clasificación lee con él
--- los datos de un producto (tipo 8), con otras columnas. Su lista se conserva con otro nombre y este procedimiento
--- devuelve una u otra. La clasificación quita de la lista el producto guardado por "Prd_ClaveProducto" y manda a SIR
--- su partida ("Imp_PartidaSIR"): las listas las llevan.
-DO $$
-BEGIN
-    IF EXISTS (SELECT 1 FROM pg_proc WHERE proname = 'sp_melvifen_consultaproductosclasificacion'
-               AND prorettype <> 'refcursor'::regtype) THEN
-        ALTER FUNCTION public.sp_melvifen_consultaproductosclasificacion(int, varchar, varchar, varchar, int, int, int,
-            varchar, varchar, int, int, int) RENAME TO fn_melvifen_consultaproductosclasificacion_lista;
-    END IF;
-END $$;
-
+-- La página de inicio lista con este procedimiento los productos por clasificar (tipo 5, su consulta); la clasificación
+-- lee con él los datos de un producto (tipo 8), con otras columnas: devuelve uno u otro resultado (un cursor).
+-- La clasificación quita de la lista el producto guardado por "Prd_ClaveProducto" y manda a SIR su partida
+-- ("Imp_PartidaSIR"): las listas los llevan.
+DROP FUNCTION IF EXISTS public.sp_MELVIFEN_ConsultaProductosClasificacion(int, varchar, varchar, varchar, int, int, int,
+    varchar, varchar, int, int, int);
 CREATE OR REPLACE FUNCTION public.sp_MELVIFEN_ConsultaProductosClasificacion(Tipo int, NumeroControl varchar DEFAULT '',
     Factura varchar DEFAULT '', ClaveProducto varchar DEFAULT '', PersonaUsuarioClasificacion int DEFAULT 0,
     Clasficado int DEFAULT 0, PrimeraVez int DEFAULT 0, FechaInicio varchar DEFAULT NULL, FechaFin varchar DEFAULT NULL,
@@ -327,9 +320,17 @@ BEGIN
     IF Tipo = 8 THEN
         OPEN c FOR SELECT * FROM public.fn_MELVIFEN_ClasificacionProducto(ClaveProducto);
     ELSE
-        OPEN c FOR SELECT l.*, l."clasi_NumParte" AS "Prd_ClaveProducto", NULL::bigint AS "Imp_PartidaSIR"
-            FROM public.fn_melvifen_consultaproductosclasificacion_lista(Tipo, NumeroControl, Factura, ClaveProducto,
-                PersonaUsuarioClasificacion, Clasficado, PrimeraVez, FechaInicio, FechaFin, Confirmado, Previo, Discrepancia) l;
+        OPEN c FOR
+        SELECT p."ID", p."clasi_NumParte", p."Prd_Descripcion", p."Control", p."Factura", p."Prd_UPC", p."Prd_EAN", p."Prd_SKU",
+            p."cla_ProductoPrimeraVez", p."PrimeraVez", p."cla_ConfirmaPrevio", p."Clasificado", p."Confirmado", p."Discrepancia",
+            p."Prd_ClaveProducto", p."Imp_PartidaSIR"
+        FROM public.sp_MELVIFEN_ProductosClasificacion('', '', '') p
+        WHERE p."clasi_NumParte" ILIKE '%' || sp_MELVIFEN_ConsultaProductosClasificacion.ClaveProducto || '%'
+          AND (sp_MELVIFEN_ConsultaProductosClasificacion.Clasficado = 0 OR p."Clasificado" = 'SI')
+          AND (sp_MELVIFEN_ConsultaProductosClasificacion.PrimeraVez = 0 OR p."PrimeraVez" = 'SI')
+          AND (sp_MELVIFEN_ConsultaProductosClasificacion.Confirmado = 0 OR p."Confirmado" = 'SI')
+          AND (sp_MELVIFEN_ConsultaProductosClasificacion.Previo = 0 OR p."cla_ConfirmaPrevio" = 'SI')
+          AND (sp_MELVIFEN_ConsultaProductosClasificacion.Discrepancia = 0 OR p."Discrepancia" = 'SI');
     END IF;
     RETURN NEXT c;
 END $$;
