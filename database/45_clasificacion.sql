@@ -694,9 +694,13 @@ INSERT INTO fh_lorrenia.melvifen_productoprofepa VALUES (5001, 5001) ON CONFLICT
 
 INSERT INTO fh_lorrenia.melvifen_productokitdetalle VALUES (5002, 5003, 1) ON CONFLICT DO NOTHING;
 
--- Las dos llegan en un control de la aduana de Pantaco (página de inicio).
+-- Las dos llegan en el control CTL-5001 de la aduana de Manzanillo (página de inicio).
+CREATE SCHEMA IF NOT EXISTS fh_aduana_manzanillo;
+INSERT INTO melvifen.melvifen_aduana (id_aduana, adu_nombre, adu_clave, adu_seccion, adu_basedatos) VALUES
+    (5001, 'Manzanillo, Colima', '160', '0', 'FH_ADUANA_MANZANILLO')
+ON CONFLICT DO NOTHING;
 INSERT INTO melvifen.melvifen_controlpartida (id_controlpartida, cpa_aduana, cpa_basedatos, cpa_numerocontrol, cpa_factura,
     cpa_claveproducto, cpa_descripcion, cpa_bulto, cpa_cantidad, cpa_ubicacion) VALUES
-    (5001, 'FH_ADUANA_PANTACO', 'FH_LORRENIA', 'CTL-5001', 'FAC-5001', 'LOR-5001', 'Bolsa de piel de cocodrilo', 'CJ-5001', 12, 'C-01-01'),
-    (5002, 'FH_ADUANA_PANTACO', 'FH_LORRENIA', 'CTL-5001', 'FAC-5001', 'LOR-5002', 'Estuche de regalo cartera y cinturón', 'CJ-5001', 30, 'C-01-01')
+    (5001, 'FH_ADUANA_MANZANILLO', 'FH_LORRENIA', 'CTL-5001', 'FAC-5001', 'LOR-5001', 'Bolsa de piel de cocodrilo', 'CJ-5001', 12, 'C-01-01'),
+    (5002, 'FH_ADUANA_MANZANILLO', 'FH_LORRENIA', 'CTL-5001', 'FAC-5001', 'LOR-5002', 'Estuche de regalo cartera y cinturón', 'CJ-5001', 30, 'C-01-01')
 ON CONFLICT DO NOTHING;

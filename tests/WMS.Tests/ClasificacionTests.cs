@@ -26,12 +26,12 @@ namespace WMS.Tests
             return navegador;
         }
 
-        /// <summary>Desde el inicio: la aduana, el control CTL-5001 y "Clasificar" en su primer producto.</summary>
+        /// <summary>Desde el inicio: la aduana de Manzanillo, el control CTL-5001 y "Clasificar" en su primer producto.</summary>
         private static Navegador AbreDesdeElInicio()
         {
             var navegador = Entra();
             navegador.Abre(navegador.Redireccion.TrimStart('/'));
-            navegador.Envia("ctl00$ddlAduana", new Dictionary<string, string> { { "ctl00$ddlAduana", "4001" } }, evento: true);
+            navegador.Envia("ctl00$ddlAduana", new Dictionary<string, string> { { "ctl00$ddlAduana", "5001" } }, evento: true);
             navegador.Envia(Contenido + "imgBuscarOrdenControl", new Dictionary<string, string> { { Contenido + "txtBuscarOrdenControl", "CTL-5001" } });
             navegador.Envia(Boton(navegador.Html, "grdClasificacionControl$ctl02$btnControl"));
             navegador.Envia(Boton(navegador.Html, "grdProductoControlClasificacion$ctl02$btnClasificar"));
