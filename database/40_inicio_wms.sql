@@ -182,19 +182,21 @@ LANGUAGE sql STABLE AS $$
     ORDER BY pc.numerocontrol, pc.factura;
 $$;
 
--- Productos de un control (y factura) para clasificar.
+-- Productos de un control (y factura) para clasificar, con "Prd_ClaveProducto" e "Imp_PartidaSIR" que lee la
+-- clasificación (ver sp_MELVIFEN_ConsultaProductosClasificacion).
 CREATE OR REPLACE FUNCTION public.sp_MELVIFEN_ProductosClasificacion(NumeroControl varchar DEFAULT '',
     Factura varchar DEFAULT '', Aduana varchar DEFAULT '')
 RETURNS TABLE ("ID" varchar, "clasi_NumParte" varchar, "Prd_Descripcion" varchar, "Control" varchar, "Factura" varchar,
     "Bulto" varchar, "Cantidad" numeric, "Prd_UPC" varchar, "Prd_EAN" varchar, "Prd_SKU" varchar,
     "cla_ProductoPrimeraVez" boolean, "PrimeraVez" text, "cla_ConfirmaPrevio" text, "Clasificado" text,
-    "Confirmado" text, "Discrepancia" text, "cla_FraccionArancelaria" varchar)
+    "Confirmado" text, "Discrepancia" text, "cla_FraccionArancelaria" varchar, "Prd_ClaveProducto" varchar,
+    "Imp_PartidaSIR" bigint)
 LANGUAGE sql STABLE AS $$
     SELECT pc.claveproducto, pc.claveproducto, pc.descripcion, pc.numerocontrol, pc.factura, pc.bulto, pc.cantidad,
         pc.upc, pc.ean, pc.sku, pc.primeravez,
         CASE WHEN pc.primeravez THEN 'SI' ELSE 'NO' END, CASE WHEN pc.confirmaprevio THEN 'SI' ELSE 'NO' END,
         CASE WHEN pc.clasificado THEN 'SI' ELSE 'NO' END, CASE WHEN pc.confirmado THEN 'SI' ELSE 'NO' END,
-        CASE WHEN pc.discrepancia THEN 'SI' ELSE 'NO' END, pc.fraccion
+        CASE WHEN pc.discrepancia THEN 'SI' ELSE 'NO' END, pc.fraccion, pc.claveproducto, NULL::bigint
     FROM public.fn_MELVIFEN_PartidasCuenta(sp_MELVIFEN_ProductosClasificacion.Aduana) pc
     WHERE (sp_MELVIFEN_ProductosClasificacion.NumeroControl = '' OR pc.numerocontrol = sp_MELVIFEN_ProductosClasificacion.NumeroControl)
       AND (sp_MELVIFEN_ProductosClasificacion.Factura = '' OR pc.factura = sp_MELVIFEN_ProductosClasificacion.Factura)
@@ -221,25 +223,37 @@ LANGUAGE sql STABLE AS $$
       AND (sp_MELVIFEN_ConsultaClasificacionGrid.PrimeraVez = 0 OR p."PrimeraVez" = 'SI');
 $$;
 
--- Catálogo de productos por clasificar con los filtros de la pestaña (tipo 5).
+-- La página de inicio lista con este procedimiento los productos por clasificar (tipo 5, con los filtros de la
+-- pestaña); la clasificación lee con él los datos de un producto (tipo 8), con otras columnas: devuelve uno u otro
+-- resultado (un cursor).
+-- La clasificación quita de la lista el producto guardado por "Prd_ClaveProducto" y manda a SIR su partida
+-- ("Imp_PartidaSIR"): las listas los llevan.
 CREATE OR REPLACE FUNCTION public.sp_MELVIFEN_ConsultaProductosClasificacion(Tipo int, NumeroControl varchar DEFAULT '',
     Factura varchar DEFAULT '', ClaveProducto varchar DEFAULT '', PersonaUsuarioClasificacion int DEFAULT 0,
     Clasficado int DEFAULT 0, PrimeraVez int DEFAULT 0, FechaInicio varchar DEFAULT NULL, FechaFin varchar DEFAULT NULL,
     Confirmado int DEFAULT 0, Previo int DEFAULT 0, Discrepancia int DEFAULT 0)
-RETURNS TABLE ("ID" varchar, "clasi_NumParte" varchar, "Prd_Descripcion" varchar, "Control" varchar, "Factura" varchar,
-    "Prd_UPC" varchar, "Prd_EAN" varchar, "Prd_SKU" varchar, "cla_ProductoPrimeraVez" boolean, "PrimeraVez" text,
-    "cla_ConfirmaPrevio" text, "Clasificado" text, "Confirmado" text, "Discrepancia" text)
-LANGUAGE sql STABLE AS $$
-    SELECT p."ID", p."clasi_NumParte", p."Prd_Descripcion", p."Control", p."Factura", p."Prd_UPC", p."Prd_EAN", p."Prd_SKU",
-        p."cla_ProductoPrimeraVez", p."PrimeraVez", p."cla_ConfirmaPrevio", p."Clasificado", p."Confirmado", p."Discrepancia"
-    FROM public.sp_MELVIFEN_ProductosClasificacion('', '', '') p
-    WHERE p."clasi_NumParte" ILIKE '%' || sp_MELVIFEN_ConsultaProductosClasificacion.ClaveProducto || '%'
-      AND (sp_MELVIFEN_ConsultaProductosClasificacion.Clasficado = 0 OR p."Clasificado" = 'SI')
-      AND (sp_MELVIFEN_ConsultaProductosClasificacion.PrimeraVez = 0 OR p."PrimeraVez" = 'SI')
-      AND (sp_MELVIFEN_ConsultaProductosClasificacion.Confirmado = 0 OR p."Confirmado" = 'SI')
-      AND (sp_MELVIFEN_ConsultaProductosClasificacion.Previo = 0 OR p."cla_ConfirmaPrevio" = 'SI')
-      AND (sp_MELVIFEN_ConsultaProductosClasificacion.Discrepancia = 0 OR p."Discrepancia" = 'SI');
-$$;
+RETURNS SETOF refcursor
+LANGUAGE plpgsql AS $$
+DECLARE
+    c refcursor := 'productosclasificacion';
+BEGIN
+    IF Tipo = 8 THEN
+        OPEN c FOR SELECT * FROM public.fn_MELVIFEN_ClasificacionProducto(ClaveProducto);
+    ELSE
+        OPEN c FOR
+        SELECT p."ID", p."clasi_NumParte", p."Prd_Descripcion", p."Control", p."Factura", p."Prd_UPC", p."Prd_EAN", p."Prd_SKU",
+            p."cla_ProductoPrimeraVez", p."PrimeraVez", p."cla_ConfirmaPrevio", p."Clasificado", p."Confirmado", p."Discrepancia",
+            p."Prd_ClaveProducto", p."Imp_PartidaSIR"
+        FROM public.sp_MELVIFEN_ProductosClasificacion('', '', '') p
+        WHERE p."clasi_NumParte" ILIKE '%' || sp_MELVIFEN_ConsultaProductosClasificacion.ClaveProducto || '%'
+          AND (sp_MELVIFEN_ConsultaProductosClasificacion.Clasficado = 0 OR p."Clasificado" = 'SI')
+          AND (sp_MELVIFEN_ConsultaProductosClasificacion.PrimeraVez = 0 OR p."PrimeraVez" = 'SI')
+          AND (sp_MELVIFEN_ConsultaProductosClasificacion.Confirmado = 0 OR p."Confirmado" = 'SI')
+          AND (sp_MELVIFEN_ConsultaProductosClasificacion.Previo = 0 OR p."cla_ConfirmaPrevio" = 'SI')
+          AND (sp_MELVIFEN_ConsultaProductosClasificacion.Discrepancia = 0 OR p."Discrepancia" = 'SI');
+    END IF;
+    RETURN NEXT c;
+END $$;
 
 -- Ruta óptima (base de datos de la aduana): las partidas del control en el orden de sus ubicaciones.
 CREATE OR REPLACE FUNCTION public.sp_MELVIFEN_Consulta_Productos_CE(Control varchar, Order_Number varchar DEFAULT '')
