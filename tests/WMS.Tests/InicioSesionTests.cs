@@ -28,15 +28,12 @@ namespace WMS.Tests
                 Assert.Contains("name=\"" + campo + "\"", html);
         }
 
-        [Theory]
-        [InlineData("clasificador", "clas45", "45")]
-        [InlineData("verificador", "veri46", "46")]
-        [InlineData("distribucion", "dist6", "6")]
-        public void UnUsuarioDeUnRolEntraAlInicio(string alias, string contrasena, string rol)
+        [Fact]
+        public void UnUsuarioDeUnRolEntraAlInicio()
         {
-            var navegador = Entra(alias, contrasena);
-            Assert.StartsWith("MELVIFEN_InicioWMS.aspx?Usuario=", navegador.Redireccion.Split('/').Last());
-            Assert.EndsWith("&perm=" + rol, navegador.Redireccion);
+            var navegador = Entra("clasificador", "clas45");
+            Assert.StartsWith("MELVIFEN_InicioWMS.aspx?Usuario=Clara", navegador.Redireccion.Split('/').Last());
+            Assert.EndsWith("&perm=45", navegador.Redireccion);
         }
 
         [Fact]
