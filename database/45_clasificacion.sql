@@ -5,29 +5,12 @@
 CREATE SCHEMA IF NOT EXISTS fh_aduana_pantaco;
 
 -- Productos de la cuenta y su clasificación (como los define la página de inicio).
-CREATE TABLE IF NOT EXISTS fh_lorrenia.producto (
-    producto int PRIMARY KEY,
-    claveproducto varchar(50) NOT NULL
-);
-ALTER TABLE fh_lorrenia.producto ADD COLUMN IF NOT EXISTS descripcion varchar(200);
-ALTER TABLE fh_lorrenia.producto ADD COLUMN IF NOT EXISTS upc varchar(30);
-ALTER TABLE fh_lorrenia.producto ADD COLUMN IF NOT EXISTS ean varchar(30);
-ALTER TABLE fh_lorrenia.producto ADD COLUMN IF NOT EXISTS sku varchar(30);
 ALTER TABLE fh_lorrenia.producto
     ADD COLUMN IF NOT EXISTS id_pais varchar(3),
     ADD COLUMN IF NOT EXISTS talla varchar(50),
     ADD COLUMN IF NOT EXISTS modelo varchar(100),
     ADD COLUMN IF NOT EXISTS id_personausuario int;
 
-CREATE TABLE IF NOT EXISTS fh_lorrenia.melvifen_productoclasificacion (
-    producto int PRIMARY KEY,
-    cla_fraccionarancelaria varchar(10) DEFAULT '',
-    cla_productoprimeravez boolean DEFAULT false,
-    cla_confirmaprevio boolean DEFAULT false,
-    cla_clasificado boolean DEFAULT false,
-    cla_confirmado boolean DEFAULT false,
-    cla_discrepancia boolean DEFAULT false
-);
 ALTER TABLE fh_lorrenia.melvifen_productoclasificacion
     ADD COLUMN IF NOT EXISTS cla_producto_descripcioncliente varchar(500),
     ADD COLUMN IF NOT EXISTS cla_producto_descripcionwms varchar(500),
@@ -67,14 +50,9 @@ ALTER TABLE fh_lorrenia.melvifen_productoclasificacion
     ADD COLUMN IF NOT EXISTS cla_factura varchar(30);
 
 -- Lo verificado del producto (la descripción de la verificación y si requiere UVA se ven al clasificar).
-CREATE TABLE IF NOT EXISTS fh_lorrenia.melvifen_productoverificacion (
-    producto int PRIMARY KEY,
-    pve_etiquetado boolean DEFAULT false,
-    pve_requiereuva boolean DEFAULT false
-);
 ALTER TABLE fh_lorrenia.melvifen_productoverificacion ADD COLUMN IF NOT EXISTS pve_descripcionverificacion varchar(500);
 
--- Países, tallas y normas (como los define la verificación).
+-- Países, tallas y normas (los usa también la verificación).
 CREATE TABLE IF NOT EXISTS fh_lorrenia.melvifen_pais (id_pais varchar(3) PRIMARY KEY);
 ALTER TABLE fh_lorrenia.melvifen_pais
     ADD COLUMN IF NOT EXISTS id_paisaepto int,
@@ -558,7 +536,7 @@ BEGIN
     RETURN QUERY SELECT 0, ''::varchar;
 END $$;
 
--- Datos de arranque (FH_LORRENIA). Países, tallas y normas como los de la verificación.
+-- Datos de arranque (FH_LORRENIA). Países, tallas y normas (los usa también la verificación).
 INSERT INTO fh_lorrenia.melvifen_pais (id_pais, id_paisaepto, pai_clave, pai_descripcion) VALUES
     ('MEX', 6001, 'MX', 'México'), ('USA', 6002, 'US', 'Estados Unidos'), ('CHN', 6003, 'CN', 'China'),
     ('VNM', 6004, 'VN', 'Vietnam'), ('ESP', 6005, 'ES', 'España')

@@ -2,81 +2,11 @@
 -- normas, precauciones, instrucciones de cuidado (símbolos), talla, marca, tipo de etiqueta e importador.
 -- Tablas de la cuenta FH_LORRENIA; las funciones leen las de la cuenta de la sesión (search_path).
 
--- Productos de la cuenta y su clasificación (como los define la página de inicio) con lo que muestra la verificación.
-CREATE TABLE IF NOT EXISTS fh_lorrenia.producto (
-    producto int PRIMARY KEY,
-    claveproducto varchar(50) NOT NULL
-);
-ALTER TABLE fh_lorrenia.producto ADD COLUMN IF NOT EXISTS descripcion varchar(200);
-ALTER TABLE fh_lorrenia.producto ADD COLUMN IF NOT EXISTS upc varchar(30);
-ALTER TABLE fh_lorrenia.producto ADD COLUMN IF NOT EXISTS ean varchar(30);
-ALTER TABLE fh_lorrenia.producto ADD COLUMN IF NOT EXISTS sku varchar(30);
-
-CREATE TABLE IF NOT EXISTS fh_lorrenia.melvifen_productoclasificacion (
-    producto int PRIMARY KEY,
-    cla_fraccionarancelaria varchar(10) DEFAULT '',
-    cla_productoprimeravez boolean DEFAULT false,
-    cla_confirmaprevio boolean DEFAULT false,
-    cla_clasificado boolean DEFAULT false,
-    cla_confirmado boolean DEFAULT false,
-    cla_discrepancia boolean DEFAULT false
-);
-ALTER TABLE fh_lorrenia.melvifen_productoclasificacion
-    ADD COLUMN IF NOT EXISTS cla_producto_descripcioncliente varchar(500),
-    ADD COLUMN IF NOT EXISTS cla_producto_descripcionwms varchar(500),
-    ADD COLUMN IF NOT EXISTS cla_producto_descripcionpedimento varchar(500),
-    ADD COLUMN IF NOT EXISTS cla_composicion varchar(500),
-    ADD COLUMN IF NOT EXISTS cla_productoexotico boolean DEFAULT false,
-    ADD COLUMN IF NOT EXISTS imp_origin varchar(3),
-    ADD COLUMN IF NOT EXISTS id_paisorigentrafico varchar(3),
-    ADD COLUMN IF NOT EXISTS id_paisorigenprevio int,
-    ADD COLUMN IF NOT EXISTS cla_paisvendedor varchar(100);
-
--- Aduanas y partidas de sus controles (como las define la página de inicio): la blusa y el carrito se verifican
--- desde el control CTL-6001 de la aduana del aeropuerto.
-CREATE TABLE IF NOT EXISTS melvifen.melvifen_aduana (
-    id_aduana int PRIMARY KEY,
-    adu_nombre varchar(100) NOT NULL,
-    adu_clave varchar(10),
-    adu_seccion varchar(10),
-    adu_basedatos varchar(50)
-);
-
-CREATE TABLE IF NOT EXISTS melvifen.melvifen_controlpartida (
-    id_controlpartida int PRIMARY KEY,
-    cpa_aduana varchar(50) NOT NULL,
-    cpa_basedatos varchar(50) NOT NULL,
-    cpa_numerocontrol varchar(30) NOT NULL,
-    cpa_factura varchar(30) NOT NULL,
-    cpa_claveproducto varchar(50) NOT NULL,
-    cpa_descripcion varchar(200),
-    cpa_bulto varchar(30),
-    cpa_cantidad numeric(12,2),
-    cpa_ubicacion varchar(30)
-);
+-- Los productos, su clasificación, las aduanas y las partidas de sus controles son los de la página de inicio
+-- (40_inicio_wms.sql); los países, tallas, normas y tipos de norma, los de la clasificación (45_clasificacion.sql).
+-- La blusa y el carrito se verifican desde el control CTL-6001 de la aduana del aeropuerto.
 
 -- Catálogos de la verificación.
-CREATE TABLE IF NOT EXISTS fh_lorrenia.melvifen_pais (id_pais varchar(3) PRIMARY KEY);
-ALTER TABLE fh_lorrenia.melvifen_pais
-    ADD COLUMN IF NOT EXISTS id_paisaepto int,
-    ADD COLUMN IF NOT EXISTS pai_clave varchar(3),
-    ADD COLUMN IF NOT EXISTS pai_descripcion varchar(100);
-
-CREATE TABLE IF NOT EXISTS fh_lorrenia.melvifen_talla (id_talla int PRIMARY KEY);
-ALTER TABLE fh_lorrenia.melvifen_talla ADD COLUMN IF NOT EXISTS tal_descripcion varchar(50);
-
-CREATE TABLE IF NOT EXISTS fh_lorrenia.melvifen_norma (id_norma int PRIMARY KEY);
-ALTER TABLE fh_lorrenia.melvifen_norma
-    ADD COLUMN IF NOT EXISTS nom_nombre varchar(200),
-    ADD COLUMN IF NOT EXISTS id_personausuario int,
-    ADD COLUMN IF NOT EXISTS nom_fecharegistro timestamp DEFAULT now();
-
--- Tipos de norma; los de verificación (los que el verificador agrega y quita) son 2 y 4.
-CREATE TABLE IF NOT EXISTS fh_lorrenia.melvifen_tiponorma (id_tiponorma int PRIMARY KEY);
-ALTER TABLE fh_lorrenia.melvifen_tiponorma
-    ADD COLUMN IF NOT EXISTS tno_descripcion varchar(100),
-    ADD COLUMN IF NOT EXISTS tno_verificacion int DEFAULT 0;
-
 CREATE TABLE IF NOT EXISTS fh_lorrenia.melvifen_edadrecomendada (id_edadrecomendada int PRIMARY KEY);
 ALTER TABLE fh_lorrenia.melvifen_edadrecomendada ADD COLUMN IF NOT EXISTS edr_descripcion varchar(100);
 
@@ -95,11 +25,6 @@ ALTER TABLE fh_lorrenia.melvifen_instruccioncuidado
     ADD COLUMN IF NOT EXISTS inc_descripcion varchar(200);
 
 -- Lo verificado de cada producto, sus normas y sus precauciones.
-CREATE TABLE IF NOT EXISTS fh_lorrenia.melvifen_productoverificacion (
-    producto int PRIMARY KEY,
-    pve_etiquetado boolean DEFAULT false,
-    pve_requiereuva boolean DEFAULT false
-);
 ALTER TABLE fh_lorrenia.melvifen_productoverificacion
     ADD COLUMN IF NOT EXISTS id_personausuario int,
     ADD COLUMN IF NOT EXISTS id_talla int,
@@ -129,14 +54,6 @@ ALTER TABLE fh_lorrenia.melvifen_productoverificacion
     ADD COLUMN IF NOT EXISTS pve_precauciones int,
     ADD COLUMN IF NOT EXISTS pve_fecharegistro timestamp;
 
-CREATE TABLE IF NOT EXISTS fh_lorrenia.melvifen_normaproducto (id_normaproducto int PRIMARY KEY);
-ALTER TABLE fh_lorrenia.melvifen_normaproducto
-    ADD COLUMN IF NOT EXISTS id_producto int,
-    ADD COLUMN IF NOT EXISTS id_tiponorma int,
-    ADD COLUMN IF NOT EXISTS id_norma int,
-    ADD COLUMN IF NOT EXISTS id_personausuario int,
-    ADD COLUMN IF NOT EXISTS npr_fecharegistro timestamp DEFAULT now();
-
 CREATE TABLE IF NOT EXISTS fh_lorrenia.melvifen_productoprecaucion (
     id_producto int NOT NULL,
     id_precaucion int NOT NULL,
@@ -144,33 +61,8 @@ CREATE TABLE IF NOT EXISTS fh_lorrenia.melvifen_productoprecaucion (
     PRIMARY KEY (id_producto, id_precaucion, id_subprecaucion)
 );
 
--- El producto por su clave o su UPC (la página busca por UPC y guarda por clave).
-CREATE OR REPLACE FUNCTION public.fn_MELVIFEN_ProductoPorClave(pClave varchar)
-RETURNS int LANGUAGE sql STABLE AS $$
-    SELECT p.producto FROM producto p
-    WHERE upper(p.claveproducto) = upper(trim(pClave)) OR p.upc = trim(pClave)
-    ORDER BY (upper(p.claveproducto) = upper(trim(pClave))) DESC, p.producto
-    LIMIT 1;
-$$;
-
 -- Combos (clsMELVIFEN_Combo_Extensiones): países (llamada por posición), tallas, normas, tipos de norma de
 -- verificación, edad recomendada, precauciones, características electronominales e instrucciones de cuidado.
-CREATE OR REPLACE FUNCTION public.sp_MELVIFEN_PaisConsulta(pID_Pais varchar DEFAULT '', pPai_Descripcion varchar DEFAULT '',
-    pTipoBusqueda int DEFAULT 0, pID_PersonaUsuario int DEFAULT 0)
-RETURNS TABLE (ID_Pais varchar, ID_PaisAEPTO int, Pai_Clave varchar, Pai_Descripcion varchar)
-LANGUAGE sql STABLE AS $$
-    SELECT p.id_pais, p.id_paisaepto, p.pai_clave, p.pai_descripcion
-    FROM melvifen_pais p
-    WHERE (coalesce(pID_Pais, '') = '' OR p.id_pais = pID_Pais)
-      AND (coalesce(pPai_Descripcion, '') = '' OR p.pai_descripcion ILIKE '%' || pPai_Descripcion || '%')
-    ORDER BY p.pai_descripcion;
-$$;
-
-CREATE OR REPLACE FUNCTION public.sp_MELVIFEN_MuestraTallas(paracombo int DEFAULT 0)
-RETURNS TABLE (ID_Talla int, Tal_Descripcion varchar)
-LANGUAGE sql STABLE AS $$
-    SELECT t.id_talla, t.tal_descripcion FROM melvifen_talla t ORDER BY t.id_talla;
-$$;
 
 CREATE OR REPLACE FUNCTION public.sp_MELVIFEN_Cat_NormasConsulta(paracombo int DEFAULT 0)
 RETURNS TABLE (ID_Norma int, Nom_Nombre varchar)
@@ -310,21 +202,7 @@ BEGIN
     RETURN QUERY SELECT 0, ''::varchar;
 END $$;
 
--- Normas del producto: las que tiene, agregar una y quitar una.
-CREATE OR REPLACE FUNCTION public.sp_MELVIFEN_ConsultaNormasProducto(claveproducto varchar)
-RETURNS TABLE (ID_NormaProducto int, ID_TipoNorma int, ID_Norma int, Nom_Nombre varchar, Tno_Descripcion varchar,
-    Usuario varchar, Npr_FechaRegistro timestamp)
-LANGUAGE sql STABLE AS $$
-    SELECT np.id_normaproducto, np.id_tiponorma, np.id_norma, n.nom_nombre, t.tno_descripcion,
-        trim(coalesce(u.per_nombre, '') || ' ' || coalesce(u.per_paterno, ''))::varchar, np.npr_fecharegistro
-    FROM melvifen_normaproducto np
-    JOIN melvifen_norma n ON n.id_norma = np.id_norma
-    LEFT JOIN melvifen_tiponorma t ON t.id_tiponorma = np.id_tiponorma
-    LEFT JOIN melvifen_persona u ON u.id_persona = np.id_personausuario
-    WHERE np.id_producto = public.fn_MELVIFEN_ProductoPorClave(sp_MELVIFEN_ConsultaNormasProducto.claveproducto)
-    ORDER BY np.id_normaproducto;
-$$;
-
+-- Normas del producto: agregar una y quitar una.
 CREATE OR REPLACE FUNCTION public.sp_MELVIFEN_NormasProducto(claveproducto varchar, id_tiponorma int, id_norma int,
     id_personausuario int DEFAULT 0)
 RETURNS TABLE (Error int, ErrorDesc varchar)

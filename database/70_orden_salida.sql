@@ -69,13 +69,6 @@ ALTER TABLE fh_lorrenia.melvifen_producto
     ADD COLUMN IF NOT EXISTS prd_claveproducto varchar(50),
     ADD COLUMN IF NOT EXISTS prd_descripcion varchar(200);
 
-CREATE TABLE IF NOT EXISTS fh_lorrenia.melvifen_productokitdetalle (
-    id_productokit int NOT NULL,
-    id_producto int NOT NULL,
-    pkd_cantidad numeric(18, 3) NOT NULL,
-    PRIMARY KEY (id_productokit, id_producto)
-);
-
 CREATE TABLE IF NOT EXISTS fh_lorrenia.melvifen_ordenentradadetalle (
     id_ordenentradadetalle serial PRIMARY KEY
 );

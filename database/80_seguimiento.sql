@@ -118,18 +118,6 @@ CREATE TABLE IF NOT EXISTS fh_gestion.melvifen_incidenciamotivoretraso (
     imr_fecha timestamp DEFAULT now()
 );
 
--- Servidor de correo de la cuenta (sus parámetros de gestión).
-CREATE OR REPLACE FUNCTION public.sp_MELVIFEN_ParametrosCorreo()
-RETURNS TABLE ("UsuarioMensaje" varchar, "Servidor" varchar, "Usuario" varchar, "Password" varchar, "PuertoSMTP" int)
-LANGUAGE sql STABLE AS $$
-    SELECT max(g.pag_valor) FILTER (WHERE g.pag_parametro = 'ID_UsuarioMensajeCorreo'),
-        max(g.pag_valor) FILTER (WHERE g.pag_parametro = 'ID_ServidorCorreo'),
-        coalesce(max(g.pag_valor) FILTER (WHERE g.pag_parametro = 'ID_UsuarioCorreo'), ''),
-        coalesce(max(g.pag_valor) FILTER (WHERE g.pag_parametro = 'ID_PasswordCorreo'), ''),
-        max(g.pag_valor) FILTER (WHERE g.pag_parametro = 'ID_PuertoCorreo')::int
-    FROM melvifen_gestionparametro g;
-$$;
-
 -- Datos de entrega del ticket con sus eventos (un renglón por evento).
 CREATE OR REPLACE FUNCTION public.sp_MELVIFEN_ConsultaTicket(pID_Incidencia varchar)
 RETURNS TABLE (ID_Incidencia varchar, Inc_Identificador varchar, Osa_ContactoEntrega varchar,
