@@ -296,29 +296,7 @@ BEGIN
     END IF;
 END $$;
 
--- Datos de arranque (FH_LORRENIA).
-INSERT INTO fh_lorrenia.melvifen_pais (id_pais, id_paisaepto, pai_clave, pai_descripcion) VALUES
-    ('MEX', 6001, 'MX', 'México'), ('USA', 6002, 'US', 'Estados Unidos'), ('CHN', 6003, 'CN', 'China'),
-    ('VNM', 6004, 'VN', 'Vietnam'), ('ESP', 6005, 'ES', 'España')
-ON CONFLICT DO NOTHING;
-
-INSERT INTO fh_lorrenia.melvifen_talla (id_talla, tal_descripcion) VALUES
-    (6001, 'CH'), (6002, 'M'), (6003, 'G'), (6004, 'EG'), (6005, 'Unitalla')
-ON CONFLICT DO NOTHING;
-
-INSERT INTO fh_lorrenia.melvifen_norma (id_norma, nom_nombre) VALUES
-    (6001, 'NOM-004-SCFI-2006 Información comercial de productos textiles'),
-    (6002, 'NOM-015-SCFI-2007 Información comercial de juguetes'),
-    (6003, 'NOM-020-SCFI-1997 Información comercial de cueros y calzado'),
-    (6004, 'NOM-024-SCFI-2013 Información comercial de aparatos electrónicos'),
-    (6005, 'NOM-050-SCFI-2004 Información comercial general de productos')
-ON CONFLICT DO NOTHING;
-
-INSERT INTO fh_lorrenia.melvifen_tiponorma (id_tiponorma, tno_descripcion, tno_verificacion) VALUES
-    (1, 'Norma de clasificación', 0), (2, 'Norma de verificación (UVA)', 1),
-    (3, 'Norma de la autoridad aduanera', 0), (4, 'Norma de etiquetado', 1)
-ON CONFLICT DO NOTHING;
-
+-- Datos de arranque (FH_LORRENIA); países, tallas, normas y tipos de norma están en 45_clasificacion.sql.
 INSERT INTO fh_lorrenia.melvifen_edadrecomendada (id_edadrecomendada, edr_descripcion) VALUES
     (6001, 'De 0 a 3 años'), (6002, 'De 3 años en adelante'), (6003, 'De 8 años en adelante'), (6004, 'Adultos')
 ON CONFLICT DO NOTHING;
