@@ -37,9 +37,12 @@ echo $! > "$RUN/fastcgi.pid"
 sed -e "s|RUNDIR|$RUN|g; s|ROOT|$ROOT|g" "$ROOT/scripts/nginx.conf" > "$RUN/nginx.conf"
 nginx -c "$RUN/nginx.conf"
 
-for i in $(seq 1 120); do
-    [ "$(curl -s -o /dev/null -w '%{http_code}' http://127.0.0.1:8080/MELVIFEN_InicioSesionEs.aspx)" = 200 ] && break
-    sleep 1
+# Espera a que cada aplicación responda, una tras otra (Mono crea cada dominio con la primera petición)
+for u in MELVIFEN_InicioSesionEs.aspx PriveLio/PriveLio.asmx FH_wsDMS/WS_01.asmx wsWMS_IXLATO/Service1.asmx PRIRORIX/Wst_44.asmx SIRPartes/Partes.svc; do
+    for i in $(seq 1 120); do
+        [ "$(curl -s -o /dev/null -w '%{http_code}' "http://127.0.0.1:8080/$u")" = 200 ] && break
+        sleep 1
+    done
 done
 echo "WMS Móvil: http://127.0.0.1:8080/MELVIFEN_InicioSesionEs.aspx?Per=FH_LORRENIA"
 echo "Correo enviado: $RUN/correo"

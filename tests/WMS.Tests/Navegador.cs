@@ -5,6 +5,9 @@ using System.Net;
 using System.Net.Http;
 using System.Text.RegularExpressions;
 
+// Las pruebas comparten la base de datos, el buzón y el servidor web: una tras otra.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace WMS.Tests
 {
     /// <summary>Un usuario en el navegador: abre páginas de WMS y hace postbacks de WebForms.</summary>
