@@ -96,7 +96,7 @@ namespace WMS_m
             DataAccess da = new DataAccess();
             DataSet dsProducto = null;
             da.DataBase = Session["sBase"].ToString().Trim();
-            da.Sentencia = "select top 1 Producto from producto with (nolock) where ClaveProducto = '" + txtProductoDoc.Value.Trim().Replace("'", "''") + "'";
+            da.Sentencia = "select top 1 ID_Producto from MELVIFEN_Producto with (nolock) where Prd_ClaveProducto = '" + txtProductoDoc.Value.Trim().Replace("'", "''") + "'";
             da.GetData(ref dsProducto);
 
             if (dsProducto.Tables[0].Rows.Count == 0)

@@ -29,14 +29,14 @@ CREATE TABLE IF NOT EXISTS melvifen.melvifen_controlpartida (
 );
 
 -- Productos de la cuenta y su estado de clasificación y de verificación.
-CREATE TABLE IF NOT EXISTS fh_lorrenia.producto (
-    producto int PRIMARY KEY,
-    claveproducto varchar(50) NOT NULL
+CREATE TABLE IF NOT EXISTS fh_lorrenia.melvifen_producto (
+    id_producto int PRIMARY KEY,
+    prd_claveproducto varchar(50) NOT NULL
 );
-ALTER TABLE fh_lorrenia.producto ADD COLUMN IF NOT EXISTS descripcion varchar(200);
-ALTER TABLE fh_lorrenia.producto ADD COLUMN IF NOT EXISTS upc varchar(30);
-ALTER TABLE fh_lorrenia.producto ADD COLUMN IF NOT EXISTS ean varchar(30);
-ALTER TABLE fh_lorrenia.producto ADD COLUMN IF NOT EXISTS sku varchar(30);
+ALTER TABLE fh_lorrenia.melvifen_producto ADD COLUMN IF NOT EXISTS prd_descripcion varchar(200);
+ALTER TABLE fh_lorrenia.melvifen_producto ADD COLUMN IF NOT EXISTS prd_upc varchar(30);
+ALTER TABLE fh_lorrenia.melvifen_producto ADD COLUMN IF NOT EXISTS prd_ean varchar(30);
+ALTER TABLE fh_lorrenia.melvifen_producto ADD COLUMN IF NOT EXISTS prd_sku varchar(30);
 
 CREATE TABLE IF NOT EXISTS fh_lorrenia.melvifen_productoclasificacion (
     producto int PRIMARY KEY,
@@ -93,16 +93,17 @@ CREATE TABLE IF NOT EXISTS fh_gestion.fh_procedimiento (
 );
 
 CREATE TABLE IF NOT EXISTS fh_gestion.fh_incidencia (
-    id_incidencia bigint PRIMARY KEY
+    id_incidencia varchar(30) PRIMARY KEY
 );
 ALTER TABLE fh_gestion.fh_incidencia ADD COLUMN IF NOT EXISTS id_entidad int;
 ALTER TABLE fh_gestion.fh_incidencia ADD COLUMN IF NOT EXISTS id_procedimiento int;
 ALTER TABLE fh_gestion.fh_incidencia ADD COLUMN IF NOT EXISTS inc_identificador varchar(100);
+CREATE SEQUENCE IF NOT EXISTS fh_gestion.fh_incidencia_ticket START 7100;
 
 -- Órdenes de distribución de los tickets.
 CREATE TABLE IF NOT EXISTS melvifen.ordendistribucion (
     id_ordendistribucion int PRIMARY KEY,
-    id_incidencia bigint
+    id_incidencia varchar(30)
 );
 ALTER TABLE melvifen.ordendistribucion ADD COLUMN IF NOT EXISTS odi_guia varchar(50);
 ALTER TABLE melvifen.ordendistribucion ADD COLUMN IF NOT EXISTS odi_referencia varchar(100);
@@ -156,14 +157,14 @@ RETURNS TABLE (numerocontrol varchar, factura varchar, claveproducto varchar, bu
     etiquetado boolean, requiereuva boolean)
 LANGUAGE sql STABLE AS $$
     SELECT cp.cpa_numerocontrol, cp.cpa_factura, cp.cpa_claveproducto, cp.cpa_bulto, cp.cpa_cantidad,
-        p.descripcion, p.upc, p.ean, p.sku, coalesce(c.cla_fraccionarancelaria, ''),
+        p.prd_descripcion, p.prd_upc, p.prd_ean, p.prd_sku, coalesce(c.cla_fraccionarancelaria, ''),
         coalesce(c.cla_productoprimeravez, true), coalesce(c.cla_confirmaprevio, false),
         coalesce(c.cla_clasificado, false), coalesce(c.cla_confirmado, false), coalesce(c.cla_discrepancia, false),
         coalesce(v.pve_etiquetado, false), coalesce(v.pve_requiereuva, false)
     FROM melvifen.melvifen_controlpartida cp
-    LEFT JOIN producto p ON p.claveproducto = cp.cpa_claveproducto
-    LEFT JOIN melvifen_productoclasificacion c ON c.producto = p.producto
-    LEFT JOIN melvifen_productoverificacion v ON v.producto = p.producto
+    LEFT JOIN melvifen_producto p ON p.prd_claveproducto = cp.cpa_claveproducto
+    LEFT JOIN melvifen_productoclasificacion c ON c.producto = p.id_producto
+    LEFT JOIN melvifen_productoverificacion v ON v.producto = p.id_producto
     WHERE upper(cp.cpa_basedatos) = upper(current_schema())
       AND (coalesce(pAduana, '') = '' OR upper(cp.cpa_aduana) = upper(pAduana));
 $$;
@@ -302,10 +303,10 @@ LANGUAGE plpgsql STABLE AS $$
 DECLARE
     r record;
 BEGIN
-    SELECT p.claveproducto, coalesce(c.cla_clasificado, false) AS clasificado, coalesce(c.cla_fraccionarancelaria, '') AS fraccion
+    SELECT p.prd_claveproducto AS claveproducto, coalesce(c.cla_clasificado, false) AS clasificado, coalesce(c.cla_fraccionarancelaria, '') AS fraccion
     INTO r
-    FROM producto p LEFT JOIN melvifen_productoclasificacion c ON c.producto = p.producto
-    WHERE Prd_EAN IN (p.claveproducto, p.upc, p.ean);
+    FROM melvifen_producto p LEFT JOIN melvifen_productoclasificacion c ON c.producto = p.id_producto
+    WHERE $1 IN (p.prd_claveproducto, p.prd_upc, p.prd_ean);
     IF NOT FOUND THEN
         RETURN QUERY SELECT 1, ('El producto ' || Prd_EAN || ' no existe.')::varchar;
     ELSIF NOT r.clasificado THEN
@@ -324,9 +325,9 @@ LANGUAGE plpgsql STABLE AS $$
 DECLARE
     r record;
 BEGIN
-    SELECT p.claveproducto, coalesce(v.pve_etiquetado, false) AS etiquetado INTO r
-    FROM producto p LEFT JOIN melvifen_productoverificacion v ON v.producto = p.producto
-    WHERE Prd_EAN IN (p.claveproducto, p.upc, p.ean);
+    SELECT p.prd_claveproducto AS claveproducto, coalesce(v.pve_etiquetado, false) AS etiquetado INTO r
+    FROM melvifen_producto p LEFT JOIN melvifen_productoverificacion v ON v.producto = p.id_producto
+    WHERE $1 IN (p.prd_claveproducto, p.prd_upc, p.prd_ean);
     IF NOT FOUND THEN
         RETURN QUERY SELECT 1, ('El producto ' || Prd_EAN || ' no existe.')::varchar;
     ELSIF r.etiquetado THEN
@@ -454,7 +455,7 @@ LANGUAGE sql STABLE AS $$
     SELECT CASE WHEN count(i.*) = 0 THEN 1 ELSE 0 END,
         CASE WHEN count(i.*) = 0 THEN ('El ticket ' || pID_Incidencia || ' no existe.')::varchar ELSE ''::varchar END
     FROM fh_gestion.fh_incidencia i
-    WHERE i.id_incidencia::text = trim(pID_Incidencia);
+    WHERE i.id_incidencia = trim(pID_Incidencia);
 $$;
 
 -- Operadores de distribución: las personas de la cuenta con el rol de distribución (6).
@@ -500,10 +501,10 @@ LANGUAGE sql STABLE AS $$
         CASE d.id_estatus WHEN 1 THEN 'Asignado' WHEN 2 THEN 'Entregado' WHEN 3 THEN 'No entregado' END,
         to_char(od.odi_fechacompromiso, 'DD/MM/YYYY HH24:MI'), od.odi_referencia
     FROM fh_distribucion.melvifen_manifiestodetalle d
-    LEFT JOIN fh_gestion.fh_incidencia i ON i.id_incidencia::text = d.id_incidencia
+    LEFT JOIN fh_gestion.fh_incidencia i ON i.id_incidencia = d.id_incidencia
     LEFT JOIN fh_gestion.fh_persona e ON e.id_persona = i.id_entidad
     LEFT JOIN fh_gestion.fh_procedimiento pr ON pr.id_procedimiento = i.id_procedimiento
-    LEFT JOIN melvifen.ordendistribucion od ON od.id_incidencia::text = d.id_incidencia
+    LEFT JOIN melvifen.ordendistribucion od ON od.id_incidencia = d.id_incidencia
     WHERE d.id_manifiesto = pID_Manifiesto
     ORDER BY d.id_incidencia;
 $$;
@@ -513,7 +514,7 @@ INSERT INTO melvifen.melvifen_aduana VALUES
     (4001, 'Pantaco, Ciudad de México', '200', '0', 'FH_ADUANA_PANTACO')
 ON CONFLICT DO NOTHING;
 
-INSERT INTO fh_lorrenia.producto (producto, claveproducto, descripcion, upc, ean, sku) VALUES
+INSERT INTO fh_lorrenia.melvifen_producto (id_producto, prd_claveproducto, prd_descripcion, prd_upc, prd_ean, prd_sku) VALUES
     (4001, 'LOR-1001', 'Blusa de algodón manga corta', '750100000101', '7501000001011', 'BL-001'),
     (4002, 'LOR-1002', 'Pantalón de mezclilla', '750100000102', '7501000001028', 'PA-002'),
     (4003, 'LOR-1003', 'Bolsa de piel', '750100000103', '7501000001035', 'BO-003'),
@@ -555,23 +556,23 @@ ON CONFLICT DO NOTHING;
 INSERT INTO fh_gestion.fh_procedimiento VALUES (4001, 'Envio') ON CONFLICT DO NOTHING;
 
 INSERT INTO fh_gestion.fh_incidencia (id_incidencia, id_entidad, id_procedimiento, inc_identificador) VALUES
-    (4001, 2899, 4001, 'MAN-4001'),
-    (4002, 2899, 4001, 'PED-4002'),
-    (4003, 2899, 4001, 'PED-4003')
+    ('2899-4001', 2899, 4001, 'MAN-4001'),
+    ('2899-4002', 2899, 4001, 'PED-4002'),
+    ('2899-4003', 2899, 4001, 'PED-4003')
 ON CONFLICT DO NOTHING;
 
 INSERT INTO melvifen.ordendistribucion (id_ordendistribucion, id_incidencia, odi_guia, odi_referencia, odi_contactodestino, odi_fechacompromiso) VALUES
-    (4002, 4002, 'GU-4002', 'PED-4002', 'Tienda Centro, Puebla', '2025-06-02 12:00'),
-    (4003, 4003, 'GU-4003', 'PED-4003', 'Tienda Norte, Querétaro', '2025-06-02 17:00')
+    (4002, '2899-4002', 'GU-4002', 'PED-4002', 'Tienda Centro, Puebla', '2025-06-02 12:00'),
+    (4003, '2899-4003', 'GU-4003', 'PED-4003', 'Tienda Norte, Querétaro', '2025-06-02 17:00')
 ON CONFLICT DO NOTHING;
 
 INSERT INTO fh_distribucion.melvifen_manifiesto (id_manifiesto, id_incidencia, id_personaoperador, id_personasupervisor,
     id_estatus, id_vehiculo, man_placas, man_cajatrailer, man_referencia, man_fecharegistro, man_fechaembarquedatetime,
     man_fechaestimadaregreso2, man_tiempomonitoreo) VALUES
-    (4001, '4001', 103, 104, 2, 4001, 'ABC-123-D', 'CT-4001', 'Ruta Puebla-Querétaro', '2025-06-01 08:00', '2025-06-01 09:30',
+    (4001, '2899-4001', 103, 104, 2, 4001, 'ABC-123-D', 'CT-4001', 'Ruta Puebla-Querétaro', '2025-06-01 08:00', '2025-06-01 09:30',
      '2025-06-02 20:00', 30)
 ON CONFLICT DO NOTHING;
 
 INSERT INTO fh_distribucion.melvifen_manifiestodetalle VALUES
-    (4001, '4002', 1), (4001, '4003', 1)
+    (4001, '2899-4002', 1), (4001, '2899-4003', 1)
 ON CONFLICT DO NOTHING;

@@ -5,7 +5,7 @@
 CREATE SCHEMA IF NOT EXISTS fh_aduana_pantaco;
 
 -- Productos de la cuenta y su clasificación (como los define la página de inicio).
-ALTER TABLE fh_lorrenia.producto
+ALTER TABLE fh_lorrenia.melvifen_producto
     ADD COLUMN IF NOT EXISTS id_pais varchar(3),
     ADD COLUMN IF NOT EXISTS talla varchar(50),
     ADD COLUMN IF NOT EXISTS modelo varchar(100),
@@ -146,9 +146,9 @@ CREATE TABLE IF NOT EXISTS fh_aduana_pantaco.melvifen_wst_07r (
 -- El producto por su clave o su UPC (la página busca por UPC y guarda por clave).
 CREATE OR REPLACE FUNCTION public.fn_MELVIFEN_ProductoPorClave(pClave varchar)
 RETURNS int LANGUAGE sql STABLE AS $$
-    SELECT p.producto FROM producto p
-    WHERE upper(p.claveproducto) = upper(trim(pClave)) OR p.upc = trim(pClave)
-    ORDER BY (upper(p.claveproducto) = upper(trim(pClave))) DESC, p.producto
+    SELECT p.id_producto FROM melvifen_producto p
+    WHERE upper(p.prd_claveproducto) = upper(trim(pClave)) OR p.prd_upc = trim(pClave)
+    ORDER BY (upper(p.prd_claveproducto) = upper(trim(pClave))) DESC, p.id_producto
     LIMIT 1;
 $$;
 
@@ -260,10 +260,10 @@ RETURNS TABLE (ID_Producto_Clasificacion bigint, prd_Claveproducto varchar, Prd_
     ID_TipoAplicacion int, cla_Especie varchar, cla_ConfirmaPrevio boolean, cla_FechaConfirmaPrevio timestamp,
     cla_UsaurioPrevio varchar)
 LANGUAGE sql STABLE AS $$
-    SELECT p.producto::bigint, p.claveproducto, p.sku, p.ean, p.upc,
+    SELECT p.id_producto::bigint, p.prd_claveproducto, p.prd_sku, p.prd_ean, p.prd_upc,
         c.cla_clasificacionsugerida, c.cla_fraccionarancelaria, coalesce(c.cla_clasificado, false), c.cla_fechaclasificacion,
         nullif(trim(coalesce(u.per_nombre, '') || ' ' || coalesce(u.per_paterno, '')), '')::varchar,
-        coalesce(c.cla_producto_descripcionwms, p.descripcion), c.cla_producto_descripcionpedimento,
+        coalesce(c.cla_producto_descripcionwms, p.prd_descripcion), c.cla_producto_descripcionpedimento,
         v.pve_descripcionverificacion, c.cla_descripcionprevio, c.imp_origin, c.id_paisorigentrafico,
         c.id_paisorigenprevio, c.cla_paisvendedor, c.cla_composicion, c.cla_observaciones,
         c.cla_tallanotas, c.cla_talla, c.id_unidadmedidacomercial, coalesce(v.pve_requiereuva, false),
@@ -271,13 +271,13 @@ LANGUAGE sql STABLE AS $$
         c.id_forro, c.id_suela, c.id_uso, c.id_partescubre, c.id_sistemafabricacion, c.cla_tipoprenda, c.id_tejido,
         c.cla_acabado, c.id_tipoaplicacion, c.cla_especie, coalesce(c.cla_confirmaprevio, false), c.cla_fechaconfirmaprevio,
         nullif(trim(coalesce(up.per_nombre, '') || ' ' || coalesce(up.per_paterno, '')), '')::varchar
-    FROM producto p
-    LEFT JOIN melvifen_productoclasificacion c ON c.producto = p.producto
-    LEFT JOIN melvifen_productoverificacion v ON v.producto = p.producto
+    FROM melvifen_producto p
+    LEFT JOIN melvifen_productoclasificacion c ON c.producto = p.id_producto
+    LEFT JOIN melvifen_productoverificacion v ON v.producto = p.id_producto
     LEFT JOIN melvifen_persona u ON u.id_persona = c.id_personausuario
     LEFT JOIN melvifen_persona up ON up.id_persona = c.id_personaprevio
-    WHERE p.producto = coalesce(public.fn_MELVIFEN_ProductoPorClave(pClave),
-        (SELECT e.producto FROM producto e WHERE e.ean = trim(pClave) ORDER BY e.producto LIMIT 1));
+    WHERE p.id_producto = coalesce(public.fn_MELVIFEN_ProductoPorClave(pClave),
+        (SELECT e.id_producto FROM melvifen_producto e WHERE e.prd_ean = trim(pClave) ORDER BY e.id_producto LIMIT 1));
 $$;
 
 -- Normas del producto (como las define la verificación).
@@ -357,10 +357,10 @@ END $$;
 CREATE OR REPLACE FUNCTION public.sp_MELVIFEN_ConsultaProductoKit(ClaveProducto varchar DEFAULT '')
 RETURNS TABLE (ID_SubProducto int, Prd_ClaveProducto varchar, Prd_Descripcion varchar, Prk_Cantidad numeric)
 LANGUAGE sql STABLE AS $$
-    SELECT s.producto, s.claveproducto, s.descripcion, k.pkd_cantidad
-    FROM melvifen_productokitdetalle k JOIN producto s ON s.producto = k.id_producto
+    SELECT s.id_producto, s.prd_claveproducto, s.prd_descripcion, k.pkd_cantidad
+    FROM melvifen_productokitdetalle k JOIN melvifen_producto s ON s.id_producto = k.id_producto
     WHERE k.id_productokit = public.fn_MELVIFEN_ProductoPorClave(sp_MELVIFEN_ConsultaProductoKit.ClaveProducto)
-    ORDER BY s.claveproducto;
+    ORDER BY s.prd_claveproducto;
 $$;
 
 CREATE OR REPLACE FUNCTION public.sp_MELVIFEN_ProductoKit(ClaveProducto varchar, ID_SubProducto int, Cantidad numeric DEFAULT 0)
@@ -395,11 +395,11 @@ END $$;
 CREATE OR REPLACE FUNCTION public.sp_MELVIFEN_ConsultaCatProductos(Busqueda varchar DEFAULT '')
 RETURNS TABLE (ID_Producto int, Prd_ClaveProducto varchar, Prd_Descripcion varchar)
 LANGUAGE sql STABLE AS $$
-    SELECT p.producto, p.claveproducto, (p.claveproducto || ' - ' || coalesce(p.descripcion, ''))::varchar
-    FROM producto p
-    WHERE p.claveproducto ILIKE '%' || coalesce(sp_MELVIFEN_ConsultaCatProductos.Busqueda, '') || '%'
-       OR p.descripcion ILIKE '%' || coalesce(sp_MELVIFEN_ConsultaCatProductos.Busqueda, '') || '%'
-    ORDER BY p.claveproducto LIMIT 50;
+    SELECT p.id_producto, p.prd_claveproducto, (p.prd_claveproducto || ' - ' || coalesce(p.prd_descripcion, ''))::varchar
+    FROM melvifen_producto p
+    WHERE p.prd_claveproducto ILIKE '%' || coalesce(sp_MELVIFEN_ConsultaCatProductos.Busqueda, '') || '%'
+       OR p.prd_descripcion ILIKE '%' || coalesce(sp_MELVIFEN_ConsultaCatProductos.Busqueda, '') || '%'
+    ORDER BY p.prd_claveproducto LIMIT 50;
 $$;
 
 -- Productos por clave (búsqueda de la página).
@@ -407,10 +407,10 @@ CREATE OR REPLACE FUNCTION public.sp_MELVIFEN_ConsultaProducto(Prd_ClaveProducto
     ticket varchar DEFAULT '', ID_ProductoNegocio varchar DEFAULT NULL)
 RETURNS TABLE (ID_Producto int, Prd_ClaveProducto varchar, Prd_Descripcion varchar, Prd_UPC varchar, Prd_SKU varchar, Prd_EAN varchar)
 LANGUAGE sql STABLE AS $$
-    SELECT p.producto, p.claveproducto, p.descripcion, p.upc, p.sku, p.ean
-    FROM producto p
-    WHERE p.claveproducto ILIKE '%' || coalesce(sp_MELVIFEN_ConsultaProducto.Prd_ClaveProducto, '') || '%'
-    ORDER BY p.claveproducto;
+    SELECT p.id_producto, p.prd_claveproducto, p.prd_descripcion, p.prd_upc, p.prd_sku, p.prd_ean
+    FROM melvifen_producto p
+    WHERE p.prd_claveproducto ILIKE '%' || coalesce(sp_MELVIFEN_ConsultaProducto.Prd_ClaveProducto, '') || '%'
+    ORDER BY p.prd_claveproducto;
 $$;
 
 -- Guarda la clasificación del producto (por su clave).
@@ -506,12 +506,12 @@ DECLARE
 BEGIN
     IF coalesce(trim(Prd_ClaveProducto), '') = '' THEN
         RETURN QUERY SELECT 1, 'La clave del producto es un dato requerido.'::varchar, NULL::int;
-    ELSIF EXISTS (SELECT 1 FROM producto p WHERE upper(p.claveproducto) = upper(trim(Prd_ClaveProducto))) THEN
+    ELSIF EXISTS (SELECT 1 FROM melvifen_producto p WHERE upper(p.prd_claveproducto) = upper(trim(Prd_ClaveProducto))) THEN
         RETURN QUERY SELECT 1, ('Ya existe el producto ' || trim(Prd_ClaveProducto) || '.')::varchar, NULL::int;
     ELSE
-        LOCK TABLE producto IN EXCLUSIVE MODE;
-        SELECT coalesce(max(p.producto), 0) + 1 INTO vProducto FROM producto p;
-        INSERT INTO producto (producto, claveproducto, descripcion, upc, ean, id_pais, talla, modelo, id_personausuario)
+        LOCK TABLE melvifen_producto IN EXCLUSIVE MODE;
+        SELECT coalesce(max(p.id_producto), 0) + 1 INTO vProducto FROM melvifen_producto p;
+        INSERT INTO melvifen_producto (id_producto, prd_claveproducto, prd_descripcion, prd_upc, prd_ean, id_pais, talla, modelo, id_personausuario)
         VALUES (vProducto, trim(Prd_ClaveProducto), Prd_Descripcion, nullif(Prd_UPC, ''), prd_EAN, ID_Pais, prd_Talla,
             Prd_Modelo, ID_PersonaUsuario);
         RETURN QUERY SELECT 0, ''::varchar, vProducto;
@@ -592,7 +592,7 @@ INSERT INTO fh_lorrenia.melvifen_discrepancia VALUES
 ON CONFLICT DO NOTHING;
 
 -- Una bolsa de piel exótica con sus normas, un estuche de regalo (kit) con un componente y otro que se le puede agregar.
-INSERT INTO fh_lorrenia.producto (producto, claveproducto, descripcion, upc, ean, sku) VALUES
+INSERT INTO fh_lorrenia.melvifen_producto (id_producto, prd_claveproducto, prd_descripcion, prd_upc, prd_ean, prd_sku) VALUES
     (5001, 'LOR-5001', 'Bolsa de piel de cocodrilo', '750100050001', '7501000500017', 'BO-5001'),
     (5002, 'LOR-5002', 'Estuche de regalo cartera y cinturón', '750100050002', '7501000500024', 'ES-5002'),
     (5003, 'LOR-5003', 'Cartera de piel', '750100050003', '7501000500031', 'CA-5003'),

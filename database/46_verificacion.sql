@@ -118,8 +118,8 @@ RETURNS TABLE (ID_Producto int, "prd_Claveproducto" varchar, prd_SKU varchar, pr
     Pve_Ingredientes varchar, Pve_EdadRecomendada int, proad_PaisVendedor varchar, EstatusEtiqueta varchar, Usuario varchar,
     Pve_FechaRegistro timestamp)
 LANGUAGE sql STABLE AS $$
-    SELECT p.producto, p.claveproducto, p.sku, p.ean,
-        coalesce(nullif(v.pve_descripcion, ''), c.cla_producto_descripcioncliente, p.descripcion),
+    SELECT p.id_producto, p.prd_claveproducto, p.prd_sku, p.prd_ean,
+        coalesce(nullif(v.pve_descripcion, ''), c.cla_producto_descripcioncliente, p.prd_descripcion),
         c.cla_producto_descripcionwms, c.cla_producto_descripcionpedimento,
         v.pve_descripcionverificacion, c.imp_origin, c.id_paisorigentrafico, c.id_paisorigenprevio,
         v.pve_precauciones, c.cla_productoprimeravez::int, c.cla_productoexotico::int,
@@ -133,11 +133,11 @@ LANGUAGE sql STABLE AS $$
         (CASE WHEN v.pve_fecharegistro IS NULL THEN 'Sin verificar' ELSE 'Verificado' END)::varchar,
         nullif(trim(coalesce(u.per_nombre, '') || ' ' || coalesce(u.per_paterno, '')), '')::varchar,
         v.pve_fecharegistro
-    FROM producto p
-    LEFT JOIN melvifen_productoclasificacion c ON c.producto = p.producto
-    LEFT JOIN melvifen_productoverificacion v ON v.producto = p.producto
+    FROM melvifen_producto p
+    LEFT JOIN melvifen_productoclasificacion c ON c.producto = p.id_producto
+    LEFT JOIN melvifen_productoverificacion v ON v.producto = p.id_producto
     LEFT JOIN melvifen_persona u ON u.id_persona = v.id_personausuario
-    WHERE p.producto = public.fn_MELVIFEN_ProductoPorClave(sp_MELVIFEN_VerificacionCabEdit2.prd_claveproducto);
+    WHERE p.id_producto = public.fn_MELVIFEN_ProductoPorClave(sp_MELVIFEN_VerificacionCabEdit2.prd_claveproducto);
 $$;
 
 -- Guarda (alta o cambio) lo verificado del producto.
@@ -323,7 +323,7 @@ INSERT INTO fh_lorrenia.melvifen_instruccioncuidado (id_instruccioncuidado, id_t
     (6601, 6, '□|', 'Secar colgado'), (6602, 6, '□—', 'Secar extendido'), (6603, 6, '□\', 'Secar a la sombra')
 ON CONFLICT DO NOTHING;
 
-INSERT INTO fh_lorrenia.producto (producto, claveproducto, descripcion, upc, ean, sku) VALUES
+INSERT INTO fh_lorrenia.melvifen_producto (id_producto, prd_claveproducto, prd_descripcion, prd_upc, prd_ean, prd_sku) VALUES
     (6001, 'BLU-6001', 'Blusa manga larga de algodón', '750100060001', '7501000600014', 'SKU-6001'),
     (6002, 'JUG-6002', 'Carrito de juguete de fricción', '750100060002', '7501000600021', 'SKU-6002'),
     (6003, 'LAM-6003', 'Lámpara de escritorio LED', '750100060003', '7501000600038', 'SKU-6003')

@@ -53,14 +53,7 @@ CREATE TABLE IF NOT EXISTS fh_lorrenia.melvifen_wst_01_detail (
     oed_identificadorpedidolinea varchar(50)
 );
 
--- El ticket (incidencia) y su orden de entrada con sus partidas.
-CREATE TABLE IF NOT EXISTS fh_lorrenia.melvifen_incidencia (id_incidencia varchar(20) PRIMARY KEY);
-ALTER TABLE fh_lorrenia.melvifen_incidencia ADD COLUMN IF NOT EXISTS id_personaentidad int;
-ALTER TABLE fh_lorrenia.melvifen_incidencia ADD COLUMN IF NOT EXISTS id_almacen int;
-ALTER TABLE fh_lorrenia.melvifen_incidencia ADD COLUMN IF NOT EXISTS inc_tipo varchar(20);
-ALTER TABLE fh_lorrenia.melvifen_incidencia ADD COLUMN IF NOT EXISTS inc_fecharegistro timestamp DEFAULT now();
-ALTER TABLE fh_lorrenia.melvifen_incidencia ADD COLUMN IF NOT EXISTS id_personaregistro int;
-
+-- La orden de entrada del ticket (fh_gestion.fh_incidencia) con sus partidas.
 CREATE TABLE IF NOT EXISTS fh_lorrenia.melvifen_ordenentrada (id_incidencia varchar(20) PRIMARY KEY);
 ALTER TABLE fh_lorrenia.melvifen_ordenentrada ADD COLUMN IF NOT EXISTS oen_referencia varchar(100);
 ALTER TABLE fh_lorrenia.melvifen_ordenentrada ADD COLUMN IF NOT EXISTS oen_factura varchar(100);
@@ -86,7 +79,6 @@ ALTER TABLE fh_lorrenia.melvifen_ordenentradadetalle ADD COLUMN IF NOT EXISTS oe
 ALTER TABLE fh_lorrenia.melvifen_ordenentradadetalle ADD COLUMN IF NOT EXISTS oed_pedimento varchar(50);
 
 -- Los tickets de las órdenes de entrada que genera la Wst_01.
-CREATE SEQUENCE IF NOT EXISTS fh_lorrenia.melvifen_wst01_ticket_seq START 10100;
 
 -- La sesión activa del UUID y su usuario.
 CREATE OR REPLACE FUNCTION public.sp_MELVIFEN_ValidaSesion(UUID varchar)
@@ -196,9 +188,9 @@ BEGIN
         RETURN;
     END IF;
 
-    ticket := 'OE' || nextval('melvifen_wst01_ticket_seq');
-    INSERT INTO melvifen_incidencia (id_incidencia, id_personaentidad, id_almacen, inc_tipo, id_personaregistro)
-    VALUES (ticket, cab.id_personaentidad, cab.id_almacen, 'ENTRADA', sp_MELVIFEN_Wst01_Genera_OrdenEntrada.ID_PersonaUsuario);
+    ticket := cab.id_personaentidad || '-' || nextval('fh_gestion.fh_incidencia_ticket');
+    INSERT INTO fh_gestion.fh_incidencia (id_incidencia, id_entidad, id_almacen, inc_identificador)
+    VALUES (ticket, cab.id_personaentidad, cab.id_almacen, cab.oen_referencia);
     INSERT INTO melvifen_ordenentrada (id_incidencia, oen_referencia, oen_factura, oen_pedimento, oen_guiamaster,
         oen_observaciones, id_personaentidad, id_procedimiento, id_almacen, id_personausuario)
     VALUES (ticket, cab.oen_referencia, cab.oen_factura, cab.oen_pedimento, cab.oen_guiamaster, cab.oen_observaciones,

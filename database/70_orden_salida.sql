@@ -86,8 +86,7 @@ CREATE TABLE IF NOT EXISTS fh_lorrenia.melvifen_personaproductofavorito (
     PRIMARY KEY (id_persona, id_producto)
 );
 
--- Órdenes de salida (ticket = ID_Incidencia) y sus partidas
-CREATE SEQUENCE IF NOT EXISTS fh_lorrenia.melvifen_ordensalida_ticket START 7100;
+-- Órdenes de salida (ticket = ID_Incidencia de fh_gestion.fh_incidencia) y sus partidas
 
 CREATE TABLE IF NOT EXISTS fh_lorrenia.melvifen_ordensalida (
     id_ordensalida serial PRIMARY KEY,
@@ -486,7 +485,10 @@ BEGIN
     END IF;
 
     IF vTicket = '' THEN
-        vTicket := coalesce(f_personaentidad, 0) || '-' || nextval('fh_lorrenia.melvifen_ordensalida_ticket');
+        vTicket := coalesce(f_personaentidad, 0) || '-' || nextval('fh_gestion.fh_incidencia_ticket');
+        INSERT INTO fh_gestion.fh_incidencia (id_incidencia, id_entidad, id_almacen)
+        VALUES (vTicket, f_personaentidad, (SELECT p.id_almacen FROM melvifen_persona p WHERE p.id_persona = f_personausuario));
+        INSERT INTO fh_gestion.fh_incidenciadetalle (id_incidencia, id_proceso) SELECT vTicket, unnest(ARRAY[13, 7, 8]);
         INSERT INTO melvifen_ordensalida (id_incidencia, id_personaentidad, id_personausuario)
         VALUES (vTicket, f_personaentidad, f_personausuario);
     ELSIF NOT EXISTS (SELECT 1 FROM melvifen_ordensalida o WHERE o.id_incidencia = vTicket) THEN
@@ -506,6 +508,8 @@ BEGIN
         osa_contactoentrega = f_contactoentrega, osa_fechaembarque = f_fechaembarque,
         osa_fechacompromisoinicio = vInicio, osa_fechacompromisotermino = vTermino
     WHERE o.id_incidencia = vTicket;
+    UPDATE fh_gestion.fh_incidencia i SET id_procedimiento = f_procdistribucion, inc_identificador = coalesce(f_referencia, '')
+    WHERE i.id_incidencia = vTicket;
 
     RETURN QUERY SELECT 0, ''::varchar, vTicket, vInicio, vTermino, 0::numeric, ''::varchar;
 END $$;

@@ -138,13 +138,13 @@ namespace WMS.Tests
         public void LasFotosDeUnTicketSeVuelvenUnPdfQueSeDescarga()
         {
             var navegador = Entra("distribucion", "dist6", false);
-            navegador.EnviaArchivo(C + "btnRelacionaArchivos", new Dictionary<string, string> { { C + "txtTicketSalidaDoc", "4003" } }, C + "fuArchivos", "entrega1.png", FotoRoja);
-            navegador.EnviaArchivo(C + "btnRelacionaArchivos", new Dictionary<string, string> { { C + "txtTicketSalidaDoc", "4003" } }, C + "fuArchivos", "entrega2.png", FotoAzul);
+            navegador.EnviaArchivo(C + "btnRelacionaArchivos", new Dictionary<string, string> { { C + "txtTicketSalidaDoc", "2899-4003" } }, C + "fuArchivos", "entrega1.png", FotoRoja);
+            navegador.EnviaArchivo(C + "btnRelacionaArchivos", new Dictionary<string, string> { { C + "txtTicketSalidaDoc", "2899-4003" } }, C + "fuArchivos", "entrega2.png", FotoAzul);
             Assert.DoesNotContain("alert(", navegador.Html);
             var fotos = Nombres(navegador.Html, "[^\"]*grdArchivos\\$ctl\\d+\\$chkArchivo").Count;
             Assert.True(fotos >= 2);
 
-            navegador.Envia(C + "btnConvertirOrdenSalida", new Dictionary<string, string> { { C + "txtTicketSalidaDoc", "4003" } }, evento: true);
+            navegador.Envia(C + "btnConvertirOrdenSalida", new Dictionary<string, string> { { C + "txtTicketSalidaDoc", "2899-4003" } }, evento: true);
             Assert.Equal("application/pdf", navegador.TipoContenido);
             Assert.StartsWith("%PDF", navegador.Html);
             Assert.Equal(fotos, Regex.Matches(navegador.Html, "/Subtype\\s*/Image").Count);
@@ -157,7 +157,7 @@ namespace WMS.Tests
             var navegador = Entra("distribucion", "dist6", false);
             Assert.Contains("value=\"distribucion\"", navegador.Html);
 
-            navegador.Envia(C + "imgBuscarManifiesto", new Dictionary<string, string> { { C + "txtBuscarManifiesto", "4001" } });
+            navegador.Envia(C + "imgBuscarManifiesto", new Dictionary<string, string> { { C + "txtBuscarManifiesto", "2899-4001" } });
             Assert.Equal("(1)", Texto(navegador.Html, "lblNumeroManifiestos"));
             Assert.Contains(">ABC-123-D<", navegador.Html);
 

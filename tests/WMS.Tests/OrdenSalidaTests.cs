@@ -167,5 +167,35 @@ namespace WMS.Tests
             Assert.Contains("Orden de salida " + ticket, correo);
             Assert.Contains("LOR-CIN-004  Cinturón de piel negro  3", correo);
         }
+
+        [Fact]
+        public void ElTicketDeUnaOrdenNuevaSeSigueConSusHitos()
+        {
+            var navegador = Entra("distribucion", "dist6");
+            navegador.Abre("MELVIFEN_Prc_OrdenSalidaCabEs.aspx");
+            navegador.Envia("imgOrdenSalida_Nueva");
+            navegador.Abre(Orden);
+            Pulsa(navegador, "imgBuscaDestino", "txtBuscaDestino", "Aurora");
+            var html = Pulsa(navegador, "imgGuardar", "txtOsa_Referencia", "PED-7777", "ddl_ID_ProcedimientoDistribucion", "16", "ddl_ID_Prioridad", "2");
+            var ticket = Regex.Match(html, "Ticket (2899-\\d+)").Groups[1].Value;
+
+            Pulsa(navegador, "imgSeguimiento");
+            Assert.EndsWith("MELVIFEN_PrcSeguimientoGuias.aspx", navegador.Redireccion);
+            html = navegador.Abre("MELVIFEN_PrcSeguimientoGuias.aspx");
+            Assert.Contains("value=\"" + ticket + "\"", html);
+            Assert.Contains("value=\"Tiendas Aurora SA de CV\"", html);
+            Assert.Contains("value=\"Av. Reforma 505, Cuauhtémoc, CDMX\"", html);
+            Assert.Contains("value=\"Patricia Solís\"", html);
+
+            navegador.Abre("MELVIFEN_Prc_Seguimiento.aspx");
+            html = navegador.Envia("imgGuardar", new Dictionary<string, string>
+            {
+                { "txtBuscarTicketSalida", ticket }, { "ddlProceso", "13" }, { "txtFechaSeguimiento", "11/12/2026 08:15" },
+                { "txtContacto", "Andén 2" }, { "ddlEstatusProceso", "-1" }, { "hfLatitud", "19.4326" }, { "hfLongitud", "-99.1332" },
+            });
+            Assert.Contains("alert('Datos Guardados')", html);
+            html = navegador.Abre("MELVIFEN_PrcSeguimientoGuias.aspx");
+            Assert.Contains("<td>Salida a ruta</td><td>11/12/2026 08:15</td>", html);
+        }
     }
 }

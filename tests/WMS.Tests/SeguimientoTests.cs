@@ -44,6 +44,11 @@ namespace WMS.Tests
             Assert.Contains("value=\"Laura Méndez\"", html);
             Assert.Contains("<td>Salida a ruta</td><td>10/03/2030 07:45</td>", html);
             Assert.Contains("<td>Entrega</td>", html);
+
+            navegador.Envia("imgOrdenDeSalida");
+            html = navegador.Abre(navegador.Redireccion);
+            Assert.Contains("2899-8001", html);
+            Assert.Contains("<option selected=\"selected\" value=\"8001\">Av. Constituyentes 120, Quer&#233;taro", html);
         }
 
         [Fact]
