@@ -46,7 +46,7 @@ namespace WMS_m
             lblNumeroManifiestos.Text = "(" + dtManifiestos.Rows.Count + ")";
 
             grdTicketSalida.DataBind();
-            lblNumeroTickets.Text = "(0)";
+            lblNumeroTickets.Text = "(" + grdTicketSalida.Rows.Count + ")";
         }
 
         /// <summary>

@@ -95,6 +95,7 @@
                         <input type="text" id="txtCajaNaranja" runat="server" placeholder="Caja naranja" />
                         <input type="text" id="txtBuscaOrdenSalida" runat="server" placeholder="Producto" />
                         <asp:ImageButton ID="imgBuscaOrdenSalida" runat="server" AlternateText="Buscar producto" OnClick="imgBuscaOrdenSalida_Click" />
+                        <asp:ImageButton ID="imgBuscarProductoClasificacion" runat="server" AlternateText="Productos por clasificar" OnClick="imgBuscarProductoClasificacion_Click" />
                         <span id="lblResultado" runat="server" class="mensaje"></span>
                     </p>
                     <wms:GridViewWMS ID="grdProductoControlClasificacion" runat="server" AutoGenerateColumns="false" DataKeyNames="ID" CssClass="table"

@@ -71,12 +71,19 @@ namespace WMS_m
         public void GeneraPDF()
         {
             string sArchivo = Session["Archivo"].ToString();
+            byte[] pdf = File.ReadAllBytes(sArchivo);
+            // iTextSharp (LGPLv2.Core) no cierra el FileStream que recibe el PdfWriter: el archivo se vuelve a escribir
+            // para que la siguiente conversión del mismo ticket pueda crearlo.
+            File.Delete(sArchivo);
+            File.WriteAllBytes(sArchivo, pdf);
 
             Response.Clear();
             Response.ContentType = "application/pdf";
             Response.AddHeader("Content-Disposition", "attachment; filename=" + Path.GetFileName(sArchivo));
-            Response.TransmitFile(sArchivo);
-            Response.End();
+            Response.BinaryWrite(pdf);
+            Response.Flush();
+            Response.SuppressContent = true;
+            Context.ApplicationInstance.CompleteRequest();
         }
     }
 }

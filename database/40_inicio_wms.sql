@@ -25,7 +25,8 @@ CREATE TABLE IF NOT EXISTS melvifen.melvifen_controlpartida (
     cpa_descripcion varchar(200),
     cpa_bulto varchar(30),
     cpa_cantidad numeric(12,2),
-    cpa_ubicacion varchar(30)
+    cpa_ubicacion varchar(30),
+    cpa_fechallegada date
 );
 
 -- Productos de la cuenta y su estado de clasificación y de verificación.
@@ -268,10 +269,16 @@ LANGUAGE sql STABLE AS $$
     ORDER BY cp.cpa_ubicacion, cp.cpa_bulto;
 $$;
 
+-- La de etiquetado (la verificación la lee siempre en la base de Pantaco): las partidas del control en cualquier aduana.
 CREATE OR REPLACE FUNCTION public.sp_MELVIFEN_Consulta_Productos_CE_Etiquetado(Control varchar, Order_Number varchar DEFAULT '')
 RETURNS TABLE ("Ubicacion" varchar, "Bulto" varchar, "Producto" varchar, "Descripcion" varchar, "Cantidad" numeric)
 LANGUAGE sql STABLE AS $$
-    SELECT * FROM public.sp_MELVIFEN_Consulta_Productos_CE(Control, Order_Number);
+    SELECT cp.cpa_ubicacion, cp.cpa_bulto, cp.cpa_claveproducto, cp.cpa_descripcion, cp.cpa_cantidad
+    FROM melvifen.melvifen_controlpartida cp
+    WHERE cp.cpa_numerocontrol = sp_MELVIFEN_Consulta_Productos_CE_Etiquetado.Control
+      AND (coalesce(sp_MELVIFEN_Consulta_Productos_CE_Etiquetado.Order_Number, '') = ''
+           OR cp.cpa_factura = sp_MELVIFEN_Consulta_Productos_CE_Etiquetado.Order_Number)
+    ORDER BY cp.cpa_ubicacion, cp.cpa_bulto;
 $$;
 
 -- Productos de una caja (base de datos de la aduana).
@@ -366,7 +373,8 @@ LANGUAGE sql STABLE AS $$
     ORDER BY pc.factura, pc.bulto, pc.claveproducto;
 $$;
 
--- Catálogo de productos por verificar (tipo 7) y productos por control (tipo 3).
+-- Catálogo de productos por verificar (tipo 7) y productos por control (tipo 3) de los controles que llegaron entre
+-- FechaInicio y FechaTermino (texto aaaa-dd-mm hh:mm:ss).
 CREATE OR REPLACE FUNCTION public.sp_MELVIFEN_ConsultaVerificacionGrid(Tipo int, Control varchar DEFAULT '',
     ClaveProducto varchar DEFAULT '', FechaInicio varchar DEFAULT NULL, FechaTermino varchar DEFAULT NULL,
     Etiquetados int DEFAULT 0, RequiereUVa int DEFAULT 0, Factura varchar DEFAULT '')
@@ -377,6 +385,9 @@ LANGUAGE sql STABLE AS $$
     FROM public.sp_MELVIFEN_ProductosVerficacion(sp_MELVIFEN_ConsultaVerificacionGrid.Control,
         sp_MELVIFEN_ConsultaVerificacionGrid.Factura, '') p
     WHERE p."prd_clave" ILIKE '%' || sp_MELVIFEN_ConsultaVerificacionGrid.ClaveProducto || '%'
+      AND EXISTS (SELECT 1 FROM melvifen.melvifen_controlpartida cp WHERE cp.cpa_numerocontrol = p."Control"
+          AND cp.cpa_fechallegada BETWEEN to_timestamp(sp_MELVIFEN_ConsultaVerificacionGrid.FechaInicio, 'YYYY-DD-MM HH24:MI:SS')
+                                      AND to_timestamp(sp_MELVIFEN_ConsultaVerificacionGrid.FechaTermino, 'YYYY-DD-MM HH24:MI:SS'))
       AND (sp_MELVIFEN_ConsultaVerificacionGrid.Etiquetados = 0 OR p."Etiquetado" = 'SI')
       AND (sp_MELVIFEN_ConsultaVerificacionGrid.RequiereUVa = 0 OR p."RequiereUVA" = 'SI');
 $$;
@@ -534,11 +545,11 @@ INSERT INTO fh_lorrenia.melvifen_productoverificacion VALUES
 ON CONFLICT DO NOTHING;
 
 INSERT INTO melvifen.melvifen_controlpartida VALUES
-    (4001, 'FH_ADUANA_PANTACO', 'FH_LORRENIA', 'CTL-4001', 'FAC-4001', 'LOR-1001', 'Blusa de algodón manga corta', 'CJ-4001', 120, 'A-01-03'),
-    (4002, 'FH_ADUANA_PANTACO', 'FH_LORRENIA', 'CTL-4001', 'FAC-4001', 'LOR-1002', 'Pantalón de mezclilla', 'CJ-4001', 80, 'A-01-03'),
-    (4003, 'FH_ADUANA_PANTACO', 'FH_LORRENIA', 'CTL-4001', 'FAC-4002', 'LOR-1003', 'Bolsa de piel', 'CJ-4002', 40, 'A-02-01'),
-    (4004, 'FH_ADUANA_PANTACO', 'FH_LORRENIA', 'CTL-4002', 'FAC-4003', 'LOR-2001', 'Juguete de madera', 'CJ-4003', 200, 'B-01-02'),
-    (4005, 'FH_ADUANA_PANTACO', 'FH_LORRENIA', 'CTL-4002', 'FAC-4003', 'LOR-2002', 'Lámpara de escritorio', 'CJ-4004', 60, 'B-03-01')
+    (4001, 'FH_ADUANA_PANTACO', 'FH_LORRENIA', 'CTL-4001', 'FAC-4001', 'LOR-1001', 'Blusa de algodón manga corta', 'CJ-4001', 120, 'A-01-03', '2026-05-28'),
+    (4002, 'FH_ADUANA_PANTACO', 'FH_LORRENIA', 'CTL-4001', 'FAC-4001', 'LOR-1002', 'Pantalón de mezclilla', 'CJ-4001', 80, 'A-01-03', '2026-05-28'),
+    (4003, 'FH_ADUANA_PANTACO', 'FH_LORRENIA', 'CTL-4001', 'FAC-4002', 'LOR-1003', 'Bolsa de piel', 'CJ-4002', 40, 'A-02-01', '2026-05-28'),
+    (4004, 'FH_ADUANA_PANTACO', 'FH_LORRENIA', 'CTL-4002', 'FAC-4003', 'LOR-2001', 'Juguete de madera', 'CJ-4003', 200, 'B-01-02', '2026-06-03'),
+    (4005, 'FH_ADUANA_PANTACO', 'FH_LORRENIA', 'CTL-4002', 'FAC-4003', 'LOR-2002', 'Lámpara de escritorio', 'CJ-4004', 60, 'B-03-01', '2026-06-03')
 ON CONFLICT DO NOTHING;
 
 INSERT INTO fh_lorrenia.melvifen_gestionparametro VALUES

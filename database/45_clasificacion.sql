@@ -623,7 +623,7 @@ INSERT INTO melvifen.melvifen_aduana (id_aduana, adu_nombre, adu_clave, adu_secc
     (5001, 'Manzanillo, Colima', '160', '0', 'FH_ADUANA_MANZANILLO')
 ON CONFLICT DO NOTHING;
 INSERT INTO melvifen.melvifen_controlpartida (id_controlpartida, cpa_aduana, cpa_basedatos, cpa_numerocontrol, cpa_factura,
-    cpa_claveproducto, cpa_descripcion, cpa_bulto, cpa_cantidad, cpa_ubicacion) VALUES
-    (5001, 'FH_ADUANA_MANZANILLO', 'FH_LORRENIA', 'CTL-5001', 'FAC-5001', 'LOR-5001', 'Bolsa de piel de cocodrilo', 'CJ-5001', 12, 'C-01-01'),
-    (5002, 'FH_ADUANA_MANZANILLO', 'FH_LORRENIA', 'CTL-5001', 'FAC-5001', 'LOR-5002', 'Estuche de regalo cartera y cinturón', 'CJ-5001', 30, 'C-01-01')
+    cpa_claveproducto, cpa_descripcion, cpa_bulto, cpa_cantidad, cpa_ubicacion, cpa_fechallegada) VALUES
+    (5001, 'FH_ADUANA_MANZANILLO', 'FH_LORRENIA', 'CTL-5001', 'FAC-5001', 'LOR-5001', 'Bolsa de piel de cocodrilo', 'CJ-5001', 12, 'C-01-01', '2026-08-12'),
+    (5002, 'FH_ADUANA_MANZANILLO', 'FH_LORRENIA', 'CTL-5001', 'FAC-5001', 'LOR-5002', 'Estuche de regalo cartera y cinturón', 'CJ-5001', 30, 'C-01-01', '2026-08-12')
 ON CONFLICT DO NOTHING;

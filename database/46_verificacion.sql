@@ -340,13 +340,14 @@ INSERT INTO fh_lorrenia.melvifen_productoclasificacion (producto, cla_producto_d
         'Aluminio y plástico', false, true, 'VN', 'VNM', 6004, 'Estados Unidos')
 ON CONFLICT DO NOTHING;
 
+CREATE SCHEMA IF NOT EXISTS fh_aduana_aicm;
 INSERT INTO melvifen.melvifen_aduana VALUES
     (6001, 'Aeropuerto Internacional, Ciudad de México', '470', '0', 'FH_ADUANA_AICM')
 ON CONFLICT DO NOTHING;
 
 INSERT INTO melvifen.melvifen_controlpartida VALUES
-    (6001, 'FH_ADUANA_AICM', 'FH_LORRENIA', 'CTL-6001', 'FAC-6001', 'BLU-6001', 'Blusa manga larga de algodón', 'CJ-6001', 48, 'C-01-01'),
-    (6002, 'FH_ADUANA_AICM', 'FH_LORRENIA', 'CTL-6001', 'FAC-6001', 'JUG-6002', 'Carrito de juguete de fricción', 'CJ-6002', 24, 'C-01-02')
+    (6001, 'FH_ADUANA_AICM', 'FH_LORRENIA', 'CTL-6001', 'FAC-6001', 'BLU-6001', 'Blusa manga larga de algodón', 'CJ-6001', 48, 'C-01-01', '2026-09-21'),
+    (6002, 'FH_ADUANA_AICM', 'FH_LORRENIA', 'CTL-6001', 'FAC-6001', 'JUG-6002', 'Carrito de juguete de fricción', 'CJ-6002', 24, 'C-01-02', '2026-09-21')
 ON CONFLICT DO NOTHING;
 
 -- La blusa ya verificada (con sus símbolos de cuidado) y con una norma de clasificación y una de verificación.

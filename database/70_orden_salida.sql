@@ -268,13 +268,13 @@ END $$;
 -- Productos disponibles para la orden -----------------------------------------------------------------------
 
 -- Cantidad disponible de un producto: su existencia, o la de sus componentes si es un kit.
-CREATE OR REPLACE FUNCTION fh_lorrenia.fn_melvifen_disponible(pID_Producto int)
+CREATE OR REPLACE FUNCTION public.fn_melvifen_disponible(pID_Producto int)
 RETURNS numeric LANGUAGE sql STABLE AS $$
-    SELECT CASE WHEN EXISTS (SELECT 1 FROM fh_lorrenia.melvifen_productokitdetalle k WHERE k.id_productokit = pID_Producto)
-        THEN (SELECT coalesce(min(floor(coalesce((SELECT sum(e.oed_cantidaddisponible) FROM fh_lorrenia.melvifen_ordenentradadetalle e
+    SELECT CASE WHEN EXISTS (SELECT 1 FROM melvifen_productokitdetalle k WHERE k.id_productokit = pID_Producto)
+        THEN (SELECT coalesce(min(floor(coalesce((SELECT sum(e.oed_cantidaddisponible) FROM melvifen_ordenentradadetalle e
                                                   WHERE e.id_producto = k.id_producto), 0) / k.pkd_cantidad)), 0)
-              FROM fh_lorrenia.melvifen_productokitdetalle k WHERE k.id_productokit = pID_Producto)
-        ELSE (SELECT coalesce(sum(e.oed_cantidaddisponible), 0) FROM fh_lorrenia.melvifen_ordenentradadetalle e
+              FROM melvifen_productokitdetalle k WHERE k.id_productokit = pID_Producto)
+        ELSE (SELECT coalesce(sum(e.oed_cantidaddisponible), 0) FROM melvifen_ordenentradadetalle e
               WHERE e.id_producto = pID_Producto)
     END;
 $$;
@@ -295,7 +295,7 @@ BEGIN
     OPEN cProductos FOR
         SELECT p.id_producto AS "ID_Producto", p.prd_claveproducto AS "Prd_ClaveProducto", p.prd_descripcion AS "Prd_Descripcion",
             (p.prd_claveproducto || ' - ' || p.prd_descripcion)::varchar AS "Concatenacion",
-            fh_lorrenia.fn_melvifen_disponible(p.id_producto) AS "Oed_CantidadDisponible",
+            public.fn_melvifen_disponible(p.id_producto) AS "Oed_CantidadDisponible",
             ''::varchar AS "TiempoEstimado",
             CASE WHEN EXISTS (SELECT 1 FROM melvifen_productokitdetalle k WHERE k.id_productokit = p.id_producto)
                  THEN p.id_producto ELSE 0 END AS "ID_ProductoKit",
@@ -310,7 +310,7 @@ BEGIN
     OPEN cKit FOR
         SELECT k.id_productokit AS "ID_ProductoKit", c.id_producto AS "ID_Producto", c.prd_claveproducto AS "Prd_ClaveProducto",
             c.prd_descripcion AS "Prd_Descripcion", k.pkd_cantidad AS "Pkd_Cantidad",
-            fh_lorrenia.fn_melvifen_disponible(c.id_producto) AS "Oed_CantidadDisponible"
+            public.fn_melvifen_disponible(c.id_producto) AS "Oed_CantidadDisponible"
         FROM melvifen_productokitdetalle k JOIN melvifen_producto c ON c.id_producto = k.id_producto
         WHERE k.id_productokit = vKit
         ORDER BY c.prd_claveproducto;
@@ -320,7 +320,7 @@ END $$;
 CREATE OR REPLACE FUNCTION public.sp_MELVIFEN_OrdenEntradaDetalle_Producto_Disponible(id_producto int DEFAULT NULL)
 RETURNS TABLE ("Oed_CantidadDisponible" numeric)
 LANGUAGE sql STABLE AS $$
-    SELECT fh_lorrenia.fn_melvifen_disponible($1);
+    SELECT public.fn_melvifen_disponible($1);
 $$;
 
 -- Favoritos: todos los productos con el estatus del favorito de la persona (1 favorito, 2 no).
@@ -534,7 +534,7 @@ RETURNS TABLE ("ID_Producto" int, "Prd_ClaveProducto" varchar, "Prd_Descripcion"
     "Oed_CantidadDisponible" numeric, "ID_ProductoKit" int)
 LANGUAGE sql STABLE AS $$
     SELECT d.id_producto, p.prd_claveproducto, p.prd_descripcion, sum(d.osd_cantidad),
-        fh_lorrenia.fn_melvifen_disponible(d.id_producto),
+        public.fn_melvifen_disponible(d.id_producto),
         CASE WHEN EXISTS (SELECT 1 FROM melvifen_productokitdetalle k WHERE k.id_productokit = d.id_producto)
              THEN d.id_producto ELSE 0 END
     FROM melvifen_ordensalidadetalle d JOIN melvifen_producto p ON p.id_producto = d.id_producto
@@ -629,13 +629,13 @@ BEGIN
             NULL::numeric, NULL::numeric, NULL::boolean, NULL::int;
         RETURN;
     END IF;
-    SELECT bool_and(fh_lorrenia.fn_melvifen_disponible(d.id_producto) <= 0) INTO vVacia
+    SELECT bool_and(public.fn_melvifen_disponible(d.id_producto) <= 0) INTO vVacia
     FROM melvifen_ordensalidadetalle d WHERE d.id_incidencia = vTicket AND d.osd_cantidad > 0;
 
     RETURN QUERY
     SELECT 1, ('No hay disponible suficiente de ' || p.prd_claveproducto || '.')::varchar, p.id_producto, p.prd_claveproducto,
         p.prd_descripcion, t.cantidad, t.disponible, vVacia, 0
-    FROM (SELECT d.id_producto, sum(d.osd_cantidad) AS cantidad, fh_lorrenia.fn_melvifen_disponible(d.id_producto) AS disponible
+    FROM (SELECT d.id_producto, sum(d.osd_cantidad) AS cantidad, public.fn_melvifen_disponible(d.id_producto) AS disponible
           FROM melvifen_ordensalidadetalle d WHERE d.id_incidencia = vTicket AND d.osd_cantidad > 0
           GROUP BY d.id_producto) t
     JOIN melvifen_producto p ON p.id_producto = t.id_producto
@@ -670,14 +670,14 @@ BEGIN
         RETURN;
     END IF;
     FOR vPartida IN SELECT * FROM melvifen_ordensalidadetalle d WHERE d.id_incidencia = vTicket AND d.osd_cantidad > 0 LOOP
-        vApartado := least(vPartida.osd_cantidad, fh_lorrenia.fn_melvifen_disponible(vPartida.id_producto));
+        vApartado := least(vPartida.osd_cantidad, public.fn_melvifen_disponible(vPartida.id_producto));
         FOR vComponente IN
             SELECT vPartida.id_producto AS id_producto, 1::numeric AS cantidad
             WHERE NOT EXISTS (SELECT 1 FROM melvifen_productokitdetalle k WHERE k.id_productokit = vPartida.id_producto)
             UNION ALL
             SELECT k.id_producto, k.pkd_cantidad FROM melvifen_productokitdetalle k WHERE k.id_productokit = vPartida.id_producto
         LOOP
-            PERFORM fh_lorrenia.fn_melvifen_aparta(vComponente.id_producto, vApartado * vComponente.cantidad);
+            PERFORM public.fn_melvifen_aparta(vComponente.id_producto, vApartado * vComponente.cantidad);
         END LOOP;
         UPDATE melvifen_ordensalidadetalle d SET osd_cantidadapartado = vApartado
         WHERE d.id_ordensalidadetalle = vPartida.id_ordensalidadetalle;
@@ -687,17 +687,17 @@ BEGIN
 END $$;
 
 -- Descuenta una cantidad del disponible de un producto, partida de entrada por partida de entrada.
-CREATE OR REPLACE FUNCTION fh_lorrenia.fn_melvifen_aparta(pID_Producto int, pCantidad numeric)
+CREATE OR REPLACE FUNCTION public.fn_melvifen_aparta(pID_Producto int, pCantidad numeric)
 RETURNS void LANGUAGE plpgsql AS $$
 DECLARE
     vResta numeric := pCantidad;
     vEntrada record;
 BEGIN
-    FOR vEntrada IN SELECT * FROM fh_lorrenia.melvifen_ordenentradadetalle e
+    FOR vEntrada IN SELECT * FROM melvifen_ordenentradadetalle e
                     WHERE e.id_producto = pID_Producto AND e.oed_cantidaddisponible > 0
                     ORDER BY e.id_ordenentradadetalle LOOP
         EXIT WHEN vResta <= 0;
-        UPDATE fh_lorrenia.melvifen_ordenentradadetalle e
+        UPDATE melvifen_ordenentradadetalle e
         SET oed_cantidaddisponible = e.oed_cantidaddisponible - least(vResta, vEntrada.oed_cantidaddisponible)
         WHERE e.id_ordenentradadetalle = vEntrada.id_ordenentradadetalle;
         vResta := vResta - least(vResta, vEntrada.oed_cantidaddisponible);

@@ -101,6 +101,21 @@ namespace WMS.Tests
         }
 
         [Fact]
+        public void ElCatalogoDeVerificacionTraeSoloLosControlesQueLlegaronEnLasFechas()
+        {
+            var navegador = Entra("verificador", "veri46", true);
+            var pagina = navegador.Html;
+            navegador.Envia(C + "imgProductoVerifica", new Dictionary<string, string> { { C + "txtdtp3", "2026-09-01" }, { C + "txtdtp4", "2026-09-30" } });
+            Assert.Contains(">BLU-6001<", navegador.Html);
+            Assert.DoesNotContain(">LOR-1001<", navegador.Html);
+
+            navegador.Html = pagina;
+            navegador.Envia(C + "imgProductoVerifica", new Dictionary<string, string> { { C + "txtdtp3", "2030-01-01" }, { C + "txtdtp4", "2030-12-31" } });
+            Assert.DoesNotContain(">BLU-6001<", navegador.Html);
+            Assert.DoesNotContain(">LOR-1001<", navegador.Html);
+        }
+
+        [Fact]
         public void DosArchivosDeUnProductoSeEncuentranYSeEnvianEnUnCorreo()
         {
             var navegador = Entra("clasificador", "clas45", true);
@@ -144,11 +159,18 @@ namespace WMS.Tests
             var fotos = Nombres(navegador.Html, "[^\"]*grdArchivos\\$ctl\\d+\\$chkArchivo").Count;
             Assert.True(fotos >= 2);
 
-            navegador.Envia(C + "btnConvertirOrdenSalida", new Dictionary<string, string> { { C + "txtTicketSalidaDoc", "2899-4003" } }, evento: true);
-            Assert.Equal("application/pdf", navegador.TipoContenido);
-            Assert.StartsWith("%PDF", navegador.Html);
-            Assert.Equal(fotos, Regex.Matches(navegador.Html, "/Subtype\\s*/Image").Count);
-            Assert.Contains("/Count " + fotos, navegador.Html);
+            // Dos veces seguidas desde la misma página, como en el navegador: cada vez el PDF entero y nada más.
+            var pagina = navegador.Html;
+            for (var vez = 0; vez < 2; vez++)
+            {
+                navegador.Html = pagina;
+                navegador.Envia(C + "btnConvertirOrdenSalida", new Dictionary<string, string> { { C + "txtTicketSalidaDoc", "2899-4003" } }, evento: true);
+                Assert.Equal("application/pdf", navegador.TipoContenido);
+                Assert.StartsWith("%PDF", navegador.Html);
+                Assert.EndsWith("%%EOF", navegador.Html.TrimEnd());
+                Assert.Equal(fotos, Regex.Matches(navegador.Html, "/Subtype\\s*/Image").Count);
+                Assert.Contains("/Count " + fotos, navegador.Html);
+            }
         }
 
         [Fact]

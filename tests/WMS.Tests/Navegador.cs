@@ -18,7 +18,7 @@ namespace WMS.Tests
         private readonly HttpClient cliente;
         private string pagina;
 
-        public string Html { get; private set; }
+        public string Html { get; set; }
         public string Redireccion { get; private set; }
         public string TipoContenido { get; private set; }
 

@@ -98,7 +98,7 @@ namespace WMS_m
 					string text = ((this.chkPrimeraVezP.Checked ? "Primera Vez," : "") + (this.chkPrevioP.Checked ? " Confirmó Previo," : "") + (this.chkClasificadosP.Checked ? " Con Clasificación," : "") + (this.chkConfirmadosP.Checked ? " Con Confirmación," : "") + (this.chkDiscrepanciaP.Checked ? " Con Discrepancia," : "")).Trim();
 					text = ((text.Length > 0) ? text.Substring(0, text.Length - 1) : "");
 					this.Session["sNavegacion"] = text;
-					this.Session["sControl"] = string.Empty;
+					this.Session["sNumeroControl"] = string.Empty;
 					this.Session["sFactura"] = string.Empty;
 					if (this.Session["dsPaginacionP"] != null)
 						this.Session["dsProductosClasificar"] = (System.Data.DataTable)this.Session["dsPaginacionP"];
@@ -132,7 +132,7 @@ namespace WMS_m
 					{
 						this.Session.Add("ID_Producto", e.CommandArgument.ToString().Trim());
 					}
-					this.Session["sControl"] = string.Empty;
+					this.Session["sNumeroControl"] = string.Empty;
 					this.Session["sFactura"] = string.Empty;
 					this.Response.Redirect("MELVIFEN_Prc_Verificacion.aspx");
 				}
@@ -166,7 +166,7 @@ namespace WMS_m
 					System.Data.DataSet dataSet = productoClasificacion.BuscaFacturaCajaProducto();
 					if (dataSet.Tables[0].Rows.Count > 0)
 					{
-						this.Session["sControl"] = string.Empty;
+						this.Session["sNumeroControl"] = string.Empty;
 						this.Session["sFactura"] = ((dataSet.Tables[0].Rows[0]["Imp_COMMERCIAL_INVOICE_NO"] != System.DBNull.Value) ? dataSet.Tables[0].Rows[0]["Imp_COMMERCIAL_INVOICE_NO"].ToString() : null);
 						this.Session["ID_Producto"] = ((dataSet.Tables[0].Rows[0]["Prd_ClaveProducto"] != System.DBNull.Value) ? dataSet.Tables[0].Rows[0]["Prd_ClaveProducto"].ToString() : null);
 					}
@@ -209,7 +209,7 @@ namespace WMS_m
 					}.ConsultaProductoCaja();
 					if (dataSet.Tables[0].Rows.Count > 0)
 					{
-						this.Session["sControl"] = string.Empty;
+						this.Session["sNumeroControl"] = string.Empty;
 						this.Session["sFactura"] = ((dataSet.Tables[0].Rows[0]["Factura"] != System.DBNull.Value) ? dataSet.Tables[0].Rows[0]["Factura"].ToString() : null);
 						this.Session["ID_Producto"] = ((dataSet.Tables[0].Rows[0]["Producto"] != System.DBNull.Value) ? dataSet.Tables[0].Rows[0]["Producto"].ToString() : null);
 					}

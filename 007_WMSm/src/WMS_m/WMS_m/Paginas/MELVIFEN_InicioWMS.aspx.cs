@@ -463,7 +463,7 @@ namespace WMS_m
                 if (ds.Tables[0].Rows.Count > 0)
                 {
                    
-                    Session["sControl"] = String.Empty;
+                    Session["sNumeroControl"] = String.Empty;
                     Session["sFactura"] = (ds.Tables[0].Rows[0]["Imp_COMMERCIAL_INVOICE_NO"] != DBNull.Value ? ds.Tables[0].Rows[0]["Imp_COMMERCIAL_INVOICE_NO"].ToString() : null);
                     Session["ID_Producto"] = (ds.Tables[0].Rows[0]["Prd_ClaveProducto"] != DBNull.Value ? ds.Tables[0].Rows[0]["Prd_ClaveProducto"].ToString() : null);
                 }
