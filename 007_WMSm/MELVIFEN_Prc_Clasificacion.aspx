@@ -15,6 +15,31 @@
             $('#modCatalogo').modal();
             return false;
         }
+        // Búsqueda de productos: lo escrito en txtFiltro se busca con el método de la página Producto_Disponible_WS y cada
+        // producto es un renglón de grdDetalleMasivo; al abrir un renglón la página carga el producto por su clave.
+        $(function () {
+            $('#txtFiltro').on('input', function () {
+                $.ajax({
+                    type: 'POST', url: 'MELVIFEN_Prc_Clasificacion.aspx/Producto_Disponible_WS',
+                    contentType: 'application/json; charset=utf-8', dataType: 'json',
+                    data: JSON.stringify({ strBusqueda: $(this).val(), tempID_ProcedimientoDistribucion: 0 }),
+                    success: function (r) {
+                        var grid = $('#grdDetalleMasivo');
+                        grid.find('tr:gt(0)').remove();
+                        $.each(r.d, function (i, p) {
+                            var renglon = $('<tr>').css('cursor', 'pointer').on('click', function () {
+                                $('#txtUPC').val(p.Prd_ClaveProducto);
+                                $('#imgBuscaUPC').click();
+                            });
+                            $.each([p.ID_Producto, p.Prd_ClaveProducto, p.Prd_Descripcion, p.Prd_UPC, p.Prd_SKU, p.Prd_EAN], function (j, valor) {
+                                renglon.append($('<td>').text(valor == null ? '' : valor));
+                            });
+                            grid.append(renglon);
+                        });
+                    }
+                });
+            });
+        });
     </script>
 </head>
 <body>

@@ -1,4 +1,4 @@
-<%@ Page Language="C#" AutoEventWireup="true" Inherits="WMS_m.MELVIFEN_Prc_OrdenSalidaCabEditEs" %>
+<%@ Page Language="C#" AutoEventWireup="true" EnableEventValidation="false" Inherits="WMS_m.MELVIFEN_Prc_OrdenSalidaCabEditEs" %>
 <!DOCTYPE html>
 <html>
 <head runat="server">
@@ -28,6 +28,21 @@
             });
             $('#txtID_Producto_Seleccionado').val(valor);
         }
+        /* El producto de la partida: lo que se escribe en la búsqueda llena ddl_ID_Producto con el método de la página
+           Producto_Disponible_WS; al elegir uno, la página muestra su disponible. */
+        $(function () {
+            $('#txtBuscaProducto').on('input', function () {
+                $.ajax({
+                    type: 'POST', url: 'MELVIFEN_Prc_OrdenSalidaCabEditEs.aspx/Producto_Disponible_WS',
+                    contentType: 'application/json; charset=utf-8', dataType: 'json',
+                    data: JSON.stringify({ strBusqueda: $(this).val(), tempID_ProcedimientoDistribucion: parseInt($('#ddl_ID_ProcedimientoDistribucion').val(), 10) || 0 }),
+                    success: function (r) {
+                        var ddl = $('#ddl_ID_Producto').empty().append($('<option>').val('-1').text('Seleccione...'));
+                        $.each(r.d, function (i, p) { ddl.append($('<option>').val(p.ID_Producto).text(p.Concatenacion)); });
+                    }
+                });
+            });
+        });
         function filtraProductos() {
             var filtro = $('#txtFiltro').val().toLowerCase();
             $('#grdDetalleMasivo tr:gt(0)').each(function () { $(this).toggle($(this).text().toLowerCase().indexOf(filtro) >= 0); });
@@ -116,7 +131,15 @@
             <input type="hidden" id="txtID_OrdenSalidaDetalle" runat="server" />
             <p>Buscar producto (vacío: favoritos) <input type="text" id="txtBuscaProducto" runat="server" />
                <asp:ImageButton ID="imgBuscaProducto" runat="server" AlternateText="Buscar producto" OnClick="imgBuscaProducto_Click" /></p>
-            <p>Producto <asp:DropDownList ID="ddl_ID_Producto" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddl_ID_Producto_SelectedIndexChanged" />
+            <p>Producto <asp:DropDownList ID="ddl_ID_Producto" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddl_ID_Producto_SelectedIndexChanged"
+                   DataSourceID="odsProducto" DataValueField="ID_Producto" DataTextField="Concatenacion" EnableViewState="false" />
+               <%-- En el servidor, la lista es la misma que llena el script: así se encuentra el producto elegido. --%>
+               <asp:ObjectDataSource ID="odsProducto" runat="server" TypeName="WMS_m.MELVIFEN_Prc_OrdenSalidaCabEditEs" SelectMethod="Producto_Disponible_WS">
+                   <SelectParameters>
+                       <asp:ControlParameter Name="strBusqueda" ControlID="txtBuscaProducto" PropertyName="Value" Type="String" ConvertEmptyStringToNull="false" />
+                       <asp:ControlParameter Name="tempID_ProcedimientoDistribucion" ControlID="ddl_ID_ProcedimientoDistribucion" PropertyName="SelectedValue" Type="Int32" DefaultValue="0" />
+                   </SelectParameters>
+               </asp:ObjectDataSource>
                Disponible <input type="text" id="txtOed_CantidadDisponible" runat="server" readonly="readonly" />
                Cantidad <input type="text" id="txtOsd_Cantidad" runat="server" /></p>
             <input type="hidden" id="txtID_ProductoKit" runat="server" />

@@ -402,10 +402,10 @@ LANGUAGE sql STABLE AS $$
     ORDER BY p.prd_claveproducto LIMIT 50;
 $$;
 
--- Productos por clave (búsqueda de la página).
+-- Productos por clave (búsqueda de la página; los nombres de columna son los de las propiedades que llena asignaValores).
 CREATE OR REPLACE FUNCTION public.sp_MELVIFEN_ConsultaProducto(Prd_ClaveProducto varchar DEFAULT '', Tipo int DEFAULT 0,
     ticket varchar DEFAULT '', ID_ProductoNegocio varchar DEFAULT NULL)
-RETURNS TABLE (ID_Producto int, Prd_ClaveProducto varchar, Prd_Descripcion varchar, Prd_UPC varchar, Prd_SKU varchar, Prd_EAN varchar)
+RETURNS TABLE ("ID_Producto" int, "Prd_ClaveProducto" varchar, "Prd_Descripcion" varchar, "Prd_UPC" varchar, "Prd_SKU" varchar, "Prd_EAN" varchar)
 LANGUAGE sql STABLE AS $$
     SELECT p.id_producto, p.prd_claveproducto, p.prd_descripcion, p.prd_upc, p.prd_sku, p.prd_ean
     FROM melvifen_producto p

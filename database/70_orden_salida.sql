@@ -280,7 +280,7 @@ RETURNS numeric LANGUAGE sql STABLE AS $$
 $$;
 
 -- Dos resultados: los productos que coinciden con la clave o la descripción (sin búsqueda, los favoritos del
--- usuario) con su disponible, y los componentes del kit indicado.
+-- usuario) con su disponible (como texto: la página lo lee en una propiedad string), y los componentes del kit indicado.
 CREATE OR REPLACE FUNCTION public.sp_MELVIFEN_Producto_Disponible(prd_claveproducto varchar DEFAULT NULL,
     id_productofamiliaconsultadetalle int DEFAULT NULL, id_personausuario int DEFAULT NULL,
     id_procedimientodistribucion int DEFAULT NULL, id_entidadnegocio int DEFAULT NULL, id_entidadnegociodireccion int DEFAULT NULL)
@@ -295,7 +295,7 @@ BEGIN
     OPEN cProductos FOR
         SELECT p.id_producto AS "ID_Producto", p.prd_claveproducto AS "Prd_ClaveProducto", p.prd_descripcion AS "Prd_Descripcion",
             (p.prd_claveproducto || ' - ' || p.prd_descripcion)::varchar AS "Concatenacion",
-            public.fn_melvifen_disponible(p.id_producto) AS "Oed_CantidadDisponible",
+            trim_scale(public.fn_melvifen_disponible(p.id_producto))::varchar AS "Oed_CantidadDisponible",
             ''::varchar AS "TiempoEstimado",
             CASE WHEN EXISTS (SELECT 1 FROM melvifen_productokitdetalle k WHERE k.id_productokit = p.id_producto)
                  THEN p.id_producto ELSE 0 END AS "ID_ProductoKit",
@@ -586,8 +586,14 @@ BEGIN
         RETURN QUERY SELECT 1, 'Es necesario seleccionar un producto.'::varchar;
         RETURN;
     END IF;
-    SELECT * INTO vPartida FROM melvifen_ordensalidadetalle d
-    WHERE d.id_incidencia = vTicket AND d.id_producto = $4 AND d.osd_lote = vLote AND d.osd_serie = vSerie;
+    IF vLote = '' AND vSerie = '' THEN
+        -- Sin lote ni serie (la orden edita o quita por producto): las partidas del producto, como una.
+        SELECT min(d.id_ordensalidadetalle) AS id_ordensalidadetalle, sum(d.osd_cantidadescaneada) AS osd_cantidadescaneada
+        INTO vPartida FROM melvifen_ordensalidadetalle d WHERE d.id_incidencia = vTicket AND d.id_producto = $4;
+    ELSE
+        SELECT * INTO vPartida FROM melvifen_ordensalidadetalle d
+        WHERE d.id_incidencia = vTicket AND d.id_producto = $4 AND d.osd_lote = vLote AND d.osd_serie = vSerie;
+    END IF;
     IF vPartida.id_ordensalidadetalle IS NOT NULL AND vCantidad < vPartida.osd_cantidadescaneada THEN
         RETURN QUERY SELECT 20, 'No se puede desapartar, ya se escaneó.'::varchar;
         RETURN;
@@ -598,10 +604,13 @@ BEGIN
             VALUES (vTicket, $4, vCantidad, vLote, vSerie, $3);
         END IF;
     ELSIF vCantidad = 0 THEN
-        DELETE FROM melvifen_ordensalidadetalle d WHERE d.id_ordensalidadetalle = vPartida.id_ordensalidadetalle;
+        DELETE FROM melvifen_ordensalidadetalle d WHERE d.id_ordensalidadetalle = vPartida.id_ordensalidadetalle
+            OR (vLote = '' AND vSerie = '' AND d.id_incidencia = vTicket AND d.id_producto = $4);
     ELSE
         UPDATE melvifen_ordensalidadetalle d SET osd_cantidad = vCantidad, id_personausuario = $3
         WHERE d.id_ordensalidadetalle = vPartida.id_ordensalidadetalle;
+        DELETE FROM melvifen_ordensalidadetalle d WHERE vLote = '' AND vSerie = '' AND d.id_incidencia = vTicket
+            AND d.id_producto = $4 AND d.id_ordensalidadetalle <> vPartida.id_ordensalidadetalle;
     END IF;
     RETURN QUERY SELECT 0, 'Datos guardados.'::varchar;
 END $$;

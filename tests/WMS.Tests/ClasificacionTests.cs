@@ -184,6 +184,21 @@ namespace WMS.Tests
         }
 
         [Fact]
+        public void LaBusquedaDeLaPaginaListaLosProductosYElElegidoSeAbre()
+        {
+            var navegador = Entra();
+            navegador.Abre(Pagina);
+            var productos = navegador.LlamaMetodo(Pagina, "Producto_Disponible_WS", "{\"strBusqueda\":\"LOR-500\",\"tempID_ProcedimientoDistribucion\":0}");
+            Assert.Contains("\"Prd_ClaveProducto\":\"LOR-5001\"", productos);
+            Assert.Contains("\"Prd_ClaveProducto\":\"LOR-5004\"", productos);
+            Assert.DoesNotContain("LOR-1001", productos);
+
+            // El renglón elegido se abre por su clave, como la búsqueda por UPC de la página.
+            navegador.Envia("imgBuscaUPC", Campos(navegador.Html, new Dictionary<string, string> { { "txtUPC", "LOR-5004" } }));
+            Assert.Equal("LOR-5004", Campo(navegador.Html, "txtClaveProducto"));
+        }
+
+        [Fact]
         public void AgregarUnValorAUnCatalogoLoDejaEnSuLista()
         {
             var navegador = AbreProducto("LOR-5001");

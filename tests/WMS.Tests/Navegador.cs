@@ -73,6 +73,13 @@ namespace WMS.Tests
             return Lee(cliente.PostAsync(pagina, datos).Result);
         }
 
+        /// <summary>Llama un método de la página (WebMethod) como el script de la página: JSON por POST.</summary>
+        public string LlamaMetodo(string pagina, string metodo, string json)
+        {
+            var respuesta = cliente.PostAsync(pagina + "/" + metodo, new StringContent(json, System.Text.Encoding.UTF8, "application/json")).Result;
+            return respuesta.Content.ReadAsStringAsync().Result;
+        }
+
         private string Lee(HttpResponseMessage respuesta)
         {
             Redireccion = respuesta.Headers.Location == null ? null : respuesta.Headers.Location.ToString();

@@ -168,20 +168,62 @@ namespace WMS.Tests
             Assert.Contains("LOR-CIN-004  Cinturón de piel negro  3", correo);
         }
 
-        [Fact]
-        public void ElTicketDeUnaOrdenNuevaSeSigueConSusHitos()
+        /// <summary>Una orden nueva de la cuenta, guardada con destino y referencia; devuelve su ticket.</summary>
+        private static string OrdenNueva(Navegador navegador)
         {
-            var navegador = Entra("distribucion", "dist6");
             navegador.Abre("MELVIFEN_Prc_OrdenSalidaCabEs.aspx");
             navegador.Envia("imgOrdenSalida_Nueva");
             navegador.Abre(Orden);
             Pulsa(navegador, "imgBuscaDestino", "txtBuscaDestino", "Aurora");
             var html = Pulsa(navegador, "imgGuardar", "txtOsa_Referencia", "PED-7777", "ddl_ID_ProcedimientoDistribucion", "16", "ddl_ID_Prioridad", "2");
-            var ticket = Regex.Match(html, "Ticket (2899-\\d+)").Groups[1].Value;
+            return Regex.Match(html, "Ticket (2899-\\d+)").Groups[1].Value;
+        }
+
+        [Fact]
+        public void ElProductoElegidoEnLaListaMuestraSuDisponibleYSeGuardaComoPartida()
+        {
+            var navegador = Entra("distribucion", "dist6");
+            OrdenNueva(navegador);
+
+            // El script de la página llena la lista con el método de la página por lo escrito en la búsqueda.
+            var productos = navegador.LlamaMetodo(Orden, "Producto_Disponible_WS", "{\"strBusqueda\":\"CIN\",\"tempID_ProcedimientoDistribucion\":16}");
+            Assert.Contains("\"ID_Producto\":7105", productos);
+            Assert.Contains("\"Oed_CantidadDisponible\":\"20\"", productos);
+
+            var html = navegador.Envia("ddl_ID_Producto", Formulario(navegador.Html, "txtBuscaProducto", "CIN", "ddl_ID_Producto", "7105"), evento: true);
+            Assert.Equal("20", Atributo(Regex.Match(html, "<input[^>]*id=\"txtOed_CantidadDisponible\"[^>]*>").Value, "value"));
+            html = Pulsa(navegador, "imgGuardar", "txtOsd_Cantidad", "3");
+            Assert.Contains("alert('Datos Guardados')", html);
+            Assert.Matches("LOR-CIN-004.*?<td>3</td>", Regex.Replace(Tabla(html, "grdDetalle_Agrupado"), "\\s+", " "));
+        }
+
+        [Fact]
+        public void UnaPartidaConLoteSeEditaYSeQuitaDesdeLaOrden()
+        {
+            var navegador = Entra("distribucion", "dist6");
+            OrdenNueva(navegador);
+            Pulsa(navegador, "imgBuscaProducto", "txtBuscaProducto", "LOR-CAM");
+            var html = Pulsa(navegador, "imgGuardaDetalleMasivo", "txtID_Producto_Seleccionado", "7101,2,L-1, |");
+            Assert.Matches("LOR-CAM-001.*?<td>2</td>", Regex.Replace(Tabla(html, "grdDetalle_Agrupado"), "\\s+", " "));
+
+            html = Pulsa(navegador, "imgEditaPartida", "txtID_Producto", "7101", "txtCantidadEdita", "5");
+            Assert.Matches("LOR-CAM-001.*?<td>5</td>", Regex.Replace(Tabla(html, "grdDetalle_Agrupado"), "\\s+", " "));
+            Assert.Single(Regex.Matches(Tabla(html, "grdDetalle_Agrupado"), "LOR-CAM-001"));
+
+            html = Pulsa(navegador, "imgProductoElimina", "txtID_Producto", "7101");
+            Assert.Contains("alert('Datos Guardados')", html);
+            Assert.DoesNotContain("LOR-CAM-001", Tabla(html, "grdDetalle_Agrupado"));
+        }
+
+        [Fact]
+        public void ElTicketDeUnaOrdenNuevaSeSigueConSusHitos()
+        {
+            var navegador = Entra("distribucion", "dist6");
+            var ticket = OrdenNueva(navegador);
 
             Pulsa(navegador, "imgSeguimiento");
             Assert.EndsWith("MELVIFEN_PrcSeguimientoGuias.aspx", navegador.Redireccion);
-            html = navegador.Abre("MELVIFEN_PrcSeguimientoGuias.aspx");
+            var html = navegador.Abre("MELVIFEN_PrcSeguimientoGuias.aspx");
             Assert.Contains("value=\"" + ticket + "\"", html);
             Assert.Contains("value=\"Tiendas Aurora SA de CV\"", html);
             Assert.Contains("value=\"Av. Reforma 505, Cuauhtémoc, CDMX\"", html);
