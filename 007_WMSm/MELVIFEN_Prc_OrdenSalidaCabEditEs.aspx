@@ -32,11 +32,13 @@
            Producto_Disponible_WS; al elegir uno, la página muestra su disponible. */
         $(function () {
             $('#txtBuscaProducto').on('input', function () {
+                var texto = $(this).val();
                 $.ajax({
                     type: 'POST', url: 'MELVIFEN_Prc_OrdenSalidaCabEditEs.aspx/Producto_Disponible_WS',
                     contentType: 'application/json; charset=utf-8', dataType: 'json',
-                    data: JSON.stringify({ strBusqueda: $(this).val(), tempID_ProcedimientoDistribucion: parseInt($('#ddl_ID_ProcedimientoDistribucion').val(), 10) || 0 }),
+                    data: JSON.stringify({ strBusqueda: texto, tempID_ProcedimientoDistribucion: parseInt($('#ddl_ID_ProcedimientoDistribucion').val(), 10) || 0 }),
                     success: function (r) {
+                        if (texto !== $('#txtBuscaProducto').val()) return;
                         var ddl = $('#ddl_ID_Producto').empty().append($('<option>').val('-1').text('Seleccione...'));
                         $.each(r.d, function (i, p) { ddl.append($('<option>').val(p.ID_Producto).text(p.Concatenacion)); });
                     }
@@ -132,7 +134,9 @@
             <p>Buscar producto (vacío: favoritos) <input type="text" id="txtBuscaProducto" runat="server" />
                <asp:ImageButton ID="imgBuscaProducto" runat="server" AlternateText="Buscar producto" OnClick="imgBuscaProducto_Click" /></p>
             <p>Producto <asp:DropDownList ID="ddl_ID_Producto" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddl_ID_Producto_SelectedIndexChanged"
-                   DataSourceID="odsProducto" DataValueField="ID_Producto" DataTextField="Concatenacion" EnableViewState="false" />
+                   DataSourceID="odsProducto" DataValueField="ID_Producto" DataTextField="Concatenacion" EnableViewState="false" AppendDataBoundItems="true">
+                   <asp:ListItem Value="-1" Text="Seleccione..." />
+               </asp:DropDownList>
                <%-- En el servidor, la lista es la misma que llena el script: así se encuentra el producto elegido. --%>
                <asp:ObjectDataSource ID="odsProducto" runat="server" TypeName="WMS_m.MELVIFEN_Prc_OrdenSalidaCabEditEs" SelectMethod="Producto_Disponible_WS">
                    <SelectParameters>
