@@ -53,6 +53,8 @@
                     <wms:GridViewWMS ID="grdClasificacionControl" runat="server" AutoGenerateColumns="false" DataKeyNames="NumeroControl" CssClass="table"
                         AllowPaging="true" PageSize="10" OnPageIndexChanging="grdClasificacionControl_PageIndexChanging" OnRowCommand="grdClasificacionControl_RowCommand">
                         <Columns>
+                            <%-- La búsqueda lee el control en la primera celda y la paginación en la segunda. --%>
+                            <asp:BoundField DataField="NumeroControl" HeaderStyle-CssClass="hidden" ItemStyle-CssClass="hidden" />
                             <asp:BoundField DataField="NumeroControl" HeaderText="Control" />
                             <asp:TemplateField HeaderText="Facturas">
                                 <ItemTemplate>

@@ -6,7 +6,6 @@
 //   WMS_PG         Npgsql connection string (default Host=127.0.0.1;Port=5432;Database=wms;Username=wms;Password=wms)
 //   WMS_SMTP_HOST  SMTP server for public.correo_cola (default 127.0.0.1)
 //   WMS_SMTP_PORT  (default 2525)
-// `SqlServerStandIn --rewrite < batch.sql` prints the PostgreSQL statements for a T-SQL batch.
 using System.Net;
 using System.Net.Mail;
 using System.Net.Sockets;
@@ -19,13 +18,8 @@ static class Program
     static string Env(string name, string fallback) =>
         Environment.GetEnvironmentVariable(name) is { Length: > 0 } v ? v : fallback;
 
-    static async Task Main(string[] args)
+    static async Task Main()
     {
-        if (args.Length > 0 && args[0] == "--rewrite") // show the rewrite of the T-SQL read from stdin
-        {
-            foreach (var statement in TsqlRewriter.Rewrite(Console.In.ReadToEnd())) Console.WriteLine(statement + ";");
-            return;
-        }
         int port = int.Parse(Env("WMS_TDS_PORT", "1433"));
         string pg = Env("WMS_PG", "Host=127.0.0.1;Port=5432;Database=wms;Username=wms;Password=wms");
         var mailer = new Mailer(pg, Env("WMS_SMTP_HOST", "127.0.0.1"), int.Parse(Env("WMS_SMTP_PORT", "2525")));

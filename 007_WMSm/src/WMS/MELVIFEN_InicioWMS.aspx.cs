@@ -381,7 +381,7 @@ namespace WMS_m
 						{
 							System.Data.EnumerableRowCollection<System.Data.DataRow> enumerableRowCollection = dataSet.Tables[0].AsEnumerable().Where(delegate (System.Data.DataRow r)
 							{
-								return r.Field<string>("NumeroControl").Equals(gvr.Cells[0].Text);
+								return r.Field<string>("NumeroControl").Equals(gvr.Cells[1].Text);
 							});
 							if (enumerableRowCollection.Count<System.Data.DataRow>() > 0)
 							{

@@ -1896,14 +1896,13 @@ public class clsMELVIFEN_Prc_OrdenSalida_Mobil : clsMELVIFEN_ClaseBase
                         }
                         else
                         {
-                            MensajeDeResultado = oInterfaz.ErrorInterFaz;
                             Rollback();
                             lb_Resultado = false;
                         }
                     }
                     else
                     {
-                        ErrorDesc = MensajeDeResultado = oInterfaz.ErrorInterFaz;
+                        ErrorDesc = oInterfaz.ErrorInterFaz;
                         Rollback();
                         lb_Resultado = false;
                     }

@@ -107,8 +107,6 @@ namespace FH_wsDMS
                     MensajeDeResultado = ds.Tables[0].Rows[0]["ErrorDesc"].ToString(); ;
                 }
 
-                if (oWst_01.ID_MELVIFEN_Wst_01_Header_ > 0)
-                {
                 ds4 = oWst_01.MELVIFEN_Wst01_Genera_OrdenEntrada_();
                 if (ds4.Tables[0].Rows.Count > 0)
                 {
@@ -129,7 +127,6 @@ namespace FH_wsDMS
                 {
                     ID_Estatus = 341;
                     MensajeDeResultado = "No se genero la entrada";
-                }
                 }
             }
             else
