@@ -98,6 +98,21 @@ namespace WMS.Tests
             Assert.Equal("(1)", Texto(navegador.Html, "lblCantidadNoEtiquetados"));
             Assert.Equal("(1)", Texto(navegador.Html, "lblCantidadRequiereUVA"));
             Assert.Contains(">B-03-01<", navegador.Html);
+
+            // «Buscar producto» filtra los productos de la factura abierta por la clave escrita a su lado.
+            const string Productos = "[^\"]*grdProductoControlVerificacion\\$ctl\\d+\\$btnVerificar";
+            navegador.Envia(Nombres(navegador.Html, "[^\"]*grdVerificacionControl\\$ctl02\\$grdFacturaVerificacion\\$ctl02\\$btnFacturaV").Single());
+            Assert.Equal("FAC-4001", Texto(navegador.Html, "lblFacturaVerificacion"));
+            Assert.Equal(2, Nombres(navegador.Html, Productos).Count);
+            var factura = navegador.Html;
+            navegador.Envia(C + "imgBuscarProductoVerificacion", new Dictionary<string, string> { { C + "txtBuscarVerficacion", "LOR-1002" } });
+            Assert.Equal("(1)", Texto(navegador.Html, "lblNumeroProductosV"));
+            Assert.Single(Nombres(navegador.Html, Productos));
+            Assert.Matches("btnVerificar_0\" />\\s*</td><td>LOR-1002<", navegador.Html);
+
+            navegador.Html = factura;
+            navegador.Envia(C + "imgBuscarProductoVerificacion", new Dictionary<string, string> { { C + "txtBuscarVerficacion", "LOR-2001" } });
+            Assert.Empty(Nombres(navegador.Html, Productos));
         }
 
         [Fact]

@@ -625,7 +625,7 @@ namespace WMS_m
                             {
                                 DataTable dtProductos = ((DataSet)Session["dsProductosVerificacion"]).Tables[0];
                                 IEnumerable<DataRow> query = from producto in dtProductos.AsEnumerable()
-                                                             where producto.Field<string>("prd_clave") == txtProductoVerifica.Value.Trim()
+                                                             where producto.Field<string>("prd_clave") == txtBuscarVerficacion.Value.Trim()
                                                              select producto;
 
                                 int Count = (from producto in dtProductos.AsEnumerable()
