@@ -342,7 +342,7 @@ public class clsImpresion
 
             CrDoc.SetDatabaseLogon(oData.Token3, oData.Token4, oData.Token1, oData.Token2);
 
-            CrDoc.DataDefinition.RecordSelectionFormula = " {melvifen_ordensalida.id_incidencia}='" + this.Incidencia.ToString().Replace("'", "''") + "'";
+            CrDoc.DataDefinition.RecordSelectionFormula = " {melvifen_ordensalida.id_incidencia}='" + this.aTickets[i].ToString().Replace("'", "''") + "'";
             CrDoc.DataDefinition.FormulaFields["Usuario"].Text = "'" + this.Usuario + "'";
             
             if (NombreArchivo.Trim().Length > 0 || (this.TipoArchivo == ExportFormatType.Excel || this.TipoArchivo == ExportFormatType.PortableDocFormat))
@@ -472,7 +472,7 @@ public class clsImpresion
 
             CrDoc.SetDatabaseLogon(oData.Token3, oData.Token4, oData.Token1, oData.Token2);
 
-            CrDoc.DataDefinition.RecordSelectionFormula = "{MELVIFEN_OrdenSalida.ID_Incidencia}=\"" + Incidencia.ToString().Replace("\"", "\"\"") + "\"";
+            CrDoc.DataDefinition.RecordSelectionFormula = "{MELVIFEN_OrdenSalida.ID_Incidencia}=\"" + this.aTickets[i].ToString().Replace("\"", "\"\"") + "\"";
 
             if (NombreArchivo.Trim().Length > 0 || (this.TipoArchivo == ExportFormatType.Excel || this.TipoArchivo == ExportFormatType.PortableDocFormat))
             {
@@ -492,7 +492,7 @@ public class clsImpresion
                     }
                     else
                     {
-                        CrDoc.ExportToDisk(this.TipoArchivo, this.CarpetaDestinoArchivo + "PackingList" + this.Incidencia.ToString() + this.Extension);
+                        CrDoc.ExportToDisk(this.TipoArchivo, this.CarpetaDestinoArchivo + "PackingList" + this.aTickets[i].ToString() + this.Extension);
                     }
                 }
                 catch (Exception e)
@@ -1174,6 +1174,7 @@ public class clsImpresion
 
             CrystalDecisions.CrystalReports.Engine.ReportDocument CrDoc = new CrystalDecisions.CrystalReports.Engine.ReportDocument();
             paramField.Name = "@id_incidencia";
+            ValuesIncidencia.Clear();
             ValuesIncidencia.Add(this.aTickets[i]);
             paramIncidencia.Value = this.aTickets[i].ToString();
 
