@@ -62,21 +62,29 @@ public class clsMELVIFEN_Imp_ProductoKit : clsMELVIFEN_ClaseBase_Importacion
             this.Sentencia = "EXEC sp_MELVIFEN_ImpProductoKit_ArchivoProcesado @ImpPk_Archivo = " + (this.fileName != null && this.fileName.Trim().Length != 0 ? "'" + this.fileName.Trim().Replace("'", "''") + "'" : "NULL");
             if (!this.ExecConResultadoStd())
             {
+                this.Rollback();
+
                 fuFile.SaveAs(this.carpetaGuardaArchivo + "log_" + this.fileName.Trim());
 
                 xlPackage.Open(this.carpetaGuardaArchivo + "log_" + this.fileName.Trim());
                 xlPackage.SetCellValue(1, this.columnaEcribirError, this.MensajeDeResultado);
                 xlPackage.Save(this.carpetaGuardaArchivo + "log_" + this.fileName.Trim());
 
-                this.Rollback();
-
                 return false;
             }
 
-            fuFile.SaveAs(this.rutaGuardaArchivo);
+            try
+            {
+                fuFile.SaveAs(this.rutaGuardaArchivo);
 
-            xlPackage = new XlsFile(true);
-            xlPackage.Open(this.rutaGuardaArchivo);
+                xlPackage = new XlsFile(true);
+                xlPackage.Open(this.rutaGuardaArchivo);
+            }
+            catch
+            {
+                this.Rollback();
+                throw;
+            }
 
             string strErrorDesc;
             if (!this.validaColumnas(xlPackage, definicionColumnas, out strErrorDesc))
