@@ -113,10 +113,18 @@ public class clsMELVIFEN_Imp_ProductoPrecio : clsMELVIFEN_ClaseBase
                 return false;
             }
 
-            fuFile.SaveAs(rutaGuardaArchivo);
+            try
+            {
+                fuFile.SaveAs(rutaGuardaArchivo);
 
-            xlPackage = new XlsFile(true);
-            xlPackage.Open(rutaGuardaArchivo);
+                xlPackage = new XlsFile(true);
+                xlPackage.Open(rutaGuardaArchivo);
+            }
+            catch
+            {
+                this.Rollback();
+                throw;
+            }
 
             string strErrorDesc;
             if (!this.validaColumnas(xlPackage, definicionColumnas, out strErrorDesc))
