@@ -361,7 +361,7 @@ namespace MELVIFEN.wmsClases
         public System.Data.DataSet MuestraSuministros(int Opcion) 
         {
             Sentencia = "EXEC sp_MELVIFEN_MuestraSuministros ";
-            ParamAdd("@Opcion");
+            ParamAdd("@Opcion", Opcion);
             ParamAdd("@Busqueda",Prd_ClaveProducto );
 
             return GeneraSet();
@@ -738,7 +738,7 @@ namespace MELVIFEN.wmsClases
                 loData.DataBase = BasedeDatos;
                 loData.Sentencia = "sp_MELVIFEN_ConsultaCatProductoComportamiento " +
                                     ID_ProductoComportamiento.ToString().Trim() + ",'" +
-                                    Pcc_Descripcion.ToString().Trim().Replace("'", "''") + "'," +
+                                    (Pcc_Descripcion ?? "").Trim().Replace("'", "''") + "'," +
                                     ID_PersonaUsuario.ToString().Trim() + "," +
                                     TipoBusqueda.ToString().Trim();
 
@@ -751,7 +751,7 @@ namespace MELVIFEN.wmsClases
                 loData.DataBase = BasedeDatos;
                 loData.Sentencia = "sp_MELVIFEN_ConsultaCatProductoComportamiento " +
                                     ID_ProductoComportamiento.ToString().Trim() + ",'" +
-                                    Pcc_Descripcion.ToString().Trim().Replace("'", "''") + "'," +
+                                    (Pcc_Descripcion ?? "").Trim().Replace("'", "''") + "'," +
                                     ID_PersonaUsuario.ToString().Trim() + ",1";
 
                 loData.GetData(ref dsProducto);
