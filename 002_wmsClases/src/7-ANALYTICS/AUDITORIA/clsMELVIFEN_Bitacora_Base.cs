@@ -36,7 +36,8 @@ public class clsMELVIFEN_Bitacora_Base
         }
         catch (System.IO.IOException)
         {
-            Escribe(sMensaje);
+            if (File.Exists(bitacoraPath) && IsFileLocked(new FileInfo(bitacoraPath)))
+            { Escribe(sMensaje); }
         }
     }
 
