@@ -47,7 +47,7 @@ public class clsMELVIFEN_Ax_CustomerTable
     {
         string parametros = "";
 
-        parametros += this.Descripcion.Trim() == "" ? "" :
+        parametros += (this.Descripcion ?? "").Trim() == "" ? "" :
             "@Descripcion = '" + this.Descripcion.ToString().Trim().Replace("'", "''") + "', ";
 
         return parametros.Trim().Length > 2 ? parametros.Substring(0, parametros.Length - 2) : parametros;
