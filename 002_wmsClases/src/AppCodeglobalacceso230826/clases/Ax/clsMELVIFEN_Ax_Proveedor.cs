@@ -125,6 +125,8 @@ public class clsMELVIFEN_Ax_Proveedor:clsMELVIFEN_Ax_OrdenCompra
         }
         catch (Exception e) {
             this.ErrorAx = e.Message;
+            Resultado = new DataSet();
+            Resultado.Tables.Add(new DataTable());
         }
         finally {
             //Libera memoria
