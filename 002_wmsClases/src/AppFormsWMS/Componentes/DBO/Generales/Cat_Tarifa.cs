@@ -121,13 +121,13 @@ public class clsMELVIFEN_Cat_Tarifa
         pParametros += TabDet_Cantidad <= 0 ? "" : "@TabDet_Cantidad = " + TabDet_Cantidad.ToString() + ", ";
         pParametros += TabDet_PrecioUnitario <= 0 ? "" : "@TabDet_PrecioUnitario = " + TabDet_PrecioUnitario.ToString() + ", ";
         pParametros += TabDet_Monto <= 0 ? "" : "@TabDet_Monto = " + TabDet_Monto.ToString() + ", ";
-        pParametros += TabDet_UnidadMedida.Trim().Length <= 0 ? "" : "@TabDet_UnidadMedida = '" + TabDet_UnidadMedida.ToString().Trim().Replace("'", "''") + "', ";
+        pParametros += String.IsNullOrEmpty(TabDet_UnidadMedida) || TabDet_UnidadMedida.Trim().Length <= 0 ? "" : "@TabDet_UnidadMedida = '" + TabDet_UnidadMedida.ToString().Trim().Replace("'", "''") + "', ";
         pParametros += TabDet_RangoUnidadI <= 0 ? "" : "@TabDet_RangoUnidadI = " + TabDet_RangoUnidadI.ToString() + ", ";
         pParametros += TabDet_RangoUnidadF <= 0 ? "" : "@TabDet_RangoUnidadF = " + TabDet_RangoUnidadF.ToString() + ", ";
         pParametros += TabDet_CostoUnidad <= 0 ? "" : "@TabDet_CostoUnidad = " + TabDet_CostoUnidad.ToString() + ", ";
         pParametros += TabDet_MinimoUnidad <= 0 ? "" : "@TabDet_MinimoUnidad = " + TabDet_MinimoUnidad.ToString() + ", ";
         pParametros += TabDet_CostoManiobraPorUnidad <= 0 ? "" : "@TabDet_CostoManiobraPorUnidad = " + TabDet_CostoManiobraPorUnidad.ToString() + ", ";
-        pParametros += TabDet_TiempoEntrega.Trim().Length <= 0 ? "" : "@TabDet_TiempoEntrega = '" + TabDet_TiempoEntrega.ToString().Trim().Replace("'", "''") + "', ";
+        pParametros += String.IsNullOrEmpty(TabDet_TiempoEntrega) || TabDet_TiempoEntrega.Trim().Length <= 0 ? "" : "@TabDet_TiempoEntrega = '" + TabDet_TiempoEntrega.ToString().Trim().Replace("'", "''") + "', ";
         pParametros += TabDet_CostoAF <= 0 ? "" : "@TabDet_CostoAF = " + TabDet_CostoAF.ToString() + ", ";
         pParametros += TabDet_CostoFleteDirecto <= 0 ? "" : "@TabDet_CostoFleteDirecto = " + TabDet_CostoFleteDirecto.ToString() + ", ";
 
