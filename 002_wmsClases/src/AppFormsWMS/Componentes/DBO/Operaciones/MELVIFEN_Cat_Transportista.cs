@@ -45,7 +45,7 @@ public class clsMELVIFEN_Cat_Transportista : clsMELVIFEN_ClaseBase
             "," + ID_ViaComunicacion.ToString() +
             "," + ID_PersonaUsuario.ToString() +
             ",'" + Tra_Descripcion.ToString().Trim().Replace("'", "''") +
-            "', '" + Tra_SCAC.ToString().Trim().Replace("'", "''") + "'";
+            "', " + (Tra_SCAC != null ? "'" + Tra_SCAC.ToString().Trim().Replace("'", "''") + "'" : "NULL");
         loData.GetData(ref ldsTransportista);
         return ldsTransportista;
 
