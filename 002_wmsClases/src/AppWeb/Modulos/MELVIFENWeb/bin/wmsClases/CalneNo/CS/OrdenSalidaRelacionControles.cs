@@ -205,15 +205,15 @@ public class clsMELVIFEN_OrdenSalidaRelacionControles
             (this.ID_OrdenSalidaRelacionControles <= 0 ? "" : ",@ID_OrdenSalidaRelacionControlesN = " + this.ID_OrdenSalidaRelacionControles.ToString()) +
             (this.ID_Incidencia == null || this.ID_Incidencia.Trim().Length == 0 ? "" : ",@ID_Incidencia = '" + this.ID_Incidencia.ToString().Trim().Replace("'", "''") + "'") +
             (this.OSRC_Referencia == null || this.OSRC_Referencia.Trim().Length == 0 ? "" : ",@OSRC_Referencia = '" + this.OSRC_Referencia.ToString().Trim().Replace("'", "''") + "'") +
-            (this.OSRC_Peso <= 0 ? "" : ",@OSRC_Peso = " + this.OSRC_Peso.ToString().Trim()) +
-            (this.OSRC_Bultos <= 0 ? "" : ",@OSRC_Bultos = " + this.OSRC_Bultos.ToString().Trim()) +
+            (this.OSRC_Peso <= 0 ? "" : ",@OSRC_Peso = " + this.OSRC_Peso.ToString(System.Globalization.CultureInfo.InvariantCulture).Trim()) +
+            (this.OSRC_Bultos <= 0 ? "" : ",@OSRC_Bultos = " + this.OSRC_Bultos.ToString(System.Globalization.CultureInfo.InvariantCulture).Trim()) +
             (this.OSRC_Pedimento == null || this.OSRC_Pedimento.Trim().Length == 0 ? "" : ",@OSRC_Pedimento = '" + this.OSRC_Pedimento.ToString().Trim().Replace("'", "''") + "'") +
             (this.ID_Aduana <= 0 ? "" : ",@ID_Aduana = " + this.ID_Aduana.ToString().Trim()) +
-            (this.OSRC_Volumen <= 0 ? "" : ",@OSRC_Volumen = " + this.OSRC_Volumen.ToString().Trim()) +
+            (this.OSRC_Volumen <= 0 ? "" : ",@OSRC_Volumen = " + this.OSRC_Volumen.ToString(System.Globalization.CultureInfo.InvariantCulture).Trim()) +
             (this.ID_Unidad <= 0 ? "" : ",@ID_Unidad  = " + this.ID_Unidad.ToString().Trim()) +
-            (this.OSRC_Alto <= 0 ? "" : ",@OSRC_Alto = " + this.OSRC_Alto.ToString().Trim()) +
-            (this.OSRC_Ancho <= 0 ? "" : ",@OSRC_Ancho = " + this.OSRC_Ancho.ToString().Trim()) +
-            (this.OSRC_Largo <= 0 ? "" : ",@OSRC_Largo = " + this.OSRC_Largo.ToString().Trim()) +
+            (this.OSRC_Alto <= 0 ? "" : ",@OSRC_Alto = " + this.OSRC_Alto.ToString(System.Globalization.CultureInfo.InvariantCulture).Trim()) +
+            (this.OSRC_Ancho <= 0 ? "" : ",@OSRC_Ancho = " + this.OSRC_Ancho.ToString(System.Globalization.CultureInfo.InvariantCulture).Trim()) +
+            (this.OSRC_Largo <= 0 ? "" : ",@OSRC_Largo = " + this.OSRC_Largo.ToString(System.Globalization.CultureInfo.InvariantCulture).Trim()) +
             (this.ID_PersonaUsuario <= 0 ? "" : ",@ID_PersonaUsuario = " + this.ID_PersonaUsuario.ToString().Trim()) +
             (this.ID_Estatus <= 0 ? "" : ",@ID_Estatus = " + this.ID_Estatus.ToString().Trim()) +
             (this.Osrc_GUIAMaster == null || this.Osrc_GUIAMaster.Trim().Length == 0 ? "" : ",@Osrc_GUIAMaster = '" + this.Osrc_GUIAMaster.ToString().Trim().Replace("'", "''") + "'") +
