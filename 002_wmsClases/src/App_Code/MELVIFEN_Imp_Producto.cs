@@ -35,6 +35,7 @@ public partial class clsMELVIFEN_Imp_Producto : clsMELVIFEN_ClaseBase
         int lin;
         int existreg = 0;
         int error = 0;
+        bool importado = false;
         DataSet ds = new DataSet();
         string ruta = "c:\\tmp\\";
         str_cnx = "server='" + servidorpro.Trim() + "'; user id='sa'; password='<password>'; database='" + Entidad.Trim() + "'";
@@ -457,6 +458,7 @@ public partial class clsMELVIFEN_Imp_Producto : clsMELVIFEN_ClaseBase
                             {
                                 Xls.SetCellValue(1, 40, "Se generaron los productos");
                                 ltx.Commit();
+                                importado = true;
                                 cnxAx.Close();
                                 Xls.Save("c:\\tmp\\log_" + filename);
                                 
@@ -520,7 +522,8 @@ public partial class clsMELVIFEN_Imp_Producto : clsMELVIFEN_ClaseBase
            
         }
         
-        return true;
+        cnxAx.Close();
+        return importado;
     }
 
     private static string EscapaSql(string valor)
