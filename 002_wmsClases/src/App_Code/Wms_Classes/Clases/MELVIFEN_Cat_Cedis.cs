@@ -87,6 +87,10 @@ public class clsMELVIFEN_Cat_Cedis
             DBConnection.Close();
             return new DataSet();
         }
+        finally
+        {
+            DBConnection.Close();
+        }
     }
 
     public string BaseDeDatos
