@@ -344,6 +344,10 @@ public partial class clsMELVIFEN_Imp_Producto : clsMELVIFEN_ClaseBase {
                 return false;
             }
         }
+        else {
+            oTran.Rollback();
+            odbConnection.Close();
+        }
         return true;
     }
 
@@ -673,6 +677,10 @@ public partial class clsMELVIFEN_Imp_Producto : clsMELVIFEN_ClaseBase {
                 flxlPartidas.Save("c:\\tmp\\log_" + fileName);
                 return false;
             }
+        }
+        else {
+            oTran.Rollback();
+            odbConnection.Close();
         }
         return true;
     }
