@@ -82,7 +82,7 @@ public class clsMELVIFEN_Imp_Inventario
                 for (int fila = 2; fila <= xlsFile1.RowCount; fila++)
                 {
                     Err = 0;
-                    if (xlsFile1.GetCellValue(fila, 1) == null && xlsFile1.GetCellValue(fila, 1) == null && fila > 2)
+                    if (Enumerable.Range(1, 9).All(c => xlsFile1.GetCellValue(fila, c) == null) && fila > 2)
                     {
                         if (parteBajaFila == 10) break;
                         parteBajaFila++;
@@ -94,10 +94,10 @@ public class clsMELVIFEN_Imp_Inventario
                         if (xlsFile1.GetCellValue(fila, 3) != null) { Imp_FechaInicio = xlsFile1.GetCellValue(fila, 3).ToString(); parteBajaFila = 0; } else { if (Err == 0) { Imp_FechaInicio = ""; xlsFile1.SetCellValue(fila, idLog, "Es necesario la fecha de inicio columna (C)"); consecutivo_error = 1; Err = 1; } }
                         if (xlsFile1.GetCellValue(fila, 4) != null) { Imp_FechaTermino = xlsFile1.GetCellValue(fila, 4).ToString(); parteBajaFila = 0; } else { if (Err == 0) { Imp_FechaTermino = ""; xlsFile1.SetCellValue(fila, idLog, "Es necesario la fecha de termino columna (D)"); consecutivo_error = 1; Err = 1; } }
                         if (xlsFile1.GetCellValue(fila, 5) != null) { Imp_Almacen = xlsFile1.GetCellValue(fila, 5).ToString(); parteBajaFila = 0; } else { if (Err == 0) { Imp_Almacen = ""; xlsFile1.SetCellValue(fila, idLog, "Es necesario el almacén (D)"); consecutivo_error = 1; Err = 1; } }
-                        if (xlsFile1.GetCellValue(fila, 6) != null) { Imp_ID_Localidad = xlsFile1.GetCellValue(fila, 6).ToString(); parteBajaFila = 0; }
+                        if (xlsFile1.GetCellValue(fila, 6) != null) { Imp_ID_Localidad = xlsFile1.GetCellValue(fila, 6).ToString(); parteBajaFila = 0; } else { Imp_ID_Localidad = ""; }
                         if (xlsFile1.GetCellValue(fila, 7) != null) { Imp_ID_Producto = xlsFile1.GetCellValue(fila, 7).ToString(); parteBajaFila = 0; } else { if (Err == 0) { Imp_ID_Producto = ""; xlsFile1.SetCellValue(fila, idLog, "Es necesario el producto columna (G)"); consecutivo_error = 1; Err = 1; } }
-                        if (xlsFile1.GetCellValue(fila, 8) != null) { Imp_Serie = xlsFile1.GetCellValue(fila, 8).ToString(); parteBajaFila = 0; }
-                        if (xlsFile1.GetCellValue(fila, 9) != null) { Imp_Lote = xlsFile1.GetCellValue(fila, 9).ToString(); parteBajaFila = 0; }
+                        if (xlsFile1.GetCellValue(fila, 8) != null) { Imp_Serie = xlsFile1.GetCellValue(fila, 8).ToString(); parteBajaFila = 0; } else { Imp_Serie = ""; }
+                        if (xlsFile1.GetCellValue(fila, 9) != null) { Imp_Lote = xlsFile1.GetCellValue(fila, 9).ToString(); parteBajaFila = 0; } else { Imp_Lote = ""; }
                         if (Err == 0)
                          {
                             oData.Sentencia = "Execute sp_MELVIFEN_ImportacionInv @ID_PersonaUsuario = '" + EscapaSql(IDPersona.ToString().Trim()) + "',@Imp_referencia = '" + EscapaSql(Imp_referencia.ToString().Trim()) + "',@Imp_TipoInventario  = '" + EscapaSql(Imp_TipoInventario.ToString().Trim()) + "',@Imp_FechaInicio = '" + EscapaSql(Imp_FechaInicio.ToString().Trim()) + "',@Imp_FechaTermino = '" + EscapaSql(Imp_FechaTermino.ToString().Trim()) + "',@Imp_ID_Incidencia = '',@Imp_Almacen = '" + EscapaSql(Imp_Almacen.ToString().Trim()) + "',@Imp_ID_Localidad = '" + EscapaSql(Imp_ID_Localidad.ToString().Trim()) + "',@Imp_ID_Producto  = '" + EscapaSql(Imp_ID_Producto.ToString().Trim()) + "',@Imp_Serie = '" + EscapaSql(Imp_Serie.ToString().Trim()) + "',@Imp_Lote = '" + EscapaSql(Imp_Lote.ToString().Trim()) + "',@Imp_ID_InventarioConteoDetalleWMS = '',@imp_lineaExcel = '" + fila + "',@imp_FechaRegistro = '19000101',@imp_Archivo = '" + EscapaSql(fileName.ToString().Trim()) + "'";
@@ -168,6 +168,7 @@ public class clsMELVIFEN_Imp_Inventario
                     {
                         tran.Rollback();
                         dbConnectionPack.Close();
+                        consecutivo_error = 1;
                         xlsFile1.SetCellValue(1, idLog, "No se generaro la orden de inventario (3)");
                         xlsFile1.Save("c:\\tmp\\log_" + fileName);
                     }
@@ -192,7 +193,13 @@ public class clsMELVIFEN_Imp_Inventario
                 return false;
             }
         }
-        return true;
+        else
+        {
+            tran.Rollback();
+            dbConnectionPack.Close();
+            return false;
+        }
+        return consecutivo_error == 0;
     }
 
 }
