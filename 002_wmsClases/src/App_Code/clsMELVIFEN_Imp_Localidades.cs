@@ -27,6 +27,7 @@ public class clsMELVIFEN_Imp_Localidades
     string ID_Ingeniero = "";
     int log = 0;
     int proce = 0;
+    bool exportado = false;
     DataSet dsImp = new DataSet();
 
     public clsMELVIFEN_Imp_Localidades()
@@ -87,7 +88,7 @@ public class clsMELVIFEN_Imp_Localidades
                     log = 0;
 
                     if (flxlPartidas.GetCellValue(Fila, 1) != null) { Almacen = flxlPartidas.GetCellValue(Fila, 1).ToString(); } else { Almacen = ""; }
-                    if (flxlPartidas.GetCellValue(Fila, 2) != null) { Localidad = flxlPartidas.GetCellValue(Fila, 2).ToString(); } 
+                    if (flxlPartidas.GetCellValue(Fila, 2) != null) { Localidad = flxlPartidas.GetCellValue(Fila, 2).ToString(); } else { Localidad = ""; }
                     if (flxlPartidas.GetCellValue(Fila, 3) != null) { LocalidadGrupo = flxlPartidas.GetCellValue(Fila, 3).ToString(); } else { LocalidadGrupo = ""; }
                     if (flxlPartidas.GetCellValue(Fila, 4) != null) { Prioridad = flxlPartidas.GetCellValue(Fila, 4).ToString(); } else { Prioridad = ""; }
                     if (flxlPartidas.GetCellValue(Fila, 5) != null) { Zona = flxlPartidas.GetCellValue(Fila, 5).ToString(); } else { Zona = ""; }
@@ -101,7 +102,7 @@ public class clsMELVIFEN_Imp_Localidades
                         }
                     }
                 }
-                if (i == 0) ExportaDatosATablaLocalidades(IDPersona);
+                if (i == 0) { ExportaDatosATablaLocalidades(IDPersona); if (!exportado) return false; }
                     else throw new System.InvalidOperationException("Error en el proceso de insercion localidad en temporal ");
             }
             catch (System.Exception ex)
@@ -114,6 +115,11 @@ public class clsMELVIFEN_Imp_Localidades
                 flxlPartidas.Save("c:\\tmp\\log_" + fileName);
                 return false;
             }
+        }
+        else
+        {
+            oTran.Rollback();
+            odbConnection.Close();
         }
         return true;
     }
@@ -147,6 +153,7 @@ public class clsMELVIFEN_Imp_Localidades
 
                         flxlPartidas.SetCellValue(1, 9, dsImp.Tables[0].Rows[0]["ErrorDesc"].ToString());
                         oTran.Commit();
+                        exportado = true;
                         odbConnection.Close();
                         flxlPartidas.Save("c:\\tmp\\log_" + fileName);
                     }
@@ -175,6 +182,11 @@ public class clsMELVIFEN_Imp_Localidades
                         odbConnection.Close();
                     }
                 }
+            }
+            else
+            {
+                oTran.Rollback();
+                odbConnection.Close();
             }
 
         }
@@ -220,6 +232,7 @@ public class clsMELVIFEN_Imp_Localidades
 
         Localidad = Almacen = LocalidadGrupo = ID_PersonaUsuario = Prioridad = Zona = ID_Ingeniero = "";
         log = proce = 0;
+        exportado = false;
         savePath = @"c:\tmp\";
     }
 }
