@@ -100,6 +100,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida: clsMELVIFEN_ClaseBase_Importac
                 for (int i = 2; i <= xls.RowCount; i++)
                 {
                     Fecha_inicio = 0;
+                    Pais = ""; Estado = ""; Municipio = ""; Colonia = ""; CP = ""; Calle = ""; Numero = ""; Telefono = ""; Email = ""; Observaciones = ""; PO = ""; SalesOrder = ""; Tarima = "";
 
                     if (xls.GetCellValue(i, 1) == null)
                     {
@@ -550,6 +551,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida: clsMELVIFEN_ClaseBase_Importac
                             connection.Close();
 
                             xls.SetCellValue(1, Columna, "No se Genero las Salidas");
+                            ColumnaError = 1;
                             xls.Save(@"c:\tmp\log_" + fileName);
                         }
                         else
@@ -564,6 +566,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida: clsMELVIFEN_ClaseBase_Importac
                     else
                     {
                         xls.SetCellValue(1, Columna, "No se generaron las salidas");
+                        ColumnaError = 1;
                         xls.Save(@"c:\tmp\log_" + fileName);
                         transaction.Rollback();
                         connection.Close();
@@ -590,7 +593,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida: clsMELVIFEN_ClaseBase_Importac
             
             }
         }
-        return true;
+        return ColumnaError == 0;
 
     }
 }
