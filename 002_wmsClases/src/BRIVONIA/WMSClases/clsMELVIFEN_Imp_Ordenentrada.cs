@@ -648,6 +648,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                                 conn.Close();
                                 xls.SetCellValue(1, 48, "No se Genero la entrada");
                                 xls.Save(@"c:\tmp\log_" + Nombre_Archivo);
+                                return false;
                             }
                             else
                             {
@@ -672,6 +673,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                                 conn.Close();
                                 xls.SetCellValue(1, 48, "No se Genero la entrada");
                                 xls.Save(@"c:\tmp\log_" + Nombre_Archivo);
+                                return false;
                             }
                             else
                             {
@@ -679,6 +681,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                                 xls.SetCellValue(1, 48, "No se Genero la entrada");
                                 xls.Save(@"c:\tmp\log_" + Nombre_Archivo);
                                 conn.Close();
+                                return false;
                             }
                         }
                     }
@@ -688,6 +691,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                         xls.SetCellValue(1, 48, "Error al correr el sp_MELVIFEN_GeneraOrdenEntradaImp");
                         xls.Save(@"c:\tmp\log_" + Nombre_Archivo);
                         conn.Close();
+                        return false;
                     }
                 }
                 else
@@ -695,6 +699,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                     xls.Save(@"c:\tmp\log_" + Nombre_Archivo);
                     tx.Rollback();
                     conn.Close();
+                    return false;
                 }
 
             }
@@ -709,6 +714,11 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                 return false;
             }
 
+        }
+        else
+        {
+            tx.Rollback();
+            conn.Close();
         }
 
         return true;

@@ -518,6 +518,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                                 ConnectionClose();
                                 archivoXLS.SetCellValue(1, 48, "No se Genero la entrada");
                                 archivoXLS.Save("c:\\tmp\\log_" + nombreDocumento_EntOri);
+                                return false;
                             }
                             else
                             {
@@ -541,6 +542,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                                 ConnectionClose();
                                 archivoXLS.SetCellValue(1, 48, "No se Genero la entrada");
                                 archivoXLS.Save("c:\\tmp\\log_" + nombreDocumento_EntOri);
+                                return false;
                             }
                             else
                             {
@@ -548,6 +550,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                                 archivoXLS.SetCellValue(1, 48, "No se Genero la entrada");
                                 archivoXLS.Save("c:\\tmp\\log_" + nombreDocumento_EntOri);
                                 ConnectionClose();
+                                return false;
                             }
                         }
                     }
@@ -557,6 +560,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                         archivoXLS.SetCellValue(1, 48, "Error al correr el sp_MELVIFEN_GeneraOrdenEntradaImp");
                         archivoXLS.Save("c:\\tmp\\log_" + nombreDocumento_EntOri);
                         ConnectionClose();
+                        return false;
                     }
                 }
                 else
