@@ -193,10 +193,18 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                         {
                             str_Cantidad = ArchivoLog.GetCellValue(inicio, 2).ToString();
                         }
+                        else
+                        {
+                            str_Cantidad = "";
+                        }
 
                         if (ArchivoLog.GetCellValue(inicio, 3) != null)
                         {
                             str_Costo = ArchivoLog.GetCellValue(inicio, 3).ToString();
+                        }
+                        else
+                        {
+                            str_Costo = "";
                         }
 
                         if (ArchivoLog.GetCellValue(inicio, 4) != null)
@@ -419,6 +427,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                         }
                         else
                         {
+                            str_Costeo = "";
                         }
                         if (ArchivoLog.GetCellValue(inicio, 28) != null)
                         {
@@ -457,7 +466,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                         }
                         else
                         {
-
+                            str_Caducidad = "";
                         }
                         if (ArchivoLog.GetCellValue(inicio, 32) != null)
                         {
@@ -609,6 +618,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                                 {
                                     ArchivoLog.SetCellValue(int.Parse(row["imp_lineaExcel"].ToString().Trim()), lineaInicial, row["imp_Consumo"].ToString().Trim());
                                 }
+                                todoOK = 1;
                                 d_Trans.Rollback();
                                 d_Conn.Close();
                                 ArchivoLog.SetCellValue(1, lineaInicial, "No se Genero la entrada");
@@ -626,6 +636,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                         }
                         else
                         {
+                            todoOK = 1;
                             oData.Sentencia = "select imp_lineaExcel,imp_Consumo from MELVIFEN_ImportacionCab with(nolock) where imp_Archivo='" + EscaparSql(archivo.ToString()) + "' and imp_Consumo is not null";
                             System.Data.DataSet res5;
                             res5 = oData.GetData(d_Conn, d_Trans);
@@ -652,6 +663,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                     }
                     else
                     {
+                        todoOK = 1;
                         d_Trans.Rollback();
                         ArchivoLog.SetCellValue(1, lineaInicial, "Error al correr el sp_MELVIFEN_GeneraOrdenEntradaImp");
                         ArchivoLog.Save("c:\\tmp\\log_" + archivo);
@@ -682,7 +694,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
             d_Trans.Rollback();
             d_Conn.Close();
         }
-        return true;
+        return todoOK == 0;
     }
     
     public string ValidarFecha(string fecha)
@@ -712,7 +724,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                 }
                 else if (int.TryParse(fecha, out fecha_int))
                 {
-                    fecha_tmp = new DateTime(1999, 1, 1);
+                    fecha_tmp = new DateTime(1899, 12, 30);
                     fecha_tmp = fecha_tmp.AddDays(fecha_int);
                     txt = fecha_tmp.ToShortDateString();
                 }
