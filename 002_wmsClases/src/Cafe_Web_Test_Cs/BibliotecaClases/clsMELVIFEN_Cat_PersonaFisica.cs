@@ -162,10 +162,10 @@ public class clsMELVIFEN_Cat_PersonaFisica : clsMELVIFEN_ClaseBase
             + " ,@PerF_Apto=" + PerF_Apto.ToString()
             + " ,@PerF_AConsideracion=" + PerF_AConsideracion.ToString()
             + " ,@PerF_NoApto=" + PerF_NoApto.ToString()
-            + " ,@PerF_PrestacionesAdionales ='" + PerF_PrestacionesAdionales.Trim().Replace("'", "''")
-            + " ',@PerF_Sustituye ='" + PerF_Sustituye.Trim().Replace("'", "''")
-            + " ',@PerF_Nota ='" + PerF_Nota.Trim().Replace("'", "''")
-            + " ',@PerF_CorreoElectronico='" + PerF_CorreoElectronico.Trim().Replace("'", "''")
+            + " ,@PerF_PrestacionesAdionales ='" + (PerF_PrestacionesAdionales ?? "").Trim().Replace("'", "''")
+            + " ',@PerF_Sustituye ='" + (PerF_Sustituye ?? "").Trim().Replace("'", "''")
+            + " ',@PerF_Nota ='" + (PerF_Nota ?? "").Trim().Replace("'", "''")
+            + " ',@PerF_CorreoElectronico='" + (PerF_CorreoElectronico ?? "").Trim().Replace("'", "''")
             + " ',@PerF_CuentaBancaria=" + PerF_CuentaBancaria.ToString()
             + " ,@PerF_MotivoSalida = '" + PerF_MotivoSalida.ToString().Trim().Replace("'", "''"); ;
 
@@ -297,7 +297,7 @@ public class clsMELVIFEN_Cat_PersonaFisica : clsMELVIFEN_ClaseBase
             lclMELVIFEN_AxOperador.guardaProcOperador();
 
             this.ID_AxProveedor = lsAx_Proveedor_ID;
-            relacionaPersonaFisicaProveedor();
+            lbResultado = relacionaPersonaFisicaProveedor();
         }
 
 
