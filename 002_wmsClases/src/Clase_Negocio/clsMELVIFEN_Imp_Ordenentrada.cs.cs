@@ -72,6 +72,8 @@ using AjaxControlToolkit;
             cnx1.Open();
             IDbTransaction tran = cnx1.BeginTransaction();
 
+            try
+            {
             if (fuLEnt.HasFile)
             {
                 string filename = fuLEnt.FileName;
@@ -389,6 +391,11 @@ using AjaxControlToolkit;
                     templateArchivo.Save(@"c:\tmp\log_" + filename);
                     return false;
                 }
+            }
+            }
+            finally
+            {
+                cnx1.Close();
             }
 
             return true;
