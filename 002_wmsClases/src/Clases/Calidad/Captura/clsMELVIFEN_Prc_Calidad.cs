@@ -41,7 +41,7 @@ public class clsMELVIFEN_Prc_Calidad
         {
             oData.Sentencia = Sentencia;
         }
-        Sentencia = oData.Sentencia;
+        Sentencia = null;
         DataSet ds = new DataSet();
         oData.GetData(ref ds);
         return ds;
@@ -134,7 +134,7 @@ public class clsMELVIFEN_Prc_Calidad
         {
             oData.Sentencia = Sentencia;
         }
-        Sentencia = oData.Sentencia;
+        Sentencia = null;
         DataSet ds = new DataSet();
         oData.GetData(ref ds);
         return ds;
