@@ -13,8 +13,9 @@ namespace Wms_Classes
              loData.DataBase = BasedeDatos;
 
             if ( objCertificado != null)
-                loData.Sentencia = string.Format("sp_MELVIFEN_ConsultaCertificadosTipo {0},'{1}'", (objCertificado.ID_Certificado > 0 && objCertificado.ID_Certificado != null ? "@ID_CertificadoTipo = " + objCertificado.ID_Certificado.ToString().Trim() : null),
-                                                                                                (objCertificado.Descripcion != string.Empty ? "@Crt_Descripcion = " + objCertificado.Descripcion.Trim().Replace("'", "''") : null));
+                loData.Sentencia = string.Format("sp_MELVIFEN_ConsultaCertificadosTipo {0}{1}{2}", (objCertificado.ID_Certificado > 0 && objCertificado.ID_Certificado != null ? "@ID_CertificadoTipo = " + objCertificado.ID_Certificado.ToString().Trim() : null),
+                                                                                                (objCertificado.ID_Certificado > 0 && !string.IsNullOrEmpty(objCertificado.Descripcion) ? "," : null),
+                                                                                                (!string.IsNullOrEmpty(objCertificado.Descripcion) ? "@Crt_Descripcion = '" + objCertificado.Descripcion.Trim().Replace("'", "''") + "'" : null));
             else
                 loData.Sentencia = "sp_MELVIFEN_ConsultaCertificadosTipo ";
 
