@@ -54,22 +54,32 @@ public class clsMELVIFEN_Imp_OrdenProduccion
             {
                 string Archivo = fuLEnt.FileName;
                 Ruta += Archivo;
-                fuLEnt.SaveAs(Ruta);
 
                 FlexCel.XlsAdapter.XlsFile xls = new FlexCel.XlsAdapter.XlsFile(true);
+                DataSet observa;
+                try
+                {
+                    fuLEnt.SaveAs(Ruta);
 
-                oData.Sentencia = @"select top 1 ID_ImpOrdenProduccion from MELVIFEN_ImpOrdenProduccion where ImpPro_Archivo='" + EscaparSql(Archivo.ToString().Trim()) + @"'";
-                DataSet observa = oData.GetData(Conn, IDBtran);
+                    oData.Sentencia = @"select top 1 ID_ImpOrdenProduccion from MELVIFEN_ImpOrdenProduccion where ImpPro_Archivo='" + EscaparSql(Archivo.ToString().Trim()) + @"'";
+                    observa = oData.GetData(Conn, IDBtran);
+                }
+                catch
+                {
+                    IDBtran.Rollback();
+                    Conn.Close();
+                    throw;
+                }
               
                 if (observa.Tables[0].Rows.Count > 0)
                 {
 
+                    IDBtran.Rollback();
+                    Conn.Close();
+
                     xls.Open(@"c:\tmp\" + Archivo);
                     xls.SetCellValue(1, col_estatus, "Anteriormente ya fue procesado este archivo");
                     xls.Save(@"c:\tmp\log_" + Archivo);
-
-                    IDBtran.Rollback();
-                    Conn.Close();
                     return false;
                 }
 
@@ -80,7 +90,7 @@ public class clsMELVIFEN_Imp_OrdenProduccion
                     for (fila = 2; fila <= xls.RowCount; fila++)
                     {
                         EstatusGenerar = 0;
-                        if (xls.GetCellValue(fila, 1) == null && xls.GetCellValue(fila, 1) == null && fila > 2)
+                        if (xls.GetCellValue(fila, 1) == null && xls.GetCellValue(fila, 2) == null && fila > 2)
                         {
                             if (Falta == 10)
                             {
@@ -362,6 +372,7 @@ public class clsMELVIFEN_Imp_OrdenProduccion
                             IDBtran.Rollback();
                             Conn.Close();
                             xls.SetCellValue(1, col_estatus, "No se generaro la orden de produccion (3)");
+                            Error = 1;
                             xls.Save(@"c:\tmp\log_" + Archivo);
                         }
                     }
@@ -385,7 +396,12 @@ public class clsMELVIFEN_Imp_OrdenProduccion
                     return false;
                 }
             }
-            return true;
+            else
+            {
+                IDBtran.Rollback();
+                Conn.Close();
+            }
+            return Error == 0;
         }
 
         private static string EscaparSql(string valor)
