@@ -231,7 +231,7 @@ public class clsMELVIFEN_Imp_OrdenReubicacion
 
                             if (EstatusGenerar == 0)
                             {
-                                oData.Sentencia = @"execute sp_MELVIFEN_importacionOrdenReubicacion 0,''," + IDPersona +@",'" + EscaparSql(clave) +
+                                oData.Sentencia = @"execute sp_MELVIFEN_importacionOrdenReubicacion 0,'','" + EscaparSql(IDPersona) +@"','" + EscaparSql(clave) +
                                     @"','" + EscaparSql(serie) + @"'" +
                                    @",'" + EscaparSql(Referencia) + @"'" +
                                    @",'" + EscaparSql(cantidad) + @"'" +
@@ -239,7 +239,7 @@ public class clsMELVIFEN_Imp_OrdenReubicacion
                                     @"," + fila + @"" +
                                     @",NULL" +
                                     @",'" + EscaparSql(Archivo) + @"'" +
-                                    @"," + almacen +@",'"+ EscaparSql(id_localidad)+ @"','" + EscaparSql(observaciones_error_estatus)+ @"'";
+                                    @",'" + EscaparSql(almacen) +@"','"+ EscaparSql(id_localidad)+ @"','" + EscaparSql(observaciones_error_estatus)+ @"'";
                                 System.Diagnostics.Debug.Print(oData.Sentencia);
                                 oDs = oData.GetData(Conn, IDBtran);
                                 if (oDs.Tables[0].Rows.Count > 0)
@@ -270,7 +270,7 @@ public class clsMELVIFEN_Imp_OrdenReubicacion
 
                     if (Error == 0)
                     {
-                        oData.Sentencia = "execute sp_MELVIFEN_GeneraOrdenReubicacionImp " + IDPersona + @",'" + EscaparSql(Archivo.ToString().Trim()) + "'";
+                        oData.Sentencia = "execute sp_MELVIFEN_GeneraOrdenReubicacionImp '" + EscaparSql(IDPersona) + @"','" + EscaparSql(Archivo.ToString().Trim()) + "'";
                         System.Diagnostics.Debug.Print(oData.Sentencia);
                         oDs = oData.GetData(Conn, IDBtran);
                         if (oDs.Tables[oDs.Tables.Count-1].Rows.Count > 0)
@@ -289,6 +289,7 @@ public class clsMELVIFEN_Imp_OrdenReubicacion
                                 IDBtran.Rollback();
                                 Conn.Close();
                                 xls.Save(@"c:\tmp\log_" + Archivo);
+                                return false;
                             }
                         }
                         else
@@ -297,6 +298,7 @@ public class clsMELVIFEN_Imp_OrdenReubicacion
                             xls.SetCellValue(1, 41, "Error al correr el sp: " + oData.Sentencia);
                             xls.Save(@"c:\tmp\log_" + Archivo);
                             Conn.Close();
+                            return false;
                         }
                     }
                     else
@@ -305,6 +307,7 @@ public class clsMELVIFEN_Imp_OrdenReubicacion
                         xls.Save(@"c:\tmp\log_" + Archivo);
                         IDBtran.Rollback();
                         Conn.Close();
+                        return false;
                     }
                 }
                 catch (Exception eex)
@@ -317,6 +320,12 @@ public class clsMELVIFEN_Imp_OrdenReubicacion
                     xls.Save(@"c:\tmp\log_" + Archivo);
                     return false;
                 }
+            }
+            else
+            {
+                IDBtran.Rollback();
+                Conn.Close();
+                return false;
             }
             return true;
         }
