@@ -28,7 +28,8 @@ public class clsMELVIFEN_Cat_EstacionProduccionPersona
     #region metodo
     public DataSet GuardaEstacionProduccionPersona()
     {
-        FechaAsignacion = String.Format("{0:yyyyMMdd HH:mm}", FechaAsignacion);
+        DateTime ldtFechaAsignacion;
+        if (DateTime.TryParse(FechaAsignacion, out ldtFechaAsignacion)) FechaAsignacion = ldtFechaAsignacion.ToString("yyyyMMdd HH:mm", System.Globalization.CultureInfo.InvariantCulture);
         loData.DataBase = BasedeDatos;
         loData.Sentencia = @"execute sp_MELVIFEN_EstacionProduccionPersona @tipo = 0 , @ID_EstacionProduccionPersona = "
             + ID_EstacionProduccionPersona
