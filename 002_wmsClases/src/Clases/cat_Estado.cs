@@ -192,6 +192,7 @@ public class clsMELVIFEN_Cat_Estado : clsMELVIFEN_ClaseBase
             ds = new DataSet();
         }
 
+        idConn.Close();
         return ds;
     }
     #endregion
