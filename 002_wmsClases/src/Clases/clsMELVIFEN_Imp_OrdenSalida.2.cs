@@ -126,6 +126,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                     }
                     else
                     {
+                        v_valor = 0;
                         c_ProcedimientoAlmacen = getFlexString(XF, i, 1);
                         c_ProcedimientoDistribucion = getFlexString(XF, i, 2);
                         c_Referencia = getFlexString(XF, i, 3);
