@@ -117,6 +117,8 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
 
                                 if (XLS.GetCellValue(i, 2) != null)
                                     num_Factura = XLS.GetCellValue(i, 2).ToString();
+                                else
+                                    num_Factura = "";
 
                                 if (XLS.GetCellValue(i, 3) != null)
                                     num_Lote = XLS.GetCellValue(i, 3).ToString();
@@ -305,6 +307,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                                         oConn2.Close();
                                         XLS.SetCellValue(1, 24, "No se Genero la Orden");
                                         XLS.Save(@"c:\tmp\log_" + fileName);//OPCION PARA GUARDAR ARCHIVO EN EL SERVIDOR
+                                        return false;
                                     }
                                     else
                                     {
@@ -329,6 +332,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                                         oConn2.Close();
                                         XLS.SetCellValue(1, 41, "No se Genero la Orden");
                                         XLS.Save(@"c:\tmp\log_" + fileName);//OPCION PARA GUARDAR ARCHIVO EN EL SERVIDOR
+                                        return false;
                                     }
                                     else
                                     {
@@ -336,6 +340,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                                         XLS.SetCellValue(1, 41, "No se Genero la Orden");
                                         XLS.Save(@"c:\tmp\log_" + fileName);//OPCION PARA GUARDAR ARCHIVO EN EL SERVIDOR
                                         oConn2.Close();
+                                        return false;
                                     }
                                 }
                             }
@@ -345,6 +350,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                                 XLS.SetCellValue(1, 41, "Error al correr el sp_MELVIFEN_GeneraOrdenEntradaImp");
                                 XLS.Save(@"c:\tmp\log_" + fileName);//OPCION PARA GUARDAR ARCHIVO EN EL SERVIDOR
                                 oConn2.Close();
+                                return false;
                             }
                         }
                         else
@@ -352,6 +358,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                             XLS.Save(@"c:\tmp\log_" + fileName);//OPCION PARA GUARDAR ARCHIVO EN EL SERVIDOR
                             tx2.Rollback();
                             oConn2.Close();
+                            return false;
                         }
                     }
                 }
