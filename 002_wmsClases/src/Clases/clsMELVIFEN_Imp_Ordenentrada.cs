@@ -76,10 +76,10 @@ public bool OrdenDeEntradaArchivoFH_RALTEVIO_DPT(string Server_MapPath, string I
 
     string file = "c:\\tmp\\";
     BaseDeDatos = Entidad.Trim();
-    BeginTransaction();
 
     if (fuLEnt.HasFile)
     {
+        BeginTransaction();
         string archivo = fuLEnt.FileName;
         file += archivo;
         fuLEnt.SaveAs(file);
@@ -335,7 +335,7 @@ public bool OrdenDeEntradaArchivoFH_RALTEVIO_DPT(string Server_MapPath, string I
                     + "',@imp_PesoBrutoTotalcaja_rollo = '" + EscaparSql(PesoBrutoTotalcaja_rollo.ToString().Trim())
                     + "',@imp_ClaveUnidadPesoBruto = '" + EscaparSql(ClaveUnidadPesoBruto.ToString().Trim())
                     + "',@imp_valorFactura = '" + EscaparSql(valorFactura.ToString().Trim())
-                    + "',@imp_ClaveCliete = '" + EscaparSql(Inco_term.ToString().Trim())
+                    + "',@imp_ClaveCliete = '" + EscaparSql(ClaveCliente.ToString().Trim())
                     + "',@imp_ClaveProveedor = '" + EscaparSql(ClaveProveedor.ToString().Trim())
                     + "',@imp_notas = '" + EscaparSql(Notas.ToString().Trim())
                     + "',@imp_ClaveProducto = '" + EscaparSql(Clave_Producto.ToString().Trim())
@@ -399,6 +399,7 @@ public bool OrdenDeEntradaArchivoFH_RALTEVIO_DPT(string Server_MapPath, string I
                             Commit();
                             ConnectionClose();
                             xls.Save("c:\\tmp\\log_" + archivo);
+                            return true;
                         }
 
                     }
@@ -438,7 +439,7 @@ public bool OrdenDeEntradaArchivoFH_RALTEVIO_DPT(string Server_MapPath, string I
                 xls.Save("c:\\tmp\\log_" + archivo);
                 Rollback(); ConnectionClose();
             }
-
+            return false;
 
         }//fin de try
         catch (Exception ex)
