@@ -92,6 +92,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
             int bError = 0;
             int bError_Provisional = 0;
             int bMuestraCabecera = 0;
+            Boolean bExito = false;
 
             this.str_cnx = "server='" + servidorpro.Trim() + "'; user id='sa'; password='<password>'; database='" + Entidad.Trim() + "'";
 
@@ -308,6 +309,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                                 bMuestraCabecera = 0;
                             }
 
+                            _ImpSal_Colonia = ""; _ImpSal_CP = ""; _ImpSal_Calle = ""; _ImpSal_Numero = ""; _ImpSal_Telefono = ""; _inpSal_Email = "";
                             if (xls.GetCellValue(i, 18) != null)
                             {
                                 _ImpSal_Colonia = xls.GetCellValue(i, 18).ToString();
@@ -411,6 +413,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                                 bError_Provisional = 1;
                             }
 
+                            _imp_PO = "";
                             if (xls.GetCellValue(i, 31) != null)
                             {
                                 _imp_PO = xls.GetCellValue(i, 31).ToString();
@@ -614,6 +617,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                                 xls.Save(@"c:\tmp\" + "log_" + fileName);
                                 oTransaction.Commit();
                                 oConnection.Close();
+                                bExito = true;
                             }
 
                         }
@@ -649,7 +653,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                 oConnection.Close();
             }
 
-             return true;
+             return bExito;
 
         }
 
