@@ -44,6 +44,11 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
         IDbConnection cnn = new SqlConnection(str_cnx);
         cnn.Open();
         System.Data.IDbTransaction idbT = cnn.BeginTransaction();
+        if (!fuLEnt.HasFile)
+        {
+            idbT.Rollback();
+            cnn.Close();
+        }
        
         if (fuLEnt.HasFile)
         {
@@ -85,6 +90,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                     }
                     else
                     {
+                        filasVacias = 0;
                         if (workBook.GetCellValue(i, 1) != null)
                             porder = workBook.GetCellValue(i, 1).ToString();
                         else
@@ -161,6 +167,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                                 cnn.Close();
                                 workBook.SetCellValue(1, colDes, "No se Genero la entrada");
                                 workBook.Save("c:\\tmp\\log_" + desarchivo);
+                                return false;
                             }
                             else
                             {
@@ -184,6 +191,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                                 cnn.Close();
                                 workBook.SetCellValue(1, colDes, "No se Genero la entrada");
                                 workBook.Save("c:\\tmp\\log_" + desarchivo);
+                                return false;
                             }
                             else
                             {
@@ -191,6 +199,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                                 workBook.SetCellValue(1, colDes, "No se Genero la entrada");
                                 workBook.Save("c:\\tmp\\log_" + desarchivo);
                                 cnn.Close();
+                                return false;
                             }
                         }
 
@@ -201,6 +210,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                         workBook.SetCellValue(1, colDes, "Error al correr el sp_MELVIFEN_GeneraOrdenEntradaImp");
                         workBook.Save("c:\\tmp\\log_" + desarchivo);
                         cnn.Close();
+                        return false;
                     }
   
                 }
@@ -209,6 +219,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                     workBook.Save("c:\\tmp\\log_" + desarchivo);
                     idbT.Rollback();
                     cnn.Close();
+                    return false;
 
                 }
             }
