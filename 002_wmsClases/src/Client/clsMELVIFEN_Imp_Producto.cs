@@ -193,6 +193,7 @@ public partial class clsMELVIFEN_Imp_Producto : clsMELVIFEN_ClaseBase
                 string ImpP_ClienteGrupo = "";
                 string ImpP_ClienteGrupoValor = "";
                 int error = 0;
+                bool exito = false;
                 int proce = 0;
                 DataSet dsDatos = new DataSet();
                 string savePath = @"c:\tmp\";
@@ -676,6 +677,7 @@ public partial class clsMELVIFEN_Imp_Producto : clsMELVIFEN_ClaseBase
                                                 {
                                                     Flexcel.SetCellValue(1, 40, "Se generaron los productos");
                                                     oTran.Commit();
+                                                    exito = true;
                                                     cnn.Close();
                                                     Flexcel.Save("c:\\tmp\\log_" + fileName);
                                                 }
@@ -750,7 +752,7 @@ public partial class clsMELVIFEN_Imp_Producto : clsMELVIFEN_ClaseBase
                             cnn.Close();
                         }
                         
-                        return true;
+                        return exito;
 
     }
 
