@@ -328,6 +328,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                                     con_central.Close();
                                     xls_Archivo.SetCellValue(1, 41, "No se Genero la entrada");
                                     xls_Archivo.Save("c:\\tmp\\log_" + archivo_guardar);
+                                    return false;
                                 }
                                 
                                 else{                           
@@ -353,6 +354,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                                     con_central.Close();
                                     xls_Archivo.SetCellValue(1, 41, "No se Genero la entrada");
                                     xls_Archivo.Save("c:\\tmp\\log_" + archivo_guardar);
+                                    return false;
                                 }
                                 
                                 
@@ -362,6 +364,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                                     xls_Archivo.SetCellValue(1, 41, "No se Genero la entrada");
                                     xls_Archivo.Save("c:\\tmp\\log_" + archivo_guardar); 
                                     con_central.Close();
+                                    return false;
                                 }
                             }
 
@@ -373,6 +376,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                             xls_Archivo.SetCellValue(1, 41, "Error al correr el sp_MELVIFEN_GeneraOrdenEntradaImp");
                             xls_Archivo.Save("c:\\tmp\\log_" + archivo_guardar);
                             con_central.Close();
+                            return false;
                         }
                 }
                 else
@@ -381,6 +385,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                     xls_Archivo.Save("c:\\tmp\\log_" + archivo_guardar); 
                     tran_central.Rollback();
                     con_central.Close();
+                    return false;
                 }
             }
 
