@@ -35,14 +35,14 @@ public class clsMELVIFEN_Cat_Pais
         if (this.ID_PersonaUsuario == 1)
         {
             loData.DataBase = BasedeDatos;
-            loData.Sentencia = "sp_MELVIFEN_PaisConsulta " + "'" + this.ID_Pais.ToString().Trim().Replace("'", "''") + "'" + "," + "'" + this.Pai_Descripcion.ToString().Trim().Replace("'", "''") + "'" + ","
+            loData.Sentencia = "sp_MELVIFEN_PaisConsulta " + "'" + (this.ID_Pais ?? "").Trim().Replace("'", "''") + "'" + "," + "'" + (this.Pai_Descripcion ?? "").Trim().Replace("'", "''") + "'" + ","
                                 + this.TipoBusqueda.ToString().Trim() + "," + this.ID_PersonaUsuario.ToString().Trim();
             loData.GetData(ref ldsCatPais);
         }
         else
         {
             loData.DataBase = BasedeDatos;
-            loData.Sentencia = "sp_MELVIFEN_PaisConsulta " + "'" + this.ID_Pais.ToString().Trim().Replace("'", "''") + "'" + "," + "'" + this.Pai_Descripcion.ToString().Trim().Replace("'", "''") + "'" + ","
+            loData.Sentencia = "sp_MELVIFEN_PaisConsulta " + "'" + (this.ID_Pais ?? "").Trim().Replace("'", "''") + "'" + "," + "'" + (this.Pai_Descripcion ?? "").Trim().Replace("'", "''") + "'" + ","
                                 + this.TipoBusqueda.ToString().Trim() + "," + this.ID_PersonaUsuario.ToString().Trim();
             loData.GetData(ref ldsCatPais);
         }
