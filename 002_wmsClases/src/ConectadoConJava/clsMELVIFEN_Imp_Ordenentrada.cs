@@ -67,6 +67,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
         int renglon = 12;
         int col = 0;
         int fila = 0;
+        bool entradaGenerada = false;
 
         str_cnx = "server='"+servidorpro.Trim()+"'; user id='sa'; password='<password>'; database='"+ Entidad.Trim()+"'";
 
@@ -403,6 +404,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                             {
                                 excelFile.SetCellValue(1, renglon, "Se Genero Entrada");
                                 transaccion.Commit();
+                                entradaGenerada = true;
                                 conexion.Close();
                                 excelFile.Save(@"c:\tmp\log_" + nombrearchivo);
                             }
@@ -468,7 +470,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
             transaccion.Rollback();
             conexion.Close();
         }
-        return true;
+        return entradaGenerada;
     }
 
     private static string EscapaComillasSql(string valor)
