@@ -698,6 +698,8 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
 
                                 conexion.Close();
 
+                                return false;
+
                             }
 
 
@@ -715,6 +717,8 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                     xls.Save(@"c:\tmp\log_" + fileName);
 
                     conexion.Close();
+
+                    return false;
 
                 }
 
@@ -744,6 +748,11 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
 
 
 
+        }
+        else
+        {
+            Transaccion.Rollback();
+            conexion.Close();
         }
 
 
