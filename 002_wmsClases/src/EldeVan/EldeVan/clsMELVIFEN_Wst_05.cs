@@ -90,6 +90,7 @@ public class clsMELVIFEN_Wst_05 : clsMELVIFEN_Wst_ClaseBase
                 if (!catEntidadNegocio.Guarda())
                 {
                     generaMensajeDeError(catEntidadNegocio.MensajeDeResultado);
+                    RegresaVerdad = false;
                 }
                 else 
                 {
@@ -113,8 +114,8 @@ public class clsMELVIFEN_Wst_05 : clsMELVIFEN_Wst_ClaseBase
                 "EXEC sp_MELVIFEN_Wst_05_Consumo " +
                     "@ID_Wst_05_Consumo = NULL" +
                     ",@W05C_UUID = " + (dr["UUID"] != null && dr["UUID"].ToString().Trim().Length > 0 ? "'" + dr["UUID"].ToString().Trim().Replace("'", "''") + "'" : "NULL") +
-                    ",@W05C_ClaveEntidadConsumeWS = " + (dr["ClaveEntidadConsumeWS"] != null && int.Parse(dr["ClaveEntidadConsumeWS"].ToString()) > 0 ? dr["ClaveEntidadConsumeWS"].ToString() : "NULL") +
-                    ",@W05C_ClaveEntidadNegocio = " + (dr["ClaveEntidadNegocio"] != null && int.Parse(dr["ClaveEntidadNegocio"].ToString()) > 0 ? dr["ClaveEntidadNegocio"].ToString() : "NULL") +
+                    ",@W05C_ClaveEntidadConsumeWS = " + (esEnteroPositivo(dr["ClaveEntidadConsumeWS"]) ? dr["ClaveEntidadConsumeWS"].ToString() : "NULL") +
+                    ",@W05C_ClaveEntidadNegocio = " + (esEnteroPositivo(dr["ClaveEntidadNegocio"]) ? dr["ClaveEntidadNegocio"].ToString() : "NULL") +
                     ",@W05C_RazonSocial = " + (dr["RazonSocial"] != null && dr["RazonSocial"].ToString().Trim().Length > 0 ? "'" + dr["RazonSocial"].ToString().Trim().Replace("'", "''") + "'" : "NULL") +
                     ",@W05C_RFC = " + (dr["RFC"] != null && dr["RFC"].ToString().Trim().Length > 0 ? "'" + dr["RFC"].ToString().Trim().Replace("'", "''") + "'" : "NULL") +
                     ",@W05C_ClaveContable = " + (dr["ClaveContable"] != null && dr["ClaveContable"].ToString().Trim().Length > 0 ? "'" + dr["ClaveContable"].ToString().Trim().Replace("'", "''") + "'" : "NULL");
@@ -126,6 +127,12 @@ public class clsMELVIFEN_Wst_05 : clsMELVIFEN_Wst_ClaseBase
             }
         }
         return RegresaVerdad;
+    }
+
+    private static bool esEnteroPositivo(object valor)
+    {
+        int numero;
+        return valor != null && int.TryParse(valor.ToString(), out numero) && numero > 0;
     }
 
     private bool validaEstructuraDataSet(DataSet dsWsT_05)
