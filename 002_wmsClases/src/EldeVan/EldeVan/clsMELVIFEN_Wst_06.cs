@@ -90,6 +90,7 @@ public class clsMELVIFEN_Wst_06 : clsMELVIFEN_Wst_ClaseBase
     private bool registraConsumo(DataSet dsWsT_06)
     {
         bool RegresaVerdad = true;
+        int clave;
         BaseDeDatos = "FH_ADS";
         foreach (DataRow dr in dsWsT_06.Tables[0].Rows)
         {
@@ -97,9 +98,9 @@ public class clsMELVIFEN_Wst_06 : clsMELVIFEN_Wst_ClaseBase
                 "EXEC sp_MELVIFEN_Wst_06_Consumo " +
                     "@ID_Wst_06_Consumo = NULL" +
                     ",@W06C_UUID = " + (dr["UUID"] != null && dr["UUID"].ToString().Trim().Length > 0 ? "'" + dr["UUID"].ToString().Trim().Replace("'", "''") + "'" : "NULL") +
-                    ",@W06C_ClaveEntidadConsumeWS = " + (dr["ClaveEntidadConsumeWS"] != null && int.Parse(dr["ClaveEntidadConsumeWS"].ToString()) > 0 ? dr["ClaveEntidadConsumeWS"].ToString() : "NULL") +
-                    ",@W06C_ClaveEntidadNegocio = " + (dr["ClaveEntidadNegocio"] != null && int.Parse(dr["ClaveEntidadNegocio"].ToString()) > 0 ? dr["ClaveEntidadNegocio"].ToString() : "NULL") +
-                    ",@W06C_ClaveEntidadNegocioDireccion = " + (dr["ClaveEntidadNegocioDireccion"] != null && int.Parse(dr["ClaveEntidadNegocioDireccion"].ToString()) > 0 ? dr["ClaveEntidadNegocioDireccion"].ToString() : "NULL") +
+                    ",@W06C_ClaveEntidadConsumeWS = " + (dr["ClaveEntidadConsumeWS"] != null && int.TryParse(dr["ClaveEntidadConsumeWS"].ToString(), out clave) && clave > 0 ? clave.ToString() : "NULL") +
+                    ",@W06C_ClaveEntidadNegocio = " + (dr["ClaveEntidadNegocio"] != null && int.TryParse(dr["ClaveEntidadNegocio"].ToString(), out clave) && clave > 0 ? clave.ToString() : "NULL") +
+                    ",@W06C_ClaveEntidadNegocioDireccion = " + (dr["ClaveEntidadNegocioDireccion"] != null && int.TryParse(dr["ClaveEntidadNegocioDireccion"].ToString(), out clave) && clave > 0 ? clave.ToString() : "NULL") +
                     ",@W06C_Calle = " + (dr["Calle"] != null && dr["Calle"].ToString().Trim().Length > 0 ? "'" + dr["Calle"].ToString().Trim().Replace("'", "''") + "'" : "NULL") +
                     ",@W06C_Numero = " + (dr["Numero"] != null && dr["Numero"].ToString().Trim().Length > 0 ? "'" + dr["Numero"].ToString().Trim().Replace("'", "''") + "'" : "NULL") +
                     ",@W06C_Colonia = " + (dr["Colonia"] != null && dr["Colonia"].ToString().Trim().Length > 0 ? "'" + dr["Colonia"].ToString().Trim().Replace("'", "''") + "'" : "NULL") +
@@ -150,55 +151,55 @@ public class clsMELVIFEN_Wst_06 : clsMELVIFEN_Wst_ClaseBase
     {
         if (!validaCampoEntero(dr["ClaveEntidadNegocio"].ToString(), "ClaveEntidadNegocio", true))
         {
-            return true;
+            return false;
         }
         else if (!validaCampoEntero(dr["ClaveEntidadNegocioDireccion"].ToString(), "ClaveEntidadNegocioDireccion", true))
         {
-            return true;
+            return false;
         }
         else if (!validaCampoString(dr["Calle"].ToString(), "Calle", true, 100))
         {
-            return true;
+            return false;
         }
         else if (!validaCampoString(dr["Numero"].ToString(), "Numero", false, 20))
         {
-            return true;
+            return false;
         }
         else if (!validaCampoString(dr["Colonia"].ToString(), "Colonia", false, 100))
         {
-            return true;
+            return false;
         }
         else if (!validaCampoString(dr["CodigoPostal"].ToString(), "CodigoPostal", false, 5))
         {
-            return true;
+            return false;
         }
         else if (!validaCampoString(dr["Municipio"].ToString(), "Municipio", false, 30))
         {
-            return true;
+            return false;
         }
         else if (!validaCampoString(dr["Estado"].ToString(), "Estado", false, 30))
         {
-            return true;
+            return false;
         }
         else if (!validaCampoString(dr["Pais"].ToString(), "Pais", false, 30))
         {
-            return true;
+            return false;
         }
         else if (!validaCampoString(dr["Referencia"].ToString(), "Referencia", false, 100))
         {
-            return true;
+            return false;
         }
         else if (!validaCampoString(dr["Contacto"].ToString(), "Contacto", false, 50))
         {
-            return true;
+            return false;
         }
         else if (!validaCampoString(dr["Email"].ToString(), "Email", false, 40))
         {
-            return true;
+            return false;
         }
         else if (!validaCampoString(dr["Telefono"].ToString(), "Telefono", false, 40))
         {
-            return true;
+            return false;
         }
         return true;
     }
