@@ -60,6 +60,10 @@ public class clsMELVIFEN_Wst_19 : clsMELVIFEN_Wst_ClaseBase
 	public void inhabilitaConsumo()
 	{
 		int ID_Wst_19_Consumo;
+		if (dsMan == null || dsMan.Tables.Count == 0 || !dtManifiesto.Columns.Contains("ID_Wst_19_Consumo"))
+		{
+			return;
+		}
 		foreach (DataRow dr in dtManifiesto.Rows)
 		{
 			if (dr["ID_Wst_19_Consumo"] != null && int.TryParse(dr["ID_Wst_19_Consumo"].ToString(), out ID_Wst_19_Consumo))
