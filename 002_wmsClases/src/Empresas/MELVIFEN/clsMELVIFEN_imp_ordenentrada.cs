@@ -651,6 +651,11 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
 
             }
         }
+        else
+        {
+            Rollback();
+            ConnectionClose();
+        }
         return true;
     }
     #endregion
