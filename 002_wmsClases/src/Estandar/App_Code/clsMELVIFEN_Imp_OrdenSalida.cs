@@ -73,7 +73,17 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
             fuLEnt.SaveAs(path);
             ExcelFile ManejoExcel = new XlsFile(true);
             oData.Sentencia = "select * from melvifen_importacionSal where ImpSal_Archivo='" + EscapaSql(fileName.ToString().Trim()) + "'";
-            DataSet ds = oData.GetData(conexionBaseDatos, t);
+            DataSet ds;
+            try
+            {
+                ds = oData.GetData(conexionBaseDatos, t);
+            }
+            catch
+            {
+                t.Rollback();
+                conexionBaseDatos.Close();
+                throw;
+            }
             if (ds.Tables[0].Rows.Count > 0)
             {
                 ManejoExcel.Open("c:\\tmp\\" + fileName);
@@ -90,6 +100,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                 for (int i = 2; i <= ManejoExcel.RowCount; i++)
                 {
                     Error = 0;
+                    ImpSal_Destino = ID_Pais = ID_Estado = ID_DelegacionMunicipio = ImpSal_Colonia = ImpSal_CP = ImpSal_Calle = ImpSal_Numero = ImpSal_Telefono = ImpSal_Email = ImpSal_Observaciones = ImpSal_PO = ImpSal_SalesOrder = ImpSal_Tarima = "";
                     if (ManejoExcel.GetCellValue(i, 1) == null)
                     {
                         if (errorInformacionEnBlanco == 10)
@@ -526,6 +537,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                             conexionBaseDatos.Close();
                             ManejoExcel.SetCellValue(1, columnaerror, "No se Genero las Salidas");
                             ManejoExcel.Save("c:\\tmp\\log_" + fileName);
+                            return false;
                         }
                         else
                         {
@@ -541,6 +553,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                         ManejoExcel.Save("c:\\tmp\\log_" + fileName);
                         t.Rollback();
                         conexionBaseDatos.Close();
+                        return false;
                     }
                 }
                 else
@@ -549,6 +562,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                     ManejoExcel.SetCellValue(1, columnaerror, "No se Realizaron la salidas");
                     ManejoExcel.Save("c:\\tmp\\log_" + fileName);
                     conexionBaseDatos.Close();
+                    return false;
                 }
             }
             catch (Exception ex)
@@ -561,6 +575,11 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                 ManejoExcel.Save("c:\\tmp\\log_" + fileName);
                 return false;
             }
+        }
+        else
+        {
+            t.Rollback();
+            conexionBaseDatos.Close();
         }
         return true;
     }
