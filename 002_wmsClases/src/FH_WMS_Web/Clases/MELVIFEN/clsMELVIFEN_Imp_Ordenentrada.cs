@@ -99,7 +99,9 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
             XlsFile xls = new XlsFile(true);
 
             oData.Sentencia = "select * from melvifen_importacioncab with(nolock) where imp_archivo='" + SqlTexto(nombreArchivo.ToString().Trim()) + "'";
-            DataSet dstArchivoAnterior = oData.GetData(cnx, transaccion);
+            DataSet dstArchivoAnterior;
+            try { dstArchivoAnterior = oData.GetData(cnx, transaccion); }
+            catch { transaccion.Rollback(); cnx.Close(); throw; }
 
             //validamos si no se ha cargado este archivo Anteriormente
             if (dstArchivoAnterior.Tables[0].Rows.Count == 0)
@@ -435,6 +437,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                             {
                                 xls.SetCellValue(1, celdaResultadoExcel, "Se Genero Entrada");
                                 transaccion.Commit();
+                                markBandera = 1;
                                 cnx.Close();
                                 xls.Save("c:\\tmp\\log_" + nombreArchivo);
                             }
@@ -499,10 +502,16 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                 return false;
             }
         }
+        else
+        {
+            transaccion.Rollback();
+            cnx.Close();
+            markBandera = 1;
+        }
 
 
     
-    return true;
+    return markBandera == 1;
     }
 
     #endregion
