@@ -71,6 +71,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
         int ln_columna = 0;
         int ln_error = 0;
         int ln_vacias = 0;
+        bool lb_generada = false;
         str_cnx = @"server='" + servidorpro.Trim() + "'; user id='sa'; password='<password>'; database='" + Entidad.Trim() + "'";
         System.Data.IDbConnection  Con;  
         IDbTransaction Tran;
@@ -286,6 +287,8 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                                 lm_nopartedesc = "";
                             if (xls.GetCellValue(i,29) != null)
                             { lm_cvcia = xls.GetCellValue(i, 29).ToString(); ln_vacias = 0; }
+                            else
+                                lm_cvcia = "";
                             if (xls.GetCellValue(i, 30) != null)
                             { lm_cant = xls.GetCellValue(i, 30).ToString(); ln_vacias = 0; }
                             else
@@ -394,6 +397,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                             {
                                 xls.SetCellValue(1,41,"Se Genero Entrada");
                                 Tran.Commit();
+                                lb_generada = true;
                                 Con.Close();
                                 xls.Save("c:\\tmp\\log_" + nombrearchivo);    
                             }
@@ -461,7 +465,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
             Tran.Rollback();
             Con.Close();
         }
-        return true;
+        return lb_generada;
 
     }
 
