@@ -105,6 +105,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                 for (int Linea = 2; Linea <= excelDoc.RowCount; Linea++)
                 {
                     FilaConERROR = 0;
+                    DatoColumna14 = Pais = Estado = DelegacionMunicipio = Colonia = CP = Calle = Numero = Telefono = Email = Observaciones = PO = SalesOrder = Tarima = "";
 
 
                     if (excelDoc.GetCellValue(Linea, 1) == null)
