@@ -381,6 +381,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                                 this.ConnectionClose();
                                 flFormato.SetCellValue(1, 48, "No se Genero la entrada");
                                 flFormato.Save("c:\\tmp\\log_" + uploadedFileName);
+                                return false;
                             }
                             else
                             {
@@ -406,6 +407,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                                 this.ConnectionClose();
                                 flFormato.SetCellValue(1, 48, "No se Genero la entrada");
                                 flFormato.Save("c:\\tmp\\log_" + uploadedFileName);
+                                return false;
                             }
                             else
                             {
@@ -413,6 +415,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                                 flFormato.SetCellValue(1, 48, "No se Genero la entrada");
                                 flFormato.Save("c:\\tmp\\log_" + uploadedFileName);
                                 this.ConnectionClose();
+                                return false;
                             }
 
                         }
@@ -423,6 +426,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                         flFormato.SetCellValue(1, 48, "Error al correr el sp_MELVIFEN_GeneraOrdenEntradaImp");
                         flFormato.Save("c:\\tmp\\log_" + uploadedFileName);
                         this.ConnectionClose();
+                        return false;
 
                     }
                 }
@@ -431,6 +435,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                     flFormato.Save("c:\\tmp\\log_" + uploadedFileName);
                     this.Rollback();
                     this.ConnectionClose();
+                    return false;
                 }
             }
 
