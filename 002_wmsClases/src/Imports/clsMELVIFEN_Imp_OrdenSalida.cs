@@ -70,28 +70,28 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
               if (xlsEXCEL.GetCellValue(i, 11) != null) { sar_ClaDireccion = xlsEXCEL.GetCellValue(i, 11).ToString(); flgT = 0; } else { xlsEXCEL.SetCellValue(i, 50, "Es necesaria la Clave de Direccion de Entrega"); flgC = 1; cfila++;}
               if (xlsEXCEL.GetCellValue(i, 12) != null) { sar_ClaDirSiguiente = xlsEXCEL.GetCellValue(i, 12).ToString(); flgT = 0; } else { sar_ClaDirSiguiente = ""; }
               if (xlsEXCEL.GetCellValue(i, 13) != null) { tipoOperacion = xlsEXCEL.GetCellValue(i, 13).ToString(); flgT = 0; } else { tipoOperacion = ""; }
-              if (xlsEXCEL.GetCellValue(i, 14) != null) { sar_NumDocumento = xlsEXCEL.GetCellValue(i, 14).ToString(); flgT = 0; }
-              if (xlsEXCEL.GetCellValue(i, 15) != null) { sar_ClaEntiSiguiente = xlsEXCEL.GetCellValue(i, 15).ToString(); flgT = 0; }
-              if (xlsEXCEL.GetCellValue(i, 16) != null) { sar_NumDocumento2 = xlsEXCEL.GetCellValue(i, 16).ToString(); flgT = 0; }
-              if (xlsEXCEL.GetCellValue(i, 17) != null) { sar_ClaEntiSiguiente2 = xlsEXCEL.GetCellValue(i, 17).ToString(); flgT = 0; }
-              if (xlsEXCEL.GetCellValue(i, 18) != null) { sar_ImpManejo = xlsEXCEL.GetCellValue(i, 18).ToString(); flgT = 0; }
-              if (xlsEXCEL.GetCellValue(i, 19) != null) { sar_ImpFlete = xlsEXCEL.GetCellValue(i, 19).ToString(); flgT = 0; }
-              if (xlsEXCEL.GetCellValue(i, 20) != null) { sar_PorIva = xlsEXCEL.GetCellValue(i, 20).ToString(); flgT = 0; }
-              if (xlsEXCEL.GetCellValue(i, 21) != null) { sar_ImpManejo2 = xlsEXCEL.GetCellValue(i, 21).ToString(); flgT = 0; }
-              if (xlsEXCEL.GetCellValue(i, 22) != null) { sar_ImpFlete2 = xlsEXCEL.GetCellValue(i, 22).ToString(); flgT = 0; }
-              if (xlsEXCEL.GetCellValue(i, 23) != null) { sar_PorIva2 = xlsEXCEL.GetCellValue(i, 23).ToString(); flgT = 0; }
-              if (xlsEXCEL.GetCellValue(i, 24) != null) { sar_ObsObservacion = xlsEXCEL.GetCellValue(i, 24).ToString(); flgT = 0; }
+              if (xlsEXCEL.GetCellValue(i, 14) != null) { sar_NumDocumento = xlsEXCEL.GetCellValue(i, 14).ToString(); flgT = 0; } else { sar_NumDocumento = ""; }
+              if (xlsEXCEL.GetCellValue(i, 15) != null) { sar_ClaEntiSiguiente = xlsEXCEL.GetCellValue(i, 15).ToString(); flgT = 0; } else { sar_ClaEntiSiguiente = ""; }
+              if (xlsEXCEL.GetCellValue(i, 16) != null) { sar_NumDocumento2 = xlsEXCEL.GetCellValue(i, 16).ToString(); flgT = 0; } else { sar_NumDocumento2 = ""; }
+              if (xlsEXCEL.GetCellValue(i, 17) != null) { sar_ClaEntiSiguiente2 = xlsEXCEL.GetCellValue(i, 17).ToString(); flgT = 0; } else { sar_ClaEntiSiguiente2 = ""; }
+              if (xlsEXCEL.GetCellValue(i, 18) != null) { sar_ImpManejo = xlsEXCEL.GetCellValue(i, 18).ToString(); flgT = 0; } else { sar_ImpManejo = ""; }
+              if (xlsEXCEL.GetCellValue(i, 19) != null) { sar_ImpFlete = xlsEXCEL.GetCellValue(i, 19).ToString(); flgT = 0; } else { sar_ImpFlete = ""; }
+              if (xlsEXCEL.GetCellValue(i, 20) != null) { sar_PorIva = xlsEXCEL.GetCellValue(i, 20).ToString(); flgT = 0; } else { sar_PorIva = ""; }
+              if (xlsEXCEL.GetCellValue(i, 21) != null) { sar_ImpManejo2 = xlsEXCEL.GetCellValue(i, 21).ToString(); flgT = 0; } else { sar_ImpManejo2 = ""; }
+              if (xlsEXCEL.GetCellValue(i, 22) != null) { sar_ImpFlete2 = xlsEXCEL.GetCellValue(i, 22).ToString(); flgT = 0; } else { sar_ImpFlete2 = ""; }
+              if (xlsEXCEL.GetCellValue(i, 23) != null) { sar_PorIva2 = xlsEXCEL.GetCellValue(i, 23).ToString(); flgT = 0; } else { sar_PorIva2 = ""; }
+              if (xlsEXCEL.GetCellValue(i, 24) != null) { sar_ObsObservacion = xlsEXCEL.GetCellValue(i, 24).ToString(); flgT = 0; } else { sar_ObsObservacion = ""; }
               if (xlsEXCEL.GetCellValue(i, 25) != null) { sard_NumPosicion = xlsEXCEL.GetCellValue(i, 25).ToString(); flgT = 0; } else { sard_NumPosicion = ""; }
               if (xlsEXCEL.GetCellValue(i, 26) != null) { sar_FecCompromisoIni = xlsEXCEL.GetCellValue(i, 26).ToString(); flgT = 0; } else { xlsEXCEL.SetCellValue(i, 50, "Es necesaria la Fecha Compromiso Inicio"); flgC = 1; cfila++; }
               if (xlsEXCEL.GetCellValue(i, 27) != null) { sar_FecCompromisoFin = xlsEXCEL.GetCellValue(i, 27).ToString(); flgT = 0; } else { xlsEXCEL.SetCellValue(i, 50, "Es necesaria la Fecha Compromiso Termino"); flgC = 1; cfila++; }
-              if (xlsEXCEL.GetCellValue(i, 28) != null) { sar_HorSalida = xlsEXCEL.GetCellValue(i, 28).ToString(); flgT = 0; }
+              if (xlsEXCEL.GetCellValue(i, 28) != null) { sar_HorSalida = xlsEXCEL.GetCellValue(i, 28).ToString(); flgT = 0; } else { sar_HorSalida = ""; }
               if (xlsEXCEL.GetCellValue(i, 29) != null) { sard_ClaCaracteristica = xlsEXCEL.GetCellValue(i, 29).ToString(); flgT = 0; } else { xlsEXCEL.SetCellValue(i, 50, "Es necesaria la Clave de Vehículo"); flgC = 1; cfila++; }
               if (xlsEXCEL.GetCellValue(i, 30) != null) { sard_ClaProducto = xlsEXCEL.GetCellValue(i, 30).ToString(); flgT = 0; } else { xlsEXCEL.SetCellValue(i, 50, "Es necesaria la Clave de Producto"); flgC = 1; cfila++; }
-              if (xlsEXCEL.GetCellValue(i, 31) != null) { sard_ImpUniCosto = xlsEXCEL.GetCellValue(i, 31).ToString(); flgT = 0; }
-              if (xlsEXCEL.GetCellValue(i, 32) != null) { sard_ImpUniVenta = xlsEXCEL.GetCellValue(i, 32).ToString(); flgT = 0; }
+              if (xlsEXCEL.GetCellValue(i, 31) != null) { sard_ImpUniCosto = xlsEXCEL.GetCellValue(i, 31).ToString(); flgT = 0; } else { sard_ImpUniCosto = ""; }
+              if (xlsEXCEL.GetCellValue(i, 32) != null) { sard_ImpUniVenta = xlsEXCEL.GetCellValue(i, 32).ToString(); flgT = 0; } else { sard_ImpUniVenta = ""; }
               if (xlsEXCEL.GetCellValue(i, 33) != null) { sard_CanCantidad = xlsEXCEL.GetCellValue(i, 33).ToString(); flgT = 0; } else { xlsEXCEL.SetCellValue(i, 50, "Es necesaria la Cantidad Solicitada"); flgC = 1; cfila++; }
-              if (xlsEXCEL.GetCellValue(i, 34) != null) { OMEntity = xlsEXCEL.GetCellValue(i, 34).ToString(); flgT = 0; }
-              if (xlsEXCEL.GetCellValue(i, 35) != null) { FAEntity = xlsEXCEL.GetCellValue(i, 35).ToString(); flgT = 0; }
+              if (xlsEXCEL.GetCellValue(i, 34) != null) { OMEntity = xlsEXCEL.GetCellValue(i, 34).ToString(); flgT = 0; } else { OMEntity = ""; }
+              if (xlsEXCEL.GetCellValue(i, 35) != null) { FAEntity = xlsEXCEL.GetCellValue(i, 35).ToString(); flgT = 0; } else { FAEntity = ""; }
               if (xlsEXCEL.GetCellValue(i, 36) != null) { colorpallet = xlsEXCEL.GetCellValue(i, 36).ToString(); flgT = 0; } else { colorpallet = ""; }
 
 
@@ -154,6 +154,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                 transaccion.Rollback(); conexion.Close();
                 xlsEXCEL.SetCellValue(1, 50, "No se Genero las Salidas");
                 xlsEXCEL.Save("c:\\tmp\\log_" + fileName);
+                return false;
               }
               else
               {
@@ -167,6 +168,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
               xlsEXCEL.SetCellValue(1, 50, "No se generaron las salidas");
               xlsEXCEL.Save("c:\\tmp\\log_" + fileName);
               transaccion.Rollback(); conexion.Close();
+              return false;
             }
           }
           else
@@ -175,6 +177,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
             xlsEXCEL.SetCellValue(1, 50, "No se Realizaron la salidas");
             xlsEXCEL.Save("c:\\tmp\\log_" + fileName);
             conexion.Close();
+            return false;
           }
         }
         catch (Exception ex)
@@ -191,6 +194,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
       {
         transaccion.Rollback();
         conexion.Close();
+        return false;
       }
       return true;
     }
