@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using System.Web;
 using System.Data.SqlClient;
+using System.Globalization;
 
 public class clsFH_Cat_Procedimiento : clsMELVIFEN_ClaseBase
 {
@@ -162,8 +163,8 @@ public class clsFH_Cat_Procedimiento : clsMELVIFEN_ClaseBase
     public DataSet GuardaProcedimiento()
     {
 
-        float vCosto = 0; 
-         this.Pro_CostoPresupuestado = float.TryParse(this.Pro_CostoPresupuestado,out vCosto) ? this.Pro_CostoPresupuestado : "NULL" ;
+        decimal vCosto = 0; 
+         this.Pro_CostoPresupuestado = decimal.TryParse(this.Pro_CostoPresupuestado, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.CurrentCulture, out vCosto) ? vCosto.ToString(CultureInfo.InvariantCulture) : "NULL" ;
 
         this.loData.DataBase = this.BasedeDatos;
         this.loData.Sentencia = "fh_ads..sp_MELVIFEN_ProcedimientoCabEdit " + this.ID_Procedimiento.ToString().Trim() + "," + this.ID_Estatus.ToString().Trim() + ",'" +
@@ -217,6 +218,7 @@ public class clsFH_Cat_Procedimiento : clsMELVIFEN_ClaseBase
             cnConexion.Close();
             dsResultado = new DataSet();
         }
+        cnConexion.Close();
         return dsResultado;
     }
 
