@@ -39,8 +39,8 @@ using System.Data.SqlClient;
         {
             this.loData.DataBase = this.BasedeDatos;
             this.loData.Sentencia = "fh_ads..sp_MELVIFEN_ProcedimientoDetCabEdit " + this.ID_ProcedimientoDetalle.ToString().Trim() + "," + this.ID_Procedimiento.ToString().Trim() + "," + this.ID_Proceso.ToString().Trim() + ",";
-            this.loData.Sentencia = this.loData.Sentencia + this.Det_Secuencia.ToString().Trim() + ",'" + EscapaTexto(this.Det_SecuenciaCodigo.ToString().Trim()) + "','" + EscapaTexto(this.Det_ProcesoInicia.ToString().Trim()) + "','" + EscapaTexto(this.Det_ProcesoTermina.ToString().Trim()) + "','";
-            this.loData.Sentencia = this.loData.Sentencia + EscapaTexto(this.Det_ProcesoAntecesor.ToString().Trim()) + "'";
+            this.loData.Sentencia = this.loData.Sentencia + this.Det_Secuencia.ToString().Trim() + ",'" + EscapaTexto((this.Det_SecuenciaCodigo ?? "").Trim()) + "','" + EscapaTexto((this.Det_ProcesoInicia ?? "").Trim()) + "','" + EscapaTexto((this.Det_ProcesoTermina ?? "").Trim()) + "','";
+            this.loData.Sentencia = this.loData.Sentencia + EscapaTexto((this.Det_ProcesoAntecesor ?? "").Trim()) + "'";
             this.loData.GetData(ref ldsProcedimientoDet);
             return ldsProcedimientoDet;
         }
