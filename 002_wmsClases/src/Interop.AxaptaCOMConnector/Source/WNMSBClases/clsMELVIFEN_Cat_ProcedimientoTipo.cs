@@ -26,7 +26,7 @@ using System.Data.SqlClient;
         public DataSet CargaComboProTipo()
         {
             this.loData.DataBase = this.BasedeDatos;
-            this.loData.Sentencia = "sp_MELVIFEN_ConsultaCatProcedimeintoTipo " + this.Tipo.ToString().Trim() + "," + this.ID_ProcedimientoTipo.ToString().Trim() + ",'" + EscapaTexto(this.Ppr_Descripcion.ToString().Trim()) + "'," + this.ID_PersonaUsuario;
+            this.loData.Sentencia = "sp_MELVIFEN_ConsultaCatProcedimeintoTipo " + this.Tipo.ToString().Trim() + "," + this.ID_ProcedimientoTipo.ToString().Trim() + ",'" + EscapaTexto((this.Ppr_Descripcion ?? string.Empty).Trim()) + "'," + this.ID_PersonaUsuario;
 
             this.loData.GetData(ref ldsCatGiro);
             return ldsCatGiro; 
@@ -34,7 +34,7 @@ using System.Data.SqlClient;
         public DataSet CargaComboProTipoGlobal()
         {
             this.loData.DataBase = this.BasedeDatos;
-            this.loData.Sentencia = "sp_MELVIFEN_ConsultaCatProcedimeintoTipoGlobal " + this.Tipo.ToString().Trim() + "," + this.ID_ProcedimientoTipo.ToString().Trim() + ",'" + EscapaTexto(this.Ppr_Descripcion.ToString().Trim()) + "'," + this.ID_PersonaUsuario;
+            this.loData.Sentencia = "sp_MELVIFEN_ConsultaCatProcedimeintoTipoGlobal " + this.Tipo.ToString().Trim() + "," + this.ID_ProcedimientoTipo.ToString().Trim() + ",'" + EscapaTexto((this.Ppr_Descripcion ?? string.Empty).Trim()) + "'," + this.ID_PersonaUsuario;
 
             this.loData.GetData(ref ldsCatGiro);
             return ldsCatGiro; 
