@@ -234,6 +234,10 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                                 var_guiaTransportista = Arch.GetCellValue(i, 9).ToString();
                                 finArchivo = 0;
                             }
+                            else
+                            {
+                                var_guiaTransportista = "";
+                            }
 
                             //Columna 10
                             if (Arch.GetCellValue(i, 10) != null)
@@ -514,6 +518,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                                 Arch.SetCellValue(1, columnaError, "No se Genero las Salidas");
                                 Arch.Save(@"c:\tmp\log_" + fileName);
                                 Bitacora("Guardo Log: " + @"c:\tmp\log_" + fileName);
+                                return false;
                             }
                             else
                             {
@@ -533,6 +538,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                             Arch.Save(@"c:\tmp\log_" + fileName);
                             tran.Rollback();
                             con.Close();
+                            return false;
                         }
 
                     }
@@ -543,6 +549,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                         Arch.Save(@"c:\tmp\log_" + fileName);
                         con.Close();
                         Bitacora("No se proceso Proce=1, se guardo el archivo: " + @"c:\tmp\log_" + fileName);
+                        return false;
                     }
                 }
                 catch (Exception ex)
@@ -558,7 +565,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
             }
         }
 
-        return true;
+        return fuLEnt.HasFile;
     }
     private bool ValidaProductos(string Archivo, ref string Resultado)
     {
