@@ -179,7 +179,7 @@ public class clsMELVIFEN_Cat_PersonaPermisoNegocio
         loData.Sentencia ="sp_MELVIFEN_Consulta_PersonaPermisoNegocio "
             +ID_PersonaEntidad.ToString().Trim()+","
             +ID_Persona.ToString().Trim()+",'R'" 
-            + "," + ID_PersonaUsuario.ToString().Trim() + ",'" + Rol_Nombre.ToString().Trim().Replace("'", "''") + "'," + ID_Roll.ToString().Trim() + "," + TipoBusqueda.ToString().Trim() + "" ;
+            + "," + ID_PersonaUsuario.ToString().Trim() + ",'" + (Rol_Nombre ?? "").ToString().Trim().Replace("'", "''") + "'," + ID_Roll.ToString().Trim() + "," + TipoBusqueda.ToString().Trim() + "" ;
         loData.GetData(ref ldsCatPersona);
         return ldsCatPersona;
     }
@@ -243,7 +243,7 @@ public class clsMELVIFEN_Cat_PersonaPermisoNegocio
     {
         loData.DataBase = BasedeDatos;
         loData.Sentencia = "sp_MELVIFEN_Consulta_PersonaPermisoNegocio "  + ID_PersonaEntidad.ToString() + "," + ID_Persona.ToString() + ",";
-        loData.Sentencia = loData.Sentencia + "'A',0," + Roll.ToString();
+        loData.Sentencia = loData.Sentencia + "'A',0," + ID_Roll.ToString();
         loData.GetData(ref ldsCatPersona);
         return ldsCatPersona;
     }
