@@ -150,6 +150,7 @@ public class clsMELVIFEN_Cat_EntidadNegocio :clsMELVIFEN_ClaseBase
             Conn.Close();
             Set2 = new DataSet();
         }
+        Conn.Close();
         return Set2;
     }
 
