@@ -37,6 +37,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
         string strReferencia1 = "";
         string strEntOri = "";
         string strCveAlmOri = "";
+        string strCveAlmDes = "";
         string strEntDes = "";
         string strFecHAlm = "";
         string strTipoMovto = "";
@@ -111,6 +112,9 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                     {
 
                         ibandera = 0;
+                        strFecEntrega = strClaFiscal = strReferencia1 = strFecHAlm = strTipoMovto = strNoGuia = strTipoServ = strFolioPicking = "";
+                        strColumna19 = strColumna20 = strColumna21 = strColumna22 = strColumna23 = strColumna24 = strColumna28 = "";
+                        strClaveLote = strNoSerie = strFaltanteAuto = strLote2 = "";
 
                         // Cve Serv Alm
                         if (excelfile.GetCellValue(x, 1) == null)
@@ -290,7 +294,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
 
                         if (excelfile.GetCellValue(x, 13) != null)
                         {
-                                strCveAlmOri = excelfile.GetCellValue(x, 13).ToString();
+                                strCveAlmDes = excelfile.GetCellValue(x, 13).ToString();
 
                                 ibandera_blanco = 0;
                             }
@@ -513,7 +517,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
 
                                 oData.Sentencia = " execute sp_MELVIFEN_ImpSal '" + EscaparComillasSal(IDPersona.ToString()) + "','" + EscaparComillasSal(strCveServAlm.Trim()) + "','" + EscaparComillasSal(strCveServDis.Trim()) + "','" +
                                     EscaparComillasSal(strCveAlmOriginal.Trim()) + "','" + EscaparComillasSal(strClaFiscal.Trim()) + "','" + EscaparComillasSal(strCveTransp.Trim()) + "','" + EscaparComillasSal(strEntOri.Trim()) + "','" + EscaparComillasSal(strCveAlmOri.Trim()) + "','" + 
-                                    EscaparComillasSal(strEntDes.Trim()) + "','" + EscaparComillasSal(strCveAlmOri.Trim()) + "','" + EscaparComillasSal(strTipoMovto.Trim()) + "','" + EscaparComillasSal(strNoGuia.Trim()) + "','" + EscaparComillasSal(strTipoServ.Trim()) + "','" +
+                                    EscaparComillasSal(strEntDes.Trim()) + "','" + EscaparComillasSal(strCveAlmDes.Trim()) + "','" + EscaparComillasSal(strTipoMovto.Trim()) + "','" + EscaparComillasSal(strNoGuia.Trim()) + "','" + EscaparComillasSal(strTipoServ.Trim()) + "','" +
                                     EscaparComillasSal(strNoRef.Trim()) + "','" + EscaparComillasSal(strNoFactura.Trim()) + "','" + EscaparComillasSal(strReferencia1.Trim()) + "','" + EscaparComillasSal(strFolioPicking.Trim()) + "','" + EscaparComillasSal(strColumna20.Trim()) + 
                                     "','" + EscaparComillasSal(strColumna21.Trim()) + "','" + EscaparComillasSal(strColumna19.Trim()) + "','" + EscaparComillasSal(strColumna22.Trim()) + "','" + EscaparComillasSal(strColumna23.Trim()) + "','" + EscaparComillasSal(strColumna24.Trim()) + "','" +
                                     EscaparComillasSal(strFecCompEmb.Trim()) + "','" + EscaparComillasSal(strFecCompIni.Trim()) + "','" + EscaparComillasSal(strFecCompTer.Trim()) + "','" + EscaparComillasSal(strColumna28.Trim()) + "','" +
