@@ -32,7 +32,7 @@ public class clsMELVIFEN_Cat_Aduana
          loData.Sentencia += "@ParaCombo = 0, ";
          loData.Sentencia += "@id_Aduana = -88888, ";
          loData.Sentencia += string.IsNullOrWhiteSpace(lStAdu_Nombre.Trim()) ? "" : "@Descripcion = '" + lStAdu_Nombre.Trim().Replace("'", "''") + "', ";
-         loData.Sentencia += ClaveSeccion.Trim() == "" ? "" : "@ClaveSeccion = '" + ClaveSeccion.Trim().Replace("'", "''") + "', ";
+         loData.Sentencia += string.IsNullOrWhiteSpace(ClaveSeccion) ? "" : "@ClaveSeccion = '" + ClaveSeccion.Trim().Replace("'", "''") + "', ";
          loData.Sentencia = loData.Sentencia.Substring(0, loData.Sentencia.Length - 2);
          loData.GetData(ref ldsAduana);
          return ldsAduana;
