@@ -56,7 +56,7 @@ public class clsMELVIFEN_Cat_Almacen
         {
             loData.DataBase = BasedeDatos;
             loData.Sentencia = "sp_MELVIFEN_Almacen 0," + ID_Almacen.ToString() + ",0,0,0,0";
-            loData.Sentencia += ",'" + Alm_Descripcion.ToString().Trim().Replace("'", "''") + "'";
+            loData.Sentencia += ",'" + (Alm_Descripcion ?? "").Trim().Replace("'", "''") + "'";
 
             loData.GetData(ref ldsCatAlmacen);
             return ldsCatAlmacen;
@@ -74,7 +74,7 @@ public class clsMELVIFEN_Cat_Almacen
         {
             loData.DataBase = BasedeDatos;
             loData.Sentencia = "sp_MELVIFEN_Almacen " + OptWeb.ToString() + "," + ID_Almacen.ToString() + "," + ID_AlmacenPadre;
-            loData.Sentencia += "," + ID_PersonaUsuario.ToString() + "," + ID_EntidadNegocio.ToString() +
+            loData.Sentencia += "," + ID_PersonaUsuario.ToString() + ",'" + (ID_EntidadNegocio ?? "").Replace("'", "''") + "'" +
             "," + ID_Estatus.ToString();
             loData.Sentencia+=",'" +Alm_Descripcion.ToString().Trim().Replace("'", "''") + "','" + Alm_Clave.ToString().Replace("'", "''") + "'," + Alm_DiferenciaZonaHoraria.ToString();
             
