@@ -271,6 +271,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                             {
                                 Columna8 = "";
                                 xls.SetCellValue(i , ERRORES, "La fecha de embarque no es valida");
+                                NumCeros = 1;
                                 vale = 1;
                             }
 
@@ -291,7 +292,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                             valorcelda2 = 0;
                             if (double.TryParse(Columna10, out valorcelda2))
                             {
-                                if ((valorcelda2 < 100000) && (valorcelda2 > 0))
+                                if ((valorcelda2 < 100000) && (valorcelda2 > 0) && (valorcelda < 100000) && (valorcelda > 0))
                                 {
                                     Fecha = FechaInicial.AddDays((double)valorcelda - 2);
                                     Fecha=Fecha.AddDays(valorcelda2);
