@@ -38,12 +38,21 @@ using System.Web.UI;
 
                 sFileDir += usuario;
 
+                System.Data.DataSet dsSaldoPedidoCompra;
+                try
+                {
                 fuLEnt.SaveAs(sFileDir);
 
-                FlexCel.XlsAdapter.XlsFile Excel = new FlexCel.XlsAdapter.XlsFile(true);
-
                 oData.Sentencia = "select * from melvifen_importacioncab where imp_archivo='" + EscaparSql(usuario.ToString().Trim()) + "'";
-                System.Data.DataSet dsSaldoPedidoCompra = oData.GetData(sqlConexion, sqlTransaccion);
+                dsSaldoPedidoCompra = oData.GetData(sqlConexion, sqlTransaccion);
+                }
+                catch
+                {
+                    sqlConexion.Close();
+                    throw;
+                }
+
+                FlexCel.XlsAdapter.XlsFile Excel = new FlexCel.XlsAdapter.XlsFile(true);
                 if (dsSaldoPedidoCompra.Tables[0].Rows.Count > 0)
                 {
                     Excel.Open("c:\\tmp\\" + usuario);
@@ -301,6 +310,8 @@ using System.Web.UI;
                                         pais = Excel.GetCellValue(i, 29).ToString();
                                         contador = 0;
                                     }
+                                    else
+                                        pais = "";
 
                                     if (Excel.GetCellValue(i, 30) != null)
                                     {
@@ -432,6 +443,7 @@ using System.Web.UI;
                         if (Error == 0)
                         {
 
+                            Error = 1;
                             oData.Sentencia = "execute sp_MELVIFEN_GeneraOrdenEntradaImp " + IDPersona + ",'" + EscaparSql(usuario.ToString().Trim()) + "'";
                             DataSet dsa = oData.GetData(sqlConexion, sqlTransaccion);
 
@@ -461,6 +473,7 @@ using System.Web.UI;
                                     {
                                         Excel.SetCellValue(1, 41, "Se Genero Entrada");
                                         sqlTransaccion.Commit();
+                                        Error = 0;
                                         sqlConexion.Close();
                                         Excel.Save("c:\\tmp\\log_" + usuario);
 
@@ -525,9 +538,14 @@ using System.Web.UI;
                         return false;
                     }
             }
+            else
+            {
+                sqlTransaccion.Rollback();
+                sqlConexion.Close();
+            }
 
 
-            return true;
+            return Error == 0;
         }
 
     }
