@@ -74,10 +74,10 @@ public class clsMELVIFEN_Cat_PersonaEvento : clsMELVIFEN_ClaseBase
     public DataSet CargaPersonaEvento()
     {
         base.BaseDeDatos = BasedeDatos;
-        base.Sentencia = "sp_MELVIFEN_PersonaEventoCab @ID_Incidencia = '" + EscapaTexto(ID_Incidencia.ToString().Trim()) + "'" + 
-                                             ",@FechaInicio = '" + EscapaTexto(FechaInicio.ToString().Trim()) + "'" +
-                                             ",@FechaTermino = '" + EscapaTexto(FechaTermino.ToString().Trim()) + "'" +
-                                             ",@RazonSocial = '" + EscapaTexto(RazonSocial.ToString().Trim()) + "'" +
+        base.Sentencia = "sp_MELVIFEN_PersonaEventoCab @ID_Incidencia = '" + EscapaTexto((ID_Incidencia ?? "").Trim()) + "'" + 
+                                             ",@FechaInicio = '" + EscapaTexto((FechaInicio ?? "").Trim()) + "'" +
+                                             ",@FechaTermino = '" + EscapaTexto((FechaTermino ?? "").Trim()) + "'" +
+                                             ",@RazonSocial = '" + EscapaTexto((RazonSocial ?? "").Trim()) + "'" +
                                              ",@ID_EstatusEvento = '" + ID_EstatusEvento.ToString().Trim() + "'" +
                                              ",@ID_PersonaUsuario = '" + ID_PersonaUsuario.ToString().Trim() + "'" +
                                              ",@ID_NumeroEmpleado = '" + NumeroEmpleado.ToString().Trim() + "'" +
@@ -93,21 +93,21 @@ public class clsMELVIFEN_Cat_PersonaEvento : clsMELVIFEN_ClaseBase
     {
         base.BaseDeDatos = BasedeDatos;
         BeginTransaction();
-        base.Sentencia =  "sp_MELVIFEN_PersonaEventoCabEdit @id_incidencia = '"+ EscapaTexto(ID_Incidencia.ToString().Trim()) +"'"+
+        base.Sentencia =  "sp_MELVIFEN_PersonaEventoCabEdit @id_incidencia = '"+ EscapaTexto((ID_Incidencia ?? "").Trim()) +"'"+
                             ",@ID_PersonaEmpleado = " + ID_PersonaEmpleado.ToString().Trim() +
                             ",@ID_EstatusEvento = " + ID_EstatusEvento.ToString().Trim() +
                             ",@ID_PersonaUsuario = " + ID_PersonaUsuario.ToString().Trim() +
                             ",@Pev_FechaInicial = '" +  String.Format("{0:yyyyMMdd HH:mm:ss}", Pev_FechaInicial) + "'" +
                             ",@Pev_FechaTermino = '" + String.Format("{0:yyyyMMdd HH:mm:ss}", Pev_FechaTermino) + "'" +
-                            ",@Pev_Nota = '" + EscapaTexto(Pev_Nota.ToString().Trim()) + "'" +
-                            ",@Pev_GocedeSueldo = '" + EscapaTexto(Pev_GocedeSueldo.ToString().Trim()) + "'" +
+                            ",@Pev_Nota = '" + EscapaTexto((Pev_Nota ?? "").Trim()) + "'" +
+                            ",@Pev_GocedeSueldo = '" + EscapaTexto((Pev_GocedeSueldo ?? "").Trim()) + "'" +
                             ",@ID_EstatusIncidencia = '" + ID_EstatusIncidencia + "'" +
                             ",@Id_PersonaFisica = '" + ID_PersonaFisica + "'" +
-                            ",@Pev_Motivo = '" + EscapaTexto(Pev_Motivo.Trim()) + "'" +
+                            ",@Pev_Motivo = '" + EscapaTexto((Pev_Motivo ?? "").Trim()) + "'" +
                             ",@Pev_CantidadDias = '" + Pev_CantidadDias.ToString().Trim() + "'" +
-                            ",@Pev_Referencia = '" + EscapaTexto(Pev_Referencia.ToString().Trim()) + "'" +
+                            ",@Pev_Referencia = '" + EscapaTexto((Pev_Referencia ?? "").Trim()) + "'" +
                             ",@Id_Procedimiento = " + ID_Procedimiento.ToString().Trim() +
-                            ",@Pev_periodo = '" + EscapaTexto(Pev_Periodo.ToString().Trim()) + "'";
+                            ",@Pev_periodo = '" + EscapaTexto((Pev_Periodo ?? "").Trim()) + "'";
         try
         {
             ldsPersonaEvento = GeneraSet();
