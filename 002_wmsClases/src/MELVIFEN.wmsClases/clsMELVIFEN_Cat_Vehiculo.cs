@@ -346,7 +346,7 @@ public class clsMELVIFEN_Cat_Vehiculo :clsMELVIFEN_ClaseBase
                      ",@Vit_Marca = '" + Vit_Marca.Trim().Replace("'", "''") + "'" +
                      ",@Vit_Combustible = '" + Vit_Combustible.Trim().Replace("'", "''") + "'" +
                      ",@Vit_Carga = '" + Vit_Carga.Trim().Replace("'", "''") + "'" +
-                     ",@Id_Estatus = " + Vit_Status.Trim() +
+                     ",@Id_Estatus = '" + Vit_Status.Trim().Replace("'", "''") + "'" +
                      ",@Vit_TipoPlacas = '" + Vit_TipoPlacas.Trim().Replace("'", "''") + "'" +
                     ",@Vit_Modelo = '" + Vit_Modelo.Trim().Replace("'", "''") + "'" +
                      ",@Vit_VECO = '" + Vit_VECO.Trim().Replace("'", "''") + "'" +
@@ -373,7 +373,7 @@ public class clsMELVIFEN_Cat_Vehiculo :clsMELVIFEN_ClaseBase
     /// <returns></returns>
     public System.Data.DataSet GuardaTipoCarga()
     {
-        Sentencia = "execute sp_MelviFen_VehiculoUn " + ID_Vehicuo.ToString() + "," + Id_materialPeligroso + "," + ID_PersonaUsuario;
+        Sentencia = "execute sp_MelviFen_VehiculoUn " + ID_Vehicuo.ToString() + "," + ((Id_materialPeligroso == null || Id_materialPeligroso.Trim().Length == 0) ? "NULL" : ("'" + Id_materialPeligroso.Trim().Replace("'", "''") + "'")) + "," + ID_PersonaUsuario;
         return GeneraSet();
     }
 
