@@ -108,6 +108,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida:clsMELVIFEN_ClaseBase_Importaci
                 for (int fila = 2; fila <= archivo.RowCount; ++fila)
                 {
                     banderaerror = 0;
+                    ImpSal_RFC = ID_Pais = ID_Estado = ID_DelegacionMunicipio = ImpSal_Colonia = ImpSal_CP = ImpSal_Calle = ImpSal_Numero = ImpSal_Telefono = ImpSal_Email = ImpSal_Observaciones = ImpSal_PO = ImpSal_SalesOrder = ImpSal_Tarima = "";
                     if (archivo.GetCellValue(fila, 1) == null)
                     {
                         if (limitearchivos == 10)
@@ -559,6 +560,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida:clsMELVIFEN_ClaseBase_Importaci
                             dbtr.Rollback();
                             dbcn.Close();
                             archivo.SetCellValue(1, columnabanderaerror, "No se Genero las Salidas");
+                            banderaerrorgeneral = 1;
                             archivo.Save("c:\\tmp\\log_" + fileName);
                         }
                         else
@@ -576,6 +578,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida:clsMELVIFEN_ClaseBase_Importaci
                     else
                     {
                         archivo.SetCellValue(1, columnabanderaerror, "No se generaron las salidas");
+                        banderaerrorgeneral = 1;
                        
                         archivo.Save("c:\\tmp\\log_" + fileName);
                         dbtr.Rollback();
@@ -606,8 +609,9 @@ public partial class clsMELVIFEN_Imp_OrdenSalida:clsMELVIFEN_ClaseBase_Importaci
         {
             dbtr.Rollback();
             dbcn.Close();
+            banderaerrorgeneral = 1;
         }
-        return true;
+        return banderaerrorgeneral == 0;
         
 
     }
