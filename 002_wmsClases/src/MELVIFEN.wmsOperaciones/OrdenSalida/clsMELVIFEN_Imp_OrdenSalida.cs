@@ -266,11 +266,19 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                             id_pais = Archivo1.GetCellValue(f, 15).ToString();
                             consecutivoerror2 = 0;
                         }
+                        else
+                        {
+                            id_pais = "";
+                        }
 
                         if (Archivo1.GetCellValue(f, 16) != null)
                         {
                             id_estado = Archivo1.GetCellValue(f, 16).ToString();
                             consecutivoerror2 = 0;
+                        }
+                        else
+                        {
+                            id_estado = "";
                         }
 
                         if (Archivo1.GetCellValue(f, 17) != null)
@@ -278,11 +286,19 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                             id_DelegacionMunicipio = Archivo1.GetCellValue(f, 17).ToString();
                             consecutivoerror2 = 0;
                         }
+                        else
+                        {
+                            id_DelegacionMunicipio = "";
+                        }
 
                         if (Archivo1.GetCellValue(f, 18) != null)
                         {
                             colonia = Archivo1.GetCellValue(f, 18).ToString();
                             consecutivoerror2 = 0;
+                        }
+                        else
+                        {
+                            colonia = "";
                         }
 
                         if (Archivo1.GetCellValue(f, 19) != null)
@@ -290,11 +306,19 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                             codigopostal = Archivo1.GetCellValue(f, 19).ToString();
                             consecutivoerror2 = 0;
                         }
+                        else
+                        {
+                            codigopostal = "";
+                        }
 
                         if (Archivo1.GetCellValue(f, 20) != null)
                         {
                             calle = Archivo1.GetCellValue(f, 20).ToString();
                             consecutivoerror2 = 0;
+                        }
+                        else
+                        {
+                            calle = "";
                         }
 
                         if (Archivo1.GetCellValue(f, 21) != null)
@@ -302,17 +326,29 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                             numero = Archivo1.GetCellValue(f, 21).ToString();
                             consecutivoerror2 = 0;
                         }
+                        else
+                        {
+                            numero = "";
+                        }
 
                         if (Archivo1.GetCellValue(f, 22) != null)
                         {
                             telefono = Archivo1.GetCellValue(f, 22).ToString();
                             consecutivoerror2 = 0;
                         }
+                        else
+                        {
+                            telefono = "";
+                        }
 
                         if (Archivo1.GetCellValue(f, 23) != null)
                         {
                             email = Archivo1.GetCellValue(f, 23).ToString();
                             consecutivoerror2 = 0;
+                        }
+                        else
+                        {
+                            email = "";
                         }
 
                         if (Archivo1.GetCellValue(f, 24) != null)
@@ -365,6 +401,10 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                             observaciones = Archivo1.GetCellValue(f, 28).ToString();
                             consecutivoerror2 = 0;
                         }
+                        else
+                        {
+                            observaciones = "";
+                        }
 
 
                         if (Archivo1.GetCellValue(f, 29) != null)
@@ -394,11 +434,19 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                             po = Archivo1.GetCellValue(f, 31).ToString();
                             consecutivoerror2 = 0;
                         }
+                        else
+                        {
+                            po = "";
+                        }
 
                         if (Archivo1.GetCellValue(f, 32) != null)
                         {
                             salesorder = Archivo1.GetCellValue(f, 32).ToString();
                             consecutivoerror2 = 0;
+                        }
+                        else
+                        {
+                            salesorder = "";
                         }
 
                         if (Archivo1.GetCellValue(f, 33) != null)
@@ -417,6 +465,10 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                         {
                             tarima = Archivo1.GetCellValue(f, 34).ToString();
                             consecutivoerror2 = 0;
+                        }
+                        else
+                        {
+                            tarima = "";
                         }
                         if (Archivo1.GetCellValue(f, 35) != null)
                         {
