@@ -90,7 +90,17 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
             var cFile = new FlexCel.XlsAdapter.XlsFile(true);
 
             oData.Sentencia = "select * from melvifen_importacioncab with(nolock) where imp_archivo='"+EscaparSql(archivoLEnt.ToString().Trim())+"'";
-            DataSet oDataSet_ = oData.GetData(conexion, transaccion);
+            DataSet oDataSet_;
+            try
+            {
+                oDataSet_ = oData.GetData(conexion, transaccion);
+            }
+            catch
+            {
+                transaccion.Rollback();
+                conexion.Close();
+                throw;
+            }
             if (oDataSet_.Tables[0].Rows.Count > 0)
             {
                 cFile.Open("c:\\tmp\\" + archivoLEnt);
@@ -602,6 +612,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                                 transaccion.Commit();
                                 conexion.Close();
                                 cFile.Save("c:\\tmp\\log_" + archivoLEnt);
+                                return true;
                             }
                         }
                         else
@@ -655,6 +666,12 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                 cFile.Save("c:\\tmp\\log_" + archivoLEnt);
                 return false;
             }
+            return false;
+        }
+        else
+        {
+            transaccion.Rollback();
+            conexion.Close();
         }
         return true;
     }
