@@ -68,12 +68,12 @@ public class clsMELVIFEN_Cat_EntidadNegocioDireccion : clsMELVIFEN_ClaseBase
         if (End_InstruccionesEntrega == null) End_InstruccionesEntrega = "";
         loData.DataBase = BasedeDatos;
 
-        loData.Sentencia = "sp_MELVIFEN_EntidadNegocioDireccion " + OptWeb.ToString().Trim() + "," + ID_EntidadNegocio.ToString().Trim() + "," + ID_EntidadNegocioDireccion.ToString().Trim() + "," + ID_Estatus.ToString().Trim() + ",'" + SqlTexto(ID_Pais.ToString().Trim())
-            + "'," + ID_Estado.ToString().Trim() + "," + ID_PersonaUsuario.ToString().Trim() + ",'" + SqlTexto(End_Calle.ToString().Trim()) + "','" + SqlTexto(End_CP.ToString().Trim()) + "','" + SqlTexto(End_Telefono.ToString().Trim()) + "','" + SqlTexto(End_Telefono2.ToString().Trim()) + "',"
-            + "'" + SqlTexto(End_Telefono3.ToString().Trim()) + "','" + SqlTexto(End_NoCelular.ToString().Trim()) + "','" + SqlTexto(End_Fax.ToString().Trim()) + "','" + SqlTexto(End_Contacto.ToString().Trim()) + "','" + SqlTexto(End_Contacto2.ToString().Trim()) + "','" + SqlTexto(End_Contacto3.ToString().Trim()) + "',"
-            + "'" + SqlTexto(End_Email.ToString().Trim()) + "','" + SqlTexto(End_Referencia.ToString().Trim()) + "'," + ID_EntidadNegocioPartner.ToString().Trim() + "," + ID_EntidadNegocioPartnerDireccion.ToString().Trim() + "," + ID_Zona.ToString().Trim() + ","
-            + ID_DelegacionMunicipio.ToString().Trim() + "," + ID_Colonia.ToString().Trim() + "," + End_Confirmado.ToString().Trim() + ",'" + SqlTexto(End_Pais.ToString().Trim()) + "','" + SqlTexto(End_Estado.ToString().Trim()) + "','" + SqlTexto(End_Ciudad.ToString().Trim()) + "',"
-            + "'" + SqlTexto(End_Colonia.ToString().Trim()) + "','" + SqlTexto(End_Numero.ToString().Trim()) + "','" + SqlTexto(End_ContactoTerciado.ToString().Trim()) + "'," + End_ForaneoLocal.ToString().Trim() + ",'" + SqlTexto(End_Area.ToString().Trim()) + "','" + SqlTexto(End_ZonaCliente.ToString().Trim()) + "'"
+        loData.Sentencia = "sp_MELVIFEN_EntidadNegocioDireccion " + OptWeb.ToString().Trim() + "," + ID_EntidadNegocio.ToString().Trim() + "," + ID_EntidadNegocioDireccion.ToString().Trim() + "," + ID_Estatus.ToString().Trim() + ",'" + SqlTexto((ID_Pais ?? "").Trim())
+            + "'," + ID_Estado.ToString().Trim() + "," + ID_PersonaUsuario.ToString().Trim() + ",'" + SqlTexto((End_Calle ?? "").Trim()) + "','" + SqlTexto((End_CP ?? "").Trim()) + "','" + SqlTexto((End_Telefono ?? "").Trim()) + "','" + SqlTexto((End_Telefono2 ?? "").Trim()) + "',"
+            + "'" + SqlTexto((End_Telefono3 ?? "").Trim()) + "','" + SqlTexto((End_NoCelular ?? "").Trim()) + "','" + SqlTexto((End_Fax ?? "").Trim()) + "','" + SqlTexto((End_Contacto ?? "").Trim()) + "','" + SqlTexto((End_Contacto2 ?? "").Trim()) + "','" + SqlTexto((End_Contacto3 ?? "").Trim()) + "',"
+            + "'" + SqlTexto((End_Email ?? "").Trim()) + "','" + SqlTexto((End_Referencia ?? "").Trim()) + "'," + ID_EntidadNegocioPartner.ToString().Trim() + "," + ID_EntidadNegocioPartnerDireccion.ToString().Trim() + "," + ID_Zona.ToString().Trim() + ","
+            + ID_DelegacionMunicipio.ToString().Trim() + "," + ID_Colonia.ToString().Trim() + "," + End_Confirmado.ToString().Trim() + ",'" + SqlTexto((End_Pais ?? "").Trim()) + "','" + SqlTexto((End_Estado ?? "").Trim()) + "','" + SqlTexto((End_Ciudad ?? "").Trim()) + "',"
+            + "'" + SqlTexto((End_Colonia ?? "").Trim()) + "','" + SqlTexto((End_Numero ?? "").Trim()) + "','" + SqlTexto((End_ContactoTerciado ?? "").Trim()) + "'," + End_ForaneoLocal.ToString().Trim() + ",'" + SqlTexto((End_Area ?? "").Trim()) + "','" + SqlTexto((End_ZonaCliente ?? "").Trim()) + "'"
             + ",'" + SqlTexto(End_InstruccionesEntrega.ToString().Trim()) + "'";
 
         loData.Sentencia += (vEnd_ClaveAx.Trim().Length == 0 ? "" : ",'" + SqlTexto(vEnd_ClaveAx.Trim()) + "'");
@@ -126,7 +126,7 @@ public class clsMELVIFEN_Cat_EntidadNegocioDireccion : clsMELVIFEN_ClaseBase
     {
         loData.DataBase = BasedeDatos;
 
-        loData.Sentencia = "sp_MELVIFEN_ConsultaCatEntidadNegocioDireccion " + ID_EntidadNegocioDireccion.ToString().Trim() + "," + ID_EntidadNegocio.ToString().Trim() + ",'" + SqlTexto(End_Calle.ToString().Trim()) + "'," + TipoBusqueda.ToString().Trim();
+        loData.Sentencia = "sp_MELVIFEN_ConsultaCatEntidadNegocioDireccion " + ID_EntidadNegocioDireccion.ToString().Trim() + "," + ID_EntidadNegocio.ToString().Trim() + ",'" + SqlTexto((End_Calle ?? "").Trim()) + "'," + TipoBusqueda.ToString().Trim();
         loData.GetData(ref ldsCatEN);
         return ldsCatEN;                
     }
