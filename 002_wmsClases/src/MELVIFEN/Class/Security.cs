@@ -92,7 +92,7 @@ namespace MELVIFEN.wmsClases
             }
             catch (Exception ex)
             {
-                return ex.Message;
+                return string.Empty;
             }
 
         }
