@@ -28,9 +28,9 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
 
         BaseDeDatos = Entidad.Trim();
 
-        BeginTransaction();
         if (fuLEnt.HasFile)
         {
+            BeginTransaction();
 
             string nombre = fuLEnt.FileName;
 
@@ -152,6 +152,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                                   }
                                   Rollback();
                                   ConnectionClose();
+                                  error = 1;
                                   xls.SetCellValue(1, 48, "No se Genero la entrada");
                                   xls.Save("c:\\tmp\\log_" + nombre);
                               }
@@ -165,7 +166,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                         }
                         else
                         {
-                            
+                            error = 1;
                             Sentencia = "select imp_lineaExcel,imp_Consumo from MELVIFEN_ImportacionCab where imp_Archivo='" + nombre.ToString().Replace("'", "''") + "' and imp_Consumo is not null";
                             DataSet ds2 = GeneraSet();
                             if (ds2.Tables[0].Rows.Count > 0)
@@ -192,6 +193,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                     else
                     {
                         Rollback();
+                        error = 1;
                         xls.SetCellValue(1, 48, "Error al correr el sp_MELVIFEN_GeneraOrdenEntradaImp");
                         xls.Save("c:\\tmp\\log_" + nombre);
                         ConnectionClose();
@@ -215,7 +217,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
 
 
 
-        return true;
+        return error == 0;
     }
 
 }
