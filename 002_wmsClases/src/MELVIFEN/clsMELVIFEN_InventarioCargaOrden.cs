@@ -194,14 +194,14 @@ public class clsMELVIFEN_Prc_Inventario
 
     public bool Generaconteo()
     {
-        oData.Sentencia = "EXEC sp_MELVIFEN_ScaneoInventarioRegConteo " + ((ID_PersonaUsuario <= 0) ? "" : "@ID_PersonaUsuario = " + ID_PersonaUsuario.ToString().Trim())+ ", @id_estatus = 1, @inv_referencia = '" + EscapaTexto(ReferenciaInventario.Trim()) + "', @TipoInventario = '" + TipoInventario.ToString().Trim() + "'";
+        oData.Sentencia = "EXEC sp_MELVIFEN_ScaneoInventarioRegConteo " + ((ID_PersonaUsuario <= 0) ? "" : "@ID_PersonaUsuario = " + ID_PersonaUsuario.ToString().Trim() + ", ")+ "@id_estatus = 1, @inv_referencia = '" + EscapaTexto(ReferenciaInventario.Trim()) + "', @TipoInventario = '" + TipoInventario.ToString().Trim() + "'";
         return (ExecConResultadoStd());
     }
 
 	public bool Cierraconteo()
 	{
 
-        oData.Sentencia = "EXEC sp_MELVIFEN_ScaneoInventarioCierraConteo " + ((ID_PersonaUsuario <= 0) ? "" : "@ID_PersonaUsuario = " + ID_PersonaUsuario.ToString().Trim()) + ", @id_estatus = 1, @inv_referencia = '" + EscapaTexto(ReferenciaInventario.Trim()) + "', @TipoInventario = '" + TipoInventario.ToString().Trim() + "'";
+        oData.Sentencia = "EXEC sp_MELVIFEN_ScaneoInventarioCierraConteo " + ((ID_PersonaUsuario <= 0) ? "" : "@ID_PersonaUsuario = " + ID_PersonaUsuario.ToString().Trim() + ", ") + "@id_estatus = 1, @inv_referencia = '" + EscapaTexto(ReferenciaInventario.Trim()) + "', @TipoInventario = '" + TipoInventario.ToString().Trim() + "'";
 		return (ExecConResultadoStd());
 
 	}
@@ -326,8 +326,8 @@ public class clsMELVIFEN_Prc_Inventario
             Inv_FechaTermino = "'" + string.Format("{0:yyyyMMdd HH:mm}", FechaTermino) + "'";
         }
 
-        oData.Sentencia = "EXEC sp_MELVIFEN_ScaneoInventarioRegConteo " + ((ID_PersonaUsuario <= 0) ? "" : "@ID_PersonaUsuario = " + ID_PersonaUsuario.ToString().Trim()) + ((ID_Estatus <= 0) ? "" : ", @ID_Estatus = " + ID_Estatus.ToString().Trim()) +
-        ", @Inv_referencia = '" + EscapaTexto(ReferenciaInventario.Trim()) + "', @TipoInventario = '" +TipoInventario.ToString().Trim() + "', @Error = null, @ErrorDescripcion = null, @Inv_FechaInicio = " + Inv_FechaInicio.ToString().Trim() + ", @Inv_FechaTermino = " + Inv_FechaTermino.ToString().Trim() + ", @ID_Incidencia = '" + EscapaTexto(ID_Incidencia.ToString().Trim()) + "', @ID_Almacen = '" + ID_Almacen.ToString() + "'";
+        oData.Sentencia = "EXEC sp_MELVIFEN_ScaneoInventarioRegConteo " + ((ID_PersonaUsuario <= 0) ? "" : "@ID_PersonaUsuario = " + ID_PersonaUsuario.ToString().Trim() + ", ") + ((ID_Estatus <= 0) ? "" : "@ID_Estatus = " + ID_Estatus.ToString().Trim() + ", ") +
+        "@Inv_referencia = '" + EscapaTexto(ReferenciaInventario.Trim()) + "', @TipoInventario = '" +TipoInventario.ToString().Trim() + "', @Error = null, @ErrorDescripcion = null, @Inv_FechaInicio = " + Inv_FechaInicio.ToString().Trim() + ", @Inv_FechaTermino = " + Inv_FechaTermino.ToString().Trim() + ", @ID_Incidencia = '" + EscapaTexto(ID_Incidencia.ToString().Trim()) + "', @ID_Almacen = '" + ID_Almacen.ToString() + "'";
         return (ExecConResultadoConIncidencia());
     }
     public bool GuardaOrdenInventarioDetalle()
