@@ -368,6 +368,11 @@ public partial class clsMELVIFEN_Imp_Producto:clsMELVIFEN_ClaseBase
                 return false;
             }
         }
+        if (oTran.Connection != null)
+        {
+            oTran.Commit();
+        }
+        odbConnection.Close();
         return true;
     }
 
@@ -727,6 +732,11 @@ public partial class clsMELVIFEN_Imp_Producto:clsMELVIFEN_ClaseBase
                 return false;
             }
         }
+        if (oTran.Connection != null)
+        {
+            oTran.Commit();
+        }
+        odbConnection.Close();
         return true;
     }
     #endregion
