@@ -192,7 +192,7 @@ public class clsMELVIFEN_Wst_ClaseBase : clsMELVIFEN_ClaseBase
         {
             try
             {
-                ID_PersonaUsuario = int.Parse(BD.Resultado.Tables[Resultado.Tables.Count-1].Rows[0]["ID_PersonaUsuario"].ToString());
+                ID_PersonaUsuario = int.Parse(BD.Resultado.Tables[BD.Resultado.Tables.Count-1].Rows[0]["ID_PersonaUsuario"].ToString());
             }
             catch(Exception ex)
             {
@@ -264,7 +264,7 @@ public class clsMELVIFEN_Wst_ClaseBase : clsMELVIFEN_ClaseBase
         else
         {
             bool dato;
-            if (!bool.TryParse(valor, out dato))
+            if (valor != null && valor.Trim() != "" && !bool.TryParse(valor, out dato))
             {
                 generaMensajeDeError("El valor (" + valor + ") del campo " + nombreCampo + " no es correcto.");
                 return false;
@@ -282,7 +282,7 @@ public class clsMELVIFEN_Wst_ClaseBase : clsMELVIFEN_ClaseBase
         else
         {
             DateTime dato;
-            if (!DateTime.TryParse(valor, out dato))
+            if (valor != null && valor.Trim() != "" && !DateTime.TryParse(valor, out dato))
             {
                 generaMensajeDeError("El valor (" + valor + ") del campo " + nombreCampo + " no es correcto.");
                 return false;
