@@ -40,7 +40,7 @@ public class clsMELVIFEN_Cat_MaterialPeligroso
     public DataSet CargaGrid()
     {
         loData.DataBase = BasedeDatos;
-        loData.Sentencia = "execute sp_MELVIFEN_MaterialPeligroso 1,0,0,'" + this.MatP_Nombre.ToString().Trim().Replace("'", "''") + "'";
+        loData.Sentencia = "execute sp_MELVIFEN_MaterialPeligroso 1,0,0,'" + (this.MatP_Nombre ?? string.Empty).Trim().Replace("'", "''") + "'";
         loData.GetData(ref ldsMaterialPeligroso);
         return ldsMaterialPeligroso;
     }
