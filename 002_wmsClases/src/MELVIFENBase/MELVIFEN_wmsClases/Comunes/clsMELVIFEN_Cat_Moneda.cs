@@ -114,6 +114,7 @@ public class clsMELVIFEN_Cat_Moneda
         loData.Sentencia = sqlQry;
         try { return loData.GetData(_New_Connection); }
         catch (Exception) { _New_Connection.Close(); return new DataSet(); }
+        finally { _New_Connection.Close(); }
     }
 
     #region Properties
