@@ -71,7 +71,17 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
             FlexCel.XlsAdapter.XlsFile xls = new FlexCel.XlsAdapter.XlsFile(true);
             // consulta si ya fue procesado 
             oData.Sentencia = "select * from melvifen_importacioncab where imp_archivo='" + SqlText(filename.ToString().Trim()) + "'";
-            DataSet ds_consulta = oData.GetData(connection, transaction);
+            DataSet ds_consulta;
+            try
+            {
+                ds_consulta = oData.GetData(connection, transaction);
+            }
+            catch
+            {
+                transaction.Rollback();
+                connection.Close();
+                throw;
+            }
             if (ds_consulta.Tables[0].Rows.Count > 0)
             {
                 xls.Open(@"c:\tmp\" + filename);
@@ -138,6 +148,10 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                         if (xls.GetCellValue(y, 3) != null)
                         {
                             PCL = xls.GetCellValue(y, 3).ToString();
+                        }
+                        else
+                        {
+                            PCL = "";
                         }
                         //lote
                         if (xls.GetCellValue(y, 4) != null)
@@ -291,10 +305,10 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                                                         + @"','";
                             oData.Sentencia = oData.Sentencia
                                                         + SqlText(Forma.Trim())
-                                                        + @"',"
-                                                        + cantidad
-                                                        + @"," + almacen.Trim()
-                                                        + @",'" + y
+                                                        + @"','"
+                                                        + SqlText(cantidad)
+                                                        + @"','" + SqlText(almacen.Trim())
+                                                        + @"','" + y
                                                         + @"','ENTRADA','"
                                                         + SqlText(filename.ToString())
                                                         + "','"
@@ -356,6 +370,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                                 {
                                     xls.SetCellValue(int.Parse(dr[@"imp_lineaExcel"].ToString().Trim()), 21, dr[@"imp_Consumo"].ToString().Trim());
                                 }
+                                error = "1";
                                 transaction.Rollback();
                                 connection.Close();
                                 xls.SetCellValue(1, 21, "No se Genero la entrada");
@@ -379,6 +394,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                                 {
                                     xls.SetCellValue(int.Parse(dr[@"imp_lineaExcel"].ToString().Trim()), 21, dr[@"imp_Consumo"].ToString().Trim());
                                 }
+                                error = "1";
                                 transaction.Rollback();
                                 connection.Close();
                                 xls.SetCellValue(1, 21, "No se Genero la entrada");
@@ -386,6 +402,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                             }
                             else
                             {
+                                error = "1";
                                 transaction.Rollback();
                                 
                                 xls.SetCellValue(1, 21, "No se Genero la entrada");
@@ -397,6 +414,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                     }
                     else
                     {
+                        error = "1";
                         transaction.Rollback();
                         xls.SetCellValue(1, 41, "Error al correr el sp_MELVIFEN_GeneraOrdenEntradaImp");
                         xls.Save(@"c:\tmp\log_" + filename);
@@ -428,7 +446,12 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
 
             }
         }
-        return true;
+        if (!fuLEnt.HasFile)
+        {
+            transaction.Rollback();
+            connection.Close();
+        }
+        return error == "0";
 
     }
 }
