@@ -91,9 +91,17 @@ namespace Wms_Classes
                     return false;
                 }
 
-                fuFile.SaveAs(rutaGuardaArchivo);
-                flxlPartidas = new FlexCel.XlsAdapter.XlsFile(true);
-                flxlPartidas.Open(rutaGuardaArchivo);
+                try
+                {
+                    fuFile.SaveAs(rutaGuardaArchivo);
+                    flxlPartidas = new FlexCel.XlsAdapter.XlsFile(true);
+                    flxlPartidas.Open(rutaGuardaArchivo);
+                }
+                catch
+                {
+                    this.Rollback();
+                    throw;
+                }
 
                 if (!validaColumnas())
                 {
