@@ -240,7 +240,9 @@ public class clsMELVIFEN_Imp_EPL : clsMELVIFEN_ClaseBase // Herencia
 
     private string obtenerCadena(string line, int startIndex, int length)
     {
-        return line.Substring(startIndex, length);
+        if (startIndex >= line.Length)
+            return "";
+        return line.Substring(startIndex, Math.Min(length, line.Length - startIndex));
     }
 
      private string getLINE_ITEM(string line)
