@@ -37,7 +37,7 @@ public class clsMELVIFEN_Cat_Roll
 
         loData.Sentencia = "sp_MELVIFEN_RollConsulta "+this.ID_Roll.ToString().Trim() 
         			+ "," + this.Rol_Estatus.ToString().Trim() 
-        			+ ",'" + this.Rol_Nombre.ToString().Trim().Replace("'", "''") 
+        			+ ",'" + (this.Rol_Nombre ?? "").ToString().Trim().Replace("'", "''") 
         			+ "'," + this.TipoBusqueda.ToString().Trim()
                     + "," + this.Persona.ToString().Trim()
                     + "," + this.ID_PersonaUsuario.ToString().Trim()
