@@ -62,8 +62,8 @@ namespace Wms_Classes
                     horarioS.ID_Estatus = int.Parse(item["ID_Estatus"].ToString());
                     horarioS.Est_Nombre = item["Est_Nombre"].ToString() != "" ? item["Est_Nombre"].ToString() : "";
                     horarioS.ID_PersonaUsuario = int.Parse(item["ID_PersonaUsuario"].ToString());
-                    horarioS.Hlb_HoraInicio = DateTime.Parse(item["Hlb_HoraInicio"].ToString());
-                    horarioS.Hlb_HoraTermino = DateTime.Parse(item["Hlb_HoraTermino"].ToString());
+                    horarioS.Hlb_HoraInicio = item["Hlb_HoraInicio"].ToString() != "" ? DateTime.Parse(item["Hlb_HoraInicio"].ToString()) : (DateTime?)null;
+                    horarioS.Hlb_HoraTermino = item["Hlb_HoraTermino"].ToString() != "" ? DateTime.Parse(item["Hlb_HoraTermino"].ToString()) : (DateTime?)null;
                     horarios.Add(horarioS);
                 }
             }
