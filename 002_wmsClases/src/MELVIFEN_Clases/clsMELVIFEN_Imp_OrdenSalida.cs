@@ -179,6 +179,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida:clsMELVIFEN_ClaseBase_Importaci
                 for (int i = 3; i <= xls.RowCount; i++)
                 {
                     error1 = 0;
+                    Pedido = clavePrioridad = Guia = ClavePais = ClaveEstado = ClaveDelegacion = Colonia = CodigoPostal = Calle = Numero = Telefono = Correo = FechaEmbarque = NumeroPO = NumeroSO = Lote = "";
                     if (xls.GetCellValue(i, 1) == null)
                     {
                         if (error2 == 10)
@@ -589,6 +590,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida:clsMELVIFEN_ClaseBase_Importaci
                             cnx.Close();
                             xls.SetCellValue(1, colInicial, "No se Genero las Salidas");
                             xls.Save(@"c:\tmp\log_" + fileName);
+                            return false;
                         }
                         else
                         {                            
@@ -604,6 +606,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida:clsMELVIFEN_ClaseBase_Importaci
                         xls.Save(@"c:\tmp\log_" + fileName);
                         transaccion.Rollback();
                         cnx.Close();
+                        return false;
                     }
 
                 }
@@ -613,6 +616,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida:clsMELVIFEN_ClaseBase_Importaci
                     xls.SetCellValue(1, colInicial, "No se Realizaron la salidas");
                     xls.Save(@"c:\tmp\log_" + fileName);                    
                     cnx.Close();
+                    return false;
                 }
             }
             catch (Exception ex)
