@@ -217,7 +217,7 @@ public class clsMELVIFEN_Imp_EntidadNegocio : clsMELVIFEN_ClaseBase
                                 flxlPartidas.Save("c:\\tmp\\log_" + fuLent.FileName);
 
                                 Commit();
-                                return false;
+                                return true;
                             }
                             else
                             {
@@ -236,6 +236,7 @@ public class clsMELVIFEN_Imp_EntidadNegocio : clsMELVIFEN_ClaseBase
                 }
                 else CancelaImportacion(flxlPartidas, MensajeDeResultado);
             }
+            else Rollback();
         }
         catch (Exception ex)
         {
@@ -258,6 +259,7 @@ public class clsMELVIFEN_Imp_EntidadNegocio : clsMELVIFEN_ClaseBase
 
     private bool CancelaImportacion(XlsFile flxlPartidas, string TextoError)
     {
+        Rollback();
         flxlPartidas.Open(savePath + fuLent.FileName);
         flxlPartidas.SetCellValue(1, 43, TextoError);
         flxlPartidas.SetCellValue(1, 44, Sentencia.ToString());
