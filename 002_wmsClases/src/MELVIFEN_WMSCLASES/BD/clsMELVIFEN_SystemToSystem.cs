@@ -262,6 +262,13 @@ public class clsMELVIFEN_Imp_Tabulador : clsMELVIFEN_ClaseBase_Importacion
             Sentencia = "EXEC sp_MELVIFEN_ImportacionTabulador_Procesa " +
                         "@ImpTab_Archivo = '" + fileName.Trim().Replace("'", "''") + "'," + 
                         "@ID_PersonaUsuario = " + ID_PersonaUsuario.ToString();
+            if (!ExecConResultadoStd())
+            {
+                flxlPartidas.Save(carpetaGuardaArchivo + "log_" + fileName.Trim());
+                generaResultado(1, MensajeDeResultado);
+                Rollback();
+                return false;
+            }
             Commit();
             flxlPartidas.Save(carpetaGuardaArchivo + "log_" + fileName.Trim());
             return true;
