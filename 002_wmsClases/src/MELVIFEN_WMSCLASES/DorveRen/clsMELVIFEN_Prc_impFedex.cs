@@ -80,7 +80,7 @@ public class clsMELVIFEN_Prc_impFedex
         }
         else
         {
-            if (Id_Incidencia.Trim().Length > 0 || Referencia.Trim().Length > 0)
+            if ((Id_Incidencia ?? "").Trim().Length > 0 || Referencia.Trim().Length > 0)
             {
                 da.DataBase = BasedeDatos;
                 da.Sentencia = ("Exec sp_MELVIFEN_BuscaDatosImpFedex '" + textoSql(Id_Incidencia) + "','" + textoSql(Referencia) + "'");
