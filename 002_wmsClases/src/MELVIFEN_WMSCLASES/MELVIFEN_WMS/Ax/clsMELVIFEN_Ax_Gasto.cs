@@ -357,8 +357,9 @@ public class clsMELVIFEN_Ax_Gasto : clsMELVIFEN_ClaseBase
                         ( int_ID_Persona <= 0 ? "" : "@ID_PersonaUsuario = " + int_ID_Persona.ToString() + ", ");
 
                         Sentencia = Sentencia.Substring(0,Sentencia.Length-2);
+        DataSet dsResultado = GeneraSet();
         BaseDeDatos = strBaseTemp;
-        return GeneraSet();
+        return dsResultado;
     }
 
     public DataSet obtieneProveedores()
