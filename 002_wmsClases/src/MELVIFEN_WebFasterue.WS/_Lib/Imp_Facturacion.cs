@@ -181,6 +181,8 @@ public class clsMELVIFEN_Imp_Facturacion
         System.Data.IDbConnection cnn = new System.Data.SqlClient.SqlConnection(this.StringConnection);
         DataSet ds = new DataSet();
         cnn.Open();
+        try
+        {
         System.Data.IDbTransaction trans;
         trans = cnn.BeginTransaction();
         bool error;
@@ -234,7 +236,7 @@ public class clsMELVIFEN_Imp_Facturacion
                     }
                     //Si hay contenido en la hoja de excel más allá de la línea 2, aún cuando la suma de las columnas
                     //de A a Y es cero, aún así procesamos la fila
-                    if (vacia.Trim().Length == 0 && xls.GetCellValue(this.lineaInicial, 27).ToString().Length > 0)
+                    if (vacia.Trim().Length == 0 && Convert.ToString(xls.GetCellValue(this.lineaInicial, 27)).Length > 0)
                     {
                         break; //Se encontró una línea con las primeras 25 columnas vacias y puede ser que todo lo demás también esté vacío
                     }
@@ -298,8 +300,15 @@ public class clsMELVIFEN_Imp_Facturacion
         }
         else
         {
+            trans.Rollback();
+            cnn.Close();
             this.generaDataSetError(1, "No hay ningún archivo para procesar.");
             return false;
+        }
+        }
+        finally
+        {
+            cnn.Close();
         }
     }
 
@@ -437,7 +446,7 @@ public class clsMELVIFEN_Imp_Facturacion
         {
             if (definicionColumnas[i].strColExcel != "")
             {
-                if (archivoXls.GetCellValue(1, i).ToString().Trim().Length == 0 || !(archivoXls.GetCellValue(1, i).ToString().Trim().Contains(definicionColumnas[i].strColExcel)))
+                if (Convert.ToString(archivoXls.GetCellValue(1, i)).Trim().Length == 0 || !(Convert.ToString(archivoXls.GetCellValue(1, i)).Trim().Contains(definicionColumnas[i].strColExcel)))
                 {
                     strErrorDesc = "Se esperaba " + definicionColumnas[i].strColExcel.Trim() + " como nombre de la columna " + i.ToString() + ".";
                     archivoXls.SetCellValue(1, this.columnaEcribirError, strErrorDesc);
