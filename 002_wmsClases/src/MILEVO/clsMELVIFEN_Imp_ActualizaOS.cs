@@ -130,6 +130,7 @@ public class clsMELVIFEN_Imp_ActualizaOS
 					else { Error7 = 1; }
 					if (Result.GetCellValue(i, 7) != null) { Operador = Result.GetCellValue(i, 7).ToString(); } else { Result.SetCellValue(i, 12, "Es necesario el operador"); Error1 = 1; iRetorno = 1; }
 					if (Result.GetCellValue(i, 8) != null) { Contacto = Result.GetCellValue(i, 8).ToString(); }
+					if (Result.GetCellValue(i, 10) != null) { Notas = Result.GetCellValue(i, 10).ToString(); } else { Notas = ""; }
 
 					if (Error1 == 0)
 					{
