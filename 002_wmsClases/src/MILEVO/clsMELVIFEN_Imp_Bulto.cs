@@ -113,7 +113,7 @@ public class clsMELVIFEN_Imp_Bulto : clsMELVIFEN_ClaseBase
                 {
                     // Abre el archivo excel
                     flxlPartidas.Open(@"c:\tmp\" + fuLent.FileName);
-                    if (flxlPartidas.GetCellValue(1, 1).ToString() != "No.") CancelaImportacion(flxlPartidas, "Archivo con formato incorrecto (Columna 1)");
+                    if (flxlPartidas.GetCellValue(1, 1).ToString() != "No.") { CancelaImportacion(flxlPartidas, "Archivo con formato incorrecto (Columna 1)"); Rollback(); }
                     else
                     { // archivo con formato correcto 
                         // Inicia extraccion de informacion
@@ -125,7 +125,7 @@ public class clsMELVIFEN_Imp_Bulto : clsMELVIFEN_ClaseBase
                                 flxlPartidas.SetCellValue(1, 5, "Se registraron los Bultos");
                                 flxlPartidas.Save(@"c:\tmp\log_" + fuLent.FileName);
                                 Commit();// Ejecuta transaccion
-                                return false;
+                                return true;
                             }
                             else
                             {
@@ -144,11 +144,14 @@ public class clsMELVIFEN_Imp_Bulto : clsMELVIFEN_ClaseBase
                 else
                 {
                     CancelaImportacion(flxlPartidas, MensajeDeResultado);
+                    Rollback();     // Cancela transaccion
                 }
             }
+            else Rollback();     // Cancela transaccion
         }
         catch (Exception ex)
         {
+            Rollback();     // Cancela transaccion
             CancelaImportacion(flxlPartidas, ex.Message);
         }
         return false;
