@@ -272,7 +272,7 @@ public class clsMELVIFEN_Prc_ProductoClasificacion : clsMELVIFEN_ClaseBase
         Sentencia = "Exec sp_MELVIFEN_ConsultaProductosClasificacion ";
         Sentencia = Sentencia + "@Tipo= " + tipo + ",@NumeroControl = '" + cla_NumeroControl.Trim().Replace("'", "''") + "',@Factura = '" + cla_Factura.Trim().Replace("'", "''") + "',@ClaveProducto = '"
             + prd_ClaveProducto.Trim().Replace("'", "''") + "',@PersonaUsuarioClasificacion = " + ID_PersonaUsuario + ",@Clasficado=" + (prd_Clasificados ? "1" : "0") + ",@PrimeraVez=" + (prd_PrimeraVez ? "1" : "0") +
-            ",@FechaInicio = '" + cla_FechaInicio.ToString("yyyy-dd-MM") + "',@FechaFin = '" + cla_FechaInicio.ToString("yyyy-dd-MM") + "',@Confirmado = " + (prd_Confimados ? "1" : "0")
+            ",@FechaInicio = '" + cla_FechaInicio.ToString("yyyy-dd-MM") + "',@FechaFin = '" + cla_FechaTermino.ToString("yyyy-dd-MM") + "',@Confirmado = " + (prd_Confimados ? "1" : "0")
             + ",@Previo = " + (prd_Previo ? "1" : "0") + ",@Discrepancia = " + (prd_Discrepancia ? "1" : "0");
         Console.WriteLine("Sentencia: " + Sentencia);
         lds_Datos = GeneraSet();
