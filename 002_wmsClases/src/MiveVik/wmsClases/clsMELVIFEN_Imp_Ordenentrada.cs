@@ -568,6 +568,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                     archivoXLS.Save("c:\\tmp\\log_" + nombreDocumento_EntOri);
                     this.Rollback();
                     ConnectionClose();
+                    return false;
                 }
 
 
@@ -582,6 +583,12 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                 archivoXLS.Save("c:\\tmp\\log_" + nombreDocumento_EntOri);
                 return false;
             }
+        }
+        else
+        {
+            this.Rollback();
+            ConnectionClose();
+            return false;
         }
 
         return true;
