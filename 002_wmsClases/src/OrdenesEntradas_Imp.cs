@@ -475,6 +475,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                                 cnx.Close();
                                 xls.SetCellValue(1, limite, "No se Genero la entrada");
                                 ((FlexCel.Core.ExcelFile)xls).Save(@"c:\tmp\log_" + nombreArchivoTemp);
+                                return false;
                             }
                             else
                             {
@@ -499,6 +500,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                                 cnx.Close();
                                 xls.SetCellValue(1, limite, "No se Genero la entrada");
                                 ((FlexCel.Core.ExcelFile)xls).Save(@"c:\tmp\log_" + nombreArchivoTemp);
+                                return false;
                             }
                             else
                             {
@@ -506,6 +508,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                                 xls.SetCellValue(1, limite, "No se Genero la entrada");
                                 ((FlexCel.Core.ExcelFile)xls).Save(@"c:\tmp\log_" + nombreArchivoTemp);
                                 cnx.Close();
+                                return false;
                             }
                         }
                     }
@@ -515,6 +518,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                         xls.SetCellValue(1, limite, "Error al correr el sp_MELVIFEN_GeneraOrdenEntradaImp");
                         ((FlexCel.Core.ExcelFile)xls).Save(@"c:\tmp\log_" + nombreArchivoTemp);
                         cnx.Close();
+                        return false;
                     }
 
                 }
@@ -523,6 +527,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                     ((FlexCel.Core.ExcelFile)xls).Save(@"c:\tmp\log_" + nombreArchivoTemp);
                     trans.Rollback();
                     cnx.Close();
+                    return false;
                 }
             }
             catch (Exception ex)
@@ -538,6 +543,12 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                 return false;
             }
         } //Fin validar archivo
+        else
+        {
+            trans.Rollback();
+            cnx.Close();
+            return false;
+        }
 
         return true;
     }
