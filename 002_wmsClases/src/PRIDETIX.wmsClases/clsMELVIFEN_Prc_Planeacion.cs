@@ -41,7 +41,7 @@ public class clsMELVIFEN_Prc_Planeacion
         EscapaSql(vID_Incidencia) + "','" +
         EscapaSql(vReferencia) + "'," +
         (vPla_FechaInicio == System.DateTime.MinValue ? "NULL" : "'" + vPla_FechaInicio.ToString("yyyyMMdd") + " 00:00:01'") + "," +
-        (vPla_FechaTermino == System.DateTime.MaxValue ? "NULL" : "'" + vPla_FechaTermino.ToString("yyyyMMdd") + " 23:59:59'") + "," +
+        (vPla_FechaTermino == System.DateTime.MaxValue || vPla_FechaTermino == System.DateTime.MinValue ? "NULL" : "'" + vPla_FechaTermino.ToString("yyyyMMdd") + " 23:59:59'") + "," +
         (vID_PersonaSupervisor <= 0 ? "NULL" : vID_PersonaSupervisor.ToString());
         loData.GetData(ref dsPlaneacion);
 
@@ -58,7 +58,7 @@ public class clsMELVIFEN_Prc_Planeacion
         EscapaSql(vID_Incidencia) + "','" +
         EscapaSql(vReferencia) + "'," +
         (vPla_FechaInicio == System.DateTime.MinValue ? "NULL" : "'" + vPla_FechaInicio.ToString("yyyyMMdd") + " 00:00:01'") + "," +
-        (vPla_FechaTermino == System.DateTime.MaxValue ? "NULL" : "'" + vPla_FechaTermino.ToString("yyyyMMdd") + " 23:59:59'") + "," +
+        (vPla_FechaTermino == System.DateTime.MaxValue || vPla_FechaTermino == System.DateTime.MinValue ? "NULL" : "'" + vPla_FechaTermino.ToString("yyyyMMdd") + " 23:59:59'") + "," +
         (vID_PersonaSupervisor <= 0 ? "NULL" : vID_PersonaSupervisor.ToString());
         loData.GetData(ref dsPlaneacion);
 
@@ -70,7 +70,7 @@ public class clsMELVIFEN_Prc_Planeacion
 
         loData.Sentencia = "EXEC sp_MELVIFEN_PlaneacionEstatusConsultaDiaGrid " +
         (vPla_FechaInicio == System.DateTime.MinValue ? "'" + System.DateTime.Today.ToString("yyyyMMdd") + " 00:00:01'" : "'" + vPla_FechaInicio.ToString("yyyyMMdd") + " 00:00:01'") + "," +
-        (vPla_FechaTermino == System.DateTime.MaxValue ? "'" + System.DateTime.Today.ToString("yyyyMMdd") + " 23:59:59'" : "'" + vPla_FechaTermino.ToString("yyyyMMdd") + " 23:59:59'") + "," +
+        (vPla_FechaTermino == System.DateTime.MaxValue || vPla_FechaTermino == System.DateTime.MinValue ? "'" + System.DateTime.Today.ToString("yyyyMMdd") + " 23:59:59'" : "'" + vPla_FechaTermino.ToString("yyyyMMdd") + " 23:59:59'") + "," +
         (vID_PersonaSupervisor <= 0 ? "NULL" : vID_PersonaSupervisor.ToString());
         loData.GetData(ref dsPlaneacion);
 
