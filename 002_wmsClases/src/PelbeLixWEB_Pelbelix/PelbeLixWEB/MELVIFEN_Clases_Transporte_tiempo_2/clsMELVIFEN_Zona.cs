@@ -144,6 +144,10 @@ public class clsMELVIFEN_Zona
             _dbCnn.Close();
             return new DataSet();
         }
+        finally
+        {
+            _dbCnn.Close();
+        }
     }
 
         //Properties OBJETO
