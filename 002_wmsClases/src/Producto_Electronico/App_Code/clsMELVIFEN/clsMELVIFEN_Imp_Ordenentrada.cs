@@ -352,6 +352,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada:clsMELVIFEN_ClaseBase
                                 tr.Rollback(); cnx.Close();
                                 xls.SetCellValue(1, 45, "No se Genero la entrada");
                                 xls.Save("c:\\tmp\\log_" + strNombreArchivo);
+                                return false;
                             }
                             else
                             {
@@ -373,6 +374,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada:clsMELVIFEN_ClaseBase
                                 tr.Rollback(); cnx.Close();
                                 xls.SetCellValue(1, 45, "No se Genero la entrada");
                                 xls.Save("c:\\tmp\\log_" + strNombreArchivo);
+                                return false;
                             }
                             else
                             {
@@ -381,6 +383,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada:clsMELVIFEN_ClaseBase
                                 xls.SetCellValue(1, 45, "No se Genero la entrada");
                                 xls.Save("c:\\tmp\\log_" + strNombreArchivo);
                                 cnx.Close();
+                                return false;
                             }
                         }
                     }
@@ -390,12 +393,14 @@ public partial class clsMELVIFEN_Imp_Ordenentrada:clsMELVIFEN_ClaseBase
                         xls.SetCellValue(1, 45, "Error al correr el sp_MELVIFEN_GeneraOrdenEntradaImp");
                         xls.Save("c:\\tmp\\log_" + strNombreArchivo);
                         cnx.Close();
+                        return false;
                     }
                 }
                 else
                 {
                     xls.Save("c:\\tmp\\log_" + strNombreArchivo);
                     tr.Rollback(); cnx.Close();
+                    return false;
                 }
             }
             catch (Exception ex)
