@@ -92,10 +92,18 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
             }
                         
             //guardar archivo
-            fuFile.SaveAs(rutaGuardaArchivo);
+            try
+            {
+                fuFile.SaveAs(rutaGuardaArchivo);
 
-            flxlPartidas = new XlsFile(true);
-            flxlPartidas.Open(rutaGuardaArchivo);
+                flxlPartidas = new XlsFile(true);
+                flxlPartidas.Open(rutaGuardaArchivo);
+            }
+            catch
+            {
+                Rollback();
+                throw;
+            }
 
             //Validar Columnas
             if (!validaColumnas())
