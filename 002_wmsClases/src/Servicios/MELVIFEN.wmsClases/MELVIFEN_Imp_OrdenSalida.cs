@@ -584,6 +584,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                             conn.Close();
                             xlsOSD.SetCellValue(1, contlineas, "No se Genero las Salidas");
                             xlsOSD.Save(@"c:\tmp\log_" + fileName);
+                            return false;
                         }
                         else
                         {
@@ -600,6 +601,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                         xlsOSD.Save(@"c:\tmp\log_" + fileName);
                         cmdt.Rollback();
                         conn.Close();
+                        return false;
                     }
                 }
                 else
@@ -608,6 +610,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                     xlsOSD.SetCellValue(1, contlineas, "No se Realizaron la salidas");
                     xlsOSD.Save(@"c:\tmp\log_" + fileName);
                     conn.Close();
+                    return false;
                 }
             }
             catch (Exception ex)
@@ -626,6 +629,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
         {
             cmdt.Rollback();
             conn.Close();
+            return false;
         }
         return true;
     }
