@@ -345,6 +345,7 @@ public partial class clsMELVIFEN_Imp_Producto:clsMELVIFEN_ClaseBase
 								odbConnection.Close();
 								((FlexCel.Core.ExcelFile)flxlPartidas).SetCellValue(1,40,"No se generaron los productos");
 								((FlexCel.Core.ExcelFile)flxlPartidas).Save("c:\\tmp\\log_"+sNombreAr);
+								return false;
 							}
 							else
 							{
@@ -369,6 +370,7 @@ public partial class clsMELVIFEN_Imp_Producto:clsMELVIFEN_ClaseBase
 								odbConnection.Close();
 								((FlexCel.Core.ExcelFile)flxlPartidas).SetCellValue(1,40,"No se generaron los productos");
 								((FlexCel.Core.ExcelFile)flxlPartidas).Save("c:\\tmp\\log_"+sNombreAr);
+								return false;
 							}
 							else
 							{
@@ -376,6 +378,7 @@ public partial class clsMELVIFEN_Imp_Producto:clsMELVIFEN_ClaseBase
 								((FlexCel.Core.ExcelFile)flxlPartidas).SetCellValue(1,40,"No se generaron los productos");
 								((FlexCel.Core.ExcelFile)flxlPartidas).Save("c:\\tmp\\log_"+sNombreAr);
 								odbConnection.Close();
+								return false;
 							}
 						}
 					}
@@ -385,6 +388,7 @@ public partial class clsMELVIFEN_Imp_Producto:clsMELVIFEN_ClaseBase
 						((FlexCel.Core.ExcelFile)flxlPartidas).SetCellValue(1,40,"Error al correr el sp_MELVIFEN_ImportacionProducto");
 						((FlexCel.Core.ExcelFile)flxlPartidas).Save("c:\\tmp\\log_"+sNombreAr);
 						odbConnection.Close();
+						return false;
 					}
 				}
 				else
@@ -392,6 +396,7 @@ public partial class clsMELVIFEN_Imp_Producto:clsMELVIFEN_ClaseBase
 					((FlexCel.Core.ExcelFile)flxlPartidas).Save("c:\\tmp\\log_"+sNombreAr);
 					oTran.Rollback();
 					odbConnection.Close();
+					return false;
 				}
 			}catch(Exception error){
 				((FlexCel.Core.ExcelFile)flxlPartidas).SetCellValue(1,40,error.ToString());
