@@ -216,7 +216,7 @@ namespace Wms_Classes
 
             if(System.Web.HttpContext.Current.Session["sBase"].ToString().Trim()!="FH_TELBEDOR")
             {
-                if(System.Web.HttpContext.Current.Session["sBase"].ToString().Trim()== "FH_ELVERIX")
+                if(System.Web.HttpContext.Current.Session["sBase"].ToString().Trim()== "FH_ELVERIX" || System.Web.HttpContext.Current.Session["sBase"].ToString().Trim() == "FH_BOSTON")
                 {
                     if (System.Web.HttpContext.Current.Session["sBase"].ToString().Trim() == "FH_BOSTON") objEnte.ls_Busqueda = "boston Scientific Almacen";
 
