@@ -57,6 +57,7 @@ public partial class clsMELVIFEN_Imp_Producto : clsMELVIFEN_ClaseBase
         String sLote = "";
         Int32 renglon = 0;
         Int32 error = 0;
+        bool procesado = false;
         DataSet dsValido = new DataSet();
         String dir = @"c:\tmp\";
         str_cnx = "server='" + servidorpro.Trim() + "'; user id='sa'; password='PASSWORD_PLACEHOLDER'; database='" + Entidad.Trim() + "'";
@@ -484,6 +485,7 @@ public partial class clsMELVIFEN_Imp_Producto : clsMELVIFEN_ClaseBase
                             {
                                 xls.SetCellValue(1, 40, "Se generaron los productos");
                                 myConnTrans.Commit();
+                                procesado = true;
                                 myconn.Close();
                                 xls.Save(@"c:\tmp\log_" + Archivo);
                             }
@@ -543,7 +545,7 @@ public partial class clsMELVIFEN_Imp_Producto : clsMELVIFEN_ClaseBase
             myConnTrans.Rollback();
             myconn.Close();
         }
-        return true;
+        return procesado;
     }
 
 }
