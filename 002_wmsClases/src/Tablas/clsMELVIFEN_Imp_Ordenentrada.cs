@@ -502,6 +502,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                                     mconComando.Close();
                                     xls.SetCellValue(1, 45, "No se Genero la entrada");
                                     xls.Save("c:\\tmp\\log_" + Filename);
+                                    return false;
                                     
                                 }
                                 else
@@ -526,6 +527,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                                     mconComando.Close();
                                     xls.SetCellValue(1, 41, "No se Genero la entrada");
                                     xls.Save("c:\\tmp\\log_" + Filename);
+                                    return false;
                                 }
                                 else
                                 {
@@ -533,6 +535,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                                     xls.SetCellValue(1, 41, "No se Genero la entrada");
                                     xls.Save("c:\\tmp\\log_" + Filename);
                                     mconComando.Close();
+                                    return false;
                                 }
                                 
                             }
@@ -543,6 +546,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                             xls.SetCellValue(1, 41, "Error al correr el sp_MELVIFEN_GeneraOrdenEntradaImp");
                             xls.Save("c:\\tmp\\log_" + Filename);
                             mconComando.Close();
+                            return false;
                         }                       
                     }
                     else
@@ -550,6 +554,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                         xls.Save("c:\\tmp\\log_" + Filename);
                         mTransaccion.Rollback();
                         mconComando.Close();
+                        return false;
                     }
                 }
                 catch (Exception ex)
