@@ -32,6 +32,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
         string sto_cveProductoSku = "";
         string maxie_tipoSistema = "";
         string prod_claveExterna = "";
+        string prod_claveExterna2 = "";
         string linea2 = "";
         string Entidad_Origen_Cve_InterCia = "";
         string claveEntDestino = "";
@@ -80,7 +81,17 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
             FlexCel.XlsAdapter.XlsFile flxlPartidas = new FlexCel.XlsAdapter.XlsFile(true);
 
             oData.Sentencia = "select * from melvifen_importacionSal where ImpSal_Archivo='" + textoSql(this.fileName.ToString().Trim()) +  "'";
-            DataSet Resultado = oData.GetData(iConexion, iTransaccion);
+            DataSet Resultado;
+            try
+            {
+                Resultado = oData.GetData(iConexion, iTransaccion);
+            }
+            catch
+            {
+                iTransaccion.Rollback();
+                iConexion.Close();
+                throw;
+            }
             if (Resultado.Tables[0].Rows.Count > 0)
             {
                 flxlPartidas.Open("c:\\tmp\\" + this.fileName);
@@ -177,6 +188,12 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                             isValid = false;
                         }
 
+                        if (flxlPartidas.GetCellValue(i, 7) != null)
+                        {
+                            claveEntOrigen = flxlPartidas.GetCellValue(i, 7).ToString();
+                            salto = 0;
+                        }
+
                         if (flxlPartidas.GetCellValue(i, 8) != null)
                         {
                             rece_noDeSerie = flxlPartidas.GetCellValue(i, 8).ToString();
@@ -233,7 +250,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
 
                         if (flxlPartidas.GetCellValue(i, 13) != null)
                         {
-                            prod_claveExterna = flxlPartidas.GetCellValue(i, 13).ToString();
+                            prod_claveExterna2 = flxlPartidas.GetCellValue(i, 13).ToString();
                             salto = 0;
                         }
                         else
@@ -434,7 +451,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                                 + textoSql(sto_cveProductoSku.Trim()) + "','"
                                 + textoSql(prod_claveExterna.Trim()) + "','"
                                 + textoSql(maxie_tipoSistema.Trim()) + "','"
-                                + textoSql(prod_claveExterna.Trim()) + "','"
+                                + textoSql(prod_claveExterna2.Trim()) + "','"
                                 + textoSql(linea2.Trim()) + "','"
                                 + textoSql(Entidad_Origen_Cve_InterCia.Trim()) + "','"
                                 + textoSql(claveEntDestino.Trim()) + "','"
@@ -506,6 +523,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                             {
                                 flxlPartidas.SetCellValue(int.Parse(rlinea["ImpSal_LineaExcel"].ToString().Trim()), columnaEcribirError, rlinea["ImpSal_Consumo"].ToString().Trim());
                             }
+                            error = 1;
                             iTransaccion.Rollback();
                             iConexion.Close();
                             flxlPartidas.SetCellValue(1, columnaEcribirError, "No se Genero las Salidas");
@@ -521,6 +539,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                     }
                     else
                     {
+                        error = 1;
                         flxlPartidas.SetCellValue(1, columnaEcribirError, "No se generaron las salidas");
                         flxlPartidas.Save("c:\\tmp\\log_" + this.fileName);
                         iTransaccion.Rollback();
@@ -556,7 +575,12 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
 
 
         }
-        return true;
+        if (!fuLEnt.HasFile)
+        {
+            iTransaccion.Rollback();
+            iConexion.Close();
+        }
+        return error == 0;
 
     }
 
