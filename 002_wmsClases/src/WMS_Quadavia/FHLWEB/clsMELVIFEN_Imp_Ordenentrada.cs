@@ -266,6 +266,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
 
                                 Archivo.SetCellValue(1, 41, "No se Genero la entrada");
                                 Archivo.Save("c:\\tmp\\log_" + nom_archivo);
+                                return false;
                             }
                             else
                             {
@@ -291,6 +292,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
 
                                 Archivo.SetCellValue(1, 41, "No se Genero la entrada");
                                 Archivo.Save("c:\\tmp\\log_" + nom_archivo);
+                                return false;
                             }
                             else
                             {
@@ -298,6 +300,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                                 Archivo.SetCellValue(1, 41, "No se Genero la entrada");
                                 Archivo.Save("c:\\tmp\\log_" + nom_archivo);
                                 conn.Close();
+                                return false;
                             }
 
                             
@@ -309,6 +312,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                         Archivo.SetCellValue(1, 41, "Error al correr el sp_MELVIFEN_GeneraOrdenEntradaImp");
                         Archivo.Save("c:\\tmp\\log_" + nom_archivo);
                         conn.Close();
+                        return false;
                     }
                 }
                 else
@@ -316,6 +320,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                     Archivo.Save("c:\\tmp\\log_" + nom_archivo);
                     trans.Rollback();
                     conn.Close();
+                    return false;
                 }
 
             }
