@@ -243,7 +243,7 @@ public class clsMELVIFEN_Combos : clsMELVIFEN_ClaseBase
     }
     public void CargaComboIngeniero(DropDownList ddl)
     {
-        Sentencia = "EXECUTE sp_MELVIFEN_Ingeniero @tipo = 1 " + (string.IsNullOrEmpty(Ing_IDCliente.Trim()) ? "" : ",  @Ing_IDCliente = '" + EscapaTexto(Ing_IDCliente.Trim()) + "'") + (string.IsNullOrEmpty(Ing_Usuario.Trim()) ? "" : ",  @Ing_Usuario = '" + EscapaTexto(Ing_Usuario.Trim()) + "'");
+        Sentencia = "EXECUTE sp_MELVIFEN_Ingeniero @tipo = 1 " + (string.IsNullOrEmpty((Ing_IDCliente ?? "").Trim()) ? "" : ",  @Ing_IDCliente = '" + EscapaTexto(Ing_IDCliente.Trim()) + "'") + (string.IsNullOrEmpty((Ing_Usuario ?? "").Trim()) ? "" : ",  @Ing_Usuario = '" + EscapaTexto(Ing_Usuario.Trim()) + "'");
         CargaCombo(ddl, "ID_Ingeniero", "Ingeniero");
     }
     public void CargaComboPresentacion(DropDownList ddl)
