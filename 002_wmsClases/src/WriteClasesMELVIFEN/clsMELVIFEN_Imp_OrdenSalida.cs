@@ -96,6 +96,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                 for (int row = 2; row <= xls.RowCount; row++)
                     {
                     bad = 0;
+                    validate = ""; salesorder = ""; salesline = ""; uom = ""; materialquantity = ""; storagelocation = ""; shipdate = ""; deliverydate = ""; showtoaddress_customer1 = "";
                     if (xls.GetCellValue(row, 1) == null)
                         {
                         if (contadorFinal == 10)
@@ -358,7 +359,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                                  + showtoaddress_street2.Replace("'", "''") + "','"
                                  + showtoaddress_street3.Trim().Replace("'", "''") + "','"
                                  + showtoaddress_country.Trim().Replace("'", "''") + "',"
-                                 + showtoaddress_postalcode + ",'"
+                                 + "'" + showtoaddress_postalcode.Trim().Replace("'", "''") + "','"
                                  + showtoaddress_city.Trim().Replace("'", "''") + "','"
                                  + showtoaddress_region_country.Trim().Replace("'", "''") + "','"
                                  + contacto.Trim().Replace("'", "''") + "','"
@@ -413,6 +414,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                                 cnx.Close();
                                 xls.SetCellValue(1, 17, "No se Genero las Salidas");
                                 xls.Save("c:\\tmp\\log_" + fileName);
+                                return false;
                                 }
                             else
                                 {
@@ -431,6 +433,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                             xls.Save("c:\\tmp\\log_" + fileName);
                             tx.Rollback();
                             cnx.Close();
+                            return false;
                             }
 
                         }
@@ -440,6 +443,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                         xls.SetCellValue(1, 17, "No se Realizaron la salidas");
                         xls.Save("c:\\tmp\\log_" + fileName);
                         cnx.Close();
+                        return false;
                         }
 
 
