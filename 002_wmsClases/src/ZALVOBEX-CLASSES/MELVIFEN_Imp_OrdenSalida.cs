@@ -419,6 +419,7 @@ using FlexCel.Core;
                                         TransaccionSQL.Rollback();
                                         cnx.Close();
                                         InsertarComentario(fileName, "No se Genero las Salidas");
+                                        return false;
                                     }
                                     else
                                     {
@@ -432,6 +433,7 @@ using FlexCel.Core;
                                     InsertarComentario(fileName, "No se generaron las salidas");
                                     TransaccionSQL.Rollback();
                                     cnx.Close();
+                                    return false;
                                 }
                             }
                             else
@@ -439,6 +441,7 @@ using FlexCel.Core;
                                 InsertarComentario(fileName, "No se Realizaron la salidas");
                                 TransaccionSQL.Rollback();
                                 cnx.Close();
+                                return false;
 
                             }
                         }
@@ -450,12 +453,22 @@ using FlexCel.Core;
                             return false;
                         }
                     }
+                    else
+                    {
+                        TransaccionSQL.Rollback();
+                        cnx.Close();
+                        return false;
+                    }
                     return true;
 
                 }
             }
             else
+            {
+                TransaccionSQL.Rollback();
+                cnx.Close();
                 return false;
+            }
         }
 
         private string[] ReadFromTxtFile(string path)
