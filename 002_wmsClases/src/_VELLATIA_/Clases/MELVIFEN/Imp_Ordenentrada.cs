@@ -204,6 +204,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                                 ConnectionClose();
                                 xls.SetCellValue(1, 48, "No se Genero la entrada");
                                 xls.Save(@"c:\tmp\log_" + fileName);
+                                return false;
                             }
                             else
                             {
@@ -227,6 +228,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                                 ConnectionClose();
                                 xls.SetCellValue(1, 48, "No se Genero la entrada");
                                 xls.Save(@"c:\tmp\log_" + fileName);
+                                return false;
                             }
                             else
                             {
@@ -235,6 +237,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                                 xls.SetCellValue(1, 48, "No se Genero la entrada");
                                 xls.Save(@"c:\tmp\log_" + fileName);
                                 ConnectionClose();
+                                return false;
                             }
                         }
                         
@@ -245,6 +248,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                         xls.SetCellValue(1, 48, "Error al correr el sp_MELVIFEN_GeneraOrdenEntradaImp");
                         xls.Save(@"c:\tmp\log_" + fileName);
                         ConnectionClose();
+                        return false;
                     }
                 }
                 else
@@ -252,6 +256,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                     xls.Save(@"c:\tmp\log_" + fileName);
                     Rollback();
                     ConnectionClose();
+                    return false;
                 }
             }
             catch (Exception ex)
