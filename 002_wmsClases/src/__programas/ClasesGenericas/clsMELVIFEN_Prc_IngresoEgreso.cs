@@ -29,11 +29,11 @@ public class clsMELVIFEN_Prc_IngresoEgreso : clsMELVIFEN_ClaseBase
     DateTime lDt_Ieg_FechaGasto;
     DateTime lDt_Ieg_FechaRegistro;
     DateTime lDt_Ieg_FechaAutorizacion;
-    Single lSn_Ieg_AxConsecutivoPV;
-    Single lSn_Ieg_AxNoInventario;
+    Double lSn_Ieg_AxConsecutivoPV;
+    Double lSn_Ieg_AxNoInventario;
     Int32 lSi_Ieg_AxNoLinea;
-    Single lSi_Ieg_AxSigAsiento;
-    Single lSn_Ieg_AxRecID;
+    Double lSi_Ieg_AxSigAsiento;
+    Double lSn_Ieg_AxRecID;
     Int32 lSi_Ieg_AxRecIDPadre;
     string lSt_Ieg_FolioGasto;
     String lSt_Ieg_FechaEnvio;
@@ -58,19 +58,19 @@ public class clsMELVIFEN_Prc_IngresoEgreso : clsMELVIFEN_ClaseBase
 
     public DataSet ConsultaIngresoEgreso()
     {
-        Sentencia = "EXEC sp_MELVIFEN_IngresoEgresoConsulta " + (ID_Incidencia.Trim() == "" ? "NULL" : "'" + EscapaTexto(ID_Incidencia.Trim()) + "'") + "," + (ID_IngresoEgreso <= 0 ? "NULL" : ID_IngresoEgreso.ToString());
+        Sentencia = "EXEC sp_MELVIFEN_IngresoEgresoConsulta " + (ID_Incidencia == null || ID_Incidencia.Trim() == "" ? "NULL" : "'" + EscapaTexto(ID_Incidencia.Trim()) + "'") + "," + (ID_IngresoEgreso <= 0 ? "NULL" : ID_IngresoEgreso.ToString());
         return GeneraSet();
     }
 
     public DataSet ConsultaInactivosPorTicket()
     {
-        Sentencia = "EXEC sp_MELVIFEN_IngresoEgresoConsultaInactivos " + (ID_Incidencia.Trim() == "" ? "" : "@ID_Incidencia = '" + EscapaTexto(ID_Incidencia.Trim()) + "'");
+        Sentencia = "EXEC sp_MELVIFEN_IngresoEgresoConsultaInactivos " + (ID_Incidencia == null || ID_Incidencia.Trim() == "" ? "" : "@ID_Incidencia = '" + EscapaTexto(ID_Incidencia.Trim()) + "'");
         return GeneraSet();
     }
 
     public DataSet ConsultaIncidenciaInfo()
     {
-        Sentencia = "EXEC sp_MELVIFEN_IncidenciaInfo " + (ID_Incidencia.Trim() == "" ? "NULL" : "'" + EscapaTexto(ID_Incidencia.Trim()) + "'");
+        Sentencia = "EXEC sp_MELVIFEN_IncidenciaInfo " + (ID_Incidencia == null || ID_Incidencia.Trim() == "" ? "NULL" : "'" + EscapaTexto(ID_Incidencia.Trim()) + "'");
         return GeneraSet();
     }
 
@@ -103,11 +103,11 @@ public class clsMELVIFEN_Prc_IngresoEgreso : clsMELVIFEN_ClaseBase
                     ",@ID_GrupoImpuesto = " + (ID_GrupoImpuesto <= 0 ? "NULL" : ID_GrupoImpuesto.ToString())+
                     ",@ID_Moneda = " + (ID_Moneda <= 0 ? "NULL" : ID_Moneda.ToString())+
                     ",@Ieg_MesAplicacion = " + (ID_Mes <= 0 ? "NULL" : ID_Mes.ToString())+
-                    ",@Ieg_AxConsecutivoPV = " + (Ieg_AxConsecutivoPV <= 0 ? "NULL" : Ieg_AxConsecutivoPV.ToString())+
-                    ",@Ieg_AxNoInventario = " + (Ieg_AxNoInventario <= 0 ? "NULL" : Ieg_AxNoInventario.ToString())+
+                    ",@Ieg_AxConsecutivoPV = " + (Ieg_AxConsecutivoPV <= 0 ? "NULL" : ((double)Ieg_AxConsecutivoPV).ToString("0"))+
+                    ",@Ieg_AxNoInventario = " + (Ieg_AxNoInventario <= 0 ? "NULL" : ((double)Ieg_AxNoInventario).ToString("0"))+
                     ",@Ieg_AxNoLinea = " + (Ieg_AxNoLinea <= 0 ? "NULL" : Ieg_AxNoLinea.ToString())+
-                    ",@Ieg_AxSigAsiento = " + (Ieg_AxSigAsiento <= 0 ? "NULL" : Ieg_AxSigAsiento.ToString())+
-                    ",@Ieg_AxRecID = " + (Ieg_AxRecID <= 0 ? "NULL" : Ieg_AxRecID.ToString())+
+                    ",@Ieg_AxSigAsiento = " + (Ieg_AxSigAsiento <= 0 ? "NULL" : ((double)Ieg_AxSigAsiento).ToString("0"))+
+                    ",@Ieg_AxRecID = " + (Ieg_AxRecID <= 0 ? "NULL" : ((double)Ieg_AxRecID).ToString("0"))+
                     ",@Ieg_FechaEnvioAxapta = " + (Ieg_FechaEnvioAxapta != null && Ieg_FechaEnvioAxapta.Trim().Length > 0 ? "'" + EscapaTexto(Ieg_FechaEnvioAxapta) + "'" : "NULL")+
                     (FechaInicio == DateTime.MinValue ? "" : ",@FechaInicio = '" + FechaInicio.ToString("yyyyMMdd HH:mm:ss") + "'") +
                     (FechaTermino == DateTime.MinValue ? "" : ",@FechaTermino = '" + FechaTermino.ToString("yyyyMMdd HH:mm:ss") + "'") +
@@ -133,10 +133,10 @@ public class clsMELVIFEN_Prc_IngresoEgreso : clsMELVIFEN_ClaseBase
     public bool ActualizaDatosAxIngresoEgreso()
     {
         Sentencia = "Exec sp_MELVIFEN_ActualizaAxIngresoEgreso " + ID_IngresoEgreso.ToString() + "," +
-                                                              Ieg_AxConsecutivoPV.ToString() + "," +            
-                                                              Ieg_AxNoInventario.ToString() + "," +             
+                                                              ((double)Ieg_AxConsecutivoPV).ToString("0") + "," +            
+                                                              ((double)Ieg_AxNoInventario).ToString("0") + "," +             
                                                               Ieg_AxNoLinea.ToString()+ "," +             
-                                                              Ieg_AxSigAsiento.ToString();
+                                                              ((double)Ieg_AxSigAsiento).ToString("0");
 
         return ExecConResultadoStd();
     }
@@ -361,13 +361,13 @@ public class clsMELVIFEN_Prc_IngresoEgreso : clsMELVIFEN_ClaseBase
         set { lDt_Ieg_FechaAutorizacion = value; }
     }
 
-    public Single Ieg_AxConsecutivoPV
+    public Double Ieg_AxConsecutivoPV
     {
         get { return lSn_Ieg_AxConsecutivoPV; }
         set { lSn_Ieg_AxConsecutivoPV = value; }
     }
 
-    public Single Ieg_AxNoInventario
+    public Double Ieg_AxNoInventario
     {
         get { return lSn_Ieg_AxNoInventario; }
         set { lSn_Ieg_AxNoInventario = value; }
@@ -379,13 +379,13 @@ public class clsMELVIFEN_Prc_IngresoEgreso : clsMELVIFEN_ClaseBase
         set { lSi_Ieg_AxNoLinea = value; }
     }
 
-    public Single Ieg_AxSigAsiento
+    public Double Ieg_AxSigAsiento
     {
         get { return lSi_Ieg_AxSigAsiento; }
         set { lSi_Ieg_AxSigAsiento = value; }
     }
 
-    public Single Ieg_AxRecID
+    public Double Ieg_AxRecID
     {
         get { return lSn_Ieg_AxRecID; }
         set { lSn_Ieg_AxRecID = value; }
