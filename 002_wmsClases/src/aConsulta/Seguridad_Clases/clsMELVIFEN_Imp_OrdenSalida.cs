@@ -62,6 +62,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
         int error = 0;
         int error2 = 0;
         int error3 = 0;
+        bool guardado = false;
 
         IDbConnection oCon = new System.Data.SqlClient.SqlConnection(str_cnx);
         oCon.Open();
@@ -99,6 +100,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                 for (int i = 2; i <= xls.RowCount; i++)
                 {
                     error = 0;
+                    E = S = AS = CB = DI = DR = DS = DT = IN = "";
                     if (xls.GetCellValue(i, 1) == null) 
                     {
                         if (error3==10)
@@ -329,6 +331,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                             xls.SetCellValue(1, 17, "Se generaron las Salidas");
                             xls.Save("c:\\tmp\\log_" + fileName);
                             oTran.Commit();
+                            guardado = true;
                             oCon.Close();
                         }
                         
@@ -370,6 +373,6 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
             oCon.Close();
         }
 
-        return true;
+        return guardado;
     }
 }
