@@ -76,11 +76,19 @@ namespace MELVIFEN
 
                 //Si el archivo no ha sido procesado
                 //Se guarda el archivo
-                fuFile.SaveAs(rutaGuardaArchivo);
+                try
+                {
+                    fuFile.SaveAs(rutaGuardaArchivo);
 
-                //Se abre el archivo en FLEXCEL
-                flxlPartidas = new FlexCel.XlsAdapter.XlsFile(true);
-                flxlPartidas.Open(rutaGuardaArchivo);
+                    //Se abre el archivo en FLEXCEL
+                    flxlPartidas = new FlexCel.XlsAdapter.XlsFile(true);
+                    flxlPartidas.Open(rutaGuardaArchivo);
+                }
+                catch
+                {
+                    Rollback();
+                    throw;
+                }
 
                 //La línea de la cabecera es la 8 para este proceso
                 lineaCabecera = 8;
