@@ -56,6 +56,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada:clsMELVIFEN_ClaseBase
 		string Clientes = "";
 		int hayError = 0;
 		int print = 0;
+		bool exito = false;
 		int numLinea = 0;
 		DataSet oResultado = new DataSet();
 		string PathTmp = "c:\\tmp\\";
@@ -525,6 +526,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada:clsMELVIFEN_ClaseBase
 							{
 								xls.SetCellValue(1, 45, "Se Genero Entrada");
 								tran.Commit();
+								exito = true;
 								oConexion.Close();
 								xls.Save("c:\\tmp\\log_" + nombreArchivo);
 							}
@@ -584,6 +586,6 @@ public partial class clsMELVIFEN_Imp_Ordenentrada:clsMELVIFEN_ClaseBase
 			tran.Rollback();
 			oConexion.Close();
 		}
-		return true;
+		return exito;
 	}
 }
