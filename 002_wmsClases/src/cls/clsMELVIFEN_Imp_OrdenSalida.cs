@@ -158,6 +158,8 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                 for (x = 2; x <= archivo.RowCount; x++)
                 {
                     error1 = 0;
+                    ImpSal_ClavePais = ""; ImpSal_ClaveEstado = ""; ImpSal_ClaveMunicipio = ""; ImpSal_Colonia = ""; ImpSal_CP = "";
+                    ImpSal_Calle = ""; ImpSal_Numero = ""; ImpSal_Telefono = ""; ImpSal_Email = ""; ImpSal_PO = ""; ImpSal_SalesOrder = "";
                     if (archivo.GetCellValue(x, 1) == null)
                     {
                         if (con_blancoexcel == 10)
@@ -663,6 +665,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                             {
                                 archivo.SetCellValue(Int32.Parse(linea["ImpSal_LineaExcel"].ToString().Trim()), filas, linea["ImpSal_Consumo"].ToString().Trim());
                             }
+                            error = 1;
                             st.Rollback();
                             conn.Close();
 
@@ -679,6 +682,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                     }
                     else
                     {
+                        error = 1;
                         archivo.SetCellValue(1, filas, "No se generaron las salidas");
                         archivo.Save(@"c:\tmp\log_" + fileName);
                         st.Rollback();
@@ -704,7 +708,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
             }
         }
 
-        return true;
+        return error == 0;
     }
 
 }
