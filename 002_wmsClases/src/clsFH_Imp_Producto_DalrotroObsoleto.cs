@@ -109,6 +109,8 @@ public partial class clsMELVIFEN_Imp_Producto : clsMELVIFEN_ClaseBase
                             {
                                 flxlPartidas.SetCellValue(1, ErrorCelda, "Se registraron los Productos");
                                 Commit();
+                                flxlPartidas.Save("c:\\tmp\\log_" + fuLent.FileName);
+                                return true;
                             }
                             else
                             {
@@ -134,10 +136,12 @@ public partial class clsMELVIFEN_Imp_Producto : clsMELVIFEN_ClaseBase
                 else
                     CancelaImportacion(flxlPartidas, MensajeDeResultado, ErrorCelda != 0 ? ErrorCelda : 20);
             }
+            Rollback();
             return false;
         }
         catch (Exception err)
         {
+            Rollback();
             CancelaImportacion(flxlPartidas, err.Message, ErrorCelda != 0 ? ErrorCelda : 20);
             return false;
         }
