@@ -149,6 +149,7 @@ public class clsMELVIFEN_B2B_3B3_V12 : clsMELVIFEN_ClaseBase {
 				RecT.Close();
 			}
 		} catch {
+			throw;
 		}
 	}
 
