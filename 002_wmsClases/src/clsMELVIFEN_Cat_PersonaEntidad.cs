@@ -121,10 +121,10 @@ public class clsMELVIFEN_Cat_PersonaEntidad : clsMELVIFEN_ClaseBase
 
         parametro += (this.ID_PersonaEntidad <= 0 ? "" : "@ID_PersonaEntidad = " + this.ID_PersonaEntidad.ToString().Trim() + ", ");
         parametro += (this.ID_Estatus <= 0 ? "" : "@ID_Estatus = " + this.ID_Estatus.ToString().Trim() + ", ");
-        parametro += (this.Pem_RazonSocial.Trim() == "" ? "" : "@Pem_RazonSocial = '" + EscapaComillas(this.Pem_RazonSocial.ToString().Trim()) + "', ");
-        parametro += (this.Pem_RFC.Trim() == "" ? "" : "@Pem_RFC = '" + EscapaComillas(this.Pem_RFC.ToString().Trim()) + "', ");
-        parametro += (this.Pem_Direccion.Trim() == "" ? "" : "@Pem_Direccion = '" + EscapaComillas(this.Pem_Direccion.ToString().Trim()) + "', ");
-        parametro += (this.Pem_Alias.Trim() == "" ? "" : "@Pem_Alias = '" + EscapaComillas(this.Pem_Alias.ToString().Trim()) + "', ");
+        parametro += (this.Pem_RazonSocial == null || this.Pem_RazonSocial.Trim() == "" ? "" : "@Pem_RazonSocial = '" + EscapaComillas(this.Pem_RazonSocial.ToString().Trim()) + "', ");
+        parametro += (this.Pem_RFC == null || this.Pem_RFC.Trim() == "" ? "" : "@Pem_RFC = '" + EscapaComillas(this.Pem_RFC.ToString().Trim()) + "', ");
+        parametro += (this.Pem_Direccion == null || this.Pem_Direccion.Trim() == "" ? "" : "@Pem_Direccion = '" + EscapaComillas(this.Pem_Direccion.ToString().Trim()) + "', ");
+        parametro += (this.Pem_Alias == null || this.Pem_Alias.Trim() == "" ? "" : "@Pem_Alias = '" + EscapaComillas(this.Pem_Alias.ToString().Trim()) + "', ");
         parametro += (this.ID_AxClienteContable == null || this.ID_AxClienteContable.Trim() == "" ? "" : "@ID_AxClienteContable = '" + EscapaComillas(this.ID_AxClienteContable.ToString().Trim()) + "', ");
         parametro += (this.ID_PersonaUsuario <= 0 ? "" : "@ID_PersonaUsuario = " + this.ID_PersonaUsuario.ToString().Trim() + ", ");
         parametro += (this.ID_GrupoNegocio <= 0 ? "" : "@ID_EntidadNegocioGrupo = " + this.ID_GrupoNegocio.ToString().Trim() + ", ");
