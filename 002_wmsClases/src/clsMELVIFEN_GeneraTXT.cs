@@ -57,8 +57,7 @@ public class clsMELVIFEN_GeneraTXT : clsMELVIFEN_ClaseBase
         {
             this.Sentencia = "EXEC sp_MELVIFEN_RPT_OrdenEntrada_BCD @ID_Incidencia = " + ((this.ID_Incidencia == null || this.ID_Incidencia.Trim().Length == 0) ? "NULL" : ("'" + this.ID_Incidencia.Trim().Replace("'", "''") + "'"));
             this.RutaDeSalida = @"c:\tmp\" + DateTime.Now.ToString("yyyyMMddHHmmss") + "_" + ID_Incidencia.Trim().Replace("-", "_") + @"_FHI           -APLTAM         _0000001574P.BCD";
-            procesoTxtStd();
-            lb_OrdenEntrada_BCD = true;
+            lb_OrdenEntrada_BCD = procesoTxtStd();
         }
         catch (Exception ex)
         {
@@ -126,8 +125,7 @@ public class clsMELVIFEN_GeneraTXT : clsMELVIFEN_ClaseBase
         {
             this.Sentencia = "EXEC sp_MELVIFEN_RPT_OrdenSalida_BCD @ID_Incidencia = " + ((this.ID_Incidencia == null || this.ID_Incidencia.Trim().Length == 0) ? "NULL" : ("'" + this.ID_Incidencia.Trim().Replace("'", "''") + "'"));
             this.RutaDeSalida = @"c:\tmp\" + DateTime.Now.ToString("yyyyMMddHHmmss") + "_" + ID_Incidencia.Trim().Replace("-", "_") + @"_FHI           -APLTAM         _0000001574P.BCD";
-            procesoTxtStd();
-            lb_OrdenSalida_BCD = true;
+            lb_OrdenSalida_BCD = procesoTxtStd();
         }
         catch (Exception ex)
         {
