@@ -46,16 +46,16 @@ public class clsMELVIFEN_GeneraZip : clsMELVIFEN_ClaseBase
         bool lb_generaZip = false;
         try
         {
-            FileStream ostream;
-            ostream = File.Create(RutaZip);
+            using (FileStream ostream = File.Create(RutaZip))
+            using (ZipOutputStream zipStream = new ZipOutputStream(ostream))
+            {
+                zipStream.SetLevel(9);
 
-            ZipOutputStream zipStream = new ZipOutputStream(ostream);
-            zipStream.SetLevel(9);
+                ComprimeListadoDeArchivos(zipStream);
 
-            ComprimeListadoDeArchivos(zipStream);
-
-            zipStream.IsStreamOwner = true;
-            zipStream.Close();
+                zipStream.IsStreamOwner = true;
+                zipStream.Close();
+            }
             
             lb_generaZip = true;
         }
