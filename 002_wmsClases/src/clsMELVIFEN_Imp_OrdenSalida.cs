@@ -250,7 +250,11 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
           
         }  
         else 
+        {
+            trans.Rollback();
+            oConnection.Close(); 
             return true;
+        }
 
     }
     
@@ -533,7 +537,11 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
 
         }
         else
+        {
+            trans.Rollback();
+            oConnection.Close();
             return true;
+        }
 
     }
 }
