@@ -283,6 +283,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada:clsMELVIFEN_ClaseBase
                                     conn.Close();
                                     xlsd.SetCellValue(1, col, "No se Genero la entrada");
                                     xlsd.Save(@"c:\tmp\log_" + archivo);
+                                    return false;
                                 }
                                 else
                                 {
@@ -308,6 +309,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada:clsMELVIFEN_ClaseBase
                                     conn.Close();
                                     xlsd.SetCellValue(1, col, "No se Genero la entrada");
                                     xlsd.Save(@"c:\tmp\log_" + archivo);
+                                    return false;
                                 }
                                 else
                                 {
@@ -315,6 +317,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada:clsMELVIFEN_ClaseBase
                                     xlsd.SetCellValue(1, col, "No se Genero la entrada");
                                     xlsd.Save(@"c:\tmp\log_" + archivo);
                                     conn.Close();
+                                    return false;
                                 }
                             }
                         }
@@ -324,6 +327,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada:clsMELVIFEN_ClaseBase
                             xlsd.SetCellValue(1, col, "Error al correr el sp_MELVIFEN_GeneraOrdenEntradaImp");
                             xlsd.Save(@"c:\tmp\log_" + archivo);
                             conn.Close();
+                            return false;
                         }
                 }
                 else
@@ -331,6 +335,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada:clsMELVIFEN_ClaseBase
                     xlsd.Save(@"c:\tmp\log_" + archivo);
                     tran.Rollback();
                     conn.Close();
+                    return false;
                 }
             }
             catch (Exception e)
