@@ -646,6 +646,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada: clsMELVIFEN_ClaseBase
                                 cnx.Close();
                                 xls.SetCellValue(1, encabezado, "No se Genero la entrada");
                                 xls.Save("c:\\tmp\\log_" + archivoxls);
+                                return false;
                             }
                             else
                             {
@@ -674,6 +675,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada: clsMELVIFEN_ClaseBase
                                 cnx.Close();
                                 xls.SetCellValue(1, encabezado, "No se Genero la entrada");
                                 xls.Save("c:\\tmp\\log_" + archivoxls);
+                                return false;
                             }
                             else
                             {
@@ -681,6 +683,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada: clsMELVIFEN_ClaseBase
                                 xls.SetCellValue(1, encabezado, "No se Genero la entrada");
                                 xls.Save("c:\\tmp\\log_" + archivoxls);
                                 cnx.Close();
+                                return false;
                             }
 
                         }
@@ -690,6 +693,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada: clsMELVIFEN_ClaseBase
                         xls.SetCellValue(1, encabezado, "Error al correr el sp_MELVIFEN_GeneraOrdenEntradaImp");
                         xls.Save("c:\\tmp\\log_" + archivoxls);
                         cnx.Close();
+                        return false;
                     }
                 }
                 else
@@ -697,6 +701,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada: clsMELVIFEN_ClaseBase
                     xls.Save("c:\\tmp\\log_" + archivoxls);
                     oTran.Rollback();
                     cnx.Close();
+                    return false;
                 }
 
 
@@ -716,6 +721,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada: clsMELVIFEN_ClaseBase
         {
             oTran.Rollback();
             cnx.Close();
+            return false;
         }
 
 
