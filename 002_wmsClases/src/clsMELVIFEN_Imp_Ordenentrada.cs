@@ -530,6 +530,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                         }
                     }
                 }
+                a = false;
                 if (error == 0)
                 {
                     oData.Sentencia = "execute sp_MELVIFEN_GeneraOrdenEntradaImp '" + TextoSql(IDPersona) + "','" + TextoSql(Filenombre.ToString().Trim()) + "'";
@@ -556,6 +557,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                             {
                                 xls.SetCellValue(1, ColumnaError, "Se Genero Entrada");
                                 trans.Commit();
+                                a = true;
                                 cnx.Close();
                                 xls.Save("c:\\tmp\\log_" + Filenombre);
                             }
