@@ -244,6 +244,10 @@ public partial class clsMELVIFEN_Imp_Producto:clsMELVIFEN_ClaseBase {
                 return false;
             }
         }   // FIN FILE UPLOAD
+        if (oTran.Connection != null) {
+            oTran.Commit();
+        }
+        odbConnection.Close();
         return true;
     }
 
@@ -481,6 +485,10 @@ public partial class clsMELVIFEN_Imp_Producto:clsMELVIFEN_ClaseBase {
                 return false;
             }
         }   // FIN FILE UPLOAD
+        if (oTran.Connection != null) {
+            oTran.Commit();
+        }
+        odbConnection.Close();
         return true;
     }
 
