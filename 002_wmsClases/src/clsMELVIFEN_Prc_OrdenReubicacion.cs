@@ -30,13 +30,13 @@ public class clsMELVIFEN_Prc_OrdenReubicacion
     {
         loData.DataBase = this.BasedeDatos;
         //Complementa fecha para la del limite del rango inicial a las 00:00 
-        FechaInicio = EvaluaFecha(this.FechaInicio, " 00:00").ToString("yyyyMMdd HH:mm");
+        string lSt_FechaInicioConsulta = EvaluaFecha(this.FechaInicio, " 00:00").ToString("yyyyMMdd HH:mm");
         //Complementa fecha para la del limite del rango final a las 23:59 
-        FechaTermino = EvaluaFecha(FechaTermino, " 23:59").ToString("yyyyMMdd HH:mm");
+        string lSt_FechaTerminoConsulta = EvaluaFecha(FechaTermino, " 23:59").ToString("yyyyMMdd HH:mm");
         loData.Sentencia = "EXECUTE sp_MELVIFEN_OrdenReubicacionCabConsulta "
                 + " @Referencia = '" + EscapaTexto(this.Referencia.ToString().Trim())
-                + "', @FechaInicio = '" + EscapaTexto(this.FechaInicio.ToString().Trim())
-                + "', @FechaTermino = '" + EscapaTexto(this.FechaTermino.ToString().Trim())
+                + "', @FechaInicio = '" + EscapaTexto(lSt_FechaInicioConsulta.Trim())
+                + "', @FechaTermino = '" + EscapaTexto(lSt_FechaTerminoConsulta.Trim())
                 + "', @EstatusReubicacion = '" + EscapaTexto(this.Estatus.ToString().Trim()) + "'";
         loData.GetData(ref ds);
         return ds;
