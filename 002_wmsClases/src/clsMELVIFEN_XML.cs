@@ -629,7 +629,7 @@ namespace clsXML_Functions {
         }
 
         public string MELVIFEN_Wst_03_Resp_ToString() {
-            string strRuta = @"c:\tmp\WST_03.xml";
+            string strRuta = @"c:\tmp\WST_03_" + Guid.NewGuid().ToString("N") + ".xml";
             System.Xml.Serialization.XmlSerializer writer =
                 new System.Xml.Serialization.XmlSerializer(typeof(MELVIFEN_Wst_03));
 
@@ -638,7 +638,9 @@ namespace clsXML_Functions {
             writer = null;
             file.Close();
 
-            strRuta = System.IO.File.ReadAllText(strRuta);
+            string strArchivo = strRuta;
+            strRuta = System.IO.File.ReadAllText(strArchivo);
+            System.IO.File.Delete(strArchivo);
             strRuta = strRuta.Replace("<MELVIFEN_Wst_03Wst_03_Detail>","");
             strRuta = strRuta.Replace("</MELVIFEN_Wst_03Wst_03_Detail>", "");
             strRuta = strRuta.Replace("\r\n    \r\n", "\r\n");
