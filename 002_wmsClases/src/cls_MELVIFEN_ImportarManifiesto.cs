@@ -76,14 +76,15 @@ public class clsMELVIFEN_Imp_Manifiesto
         {
             string fn = Path.GetFileName(fuLEnt.FileName);
             sDirarch = sDirarch + fn;
-            fuLEnt.SaveAs(sDirarch);
-
             FlexCel.Core.ExcelFile xls = new FlexCel.XlsAdapter.XlsFile(true);
             try
             {
+                fuLEnt.SaveAs(sDirarch);
                 xls.Open("c:\\tmp\\" + fn);
 
                 iLineaEncontroOperador = 1;
+
+                sError = 0;
 
                 if (xls.GetCellValue(1, 1).ToString() != "Operador")
                 {
@@ -91,8 +92,6 @@ public class clsMELVIFEN_Imp_Manifiesto
                     sError = 1;
                     sBitaError = 1;
                 }
-
-                sError = 0;
 
                 for (int row = 2; row <= xls.RowCount; row++)
                 {
@@ -473,6 +472,12 @@ public class clsMELVIFEN_Imp_Manifiesto
                 oBit.BitacoraManifiestos(fn, "NO se realizo la carga del archivo por " + ex.Message + "\\nLinea" + iLineaEncontroOperador.ToString());
                 return false;
             }
+        }
+        else
+        {
+            myTrans.Rollback();
+            DBCon.Close();
+            return false;
         }
 
         return true;
