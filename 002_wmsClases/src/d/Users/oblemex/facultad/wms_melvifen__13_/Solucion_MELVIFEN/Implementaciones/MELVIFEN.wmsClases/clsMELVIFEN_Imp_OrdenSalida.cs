@@ -85,6 +85,8 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                 for (int Fila = 2; Fila <= xls.RowCount; Fila++)
                 {
                     Error = 0;
+                    ID_Pais = ""; ID_Estado = ""; ID_DelegacionMunicipio = ""; Rango_Calle = ""; CP = ""; Calle = ""; Numero = "";
+                    Telefono = ""; email = ""; Observaciones = ""; po = ""; SO = ""; Tarima = "";
                     if (xls.GetCellValue(Fila, 1) == null)
                     {
                         if (Blanco == 10)
@@ -524,6 +526,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                             dbConnection.Close();
                             xls.SetCellValue(1, ColumnaResultado, "No se Genero las Salidas");
                             xls.Save("c:\\tmp\\log_" + fileName);
+                            return false;
                         }
                         else
                         {
@@ -539,12 +542,14 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                         xls.Save("c:\\tmp\\log_" + fileName);
                         trans.Rollback();
                         dbConnection.Close();
+                        return false;
                     }
                 }else{
                     trans.Rollback();
                         xls.SetCellValue(1, ColumnaResultado, "No se Realizaron la salidas");
                         xls.Save("c:\\tmp\\log_" + fileName);
                         dbConnection.Close();
+                        return false;
                 }
             }
             catch (Exception ex)
@@ -557,6 +562,12 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                 xls.Save("c:\\tmp\\log_" + fileName);
                 return false;
             }//fin lectura
+        }
+        else
+        {
+            trans.Rollback();
+            dbConnection.Close();
+            return false;
         }
         return true;
     }
