@@ -110,6 +110,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                 for (int i = 2; i <= xls.RowCount; i++)
                 {
                     errordata = 0;
+                    idpais = idestado = iddelegmunicipio = colonia = calle = numero = cp = telefono = email = contacto = idvehiculo = tarima = cantidadsoli = cantidadsurtir = "";
                     //programaalmacen
                     if (xls.GetCellValue(i, 1) == null)
                     {
@@ -577,7 +578,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
 
                             xls.SetCellValue(1, column, "No se Genero las Salidas");
                             xls.Save("c" + ":\\tmp\\log_" + fileName);
-
+                            return false;
                         }
                         else
                         {
@@ -595,6 +596,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                         xls.Save("c" + ":\\tmp\\log_" + fileName);
                         Trans.Rollback();
                         cnx.Close();
+                        return false;
                     }
 
                 }
@@ -606,6 +608,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                     xls.Save("c" + ":\\tmp\\log_" + fileName);
 
                     cnx.Close();
+                    return false;
                 }
 
             }
