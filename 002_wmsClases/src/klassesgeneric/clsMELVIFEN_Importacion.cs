@@ -260,14 +260,19 @@ public class clsMELVIFEN_Importacion : clsMELVIFEN_ClaseBase
                     {
                         flxlPartidas.Open("c:\\tmp\\" + NombreArchivoLocal());
                         if (flxlPartidas.GetCellValue(1, 1).ToString() != ValidaColumnaExcel)
+                        {
+                            Rollback();
                             return CancelaImportacion(flxlPartidas, "Archivo con formato incorrecto (Columna 1)", ErrorCelda);
+                        }
 
+                        bool bImportado = false;
                         if (Importar_TablaTemporal(flxlPartidas))
                         {
                             if (Exportara_Productivo())
                             {
                                 flxlPartidas.SetCellValue(1, ErrorCelda, "Se registraron las importaciones");
                                 Commit();
+                                bImportado = true;
                             }
                             else
                             {
@@ -280,15 +285,23 @@ public class clsMELVIFEN_Importacion : clsMELVIFEN_ClaseBase
                             Rollback();
 
                         flxlPartidas.Save("c:\\tmp\\log_" + NombreArchivoLocal());
-                        return false;
+                        return bImportado;
                     }
                     else
+                    {
+                        Rollback();
                         return CancelaImportacion(flxlPartidas, "Especifique la columna a validar", ErrorCelda);
+                    }
 
                 }
                 else
+                {
+                    Rollback();
                     return CancelaImportacion(flxlPartidas, "El archivo ya a sido procesado.", ErrorCelda);
+                }
             }
+            else
+                Rollback();
         }
         catch (Exception ex)
         {
