@@ -22,7 +22,7 @@ public class clsMELVIFEN_Cat_Proveedor : clsMELVIFEN_Cat_Persona
         ldsProveedor = new DataSet();
         loData.Sentencia = "Execute sp_MELVIFEN_ConsultaPersona @ID_Persona = '" + this.ID_Persona + "'," +
         "@RazonSocial = '" + (this.Per_RazonSocial ?? "").Replace("'", "''") + "',@Sistemas = " + this.ID_PersonaUsuario;           
-        lProv.BaseDeDatos = this.BasedeDatos;       
+        loData.DataBase = this.BasedeDatos;       
         loData.GetData(ref ldsProveedor);
         return ldsProveedor;
     }
