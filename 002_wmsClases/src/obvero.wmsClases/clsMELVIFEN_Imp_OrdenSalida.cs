@@ -113,6 +113,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                 for (bExcel = 2; bExcel <= xls.RowCount; bExcel++)
                 {
                     bErrorFila = 0;
+                    sFecha_factura = ""; scuenta_almOri = ""; sColumna09 = ""; sColumna14 = ""; sServ_almDes = ""; sCuentaAlmDes = ""; sColumna17 = ""; sColumna18 = ""; sColumna19 = ""; sColumna20 = ""; sColumna21 = ""; sColumna22 = ""; sColumna23 = ""; sColumna24 = ""; sFecha_cita = ""; sColumna30 = ""; sColumna31 = ""; sRuta = ""; sClaveTipo = "";
 
                     if (xls.GetCellValue(bExcel, 1) == null)
                     {
@@ -454,6 +455,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                             dbConnection.Close();
                             xls.SetCellValue(1, iColCajas, "No se Genero las Salidas");
                             xls.Save("c:\\tmp\\log_" + fileName);
+                            return false;
 
                         }
                         else
@@ -469,11 +471,13 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                     xls.Save("c:\\tmp\\log_" + fileName);
                     dbTransaction.Rollback();
                     dbConnection.Close();
+                    return false;
                     }
                 }
                 else { dbTransaction.Rollback();  xls.SetCellValue(1, iColCajas, "No se Realizaron la salidas");
                 xls.Save("c:\\tmp\\log_" + fileName);
                 dbConnection.Close();
+                return false;
                 }
 
             }
@@ -492,6 +496,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
         {
             dbTransaction.Rollback();
             dbConnection.Close();
+            return false;
         }
         return true;
     }
