@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Globalization;
 
 public class clsMELVIFEN_Prc_ManifiestoCuenta
 {
@@ -112,7 +113,7 @@ public class clsMELVIFEN_Prc_ManifiestoCuenta
                                             "'," + Id_PersonaRegistra.ToString() +
                                             "," + Id_PersonaAutoriza.ToString() +
                                             "," + id_CuentaContable + ",'" + EscapaTexto(ManGas_Documento.Trim()) + "'," +
-                                            ManGas_Importe.ToString() +"," + ManGas_ImporteConIva.ToString()
+                                            ManGas_Importe.ToString(CultureInfo.InvariantCulture) +"," + ManGas_ImporteConIva.ToString(CultureInfo.InvariantCulture)
                                             + "," + ManGas_Iva.ToString() +",'" + EscapaTexto(ManGas_FechaGasto.ToString())+"'";
                                             
     loData.GetData(ref ldsCatCuenta);
