@@ -107,9 +107,9 @@ public partial class clsMELVIFEN_Imp_Ordenentrada: clsMELVIFEN_ClaseBase
           
 
         BaseDeDatos = Entidad.Trim();
-            BeginTransaction();
             if (fuLEnt.HasFile)
             {
+                BeginTransaction();
                 string namearchivo = fuLEnt.FileName;
 
                 urllocal = urllocal + namearchivo;
@@ -759,6 +759,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada: clsMELVIFEN_ClaseBase
                                     ConnectionClose();
                                     xls.SetCellValue(1, 48, "No se Genero la entrada");
                                     xls.Save(@"c:\tmp\" + "log_" + namearchivo.ToString());
+                                    return false;
 
                                 }
                                 else
@@ -785,6 +786,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada: clsMELVIFEN_ClaseBase
                                     ConnectionClose();
                                     xls.SetCellValue(1, 48, "No se Genero la entrada");
                                     xls.Save(@"c:\tmp\" + "log_" + namearchivo.ToString());
+                                    return false;
                             }
                                 else
                                 {
@@ -792,6 +794,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada: clsMELVIFEN_ClaseBase
                                     xls.SetCellValue(1, 48, "No se Genero la entrada");
                                     xls.Save(@"c:\tmp\" + "log_" + namearchivo.ToString());
                                     ConnectionClose();
+                                    return false;
 
                                 }
                             }
@@ -804,6 +807,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada: clsMELVIFEN_ClaseBase
                         xls.Save(@"c:\tmp\" + "log_" + namearchivo.ToString());
 
                         ConnectionClose();
+                        return false;
                     }
                 }
                 else
@@ -812,6 +816,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada: clsMELVIFEN_ClaseBase
 
                     Rollback();
                     ConnectionClose();
+                    return false;
                 }
 
 
@@ -829,6 +834,8 @@ public partial class clsMELVIFEN_Imp_Ordenentrada: clsMELVIFEN_ClaseBase
                 return false;
             }
         }
+            else
+                return false;
             return true;
     }
 
