@@ -117,6 +117,10 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                         {
                             Referencia = xls.GetCellValue(i, 3).ToString();
                         }
+                        else
+                        {
+                            Referencia = "";
+                        }
 
                         if (xls.GetCellValue(i, 4) != null)
                         {
@@ -233,6 +237,10 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                         {
                             CantSerie = xls.GetCellValue(i, 15).ToString();
                         }
+                        else
+                        {
+                            CantSerie = "";
+                        }
 
                         if (xls.GetCellValue(i, 16) != null)
                         {
@@ -335,6 +343,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                                 _conTrans.Close();
                                 xls.SetCellValue(1, 41, "No se Genero la entrada");
                                 xls.Save("c:\\tmp\\log_" + fileName);
+                                return false;
                             }
                             else
                             {
@@ -360,6 +369,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                                 _conTrans.Close();
                                 xls.SetCellValue(1, 41, "No se Genero la entrada");
                                 xls.Save("c:\\tmp\\log_" + fileName);
+                                return false;
                             }
                             else
                             {
@@ -367,6 +377,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                                 xls.SetCellValue(1, 41, "No se Genero la entrada");
                                 xls.Save("c:\\tmp\\log_" + fileName);
                                 _conTrans.Close();
+                                return false;
                             }
                         }
                     }
@@ -376,6 +387,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                         xls.SetCellValue(1, 41, "Error al correr el sp_MELVIFEN_GeneraOrdenEntradaImp");
                         xls.Save("c:\\tmp\\log_" + fileName);
                         _conTrans.Close();
+                        return false;
                     }
                 }
                 else
@@ -383,6 +395,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                     xls.Save("c:\\tmp\\log_" + fileName);
                     _transaccion.Rollback();
                     _conTrans.Close();
+                    return false;
                 }
             }
             catch (Exception ex)
@@ -395,6 +408,12 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                 xls.Save("c:\\tmp\\log_" + fileName);
                 return false;
             }
+        }
+        else
+        {
+            _transaccion.Rollback();
+            _conTrans.Close();
+            return false;
         }
 
         // Aqui termina el Proceso
