@@ -58,10 +58,11 @@ public class clsMELVIFEN_Wst_25 : clsMELVIFEN_Wst_ClaseBase
 
         foreach (DataRow dr in dsWsT_25.Tables[0].Rows)
         {
+            int clave;
             Sentencia = "EXEC sp_MELVIFEN_Wst_25_Consumo @ID_Wst_25_Consumo = NULL," +
                         "@W25C_UUID = " + ((dr["UUID"] != null && dr["UUID"].ToString().Trim().Length > 0) ? "'" + dr["UUID"].ToString().Trim().Replace("'", "''") + "'" : "NULL") +
-                        ",@W25C_ClaveEntidadConsumeWS = " + ((dr["ClaveEntidadConsumeWS"] != null && Int32.Parse(dr["ClaveEntidadConsumeWS"].ToString()) > 0) ? dr["ClaveEntidadConsumeWS"].ToString() : "NULL") +
-                        ",@W25C_ClaveUnidadMedida = " + ((dr["ClaveUnidadMedida"] != null && Int32.Parse(dr["ClaveUnidadMedida"].ToString()) > 0) ? "'" + dr["ClaveUnidadMedida"].ToString() + "'" : "NULL") +
+                        ",@W25C_ClaveEntidadConsumeWS = " + ((dr["ClaveEntidadConsumeWS"] != null && Int32.TryParse(dr["ClaveEntidadConsumeWS"].ToString(), out clave) && clave > 0) ? dr["ClaveEntidadConsumeWS"].ToString() : "NULL") +
+                        ",@W25C_ClaveUnidadMedida = " + ((dr["ClaveUnidadMedida"] != null && Int32.TryParse(dr["ClaveUnidadMedida"].ToString(), out clave) && clave > 0) ? "'" + dr["ClaveUnidadMedida"].ToString() + "'" : "NULL") +
                         ",@W25C_Descripcion = " + ((dr["Descripción"] != null && dr["Descripción"].ToString().Trim().Length > 0) ? "'" + dr["Descripción"].ToString().Trim().Replace("'", "''") + "'" : "NULL");
 
             if (!ExecConResultadoStd())
@@ -116,6 +117,7 @@ public class clsMELVIFEN_Wst_25 : clsMELVIFEN_Wst_ClaseBase
                 if (!oUnidadMedida.Guarda())
                 {
                     generaMensajeDeError(oUnidadMedida.MensajeDeResultado);
+                    resultado = false;
                 }
                 else
                 {
