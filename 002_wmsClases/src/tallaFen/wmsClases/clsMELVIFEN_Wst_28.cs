@@ -61,8 +61,8 @@ public class clsMELVIFEN_Wst_28 : clsMELVIFEN_Wst_ClaseBase
         {
             Sentencia = "EXEC sp_MELVIFEN_Wst_28_Consumo @ID_Wst_28_Consumo = NULL," +
                         "@W28C_UUID = " + ((dr["UUID"] != null && dr["UUID"].ToString().Trim().Length > 0) ? "'" + dr["UUID"].ToString().Trim().Replace("'", "''") + "'" : "NULL") +
-                        ",@W28C_ClaveEntidadConsumeWS = " + ((dr["ClaveEntidadConsumeWS"] != null && Int32.Parse(dr["ClaveEntidadConsumeWS"].ToString()) > 0) ? dr["ClaveEntidadConsumeWS"].ToString() : "NULL") +
-                        ",@W28C_ClaveTransportista = " + ((dr["ClaveTransportista"] != null && Int32.Parse(dr["ClaveTransportista"].ToString()) > 0) ? "'" + dr["ClaveTransportista"].ToString() + "'" : "NULL") +
+                        ",@W28C_ClaveEntidadConsumeWS = " + (esEnteroPositivo(dr["ClaveEntidadConsumeWS"]) ? dr["ClaveEntidadConsumeWS"].ToString() : "NULL") +
+                        ",@W28C_ClaveTransportista = " + (esEnteroPositivo(dr["ClaveTransportista"]) ? "'" + dr["ClaveTransportista"].ToString() + "'" : "NULL") +
                         ",@W28C_Descripcion = " + ((dr["Descripción"] != null && dr["Descripción"].ToString().Trim().Length > 0) ? "'" + dr["Descripción"].ToString().Trim().Replace("'", "''") + "'" : "NULL");
 
             if (!ExecConResultadoStd())
@@ -97,7 +97,7 @@ public class clsMELVIFEN_Wst_28 : clsMELVIFEN_Wst_ClaseBase
                 resultado = false;
             }
 
-            if (obtenerBaseDeDatos(dr) == "")
+            else if (obtenerBaseDeDatos(dr) == "")
             {
                 resultado = false;
             }
@@ -119,6 +119,7 @@ public class clsMELVIFEN_Wst_28 : clsMELVIFEN_Wst_ClaseBase
                 if (!oTransportista.GuardaTransportistaBool())
                 {
                     generaMensajeDeError(oTransportista.MensajeDeResultado);
+                    resultado = false;
                 }
                 else
                 {
@@ -166,6 +167,17 @@ public class clsMELVIFEN_Wst_28 : clsMELVIFEN_Wst_ClaseBase
         if (!validaColumnas(dsWsT_28.Tables[0], "UUID|ClaveEntidadConsumeWS|ClaveTransportista|Descripción", "Catálogo de Transportista")) return false;
 
         return true;
+    }
+
+    /// <summary>
+    /// Indica si el valor es un entero mayor a cero.
+    /// </summary>
+    /// <param name="valor"></param>
+    /// <returns></returns>
+    private static bool esEnteroPositivo(object valor)
+    {
+        int numero;
+        return valor != null && Int32.TryParse(valor.ToString(), out numero) && numero > 0;
     }
     #endregion 'Métodos'
 }
