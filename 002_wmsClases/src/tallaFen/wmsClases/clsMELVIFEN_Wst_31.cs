@@ -58,10 +58,11 @@ public class clsMELVIFEN_Wst_31 : clsMELVIFEN_Wst_ClaseBase
 
         foreach (DataRow dr in dsWsT_31.Tables[0].Rows)
         {
+            int valorEntero;
             Sentencia = "EXEC sp_MELVIFEN_Wst_31_Consumo @ID_Wst_31_Consumo = NULL," +
                         "@W31C_UUID = " + ((dr["UUID"] != null && dr["UUID"].ToString().Trim().Length > 0) ? "'" + dr["UUID"].ToString().Trim().Replace("'", "''") + "'" : "NULL") +
-                        ",@W31C_ClaveEntidadConsumeWS = " + ((dr["ClaveEntidadConsumeWS"] != null && Int32.Parse(dr["ClaveEntidadConsumeWS"].ToString()) > 0) ? dr["ClaveEntidadConsumeWS"].ToString() : "NULL") +
-                        ",@W31C_ClavePersona = " + ((dr["ClavePersona"] != null && Int32.Parse(dr["ClavePersona"].ToString()) > 0) ? dr["ClavePersona"].ToString() : "NULL") +
+                        ",@W31C_ClaveEntidadConsumeWS = " + ((dr["ClaveEntidadConsumeWS"] != null && Int32.TryParse(dr["ClaveEntidadConsumeWS"].ToString(), out valorEntero) && valorEntero > 0) ? dr["ClaveEntidadConsumeWS"].ToString() : "NULL") +
+                        ",@W31C_ClavePersona = " + ((dr["ClavePersona"] != null && Int32.TryParse(dr["ClavePersona"].ToString(), out valorEntero) && valorEntero > 0) ? dr["ClavePersona"].ToString() : "NULL") +
                         ",@W31C_Nombre = " + ((dr["Nombre"] != null && dr["Nombre"].ToString().Trim().Length > 0) ? "'" + dr["Nombre"].ToString().Trim().Replace("'", "''") + "'" : "NULL") +
                         ",@W31C_Paterno = " + ((dr["Paterno"] != null && dr["Paterno"].ToString().Trim().Length > 0) ? "'" + dr["Paterno"].ToString().Trim().Replace("'", "''") + "'" : "NULL") +
                         ",@W31C_Materno = " + ((dr["Materno"] != null && dr["Materno"].ToString().Trim().Length > 0) ? "'" + dr["Materno"].ToString().Trim().Replace("'", "''") + "'" : "NULL");
@@ -120,6 +121,7 @@ public class clsMELVIFEN_Wst_31 : clsMELVIFEN_Wst_ClaseBase
                 if (!ExecConResultadoStd())
                 {
                     generaMensajeDeError(MensajeDeResultado);
+                    resultado = false;
                 }
                 else
                 {
