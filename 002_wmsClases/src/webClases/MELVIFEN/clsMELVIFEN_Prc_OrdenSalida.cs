@@ -102,7 +102,7 @@ public class clsMELVIFEN_Prc_OrdenSalida : clsMELVIFEN_ClaseBase
     public DataSet BloquearOrden()
     {
         loData.DataBase = BasedeDatos;
-        loData.Sentencia = "execute sp_MELVIFEN_BloquearOrdenSalida '" + this.ID_Incidencia.Trim() + "'," + this.TipoBlo + "," + this.ID_PersonaUsuario;
+        loData.Sentencia = "execute sp_MELVIFEN_BloquearOrdenSalida '" + this.ID_Incidencia.Trim() + "'," + SqlEntero(this.TipoBlo) + "," + this.ID_PersonaUsuario;
         loData.GetData(ref lds_OrdenSalida);
         this.EstatusBitacora = lds_OrdenSalida.Tables[0].Rows[0]["error"].ToString().Trim();
         BitacoraSalidas();
@@ -112,7 +112,7 @@ public class clsMELVIFEN_Prc_OrdenSalida : clsMELVIFEN_ClaseBase
     public DataSet DesBloquearOrden()
     {
         loData.DataBase = BasedeDatos;
-        loData.Sentencia = "execute sp_MELVIFEN_BloquearOrdenSalida '" + this.ID_Incidencia.Trim() + "'," + this.TipoBlo + "," + this.ID_PersonaUsuario;
+        loData.Sentencia = "execute sp_MELVIFEN_BloquearOrdenSalida '" + this.ID_Incidencia.Trim() + "'," + SqlEntero(this.TipoBlo) + "," + this.ID_PersonaUsuario;
         loData.GetData(ref lds_OrdenSalida);
         this.EstatusBitacora = lds_OrdenSalida.Tables[0].Rows[0]["error"].ToString().Trim();
         BitacoraSalidas();
@@ -140,7 +140,7 @@ public class clsMELVIFEN_Prc_OrdenSalida : clsMELVIFEN_ClaseBase
         Boolean lbl = false;
         DataSet loSet = new DataSet();
         loData.DataBase = BasedeDatos;
-        loData.Sentencia ="sp_MELVIFEN_SeguimientoRecolecciones @tipo ="+Tipo+", @id_incidencia ='" + ID_Incidencia + "' ,@fechaInicio ='" + FechadeInicio + "', @fechaTermino='" + FechadeTermino + "'";
+        loData.Sentencia ="sp_MELVIFEN_SeguimientoRecolecciones @tipo ="+Tipo+", @id_incidencia ='" + SqlTexto(ID_Incidencia) + "' ,@fechaInicio ='" + SqlTexto(FechadeInicio) + "', @fechaTermino='" + SqlTexto(FechadeTermino) + "'";
         loData.GetData(ref loSet);
         if (loSet.Tables[0].Rows[0]["Error"].ToString() == "0")
         {
@@ -370,7 +370,7 @@ public class clsMELVIFEN_Prc_OrdenSalida : clsMELVIFEN_ClaseBase
         {
             loData.Sentencia = loData.Sentencia + ",@ID_FormaPago = " + ID_FormaPago;
         }
-        loData.Sentencia = loData.Sentencia + ",@ID_Prioridad = " + ID_Prioridad + ((Osa_Orden == null || Osa_Orden.Trim().Length == 0) ? ",@Osa_Orden = ''" : ",@Osa_Orden = '" + Osa_Orden + "'");
+        loData.Sentencia = loData.Sentencia + ",@ID_Prioridad = " + ID_Prioridad + ((Osa_Orden == null || Osa_Orden.Trim().Length == 0) ? ",@Osa_Orden = ''" : ",@Osa_Orden = '" + SqlTexto(Osa_Orden) + "'");
 
         if (sFechaEmbarque != "NULL")
         {
@@ -382,16 +382,16 @@ public class clsMELVIFEN_Prc_OrdenSalida : clsMELVIFEN_ClaseBase
                     "',@Osa_FechaCompromisoTermino = '" + string.Format("{0:yyyyMMdd HH:mm}", Osa_FechaCompromisoTermino) +
                     "',@Osa_FechaRecoleccion = " + sFechaRecoleccion2 +
                     ",@Osa_Guia = '" + Osa_Guia + "',@Osa_Cantidad = " + Osa_Cantidad.ToString("0.000") +
-            ",@Osa_Peso = " + Osa_Peso + ",@Osa_RestriccionTracCam = " + Osa_RestriccionTracCam + ",@Osa_MaterialPeligroso = " + Osa_MaterialPeligroso + ",@Osa_Observaciones = '" + Osa_Observaciones + "',@Osa_MayoristaMinorista = " + Osa_MayoristaMinorista + ",@Osa_ImportaExporta = " + Osa_ImportaExporta + ",@Osa_MontoImportaExporta = " + Osa_MontoImportaExporta + ",@Osa_Referencia = '" + Osa_Referencia + "',@Osa_FacturarBultos = " + Osa_FacturarBultos + ",@Osa_FacturarFH = " + Osa_FacturarFH + ",@Osa_LDD_Kilometraje = " + Osa_LDD_Kilometraje +
-            ",@Osa_LDD_Autorizacion = '" + Osa_LDD_Autorizacion + "',@Osa_LDD_FechaAutoriza = NULL,@Osa_TarimaDoc = '" + Osa_TarimaDoc.Trim() + "',@ID_TipoServicioDistribucionFtl = " + sTipoServicioDistribucionFtl +
+            ",@Osa_Peso = " + Osa_Peso + ",@Osa_RestriccionTracCam = " + Osa_RestriccionTracCam + ",@Osa_MaterialPeligroso = " + Osa_MaterialPeligroso + ",@Osa_Observaciones = '" + SqlTexto(Osa_Observaciones) + "',@Osa_MayoristaMinorista = " + Osa_MayoristaMinorista + ",@Osa_ImportaExporta = " + Osa_ImportaExporta + ",@Osa_MontoImportaExporta = " + Osa_MontoImportaExporta + ",@Osa_Referencia = '" + SqlTexto(Osa_Referencia) + "',@Osa_FacturarBultos = " + Osa_FacturarBultos + ",@Osa_FacturarFH = " + Osa_FacturarFH + ",@Osa_LDD_Kilometraje = " + Osa_LDD_Kilometraje +
+            ",@Osa_LDD_Autorizacion = '" + SqlTexto(Osa_LDD_Autorizacion) + "',@Osa_LDD_FechaAutoriza = NULL,@Osa_TarimaDoc = '" + SqlTexto(Osa_TarimaDoc.Trim()) + "',@ID_TipoServicioDistribucionFtl = " + sTipoServicioDistribucionFtl +
             ",@Osa_TipoMaterialPeligroso = '" + Osa_TipoMaterialPeligroso + "'";
         }
         else
         {
             loData.Sentencia = loData.Sentencia + ",@Osa_FechaEmbarque = NULL,@Osa_FechaCompromisoInicio = NULL,@Osa_FechaCompromisoTermino = NULL,@Osa_FechaRecoleccion = NULL,@Osa_Guia = '" + Osa_Guia +
             "',@Osa_Cantidad = " +
-             Osa_Cantidad.ToString("0.000") + ",@Osa_Peso = " + Osa_Peso + ",@Osa_RestriccionTracCam = " + Osa_RestriccionTracCam + ",@Osa_MaterialPeligroso = " + Osa_MaterialPeligroso + ",@Osa_Observaciones = '" + Osa_Observaciones + "',@Osa_MayoristaMinorista = " + Osa_MayoristaMinorista + ",@Osa_ImportaExporta = " + Osa_ImportaExporta + ",@Osa_MontoImportaExporta = " + Osa_MontoImportaExporta + ",@Osa_Referencia = '" + Osa_Referencia + "',@Osa_FacturarBultos = " + Osa_FacturarBultos + ",@Osa_FacturarFH = " + Osa_FacturarFH + ",@Osa_LDD_Kilometraje = " + Osa_LDD_Kilometraje +
-            ",@Osa_LDD_Autorizacion = '" + Osa_LDD_Autorizacion + "',@Osa_LDD_FechaAutoriza = NULL,@Osa_TarimaDoc = '" + Osa_TarimaDoc.Trim() + "',@ID_TipoServicioDistribucionFtl = " + sTipoServicioDistribucionFtl +
+             Osa_Cantidad.ToString("0.000") + ",@Osa_Peso = " + Osa_Peso + ",@Osa_RestriccionTracCam = " + Osa_RestriccionTracCam + ",@Osa_MaterialPeligroso = " + Osa_MaterialPeligroso + ",@Osa_Observaciones = '" + SqlTexto(Osa_Observaciones) + "',@Osa_MayoristaMinorista = " + Osa_MayoristaMinorista + ",@Osa_ImportaExporta = " + Osa_ImportaExporta + ",@Osa_MontoImportaExporta = " + Osa_MontoImportaExporta + ",@Osa_Referencia = '" + SqlTexto(Osa_Referencia) + "',@Osa_FacturarBultos = " + Osa_FacturarBultos + ",@Osa_FacturarFH = " + Osa_FacturarFH + ",@Osa_LDD_Kilometraje = " + Osa_LDD_Kilometraje +
+            ",@Osa_LDD_Autorizacion = '" + SqlTexto(Osa_LDD_Autorizacion) + "',@Osa_LDD_FechaAutoriza = NULL,@Osa_TarimaDoc = '" + SqlTexto(Osa_TarimaDoc.Trim()) + "',@ID_TipoServicioDistribucionFtl = " + sTipoServicioDistribucionFtl +
             ",@Osa_TipoMaterialPeligroso = '" + Osa_TipoMaterialPeligroso + "'";
         }
         if (lb_OS_Estandar)
@@ -463,7 +463,7 @@ public class clsMELVIFEN_Prc_OrdenSalida : clsMELVIFEN_ClaseBase
                 
             }
             
-            lb_Retorno = true;
+            lb_Retorno = lds_OrdenSalida.Tables[LiNdx].Rows[0]["Error"].ToString().Trim() == "0";
             EstatusBitacora = lds_OrdenSalida.Tables[LiNdx].Rows[0]["error"].ToString();
         }
         catch (Exception ex)
@@ -653,8 +653,8 @@ public class clsMELVIFEN_Prc_OrdenSalida : clsMELVIFEN_ClaseBase
         loData.DataBase = BasedeDatos;
         loData.Sentencia = "execute sp_MELVIFEN_OrdensalidaDetApartadoDisponible '" +
             ID_Incidencia.ToString().Trim() + "'," +
-            ID_Producto.ToString() + ",'" + Filtro.Trim()
-            + "','" + Ordenamiento.Trim() + "','" + Referencia.Trim() + "'," + lSt_TipoDoA + "," + ID_Almacen;
+            ID_Producto.ToString() + ",'" + SqlTexto(Filtro.Trim())
+            + "','" + SqlTexto(Ordenamiento.Trim()) + "','" + SqlTexto(Referencia.Trim()) + "'," + lSt_TipoDoA + "," + ID_Almacen;
         loData.GetData(ref lds_OrdenSalidaDetalleApartado);
         return lds_OrdenSalidaDetalleApartado;
     }
@@ -720,7 +720,7 @@ public class clsMELVIFEN_Prc_OrdenSalida : clsMELVIFEN_ClaseBase
     public DataSet BuscaSerie()
     {
         loData.DataBase = BasedeDatos;
-        loData.Sentencia = "sp_MELVIFEN_Rpt_ConsultaSeries " + Serie;
+        loData.Sentencia = "sp_MELVIFEN_Rpt_ConsultaSeries '" + SqlTexto(Serie) + "'";
         loData.GetData(ref this.lds_OrdenSalida);
         return this.lds_OrdenSalida;
     }
@@ -745,10 +745,21 @@ public class clsMELVIFEN_Prc_OrdenSalida : clsMELVIFEN_ClaseBase
         oBitacora.BitacoraVerificaPermiso();
     }
 
+    private static string SqlTexto(string valor)
+    {
+        return (valor ?? "").Replace("'", "''");
+    }
+
+    private static string SqlEntero(string valor)
+    {
+        long numero;
+        return (valor != null && long.TryParse(valor.Trim(), out numero)) ? valor.Trim() : "NULL";
+    }
+
     public DataSet ObtieneGuias(string Guia,string Tipo,string id_Entidad)
     {
         loData.DataBase = BasedeDatos;
-        loData.Sentencia = "Execute SP_MELVIFEN_ImpPaqueteriaA  @tipo = " + Tipo + ",@ImpPaq_Guia='" + Guia + "',@id_Entidad=" + id_Entidad + ",@ImpPaq_Referencia='" + Referencia + "',@id_incidencia='"+ID_Incidencia+"'";
+        loData.Sentencia = "Execute SP_MELVIFEN_ImpPaqueteriaA  @tipo = " + SqlEntero(Tipo) + ",@ImpPaq_Guia='" + SqlTexto(Guia) + "',@id_Entidad=" + SqlEntero(id_Entidad) + ",@ImpPaq_Referencia='" + SqlTexto(Referencia) + "',@id_incidencia='"+SqlTexto(ID_Incidencia)+"'";
         loData.GetData(ref lds_OrdenSalida);
         return lds_OrdenSalida;
     }
@@ -2012,7 +2023,7 @@ public class clsMELVIFEN_Prc_OrdenSalida : clsMELVIFEN_ClaseBase
         loData.DataBase = BasedeDatos;
         loData.Sentencia =
              "sp_MELVIFEN_OrdenSalidaCabConsultaVariosTickets "
-            + " @tickets = '" + tickets
+            + " @tickets = '" + SqlTexto(tickets)
             + "' ,@ID_Persona = " + ID_PersonaUsuario.ToString();
 
         loData.GetData(ref lds_OrdenSalida);
