@@ -26,6 +26,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
         string almacenorigen = "";
         string codigobarras = "";
         string clavedirEnt = "";
+        string clavedirEntDestino = "";
         string Entidadorigen = "";
         string entidaddestino = "";
         string LineaClienteDireccionDestino = "";
@@ -108,6 +109,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                 for (int Fila = 2; Fila <= archivo.RowCount; Fila++)
                 {
                     Estatus = 0;
+                    direccionclienteDestino = LineaClienteDireccionDestino = direccionclienteEntrega = LineaClienteDireccionEntrega = clavedireccionOrigen = LineaClienteDireccionEntregaOrigen = idcliente = cliente = representante = PedidoCliente = FechaSolicitudEntrada = Articulo = anagrama = color = tamano = string.Empty;
                     #region Datos excel
 
                     //se captura cada celda del excel a una variable para despues enviar dichos datos por medio de esas variables
@@ -284,7 +286,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                         if (archivo.GetCellValue(Fila, 13) != null)
                         {
 
-                            clavedirEnt = archivo.GetCellValue(Fila, 13).ToString();
+                            clavedirEntDestino = archivo.GetCellValue(Fila, 13).ToString();
                             ContadorTotalVacios = 0;
                         }
                         else
@@ -536,7 +538,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                                 + EscaparTexto(Entidadorigen.Trim()) + "','"
                                 + EscaparTexto(clavedirEnt.Trim()) + "','"
                                 + EscaparTexto(entidaddestino.Trim()) + "','"
-                                + EscaparTexto(clavedirEnt.Trim()) + "','"
+                                + EscaparTexto(clavedirEntDestino.Trim()) + "','"
                                 + EscaparTexto(LineaClienteDireccionDestino.Trim()) + "','"
                                 + EscaparTexto(direccionclienteEntrega.Trim()) + "','"
                                 + EscaparTexto(LineaClienteDireccionEntrega.Trim()) + "','"
@@ -627,6 +629,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                             //se le indica que no se generaron las salidas
                             archivo.SetCellValue(1, linea_excel, "No se Genero las Salidas");
                             archivo.Save(@"c:\tmp\log_" + fileName);
+                            return false;
                         }
                         else
                         {
@@ -645,6 +648,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                         archivo.Save(@"c:\tmp\log_" + fileName);
                         tran.Rollback();
                         cnx.Close();
+                        return false;
                     }
                 }
                 else
@@ -654,6 +658,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                     archivo.SetCellValue(1, linea_excel, "No se Realizaron la salidas");
                     archivo.Save(@"c:\tmp\log_" + fileName);
                     cnx.Close();
+                    return false;
                 }
                 #endregion
             }
