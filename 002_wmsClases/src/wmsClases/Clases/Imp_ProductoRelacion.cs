@@ -100,9 +100,17 @@ public class clsMELVIFEN_Imp_ProductoRelacion : clsMELVIFEN_ClaseBase
                 return false;
 			}
 
-            fuFile.SaveAs(rutaGuardaArchivo);
-            flxlPartidas = new XlsFile(true);
-            flxlPartidas.Open(rutaGuardaArchivo);
+            try
+            {
+                fuFile.SaveAs(rutaGuardaArchivo);
+                flxlPartidas = new XlsFile(true);
+                flxlPartidas.Open(rutaGuardaArchivo);
+            }
+            catch
+            {
+                Rollback();
+                throw;
+            }
 
             // Válida las columnas del reporte.
             if (!validaColumnas(flxlPartidas, DefinicionExcel, out strErrorDesc))
