@@ -561,6 +561,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                 //  Segudno Bloque Ultima validacion 
                 if (error == 0)
                 {
+                    error = 1;
                     Sentencia = "execute sp_MELVIFEN_GeneraOrdenEntradaImp " + IDPersona + ",'" + EscaparSql(fileName.ToString().Trim()) + "'";
                     Resultado = this.GeneraSet();
                     if (Resultado.Tables[0].Rows.Count > 0)
@@ -583,6 +584,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                             else
                             {
                                 xls.SetCellValue(1, 48, "Se Genero Entrada");
+                                error = 0;
                                 Commit();
                                 ConnectionClose();
                                 xls.Save("c:\\tmp\\log_" + fileName);
@@ -639,7 +641,11 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
 
             }
         }
-        return true;
+        else
+        {
+            Rollback();
+        }
+        return error == 0;
     }
 
 }
