@@ -85,6 +85,10 @@ public partial class clsMELVIFEN_ClaseBase : clsMELVIFEN_Bitacora_Base
 
             Resultado = true;
         }
+        else if (oConexion == null && transaccionIniciada)
+        {
+            Resultado = true;
+        }
         else
         {
             generaResultado(1, "La conexción no está abierta.");
@@ -123,6 +127,8 @@ public partial class clsMELVIFEN_ClaseBase : clsMELVIFEN_Bitacora_Base
 
                 oTran.Dispose();
                 oTran = null;
+                oConexion.Dispose();
+                oConexion = null;
 
                 Resultado = true;
             }
