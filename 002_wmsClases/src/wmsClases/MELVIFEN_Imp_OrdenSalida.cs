@@ -158,15 +158,15 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                         if (xls.GetCellValue(i, 13) != null) { entidadDireccionDestino = xls.GetCellValue(i, 13).ToString(); error3 = 0; }
                         else
                         { xls.SetCellValue(i, cantidadColumnas, "Es necesaria la Clave de Direccion de Entrega"); error = 1; error2 = 1; }
-                        if (xls.GetCellValue(i, 15) != null) { pais = xls.GetCellValue(i, 15).ToString(); error3 = 0; }
-                        if (xls.GetCellValue(i, 16) != null) { estado = xls.GetCellValue(i, 16).ToString(); error3 = 0; }
-                        if (xls.GetCellValue(i, 17) != null) { delegacionM = xls.GetCellValue(i, 17).ToString(); error3 = 0; }
-                        if (xls.GetCellValue(i, 18) != null) { colonia = xls.GetCellValue(i, 18).ToString(); error3 = 0; }
-                        if (xls.GetCellValue(i, 19) != null) { cp = xls.GetCellValue(i, 19).ToString(); error3 = 0; }
-                        if (xls.GetCellValue(i, 20) != null) { calle = xls.GetCellValue(i, 20).ToString(); error3 = 0; }
-                        if (xls.GetCellValue(i, 21) != null) { numero = xls.GetCellValue(i, 21).ToString(); error3 = 0; }
-                        if (xls.GetCellValue(i, 22) != null) { telefono = xls.GetCellValue(i, 22).ToString(); error3 = 0; }
-                        if (xls.GetCellValue(i, 23) != null) { email = xls.GetCellValue(i, 23).ToString(); error3 = 0; }
+                        if (xls.GetCellValue(i, 15) != null) { pais = xls.GetCellValue(i, 15).ToString(); error3 = 0; } else { pais = ""; }
+                        if (xls.GetCellValue(i, 16) != null) { estado = xls.GetCellValue(i, 16).ToString(); error3 = 0; } else { estado = ""; }
+                        if (xls.GetCellValue(i, 17) != null) { delegacionM = xls.GetCellValue(i, 17).ToString(); error3 = 0; } else { delegacionM = ""; }
+                        if (xls.GetCellValue(i, 18) != null) { colonia = xls.GetCellValue(i, 18).ToString(); error3 = 0; } else { colonia = ""; }
+                        if (xls.GetCellValue(i, 19) != null) { cp = xls.GetCellValue(i, 19).ToString(); error3 = 0; } else { cp = ""; }
+                        if (xls.GetCellValue(i, 20) != null) { calle = xls.GetCellValue(i, 20).ToString(); error3 = 0; } else { calle = ""; }
+                        if (xls.GetCellValue(i, 21) != null) { numero = xls.GetCellValue(i, 21).ToString(); error3 = 0; } else { numero = ""; }
+                        if (xls.GetCellValue(i, 22) != null) { telefono = xls.GetCellValue(i, 22).ToString(); error3 = 0; } else { telefono = ""; }
+                        if (xls.GetCellValue(i, 23) != null) { email = xls.GetCellValue(i, 23).ToString(); error3 = 0; } else { email = ""; }
                         if (xls.GetCellValue(i, 24) != null) { contacto = xls.GetCellValue(i, 24).ToString(); error3 = 0; }
                         else
                         {
@@ -186,19 +186,19 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                             fechaCompromisoTermino = "";
                             xls.SetCellValue(i, cantidadColumnas, "Es necesaria  la Fecha Compromiso termino"); error = 1; error2 = 1;
                         }
-                        if (xls.GetCellValue(i, 28) != null) { obsevaciones = xls.GetCellValue(i, 28).ToString(); error3 = 0; }
+                        if (xls.GetCellValue(i, 28) != null) { obsevaciones = xls.GetCellValue(i, 28).ToString(); error3 = 0; } else { obsevaciones = ""; }
                         if (xls.GetCellValue(i, 29) != null) { vehiculo = xls.GetCellValue(i, 29).ToString(); error3 = 0; }
                         else { vehiculo = ""; }
                         if (xls.GetCellValue(i, 30) != null) { claveProducto = xls.GetCellValue(i, 30).ToString(); error3 = 0; }
                         else
                         { xls.SetCellValue(i, cantidadColumnas, "Es necesaria la Clave de Producto"); error = 1; error2 = 1; }
-                        if (xls.GetCellValue(i, 31) != null) { po = xls.GetCellValue(i, 31).ToString(); error3 = 0; }
-                        if (xls.GetCellValue(i, 32) != null) { salesOrder = xls.GetCellValue(i, 32).ToString(); error3 = 0; }
+                        if (xls.GetCellValue(i, 31) != null) { po = xls.GetCellValue(i, 31).ToString(); error3 = 0; } else { po = ""; }
+                        if (xls.GetCellValue(i, 32) != null) { salesOrder = xls.GetCellValue(i, 32).ToString(); error3 = 0; } else { salesOrder = ""; }
 
                         if (xls.GetCellValue(i, 33) != null) { cantidadSalida = xls.GetCellValue(i, 33).ToString(); error3 = 0; }
                         else
                         { xls.SetCellValue(i, cantidadColumnas, "Es necesaria la Cantidad Solicitada"); error = 1; error2 = 1; }
-                        if (xls.GetCellValue(i, 34) != null) { tarima = xls.GetCellValue(i, 34).ToString(); error3 = 0; }
+                        if (xls.GetCellValue(i, 34) != null) { tarima = xls.GetCellValue(i, 34).ToString(); error3 = 0; } else { tarima = ""; }
                         if (xls.GetCellValue(i, 35) != null) { lote = xls.GetCellValue(i, 35).ToString(); error3 = 0; }
                         else
                         { lote = ""; xls.SetCellValue(i, cantidadColumnas, "El lote es un campo obligatorio"); error = 1; error2 = 1; }
@@ -299,6 +299,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                             cnx.Close();
                             xls.SetCellValue(1, cantidadColumnas, "No se Genero las Salidas");
                             xls.Save(@"c:\tmp\" + "log_" + fileName); 
+                            return false;
 
                         }
                         else
@@ -316,6 +317,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                         xls.Save(@"c:\tmp\" + "log_" + fileName);
                         tr.Rollback();
                         cnx.Close();
+                        return false;
                     }
                 }
                 else
@@ -325,6 +327,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
 
                     xls.Save(@"c:\tmp\" + "log_" + fileName);
                     cnx.Close();
+                    return false;
                 }
             }
             catch (Exception ex)
@@ -338,6 +341,11 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                 xls.Save(@"c:\tmp\" + "log_" + fileName);
                 return false;
             }
+        }
+        else
+        {
+            tr.Rollback();
+            cnx.Close();
         }
         return true;
     }
