@@ -396,6 +396,8 @@ namespace MELVIFEN.wmsClases {
                 object param = null;
                 clsMELVIFEN_Ax_OrdenCompra objRow = new clsMELVIFEN_Ax_OrdenCompra();
                 objRow.Total = (double)axConnector.CallStaticClassMethod("AXNET_DAO", "GetAmountPO", this.Oc_NuOrdenCompra, param, param, param, param, param);
+                lstOrdenCompra.Add(objRow);
+                Resultado = clsMELVIFEN_PersistDataUtilies.ToDataSet(lstOrdenCompra);
 
 
             } catch (Exception ex) {
@@ -565,6 +567,7 @@ namespace MELVIFEN.wmsClases {
         
         public void GeneraDatos_OrdenCompra_Reporte() {
             AbrirConexionAX();
+            try {
             List<object> lstParamValues = new List<object>();
 
             List<clsMELVIFEN_Ax_OrdenCompra> lst_OrdenCompra = ConsultaDatos_ReporteFactura();
@@ -581,7 +584,6 @@ namespace MELVIFEN.wmsClases {
                     item.Oc_CuentaContable = clsMELVIFEN_ClaseBase.Obten_ValueArray(strItemGroupPO, 0, ' ');
                     item.Oc_Concepto = item.Oc_CuentaContable != null ? strItemGroupPO.Remove(0, item.Oc_CuentaContable.Trim().Length).Trim() : "";
                 }
-                CerrarConexionAX();
                 DataSet dst_Consulta = clsMELVIFEN_PersistDataUtilies.ToDataSet(lst_OrdenCompra);
                 if (dst_Consulta != null) {
                     HttpContext.Current.Session["lst_ReporteAX"] = dst_Consulta;
@@ -598,6 +600,9 @@ namespace MELVIFEN.wmsClases {
                 DataSet dst_Consulta = clsMELVIFEN_PersistDataUtilies.ToDataSet(lst_OrdenCompra);
 
                 HttpContext.Current.Session["lst_ReporteAX"] = dst_Consulta;
+            }
+            } finally {
+                CerrarConexionAX();
             }
 
         }
@@ -729,6 +734,7 @@ namespace MELVIFEN.wmsClases {
             object obj_Result = null;
 
             try {
+                if (axConnector != null) DisposeAXConection(ref axConnector);
                 axConnector = this.Login(new csLogin(this.Oc_Empresa, true));
                 object param = null;
 
