@@ -236,6 +236,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
 						error=1;
 						ErrorFila=1;
 					}
+					ClaveTipoVehiculo=""; Pais=""; Estado=""; Delegacion=""; Colonia=""; CP=""; Calle=""; Numero=""; Telefono=""; Email=""; Observaciones=""; PO=""; SalesOrder=""; Tarima="";
 					if (xls.GetCellValue(fila,14)!=null)
 					{
 						ClaveTipoVehiculo=xls.GetCellValue(fila,14).ToString();
@@ -494,6 +495,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
 							conn.Close();
 							xls.SetCellValue(1,colExit,"No se Genero las Salidas");
 							xls.Save("c:\\tmp\\log_" + fileName);
+							return false;
 						}
 						else
 						{
@@ -509,6 +511,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
 						xls.Save("c:\\tmp\\log_" + fileName);
 						_dbTran.Rollback();
 						conn.Close();
+						return false;
 					}
 				}
 				else
@@ -517,6 +520,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
 					xls.SetCellValue(1,colExit,"No se Realizaron la salidas");
 					xls.Save("c:\\tmp\\log_" + fileName);
 					conn.Close();
+					return false;
 				}
 			}
 			catch (Exception ex)
@@ -528,6 +532,11 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
 				xls.Save("c:\\tmp\\log_" + fileName);
 				return false;
 			}
+		}
+		else
+		{
+			_dbTran.Rollback();
+			conn.Close();
 		}
 		return true;
 	}
