@@ -509,6 +509,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                                     oConn.Close();
                                     xfile.SetCellValue(1, fil, "No se Genero la entrada");
                                     xfile.Save(@"c:\tmp\log_" + archivo);
+                                    return false;
                                 }
                                 else
                                 {
@@ -532,6 +533,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                                     oConn.Close();
                                     xfile.SetCellValue(1, fil, "No se Genero la entrada");
                                     xfile.Save(@"c:\tmp\log_" + archivo);
+                                    return false;
                                 }
                                 else
                                 {
@@ -539,6 +541,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                                     xfile.SetCellValue(1, fil, "No se Genero la entrada");
                                     xfile.Save(@"c:\tmp\log_" + archivo);
                                     oConn.Close();
+                                    return false;
 
                                 }
                             
@@ -550,6 +553,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                             xfile.SetCellValue(1, fil, "Error al correr el sp_MELVIFEN_GeneraOrdenEntradaImp");
                             xfile.Save(@"c:\tmp\log_" + archivo);
                             oConn.Close();
+                            return false;
                         }
                     }
                     else
@@ -558,6 +562,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                         xfile.Save(@"c:\tmp\log_" + archivo);
                         trans.Rollback();
                         oConn.Close();
+                        return false;
                     }
 
                 }
@@ -575,6 +580,11 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                 return false;
             }
 
+        }
+        else
+        {
+            trans.Rollback();
+            oConn.Close();
         }
         return true;
     }
