@@ -341,6 +341,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                                 cn.Close();
                                 Excel.SetCellValue(1, tope, "No se Genero la entrada");
                                 Excel.Save("c:\\tmp\\log_" + NombreArchivo);
+                                return false;
                             }
                             else
                             {
@@ -366,6 +367,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                                 cn.Close();
                                 Excel.SetCellValue(1, tope, "No se Genero la entrada");
                                 Excel.Save("c:\\tmp\\log_" + NombreArchivo);
+                                return false;
                             }
                             else
                             {
@@ -373,6 +375,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                                 Excel.SetCellValue(1, tope, "No se Genero la entrada");
                                 Excel.Save("c:\\tmp\\log_" + NombreArchivo);
                                 cn.Close();
+                                return false;
                             }
 
                         }
@@ -383,6 +386,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                         Excel.SetCellValue(1, tope, "Error al correr el sp_MELVIFEN_GeneraOrdenEntradaImp");
                         Excel.Save("c:\\tmp\\log_" + NombreArchivo);
                         cn.Close();
+                        return false;
                     }
                 }
                 else
@@ -390,6 +394,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                     Excel.Save("c:\\tmp\\log_" + NombreArchivo);
                     transaccion.Rollback();
                     cn.Close();
+                    return false;
                 }
             }
             catch (Exception e)
@@ -407,6 +412,12 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
 
         }
 
+
+        else
+        {
+            transaccion.Rollback();
+            cn.Close();
+        }
 
         return true;
     }
