@@ -268,7 +268,7 @@ public class clsMELVIFEN_OrdenTrabajo: clsMELVIFEN_ClaseBase
     public DataSet GuardaOrdenTrabajoAsignacion()
     {
         string fechaCompromiso;
-        if (Otr_FechaCompromisoEntrega.ToString() == "")
+        if (Otr_FechaCompromisoEntrega == DateTime.MinValue)
         {
             fechaCompromiso = "";
         }
