@@ -19,7 +19,7 @@ internal static class clsMELVIFEN_PersistDataUtilies
 
             try
             {
-                t.Columns.Add(ColPropInfo.Name, ColPropInfo.PropertyType);
+                t.Columns.Add(ColPropInfo.Name, Nullable.GetUnderlyingType(ColPropInfo.PropertyType) ?? ColPropInfo.PropertyType);
             }
             catch
             {
