@@ -236,7 +236,7 @@ public class clsMELVIFEN_Prc_OrdenProduccion {
 
    public DataSet ConsultaTarimas() {
       this.oData.Sentencia = "EXEC sp_MELVIFEN_OrdenProduccionTarimaConsulta "
-         + (this.ID_Incidencia == null || this.ID_Incidencia.Trim().Length == 0 ? "" : "@ID_Incidencia = '" + this.ID_Incidencia.Trim().Replace("'", "''") + "'")
+         + (this.ID_Incidencia == null || this.ID_Incidencia.Trim().Length == 0 ? "@ID_Incidencia = NULL" : "@ID_Incidencia = '" + this.ID_Incidencia.Trim().Replace("'", "''") + "'")
          + (this.ID_OrdenProduccionEstacionProduccion <= 0 ? "" : ",@ID_OrdenProduccionEstacionProduccion = " + this.ID_OrdenProduccionEstacionProduccion.ToString())
       ;
 
@@ -253,7 +253,7 @@ public class clsMELVIFEN_Prc_OrdenProduccion {
 
    public DataSet ConsultaTarimasAProducir() {
       this.oData.Sentencia = "EXEC sp_MELVIFEN_OrdenProduccionTarimasAProducir "
-         + (this.ID_Incidencia == null || this.ID_Incidencia.Trim().Length == 0 ? "" : "@ID_Incidencia = '" + this.ID_Incidencia.Trim().Replace("'", "''") + "'")
+         + (this.ID_Incidencia == null || this.ID_Incidencia.Trim().Length == 0 ? "@ID_Incidencia = NULL" : "@ID_Incidencia = '" + this.ID_Incidencia.Trim().Replace("'", "''") + "'")
          + (this.ID_OrdenProduccionDetalle <= 0 ? "" : ",@ID_OrdenProduccionDetalle = " + this.ID_OrdenProduccionDetalle.ToString())
       ;
       return this.GeneraSet();
