@@ -248,6 +248,7 @@ public class clsMELVIFEN_Prc_SolicitudPersonalExterno
         if (int.Parse(dsPerExt.Tables[0].Rows[0]["Error"].ToString()) != 0)
         {
             ErrorSolPerExt = dsPerExt.Tables[0].Rows[0]["Descripcion"].ToString();
+            ret = false;
         }
         else
         {
@@ -273,12 +274,13 @@ public class clsMELVIFEN_Prc_SolicitudPersonalExterno
         oData.Sentencia = "Exec sp_MELVIFEN_Orden_SolPersonalExternodet " + ID_SolPersonalExterno.ToString() + "," +
                                                               ID_SolPersonalExternoDet.ToString() + ",'" +
                                                               EscapaSql(ID_IncidenciaDetalle) + "','" +
-                                                              String.Format("",ospe_Fecha) +"'";
+                                                              String.Format("{0:yyyyMMdd HH:mm}",ospe_Fecha) +"'";
         oData.GetData(ref dsPerExt);
 
         if (int.Parse(dsPerExt.Tables[0].Rows[0]["Error"].ToString()) != 0)
         {
             ErrorSolPerExt = dsPerExt.Tables[0].Rows[0]["Descripcion"].ToString();
+            ret = false;
         }
         else
         {
