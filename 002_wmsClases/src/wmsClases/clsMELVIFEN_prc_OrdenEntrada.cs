@@ -234,9 +234,9 @@ namespace Fletera
             loData.DataBase = BasedeDatos;
             loData.Sentencia = "sp_MELVIFEN_OrdenEntradaCabConsulta " +
                 ID_OrdenEntrada.ToString() + ", '" +
-                Oen_Referencia + "','" +
-                FechaInicio + "','" +
-                FechaTermino + "','" +
+                EscapaSql(Oen_Referencia) + "','" +
+                EscapaSql(FechaInicio) + "','" +
+                EscapaSql(FechaTermino) + "','" +
                 ID_Estatus.ToString() + "','',"+
                 ID_PersonaUsuario.ToString()+","+
                 ID_Roll.ToString();
@@ -465,14 +465,14 @@ namespace Fletera
                 ",@id_moneda=" + ID_Moneda.ToString() +
                 ",@id_unidadMedidaPesoNeto=" + ID_UnidadMedidaPesoNeto.ToString() +
                 ",@id_unidadMedidaPesoBruto=" + ID_UnidadMedidaPesoBruto.ToString() +
-                ",@Oen_Referencia='" + Oen_Referencia + "'" +
-                ",@Oen_Job='" + Oen_Job + "'" +
-                ",@Oen_PackingList='" + Oen_PackingList + "'" +
-                ",@Oen_PedimentoAmericano='" + Oen_PedimentoAmericano + "'" +
-                ",@Oen_Pedimento='" + Oen_Pedimento + "'" +
-                ",@Oen_Observaciones='" + Oen_Observaciones + "'" +
-                ",@Oen_Documento='" + Oen_Documento + "'" +
-                ",@Oen_NumeroControl='" + Oen_NumeroControl + "'" +
+                ",@Oen_Referencia='" + EscapaSql(Oen_Referencia) + "'" +
+                ",@Oen_Job='" + EscapaSql(Oen_Job) + "'" +
+                ",@Oen_PackingList='" + EscapaSql(Oen_PackingList) + "'" +
+                ",@Oen_PedimentoAmericano='" + EscapaSql(Oen_PedimentoAmericano) + "'" +
+                ",@Oen_Pedimento='" + EscapaSql(Oen_Pedimento) + "'" +
+                ",@Oen_Observaciones='" + EscapaSql(Oen_Observaciones) + "'" +
+                ",@Oen_Documento='" + EscapaSql(Oen_Documento) + "'" +
+                ",@Oen_NumeroControl='" + EscapaSql(Oen_NumeroControl) + "'" +
                 ",@Oen_FechaFactura='" + String.Format("{0:yyyyMMdd}", Oen_FechaFactura) + "'" +
                 ",@Oen_ValorFactura=" + Oen_ValorFactura.ToString() +
                 ",@Oen_FechaLlegadaMexico='" + String.Format("{0:yyyyMMdd}", Oen_FechaLlegadaMexico) + "'" +
@@ -575,16 +575,17 @@ namespace Fletera
                 {
                     Error_OrdenEntrada = lds_Ordenentrada.Tables[(lds_Ordenentrada.Tables.Count - 1)].Rows[0]["DescripcionError"].ToString().Trim();
 
+                    lb_Retorno = true;
                     if (BasedeDatos == "FH_PRIRORIX")
                     {
-                        EnviaNotificacionPrirorixEntradaAfectada();
+                        lb_Retorno = EnviaNotificacionPrirorixEntradaAfectada();
                     }
-                    lb_Retorno = true;
                 }
             }
             catch (Exception ex)
             {
                 Error_OrdenEntrada = ex.Message;
+                lb_Retorno = false;
             }
 
             if (lb_Retorno && !BasedeDatos.Contains("renvevel"))
@@ -601,9 +602,14 @@ namespace Fletera
         /// <returns></returns>
         public bool EnviaCorreo()
         {
-            Sentencia = "EXEC sp_MELVIFEN_EnviaArchivoEntrada @Ruta = '" + Ruta + "',@ID_Incidencia = '" + ID_Incidencia + "'";
+            Sentencia = "EXEC sp_MELVIFEN_EnviaArchivoEntrada @Ruta = '" + EscapaSql(Ruta) + "',@ID_Incidencia = '" + EscapaSql(ID_Incidencia) + "'";
 
             return ExecConResultadoStd();
+        }
+
+        private static string EscapaSql(string valor)
+        {
+            return valor == null ? null : valor.Replace("'", "''");
         }
 
         private void EnviaNotificacionEntradaAfectada()
@@ -822,7 +828,7 @@ namespace Fletera
                                 ",@id_Aduana = " + ID_Aduana.ToString().Trim() + "" +
                                 ",@id_moneda = " + ID_Moneda.ToString().Trim() + "" +
                                 ",@Oed_PO= '" + Oed_PO.ToString().Trim() + "'" +
-                                ",@Oed_SalesOrder= '" + Oed_SalesOrder.ToString().Trim() + "'" +
+                                ",@Oed_SalesOrder= '" + EscapaSql(Oed_SalesOrder.ToString().Trim()) + "'" +
                                 ",@ID_ProductoPresentacion= " + ID_ProductoPresentacion.ToString().Trim() + "" +
                                 ",@Oed_CantidadUnidaVenta = " + Oed_CantidadUnidaVenta.ToString().Trim() + "" +
 
@@ -895,7 +901,7 @@ namespace Fletera
             loData.DataBase = BasedeDatos;
 
             loData.Sentencia = "EXECUTE sp_MELVIFEN_OrdenEntradaDetalleValorFactura " +
-                    "'" + Oed_SalesOrder.Trim() + "'," +
+                    "'" + EscapaSql(Oed_SalesOrder.Trim()) + "'," +
                     Oed_PrecioUnitarioCompra.ToString().Trim() + "," +
                     ID_PersonaUsuario.ToString().Trim() + "," +
                     ID_OrdenEntrada.ToString().Trim() + ",'" +
@@ -929,9 +935,9 @@ namespace Fletera
             loData.DataBase = BasedeDatos;
             loData.Sentencia = "sp_MELVIFEN_OrdenEntradaCabConsulta " +
                 ID_OrdenEntrada.ToString() + ", '" +
-                Oen_Referencia + "','" +
-                FechaInicio + "','" +
-                FechaTermino + "','" +
+                EscapaSql(Oen_Referencia) + "','" +
+                EscapaSql(FechaInicio) + "','" +
+                EscapaSql(FechaTermino) + "','" +
                 ID_Estatus.ToString() + "','',"+
                 ID_PersonaUsuario.ToString() + "," +
                 ID_Roll.ToString()+","+tipo;
@@ -952,9 +958,9 @@ namespace Fletera
             loData.DataBase = BasedeDatos;
             loData.Sentencia = "sp_MELVIFEN_OrdenProduccionCabConsulta " +
                 ID_OrdenEntrada.ToString() + ", '" +
-                Oen_Referencia + "','" +
-                FechaInicio + "','" +
-                FechaTermino + "','" +
+                EscapaSql(Oen_Referencia) + "','" +
+                EscapaSql(FechaInicio) + "','" +
+                EscapaSql(FechaTermino) + "','" +
                 ID_Estatus.ToString() + "','',"+
                 ID_PersonaUsuario.ToString() + "," +
                 ID_Roll.ToString();
@@ -1011,14 +1017,14 @@ namespace Fletera
                 ",@id_moneda=" + ID_Moneda.ToString() +
                 ",@id_unidadMedidaPesoNeto=" + ID_UnidadMedidaPesoNeto.ToString() +
                 ",@id_unidadMedidaPesoBruto=" + ID_UnidadMedidaPesoBruto.ToString() +
-                ",@Oen_Referencia='" + Oen_Referencia + "'" +
-                ",@Oen_Job='" + Oen_Job + "'" +
-                ",@Oen_PackingList='" + Oen_PackingList + "'" +
-                ",@Oen_PedimentoAmericano='" + Oen_PedimentoAmericano + "'" +
-                ",@Oen_Pedimento='" + Oen_Pedimento + "'" +
-                ",@Oen_Observaciones='" + Oen_Observaciones + "'" +
-                ",@Oen_Documento='" + Oen_Documento + "'" +
-                ",@Oen_NumeroControl='" + Oen_NumeroControl + "'" +
+                ",@Oen_Referencia='" + EscapaSql(Oen_Referencia) + "'" +
+                ",@Oen_Job='" + EscapaSql(Oen_Job) + "'" +
+                ",@Oen_PackingList='" + EscapaSql(Oen_PackingList) + "'" +
+                ",@Oen_PedimentoAmericano='" + EscapaSql(Oen_PedimentoAmericano) + "'" +
+                ",@Oen_Pedimento='" + EscapaSql(Oen_Pedimento) + "'" +
+                ",@Oen_Observaciones='" + EscapaSql(Oen_Observaciones) + "'" +
+                ",@Oen_Documento='" + EscapaSql(Oen_Documento) + "'" +
+                ",@Oen_NumeroControl='" + EscapaSql(Oen_NumeroControl) + "'" +
                 ",@Oen_FechaFactura='" + String.Format("{0:yyyyMMdd}", Oen_FechaFactura) + "'" +
                 ",@Oen_ValorFactura=" + Oen_ValorFactura.ToString() +
                 ",@Oen_FechaLlegadaMexico='" + String.Format("{0:yyyyMMdd}", Oen_FechaLlegadaMexico) + "'" +
@@ -1090,7 +1096,7 @@ namespace Fletera
                 ",@id_personaUsuario=" + ID_PersonaUsuario.ToString() +
                 ",@id_Estatus=" + ID_Estatus.ToString() +
                 ",@id_entidadnegocioCliente=null" +
-                ",@Oen_Referencia='" + Oen_Referencia.ToString() + "'" +
+                ",@Oen_Referencia='" + EscapaSql(Oen_Referencia.ToString()) + "'" +
                 ",@Oen_FechaLlegadaAlmacen='" + String.Format("{0:yyyyMMdd HH:mm}", Oen_FechaLlegadaAlmacen) + "'" +
                 ",@id_almacen= 1" +
                 ",@ID_Inconformidad=" + (ID_InconformidadCIL > 0 ? ID_InconformidadCIL.ToString() : "null");
