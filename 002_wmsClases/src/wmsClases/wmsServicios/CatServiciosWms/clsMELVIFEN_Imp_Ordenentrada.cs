@@ -273,7 +273,7 @@ using System.Web.UI;
                     } 
                     
                     if(logerrores.GetCellValue(contRow, 21)!=null){
-                        Prd_ClaveImpExp=logerrores.GetCellValue(contRow, 20).ToString();
+                        Prd_ClaveImpExp=logerrores.GetCellValue(contRow, 21).ToString();
                     }else{
                         Prd_ClaveImpExp="";
                     }
@@ -304,7 +304,7 @@ using System.Web.UI;
 
                     if(logerrores.GetCellValue(contRow, 24)!=null)
                     {
-                        Prd_MonedaDestino=logerrores.GetCellValue(contRow, 23).ToString();
+                        Prd_MonedaDestino=logerrores.GetCellValue(contRow, 24).ToString();
                     }
                     else
                     {
@@ -371,7 +371,7 @@ using System.Web.UI;
                     }
                     if(logerrores.GetCellValue(contRow, 31)!=null)
                     {
-                        Prd_DescripcionUM=logerrores.GetCellValue(contRow, 32).ToString();
+                        Prd_DescripcionUM=logerrores.GetCellValue(contRow, 31).ToString();
                         contReferenciaSalto=0;
                     }
                     else
@@ -599,6 +599,7 @@ using System.Web.UI;
                                 conexion.Close();
                                 logerrores.SetCellValue(1, rowdonde, "No se Genero la entrada");
                                 logerrores.Save("c:\\tmp\\log_" + nameArchivo);
+                                return false;
                             }
                             else
                             {
@@ -622,6 +623,7 @@ using System.Web.UI;
                                 conexion.Close();
                                 logerrores.SetCellValue(1, rowdonde, "No se Genero la entrada");
                                 logerrores.Save("c:\\tmp\\log_" + nameArchivo);
+                                return false;
 
 
                             }
@@ -631,6 +633,7 @@ using System.Web.UI;
                                 logerrores.SetCellValue(1, rowdonde, "No se Genero la entrada");
                                 logerrores.Save("c:\\tmp\\log_" + nameArchivo);
                                 conexion.Close();
+                                return false;
                             }
                         } 
                     }
@@ -640,6 +643,7 @@ using System.Web.UI;
                         logerrores.SetCellValue(1, rowdonde, "Error al correr el sp_MELVIFEN_GeneraOrdenEntradaImp");
                         logerrores.Save("c:\\tmp\\log_" + nameArchivo);
                         conexion.Close();
+                        return false;
                     }
             }
             else
@@ -648,6 +652,7 @@ using System.Web.UI;
                 logerrores.Save("c:\\tmp\\log_" + nameArchivo);
                 transaccion.Rollback();
                 conexion.Close();
+                return false;
             }
             }      
             catch (Exception ex)
@@ -660,6 +665,11 @@ using System.Web.UI;
                 logerrores.Save("c:\\tmp\\log_" + nameArchivo);
                 return false;
             }
+        }
+        else
+        {
+            transaccion.Rollback();
+            conexion.Close();
         }
         return true;   
         }   
