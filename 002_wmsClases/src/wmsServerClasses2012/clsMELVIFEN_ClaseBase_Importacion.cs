@@ -257,7 +257,7 @@ public class clsMELVIFEN_ClaseBase_Importacion : clsMELVIFEN_ClaseBase
                                 case tipoDeDatos.tDateTime:
                                     try
                                     {
-                                        campo = "'" + DateTime.Parse("30/12/1899").AddDays(Double.Parse(archivoXls.GetCellValue(noDeLinea, i).ToString().Trim())).ToString("yyyyMMdd HH:mm:ss") + "'";
+                                        campo = "'" + new DateTime(1899, 12, 30).AddDays(Double.Parse(archivoXls.GetCellValue(noDeLinea, i).ToString().Trim())).ToString("yyyyMMdd HH:mm:ss") + "'";
                                     }
                                     catch (Exception e)
                                     {
@@ -267,7 +267,7 @@ public class clsMELVIFEN_ClaseBase_Importacion : clsMELVIFEN_ClaseBase
                                 case tipoDeDatos.tDate:
                                     try
                                     {
-                                        campo = "'" + DateTime.Parse( archivoXls.GetCellValue(noDeLinea, i).ToString().Trim() ).ToString("yyyyMMdd") + "'"; 
+                                        campo = "'" + (archivoXls.GetCellValue(noDeLinea, i) is double ? DateTime.FromOADate((double)archivoXls.GetCellValue(noDeLinea, i)) : DateTime.Parse( archivoXls.GetCellValue(noDeLinea, i).ToString().Trim() )).ToString("yyyyMMdd") + "'"; 
                                     }
                                     catch (Exception e)
                                     {

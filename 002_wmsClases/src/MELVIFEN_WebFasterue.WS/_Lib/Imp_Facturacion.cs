@@ -382,7 +382,7 @@ public class clsMELVIFEN_Imp_Facturacion
                                 try
                                 {
                                     var strDate = "'";
-                                    DateTime dt = DateTime.Parse("30/12/1899");
+                                    DateTime dt = new DateTime(1899, 12, 30);
                                     dt = dt.AddDays(double.Parse(archivoXls.GetCellValue(noDeLinea, i).ToString().Trim()));
                                     sValue = strDate + dt.ToString("yyyyMMdd HH:mm:ss") + "'";
                                 }

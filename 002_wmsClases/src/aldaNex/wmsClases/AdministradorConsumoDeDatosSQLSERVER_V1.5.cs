@@ -302,7 +302,7 @@ namespace MELVIFEN
                                 case tipoDeDatos.tDateTime:
                                     try
                                     {
-                                        strValor = "'" + DateTime.Parse("30/12/1899").AddDays(double.Parse(archivoXls.GetCellValue(noDeLinea, i).ToString().Trim())).ToString("yyyyMMdd HH:mm:ss") + "'";
+                                        strValor = "'" + new DateTime(1899, 12, 30).AddDays(double.Parse(archivoXls.GetCellValue(noDeLinea, i).ToString().Trim())).ToString("yyyyMMdd HH:mm:ss") + "'";
                                     }
                                     catch (Exception ex)
                                     {
