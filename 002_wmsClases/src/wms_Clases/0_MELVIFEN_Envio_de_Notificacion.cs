@@ -109,7 +109,7 @@ public class ClsUtilities
 
                 int lnIndex = 0;
 
-                foreach (string item in lstArchivos)
+                foreach (string item in lstArchivos ?? new List<string>())
                 {
 
                     switch (System.IO.Path.GetExtension(item))
@@ -256,7 +256,7 @@ public class ClsUtilities
                 break;
 
         }
-        Attachment attachment = new Attachment(Mem_Archivo, ct);
+        Attachment attachment = Mem_Archivo != null ? new Attachment(Mem_Archivo, ct) : null;
 
         try
         {
@@ -278,7 +278,7 @@ public class ClsUtilities
                 message.From = from;
                 client.Send(message);
                 message = null;
-                attachment.Dispose();
+                if (attachment != null) attachment.Dispose();
                 if (System.IO.File.Exists(Archivo)) System.IO.File.Delete(Archivo);
             }
         }
