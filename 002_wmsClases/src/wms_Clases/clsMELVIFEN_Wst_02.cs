@@ -192,6 +192,7 @@ public class clsMELVIFEN_Wst_02 : clsMELVIFEN_Wst_ClaseBase
         if (!ExecConResultadoStd())
         {
             generaMensajeDeError(MensajeDeResultado);
+            bRes = false;
         }
         else
         {
@@ -390,9 +391,9 @@ public class clsMELVIFEN_Wst_02 : clsMELVIFEN_Wst_ClaseBase
                 ",@W02C_OrdenSalidaReferencia = " + (dr["OrdenSalidaReferencia"] == null || dr["OrdenSalidaReferencia"].ToString().Trim().Length == 0 ? "NULL" : "'" + dr["OrdenSalidaReferencia"].ToString().Replace("'", "''") + "'") +
                 ",@W02C_FacturaTransportista = " + (dr["FacturaTransportista"] == null || dr["FacturaTransportista"].ToString().Trim().Length == 0 ? "NULL" : "'" + dr["FacturaTransportista"].ToString().Replace("'", "''") + "'") +
                 ",@W02C_EntregaDocumentacionOriginal = " + (dr["EntregaDocumentacionOriginal"] == null || dr["EntregaDocumentacionOriginal"].ToString().Trim().Length == 0 || !bool.TryParse(dr["EntregaDocumentacionOriginal"].ToString(), out bBool) ? "NULL" : (bBool ? "1" : "0")) +
-                ",@W02C_FechaRegistroCliente = " + (dr["FechaRegistroCliente"] == null || dr["FechaRegistroCliente"].ToString().Trim().Length == 0 || !DateTime.TryParse(dr["FechaRegistroCliente"].ToString(),out dtDateTime) ? "NULL" : "'" + (dtDateTime == DateTime.MinValue ? "NULL" :  dtDateTime.ToString("yyyyMMdd HH:mm:ss") + "'")) +
-                ",@W02C_FechaCompromisoInicio = " + (dr["FechaCompromisoInicio"] == null || dr["FechaCompromisoInicio"].ToString().Trim().Length == 0 || !DateTime.TryParse(dr["FechaCompromisoInicio"].ToString(), out dtDateTime) ? "NULL" : "'" + (dtDateTime == DateTime.MinValue ? "NULL" : dtDateTime.ToString("yyyyMMdd HH:mm:ss") + "'")) +
-                ",@W02C_FechaCompromisoTermino = " + (dr["FechaCompromisoTermino"] == null || dr["FechaCompromisoTermino"].ToString().Trim().Length == 0 || !DateTime.TryParse(dr["FechaCompromisoTermino"].ToString(),out dtDateTime) ? "NULL" : "'" + (dtDateTime == DateTime.MinValue ? "NULL" : dtDateTime.ToString("yyyyMMdd HH:mm:ss") + "'")) +
+                ",@W02C_FechaRegistroCliente = " + (dr["FechaRegistroCliente"] == null || dr["FechaRegistroCliente"].ToString().Trim().Length == 0 || !DateTime.TryParse(dr["FechaRegistroCliente"].ToString(),out dtDateTime) ? "NULL" : (dtDateTime == DateTime.MinValue ? "NULL" : "'" + dtDateTime.ToString("yyyyMMdd HH:mm:ss") + "'")) +
+                ",@W02C_FechaCompromisoInicio = " + (dr["FechaCompromisoInicio"] == null || dr["FechaCompromisoInicio"].ToString().Trim().Length == 0 || !DateTime.TryParse(dr["FechaCompromisoInicio"].ToString(), out dtDateTime) ? "NULL" : (dtDateTime == DateTime.MinValue ? "NULL" : "'" + dtDateTime.ToString("yyyyMMdd HH:mm:ss") + "'")) +
+                ",@W02C_FechaCompromisoTermino = " + (dr["FechaCompromisoTermino"] == null || dr["FechaCompromisoTermino"].ToString().Trim().Length == 0 || !DateTime.TryParse(dr["FechaCompromisoTermino"].ToString(),out dtDateTime) ? "NULL" : (dtDateTime == DateTime.MinValue ? "NULL" : "'" + dtDateTime.ToString("yyyyMMdd HH:mm:ss") + "'")) +
                 ",@W02C_InstruccionesEspecialesEntrega = " + (dr["InstruccionesEspecialesEntrega"] == null || dr["InstruccionesEspecialesEntrega"].ToString().Trim().Length == 0 ? "NULL" : "'" + dr["InstruccionesEspecialesEntrega"].ToString().Replace("'", "''") + "'") +
                 ",@W02C_ContenedorNumero = " + (dr["ContenedorNumero"] == null || dr["ContenedorNumero"].ToString().Trim().Length == 0 ? "NULL" : "'" + dr["ContenedorNumero"].ToString().Replace("'", "''") + "'");
 
