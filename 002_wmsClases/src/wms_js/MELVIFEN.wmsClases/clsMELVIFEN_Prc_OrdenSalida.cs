@@ -1024,7 +1024,7 @@ public class clsMELVIFEN_Prc_OrdenSalida_Mobil : clsMELVIFEN_ClaseBase
 
     public DataSet BloquearOrden()
     {
-        Sentencia = "execute sp_MELVIFEN_BloquearOrdenSalida '" + EscapaTexto(ID_Incidencia.Trim()) + "'," + TipoBlo + "," + ID_PersonaUsuario.ToString();
+        Sentencia = "execute sp_MELVIFEN_BloquearOrdenSalida '" + EscapaTexto(ID_Incidencia.Trim()) + "'," + EscapaEntero(TipoBlo) + "," + ID_PersonaUsuario.ToString();
 
         DataSet oDstemp = new DataSet();
 
@@ -1032,12 +1032,12 @@ public class clsMELVIFEN_Prc_OrdenSalida_Mobil : clsMELVIFEN_ClaseBase
         EstatusBitacora = oDstemp.Tables[0].Rows[0]["error"].ToString().Trim();
         BitacoraSalidas();
 
-        return GeneraSet();
+        return oDstemp;
     }
 
     public DataSet DesBloquearOrden()
     {
-        Sentencia = "execute sp_MELVIFEN_BloquearOrdenSalida '" + EscapaTexto(ID_Incidencia.Trim()) + "'," + TipoBlo + "," + ID_PersonaUsuario.ToString() ;
+        Sentencia = "execute sp_MELVIFEN_BloquearOrdenSalida '" + EscapaTexto(ID_Incidencia.Trim()) + "'," + EscapaEntero(TipoBlo) + "," + ID_PersonaUsuario.ToString() ;
 
         DataSet oDstemp = new DataSet();
 
@@ -1045,7 +1045,7 @@ public class clsMELVIFEN_Prc_OrdenSalida_Mobil : clsMELVIFEN_ClaseBase
         EstatusBitacora = oDstemp.Tables[0].Rows[0]["error"].ToString().Trim();
         BitacoraSalidas();
 
-        return GeneraSet();
+        return oDstemp;
     }
 
     #region Obtener Partidas Detalle (dataset)
@@ -1068,7 +1068,7 @@ public class clsMELVIFEN_Prc_OrdenSalida_Mobil : clsMELVIFEN_ClaseBase
         Sentencia = "EXEC sp_MELVIFEN_OrdenSalidaCabConsulta_Mobil @Referencia = " + (Busqueda == null || Busqueda.Trim().Length == 0 ? "NULL" : "'" + EscapaTexto(Busqueda.Trim()) + "'")
          + ",@FechaInicio = " + (fechaInicio == DateTime.MinValue ? "NULL" : "'" + string.Format("{0:yyyyMMdd}", fechaInicio) + "'")
          + ",@FechaTermino = " + (fechaTermino == DateTime.MinValue ? "NULL" : "'" + string.Format("{0:yyyyMMdd}", fechaTermino) + "'")
-         + ",@EstatusSalida = " + (Estatus == null || Estatus.Trim().Length == 0 ? "NULL" : Estatus)
+         + ",@EstatusSalida = " + EscapaEntero(Estatus)
          + ",@ID_Persona = " + ID_PersonaUsuario
          + ",@ID_Roll = " + ID_Roll
          ;
@@ -1453,7 +1453,7 @@ public class clsMELVIFEN_Prc_OrdenSalida_Mobil : clsMELVIFEN_ClaseBase
         DataSet oDs = GeneraSet();
         EstatusBitacora = oDs.Tables[oDs.Tables.Count - 1].Rows[0]["error"].ToString().Trim();
         BitacoraSalidas();
-        return GeneraSet();
+        return oDs;
     }
     #endregion
 
@@ -1464,7 +1464,7 @@ public class clsMELVIFEN_Prc_OrdenSalida_Mobil : clsMELVIFEN_ClaseBase
         DataSet oDs = GeneraSet();
         EstatusBitacora = oDs.Tables[0].Rows[0]["error"].ToString().Trim();
         BitacoraSalidas();
-        return GeneraSet();
+        return oDs;
     }
     #endregion
 
@@ -1526,7 +1526,7 @@ public class clsMELVIFEN_Prc_OrdenSalida_Mobil : clsMELVIFEN_ClaseBase
         DataSet oDs = GeneraSet();
         EstatusBitacora = oDs.Tables[oDs.Tables.Count - 1].Rows[0]["error"].ToString().Trim();
         BitacoraSalidas();
-        return GeneraSet();
+        return oDs;
     }
     #endregion
     #endregion
@@ -1534,9 +1534,10 @@ public class clsMELVIFEN_Prc_OrdenSalida_Mobil : clsMELVIFEN_ClaseBase
     #region Agrega Servicios Adicionales
     public void InicializaSalidaServicioAdicionalOrdenSalida()
     {
-        Sentencia = "delete MELVIFEN_ordensalidaservicioadicional where id_incidencia='" + ID_Incidencia.ToString().Trim() + "'";
+        Sentencia = "delete MELVIFEN_ordensalidaservicioadicional where id_incidencia='" + EscapaTexto(ID_Incidencia.ToString().Trim()) + "'";
         try
         {
+            GeneraSet();
             EstatusBitacora = "0";
         }
         catch
@@ -1661,13 +1662,13 @@ public class clsMELVIFEN_Prc_OrdenSalida_Mobil : clsMELVIFEN_ClaseBase
 
         EstatusBitacora = lds.Tables[lds.Tables.Count - 1].Rows[0]["Descripcion"].ToString().Trim();
 
-        return GeneraSet();
+        return lds;
     }
     #endregion
     #region Buscar Nº SERIE
     public DataSet BuscaSerie()
     {
-        Sentencia = "sp_MELVIFEN_Rpt_ConsultaSeries " + Serie;
+        Sentencia = "sp_MELVIFEN_Rpt_ConsultaSeries '" + EscapaTexto(Serie) + "'";
         return GeneraSet();
     }
     #endregion
@@ -1694,9 +1695,9 @@ public class clsMELVIFEN_Prc_OrdenSalida_Mobil : clsMELVIFEN_ClaseBase
     public DataSet ObtieneGuias(string Guia,string Tipo, string id_Entidad)
     {
         Sentencia = "Execute SP_MELVIFEN_ImpPaqueteriaA " +
-            " @tipo = " + Tipo + 
+            " @tipo = " + EscapaEntero(Tipo) + 
             ",@ImpPaq_Guia='" + EscapaTexto(Guia) + 
-            "',@id_Entidad=" + id_Entidad +
+            "',@id_Entidad=" + EscapaEntero(id_Entidad) +
             ",@ImpPaq_Referencia='" + EscapaTexto(Referencia) +
             "',@id_incidencia='" + EscapaTexto(ID_Incidencia) + 
             "'";
@@ -1857,6 +1858,8 @@ public class clsMELVIFEN_Prc_OrdenSalida_Mobil : clsMELVIFEN_ClaseBase
         bool lb_Resultado = false;
         BeginTransaction();
         transaccionIniciada = true;
+        try
+        {
         Sentencia = "EXEC sp_MELVIFEN_GeneraOrdenSalidaMobil @ID_Incidencia = " + (ID_Incidencia == null || ID_Incidencia.Trim().Length == 0 ? "NULL" : "'" + EscapaTexto(ID_Incidencia.Trim()) + "'")
             + ",@ID_PersonaUsuario = " + (ID_PersonaUsuario <= 0 ? "NULL" : ID_PersonaUsuario.ToString());
 
@@ -1907,6 +1910,11 @@ public class clsMELVIFEN_Prc_OrdenSalida_Mobil : clsMELVIFEN_ClaseBase
                         lb_Resultado = false;
                     }
                 }
+                else
+                {
+                    Rollback();
+                    lb_Resultado = false;
+                }
             }
             else
             {
@@ -1918,6 +1926,12 @@ public class clsMELVIFEN_Prc_OrdenSalida_Mobil : clsMELVIFEN_ClaseBase
         {
             Rollback();
             lb_Resultado = false;
+        }
+        }
+        catch
+        {
+            Rollback();
+            throw;
         }
         return lb_Resultado;
     }
@@ -1967,6 +1981,12 @@ public class clsMELVIFEN_Prc_OrdenSalida_Mobil : clsMELVIFEN_ClaseBase
     private static string EscapaTexto(string valor)
     {
         return valor == null ? null : valor.Replace("'", "''");
+    }
+
+    private static string EscapaEntero(string valor)
+    {
+        long numero;
+        return (valor != null && long.TryParse(valor.Trim(), out numero)) ? valor.Trim() : "NULL";
     }
 
     #endregion
