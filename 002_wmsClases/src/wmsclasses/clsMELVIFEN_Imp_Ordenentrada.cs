@@ -355,6 +355,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                                 cnx.Close();
                                 xls.SetCellValue(1, nOrden, "No se Genero la entrada");
                                 xls.Save("c:\\tmp\\log_" + sarchivo);
+                                return false;
                             }
                             else
                             {
@@ -378,6 +379,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                                 cnx.Close();
                                 xls.SetCellValue(1, nOrden, "No se Genero la entrada");
                                 xls.Save("c:\\tmp\\log_" + sarchivo);
+                                return false;
                             }
                             else
                             {
@@ -385,6 +387,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                                 xls.SetCellValue(1, nOrden, "No se Genero la entrada");
                                 xls.Save("c:\\tmp\\log_" + sarchivo);
                                 cnx.Close();
+                                return false;
                             }
                         }
                     }
@@ -394,6 +397,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                         xls.SetCellValue(1, nOrden, "Error al correr el sp_MELVIFEN_GeneraOrdenEntradaImp");
                         xls.Save("c:\\tmp\\log_" + sarchivo);
                         cnx.Close();
+                        return false;
                     }
                 }
                 else
@@ -401,6 +405,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                     xls.Save("c:\\tmp\\log_" + sarchivo);
                     trans.Rollback();
                     cnx.Close();
+                    return false;
                 }
             }
             catch (Exception ex)
