@@ -24,6 +24,7 @@ namespace clsXML_Functions
         public string XML_ArchivoNombre { get; set; }
 
         const string strWMS_Transaccion_Conocida = "|MELVIFEN_Wst_00|MELVIFEN_Wst_01|MELVIFEN_Wst_02|MELVIFEN_Wst_42|";
+        private static readonly object objArchivoXML_Lock = new object();
 
         public MELVIFEN_Wst_03 MELVIFEN_Wst_03_Resp { get; set; }
         public DateTime RecepcionFecha { get; set; }
@@ -112,7 +113,7 @@ namespace clsXML_Functions
             try
             {
                 clsMELVIFEN_ClaseBase ClaseBD = new clsMELVIFEN_ClaseBase();
-                ClaseBD.ID_PersonaEntidad = 8201;
+                ClaseBD.ID_PersonaEntidad = this.ID_PersonaEntidad;
                 this.BaseDeDatos = ClaseBD.obtenerBaseDeDatos().Trim();
                 if (this.BaseDeDatos == null || this.BaseDeDatos.Trim().Length == 0)
                 {
@@ -510,10 +511,15 @@ namespace clsXML_Functions
         {
             string strArchivoXML = @"c:\tmp\XML_Saliente\WST_03.xml";
             System.Xml.Serialization.XmlSerializer writer = new System.Xml.Serialization.XmlSerializer(typeof(MELVIFEN_Wst_03));
-            StreamWriter file = new StreamWriter(strArchivoXML);
-            writer.Serialize(file, this.MELVIFEN_Wst_03_Resp);
-            file.Close();
-            return File.ReadAllText(strArchivoXML).Replace("<MELVIFEN_Wst_03Wst_03_Detail>","").Replace("</MELVIFEN_Wst_03Wst_03_Detail>","").Replace("\r\n    \r\n","\r\n");
+            lock (objArchivoXML_Lock)
+            {
+                using (StreamWriter file = new StreamWriter(strArchivoXML))
+                {
+                    writer.Serialize(file, this.MELVIFEN_Wst_03_Resp);
+                    file.Close();
+                }
+                return File.ReadAllText(strArchivoXML).Replace("<MELVIFEN_Wst_03Wst_03_Detail>","").Replace("</MELVIFEN_Wst_03Wst_03_Detail>","").Replace("\r\n    \r\n","\r\n");
+            }
         }
         
     }
