@@ -106,7 +106,17 @@ namespace clsXML_Functions
             }
             catch (System.IO.IOException)
             {
-                Escribe(sMensaje);
+                try
+                {
+                    esperaBitacoraSinBloqueo();
+                    using (StreamWriter SW = new StreamWriter(bitacoraPath, true))
+                    {
+                        SW.WriteLine(System.DateTime.Now.ToString("HH:mm:ss.fff") + @"| " + sMensaje);
+                    }
+                }
+                catch (System.IO.IOException)
+                {
+                }
             }
         }
 
