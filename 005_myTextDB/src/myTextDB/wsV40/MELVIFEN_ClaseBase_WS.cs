@@ -108,6 +108,9 @@ namespace clsXML_Functions
                         oTran.Rollback();
                     oTran.Dispose();
                     oTran = null;
+                    oConexion.Close();
+                    oConexion.Dispose();
+                    oConexion = null;
                     Bandera = true;
                 }
                 catch (Exception Err)
