@@ -82,8 +82,7 @@ namespace WMS.Tests
             var wst03 = Wst01("00000000-0000-0000-0000-000000000000", referencia);
 
             Assert.Equal("341", (string)wst03.Element("ID_Estatus"));
-            // Sin cabecera la generación de la orden de entrada contesta con su propio error, que es la respuesta del servicio.
-            Assert.Equal("No existe la cabecera 0.", (string)wst03.Element("Mensaje"));
+            Assert.Equal("El UUID 00000000-0000-0000-0000-000000000000 no corresponde a una sesión activa.", (string)wst03.Element("Mensaje"));
             Assert.True(string.IsNullOrEmpty((string)wst03.Element("TicketWMS")));
             Assert.Equal(0, Consulta("SELECT 1 FROM melvifen_ordenentrada WHERE oen_referencia = '" + referencia + "'").Rows.Count);
         }

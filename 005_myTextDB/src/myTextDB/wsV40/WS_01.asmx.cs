@@ -34,6 +34,7 @@ namespace FH_wsDMS
             string MensajeDeResultado = ""; string Referencia = "";
             clsMELVIFEN_Wst_01 oWst_01 = new clsMELVIFEN_Wst_01();
             DataSet Resultado = new DataSet();
+            DateTime FechaRecepcion = DateTime.Now;
 
 
 
@@ -71,8 +72,11 @@ namespace FH_wsDMS
                                     {
                                         if (ds3.Tables[0].Rows[0]["Error"].ToString() == "0")
                                         {
-                                            ID_Estatus = 340;
-                                            MensajeDeResultado = ds3.Tables[0].Rows[0]["ErrorDesc"].ToString();
+                                            if (ID_Estatus != 341)
+                                            {
+                                                ID_Estatus = 340;
+                                                MensajeDeResultado = ds3.Tables[0].Rows[0]["ErrorDesc"].ToString();
+                                            }
                                         }
                                         else
                                         {
@@ -107,26 +111,29 @@ namespace FH_wsDMS
                     MensajeDeResultado = ds.Tables[0].Rows[0]["ErrorDesc"].ToString(); ;
                 }
 
-                ds4 = oWst_01.MELVIFEN_Wst01_Genera_OrdenEntrada_();
-                if (ds4.Tables[0].Rows.Count > 0)
+                if (ID_Estatus != 341)
                 {
-                    if (ds4.Tables[0].Rows[0]["Error"].ToString() == "0")
+                    ds4 = oWst_01.MELVIFEN_Wst01_Genera_OrdenEntrada_();
+                    if (ds4.Tables[0].Rows.Count > 0)
                     {
-                        Cabecera.ID_Incidencia = ds4.Tables[0].Rows[0]["ID_Incidencia"].ToString();
-                        ID_Estatus = 340;
-                        MensajeDeResultado = ds4.Tables[0].Rows[0]["ErrorDesc"].ToString();
+                        if (ds4.Tables[0].Rows[0]["Error"].ToString() == "0")
+                        {
+                            Cabecera.ID_Incidencia = ds4.Tables[0].Rows[0]["ID_Incidencia"].ToString();
+                            ID_Estatus = 340;
+                            MensajeDeResultado = ds4.Tables[0].Rows[0]["ErrorDesc"].ToString();
 
+                        }
+                        else
+                        {
+                            ID_Estatus = 341;
+                            MensajeDeResultado = ds4.Tables[0].Rows[0]["ErrorDesc"].ToString();
+                        }
                     }
                     else
                     {
                         ID_Estatus = 341;
-                        MensajeDeResultado = ds4.Tables[0].Rows[0]["ErrorDesc"].ToString();
+                        MensajeDeResultado = "No se genero la entrada";
                     }
-                }
-                else
-                {
-                    ID_Estatus = 341;
-                    MensajeDeResultado = "No se genero la entrada";
                 }
             }
             else
@@ -152,8 +159,8 @@ namespace FH_wsDMS
             row["UUID"] = Cabecera.UUID;
             row["ID_Estatus"] = ID_Estatus; ;
             row["Transaccion"] = "WST01";
-            row["FechaRecepcion"] = DateTime.Parse("01/04/2020 15:30");
-            row["FechaRespuesta"] = DateTime.Parse("01/04/2020 15:30");
+            row["FechaRecepcion"] = FechaRecepcion;
+            row["FechaRespuesta"] = DateTime.Now;
             row["Mensaje"] = MensajeDeResultado;
             row["Referencia"] = Referencia; 
             row["TicketWMS"] = Cabecera.ID_Incidencia;
