@@ -816,7 +816,7 @@ namespace Obout.ComboBox {
 			sb.Append("\"" + textBox.ClientID + "\",");
 			sb.Append("\"" + selectedValueStorage.ClientID + "\",");
 			sb.Append("\"" + selectedIndexStorage.ClientID + "\",");
-			sb.Append((SelectionMode == System.Web.UI.WebControls.ListSelectionMode.Single ? SelectedIndex.ToString() : "\"" + SelectedIndexes + "\"") + ",");
+			sb.Append((SelectionMode == System.Web.UI.WebControls.ListSelectionMode.Single ? SelectedIndex.ToString() : "\"" + System.Web.HttpUtility.JavaScriptStringEncode(SelectedIndexes) + "\"") + ",");
 			sb.Append("\"" + Width + "\",");
 			sb.Append("\"" + Height + "\",");
 			sb.Append("\"" + MenuWidth + "\",");
@@ -836,7 +836,7 @@ namespace Obout.ComboBox {
 			sb.Append(AutoValidate.ToString().ToLower() + ",");
 			sb.Append("\"" + EmptyText.Replace("\"", "\\\"").Replace("\r\n", "\\r\\n") + "\",");
 			if(AllowCustomText && SelectedIndex == -1) {
-				sb.Append("\"" + SelectedText.Replace("\"", "\\\"").Replace("\r\n", "\\r\\n") + "\",");
+				sb.Append("\"" + System.Web.HttpUtility.JavaScriptStringEncode(SelectedText) + "\",");
 			} else {
 				sb.Append("\"\",");
 			}
