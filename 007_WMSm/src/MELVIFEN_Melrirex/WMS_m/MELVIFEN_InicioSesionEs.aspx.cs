@@ -377,6 +377,19 @@ namespace WMS_m
             }
             else
             {
+                if (Session["sBase"] == null && BasedeDatos != null && BasedeDatos.Trim().Length > 0)
+                {
+                    if (Session["culture"] == null)
+                    {
+                        Session.Add("culture", "es-MX");
+                    }
+                    ValidaSesion();
+                }
+                if (Session["sBase"] == null)
+                {
+                    clsMELVIFEN_Utils.muestraError(this, "Su sesión ha expirado, favor de intentarlo nuevamente.");
+                    return;
+                }
                 loInicioSesion = new clsMELVIFEN_Prc_InicioSesion();
                 loInicioSesion.BasedeDatos = Session["sBase"].ToString().Trim();
                 DataSet ds = loInicioSesion.RecuperaPassword(this.txtPws.Value.Trim());
