@@ -15,7 +15,7 @@ namespace WMS_m
         protected void Page_Load(object sender, EventArgs e) {
 
             if (Session["ID_Incidencia"] == null || Session["ID_Incidencia"].ToString().Trim() == "") {
-                Session["ID_Incidencia"] = "2905-33971";
+                Response.Redirect("MELVIFEN_Prc_OrdenSalidaCabEditEs.aspx");
             }
 
             if (Session["ID_Incidencia"] != null && Session["ID_Incidencia"].ToString().Trim() != ""){

@@ -85,6 +85,9 @@ namespace WMS.Tests
             navegador.Abre("MELVIFEN_Prc_OrdenSalidaCabEs.aspx");
             navegador.Envia("imgOrdenSalida_Nueva");
             Assert.EndsWith(Orden, navegador.Redireccion);
+            // Sin orden elegida el editor de partidas vuelve a la orden.
+            navegador.Abre("MELVIFEN_Prc_OrdenSalidaDetEditEs.aspx");
+            Assert.EndsWith(Orden, navegador.Redireccion);
             navegador.Abre(Orden);
 
             // Sin referencia ni destino la página dice qué falta.
