@@ -31,15 +31,15 @@ namespace WMS_m
             if (Session["sBaseD"].ToString().Trim().ToUpper() == "FH_QUABEZA")
             {
                 da.DataBase = Session["sBaseD"].ToString();
-                da.Sentencia = @"update fh_gestion..fh_incidenciaDetalle with(nolock) set Ide_FechaInicio = GETDATE() where ID_Incidencia = " + Session["ID_Incidencia"].ToString() + " and ID_Proceso = 7 and Ide_FechaInicio is null";
+                da.Sentencia = @"update fh_gestion..fh_incidenciaDetalle set Ide_FechaInicio = GETDATE() where ID_Incidencia = " + Session["ID_Incidencia"].ToString() + " and ID_Proceso = 7 and Ide_FechaInicio is null";
                 da.SQLExecute();
                 da = new DataAccess();
                 da.DataBase = Session["sBaseD"].ToString();
-                da.Sentencia = @"update fh_gestion..fh_incidenciaDetalle with(nolock) set Ide_FechaTermino = GETDATE() where ID_Incidencia = " + Session["ID_Incidencia"].ToString() + " and ID_Proceso = 7 and Ide_FechaTermino is null	";
+                da.Sentencia = @"update fh_gestion..fh_incidenciaDetalle set Ide_FechaTermino = GETDATE() where ID_Incidencia = " + Session["ID_Incidencia"].ToString() + " and ID_Proceso = 7 and Ide_FechaTermino is null	";
                 da.SQLExecute();
                 da = new DataAccess();
                 da.DataBase = Session["sBaseD"].ToString();
-                da.Sentencia = @"update fh_gestion..fh_incidenciaDetalle with(nolock) set Ide_FechaInicio = GETDATE() where ID_Incidencia = " + Session["ID_Incidencia"].ToString() + " and ID_Proceso = 13 and Ide_FechaInicio is null ";
+                da.Sentencia = @"update fh_gestion..fh_incidenciaDetalle set Ide_FechaInicio = GETDATE() where ID_Incidencia = " + Session["ID_Incidencia"].ToString() + " and ID_Proceso = 13 and Ide_FechaInicio is null ";
                 da.SQLExecute();
             }
             
@@ -121,7 +121,7 @@ namespace WMS_m
                                 " end," +
                                 "  convert(char(10),Odi_FechaSolicitud,103)+ ' ' + convert(char(5),odi_Fechasolicitud,114)  Odi_FechaSol, " +
                                 @" (select isnull(count(ID_Incidencia),0) cartonesPallet from melvifen.dbo.OrdenDistribucionPallet with(nolock) " +
-                                 " where ID_Incidencia =" + Session["ID_OrdenDistribucion"].ToString().Trim() + " and Odp_TipoPallet ='Cartón') cartonesPallet," +
+                                 " where ID_Incidencia =" + Session["ID_Incidencia"].ToString().Trim() + " and Odp_TipoPallet ='Cartón') cartonesPallet," +
                                 @" (select isnull(count(ID_Incidencia),0) BultosPallet  from melvifen.dbo.OrdenDistribucionPallet with(nolock) " +
                                  " where ID_Incidencia= " + Session["ID_Incidencia"].ToString().Trim() + " and Odp_TipoPallet !='Cartón') BultosPallet," +
                                 "(select isnull(SUM(Odp_Peso),0) PesoPallet from melvifen.dbo.OrdenDistribucionPallet with(nolock) " +
@@ -388,10 +388,12 @@ namespace WMS_m
                 }
 
 
+                int intentoNombre = 0;
                 do
                 {
-                    ArchivoDestino = "S-D-Galrolor-" + FechaANombreArch.Trim() + ".csv";
+                    ArchivoDestino = "S-D-Galrolor-" + FechaANombreArch.Trim() + (intentoNombre > 0 ? "-" + intentoNombre.ToString() : "") + ".csv";
                     RutaDirFTP = RutaArchivoFisico.Trim() + ArchivoDestino;
+                    intentoNombre++;
                 }
                 while (File.Exists(RutaDirFTP));
 
