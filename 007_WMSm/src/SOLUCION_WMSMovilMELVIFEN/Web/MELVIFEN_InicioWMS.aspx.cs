@@ -104,6 +104,7 @@ namespace WMS_m
             iDoc.SetPageSize(PageSize.Letter.Rotate());
 
             PdfWriter iPwriter = null;
+            FileStream fsSalida = null;
             try
             {
                 if (Session["sBaseD"] != null)
@@ -132,7 +133,8 @@ namespace WMS_m
 
                     iDoc.SetMargins(1f, 1f, 1f, 1f);
 
-                    iPwriter = PdfWriter.GetInstance(iDoc, new FileStream(sArchivoSalida, FileMode.Create));
+                    fsSalida = new FileStream(sArchivoSalida, FileMode.Create);
+                    iPwriter = PdfWriter.GetInstance(iDoc, fsSalida);
                     iDoc.Open();
 
 
@@ -158,9 +160,14 @@ namespace WMS_m
                     mp.GeneraPDF();
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                clsMELVIFEN_Utils.muestraError(this, ex.Message);
+            }
+            finally
+            {
+                if (fsSalida != null)
+                    fsSalida.Dispose();
             }
 
         }
