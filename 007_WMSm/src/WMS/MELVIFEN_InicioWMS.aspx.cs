@@ -613,8 +613,8 @@ namespace WMS_m
 						cs_MELVIFEN_RelacionArchivo.Rea_Factura = this.txtFacturaDoc.Value.Trim();
 						cs_MELVIFEN_RelacionArchivo.Rea_Bulto = this.txtBultoDoc.Value.Trim();
 						cs_MELVIFEN_RelacionArchivo.Rea_Archivo = Server.MapPath("");
-						cs_MELVIFEN_RelacionArchivo.Rea_NombreArchivo = array[0];
-						cs_MELVIFEN_RelacionArchivo.Rea_ExtensionArchivo = array[1];
+						cs_MELVIFEN_RelacionArchivo.Rea_NombreArchivo = System.IO.Path.GetFileNameWithoutExtension(this.fuArchivos.PostedFile.FileName);
+						cs_MELVIFEN_RelacionArchivo.Rea_ExtensionArchivo = System.IO.Path.GetExtension(this.fuArchivos.PostedFile.FileName).TrimStart(new char[] { '.' });
 						cs_MELVIFEN_RelacionArchivo.Rea_Url = str;
 						cs_MELVIFEN_RelacionArchivo.Rea_Notas = this.txtNotasDoc.Value.Trim();
 						cs_MELVIFEN_RelacionArchivo.Rea_TicketSalida = this.txtTicketSalidaDoc.Value.Trim();
