@@ -40,14 +40,14 @@ namespace WMS_m
             }
             if (this.txtID_ProductoKit_Descripcion.Value.Trim().Length > 0)
             {
-                vScript += "$('#p_GrdOrdenSalidaDetalle_Panel_Title').text('Detalle " + this.txtID_ProductoKit_Descripcion.Value.Trim() + "');";
+                vScript += "$('#p_GrdOrdenSalidaDetalle_Panel_Title').text('Detalle " + System.Web.HttpUtility.JavaScriptStringEncode(this.txtID_ProductoKit_Descripcion.Value.Trim()) + "');";
             }
 
 
             if (this.Session["txtOsa_Referencia"].ToString().Trim() != "")
             {
                 clsMELVIFEN_Utils.registraScript(this, "validaDatosReferenciaBoton();" +
-                                                  "$('#" + this.txtOsa_Referencia.ClientID + "').val('" + this.Session["txtOsa_Referencia"].ToString().Trim() + "');" + vScript);
+                                                  "$('#" + this.txtOsa_Referencia.ClientID + "').val('" + System.Web.HttpUtility.JavaScriptStringEncode(this.Session["txtOsa_Referencia"].ToString().Trim()) + "');" + vScript);
             }
             else
             {
