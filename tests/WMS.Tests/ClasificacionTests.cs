@@ -157,6 +157,11 @@ namespace WMS.Tests
             navegador.Envia(Boton(navegador.Html, "grdSubProductoClasificacion$ctl03$btnQuitar"), Campos(navegador.Html, new Dictionary<string, string>()));
             Assert.DoesNotContain("<td>LOR-5004</td>", navegador.Html);
             Assert.Contains("<td>LOR-5003</td>", navegador.Html);
+
+            // Una clave que no existe no deja a la vista el producto anterior ni su kit.
+            navegador.Envia("imgBuscaUPC", Campos(navegador.Html, new Dictionary<string, string> { { "txtUPC", "LOR-9999" } }));
+            Assert.Equal("", Campo(navegador.Html, "txtClaveProducto"));
+            Assert.DoesNotContain("<td>LOR-5003</td>", navegador.Html);
         }
 
         [Fact]
@@ -181,6 +186,7 @@ namespace WMS.Tests
             var parte = ParteEnSir(clave);
             Assert.NotNull(parte);
             Assert.Equal("Llavero de piel", parte.sDescripcionAA);
+            Assert.Equal(new[] { "40211" }, parte.lstRelacClienteParte);
         }
 
         [Fact]

@@ -602,6 +602,36 @@ namespace WMS_m
                     grdDiscrepancias.DataSource = r.BuscarDiscrepancias();
                     grdDiscrepancias.DataBind();
                 }
+                else
+                {
+                    txtClasificacionSugerida.Value = "";
+                    txtPreclasificacion.Value = "";
+                    chkProductoClasificado.Checked = false;
+                    txtClaveProducto.Value = "";
+                    txtSKU.Value = "";
+                    txtEAN.Value = "";
+                    txtDescripcion.Text = "";
+                    txtDescripcionPedimento.Text = "";
+                    txtDescripcionVerificacion.Text = "";
+                    txtDescripcionPrevio.Text = "";
+                    txtComposicion.Text = "";
+                    txtOsa_Observaciones.Value = "";
+                    txtTallaNotas.Value = "";
+                    txtTipoPrenda.Text = "";
+                    chkRequiereUVA.Checked = false;
+                    chkProductoPrimeravez.Checked = false;
+                    chkProductoExotico.Checked = false;
+                    chkConfirmaPrevio.Checked = false;
+                    txtFechaConfirmaPrevio.Value = string.Empty;
+                    txtUsuarioConfirmaPrevio.Value = string.Empty;
+
+                    r.ID_Producto_Clasificacion = 0;
+                    grdProfepa.DataSource = r.BuscarProfepa();
+                    grdProfepa.DataBind();
+
+                    grdDiscrepancias.DataSource = r.BuscarDiscrepancias();
+                    grdDiscrepancias.DataBind();
+                }
             }
             else
             {
@@ -1438,7 +1468,7 @@ namespace WMS_m
                 oSIR.nIdPaisOriDest01 = int.Parse(dspaisAepto.Tables[0].Rows[0]["ID_PaisAepto"].ToString());
                 oSIR.sDescripcionAA = txtDescripcionProductoNuevo.Text;
                 oSIR.sFraccion = txtPreclasificacion.Value;
-                oSIR.sCliente = "32474";
+                oSIR.sCliente = Session["sClienteContable"].ToString().Trim();
                 string soi = oSIR.Crear();
                 if (soi.Trim() != "0")
                 {
