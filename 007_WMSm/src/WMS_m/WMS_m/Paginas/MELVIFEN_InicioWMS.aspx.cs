@@ -241,9 +241,10 @@ namespace WMS_m
                     {
                         gvr = gvr_loopVariable;
                         grdFacturas = (GridView)gvr.FindControl("grdFacturaControl");
+                        dt = null;
                         if (ds.Tables.Count > 0)
                         {
-                            result = ds.Tables[0].AsEnumerable().Where(r => r.Field<string>("NumeroControl") == gvr.Cells[0].Text);
+                            result = ds.Tables[0].AsEnumerable().Where(r => r.Field<string>("NumeroControl") == HttpUtility.HtmlDecode(gvr.Cells[0].Text));
                             if (result.Count() > 0)
                             {
                                 dt = result.CopyToDataTable();
@@ -515,9 +516,10 @@ namespace WMS_m
                     {
                         gvr = gvr_loopVariable;
                         grdFacturas = (GridView)gvr.FindControl("grdFacturaVerificacion");
+                        dt = null;
                         if (ds.Tables.Count > 0)
                         {
-                            result = ds.Tables[0].AsEnumerable().Where(r => r.Field<string>("NumeroControl") == gvr.Cells[0].Text);
+                            result = ds.Tables[0].AsEnumerable().Where(r => r.Field<string>("NumeroControl") == HttpUtility.HtmlDecode(gvr.Cells[0].Text));
                             if (result.Count() > 0)
                             {
                                 dt = result.CopyToDataTable();
