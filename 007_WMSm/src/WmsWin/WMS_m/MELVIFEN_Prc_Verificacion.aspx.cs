@@ -160,7 +160,7 @@ namespace WMS_m
                 {
                     if (ddl_PaisOrigenFactura.Items.FindByValue(ds.Tables[0].Rows[0]["Imp_ORIGIN"].ToString().Trim()) != null)
                     {
-                        ddl_PaisOrigenFactura.Items.FindByValue(ds.Tables[0].Rows[0]["Imp_ORIGIN"].ToString()).Selected = true;
+                        ddl_PaisOrigenFactura.Items.FindByValue(ds.Tables[0].Rows[0]["Imp_ORIGIN"].ToString().Trim()).Selected = true;
                     }
                     else
                         ddl_PaisOrigenFactura.Items.FindByValue("-1").Selected = true;
@@ -253,7 +253,7 @@ namespace WMS_m
                 {
                     if (ddl_Talla.Items.FindByValue(ds.Tables[0].Rows[0]["ID_Talla"].ToString().Trim()) != null)
                     {
-                        ddl_Talla.Items.FindByValue(ds.Tables[0].Rows[0]["ID_Talla"].ToString()).Selected = true;
+                        ddl_Talla.Items.FindByValue(ds.Tables[0].Rows[0]["ID_Talla"].ToString().Trim()).Selected = true;
                     }
                     else
                         ddl_Talla.Items.FindByValue("-1").Selected = true;
@@ -283,7 +283,7 @@ namespace WMS_m
                 {
                     if (ddlTipoEtiqueta.Items.FindByValue(ds.Tables[0].Rows[0]["ID_TipoEtiqueta"].ToString().Trim()) != null)
                     {
-                        ddlTipoEtiqueta.Items.FindByValue(ds.Tables[0].Rows[0]["ID_TipoEtiqueta"].ToString()).Selected = true;
+                        ddlTipoEtiqueta.Items.FindByValue(ds.Tables[0].Rows[0]["ID_TipoEtiqueta"].ToString().Trim()).Selected = true;
                     }
                     else
                         ddlTipoEtiqueta.Items.FindByValue("-1").Selected = true;
@@ -297,7 +297,7 @@ namespace WMS_m
                 {
                     if (ddlTipoEtiquetaInsumos.Items.FindByValue(ds.Tables[0].Rows[0]["ID_TipoEtiquetaInsumos"].ToString().Trim()) != null)
                     {
-                        ddlTipoEtiquetaInsumos.Items.FindByValue(ds.Tables[0].Rows[0]["ID_TipoEtiquetaInsumos"].ToString()).Selected = true;
+                        ddlTipoEtiquetaInsumos.Items.FindByValue(ds.Tables[0].Rows[0]["ID_TipoEtiquetaInsumos"].ToString().Trim()).Selected = true;
                     }
                 }
                 else
@@ -365,7 +365,7 @@ namespace WMS_m
                 {
                     if (ddl_CaracteristicasElectroniminales.Items.FindByValue(ds.Tables[0].Rows[0]["ID_CaracteristicasElectronominales"].ToString().Trim()) != null)
                     {
-                        ddl_CaracteristicasElectroniminales.Items.FindByValue(ds.Tables[0].Rows[0]["ID_CaracteristicasElectronominales"].ToString()).Selected = true;
+                        ddl_CaracteristicasElectroniminales.Items.FindByValue(ds.Tables[0].Rows[0]["ID_CaracteristicasElectronominales"].ToString().Trim()).Selected = true;
                     }
                     else
                         ddl_CaracteristicasElectroniminales.Items.FindByValue("-1").Selected = true;
@@ -394,7 +394,7 @@ namespace WMS_m
                 {
                     if (ddlEdadRecomendada.Items.FindByValue(ds.Tables[0].Rows[0]["Pve_EdadRecomendada"].ToString().Trim()) != null)
                     {
-                        ddlEdadRecomendada.Items.FindByValue(ds.Tables[0].Rows[0]["Pve_EdadRecomendada"].ToString()).Selected = true;
+                        ddlEdadRecomendada.Items.FindByValue(ds.Tables[0].Rows[0]["Pve_EdadRecomendada"].ToString().Trim()).Selected = true;
                     }
                     else
                         ddlEdadRecomendada.Items.FindByValue("-1").Selected = true;
@@ -761,6 +761,12 @@ namespace WMS_m
             if (ddl_NormaUVa.SelectedValue == "-1")
             {
                 clsMELVIFEN_Utils.muestraError(this, "Debe seleccionar una Norma");
+                return;
+            }
+
+            if (Session["ID_Producto"] == null)
+            {
+                clsMELVIFEN_Utils.muestraError(this, "No se puede agregar la norma, el producto no existe.");
                 return;
             }
 
