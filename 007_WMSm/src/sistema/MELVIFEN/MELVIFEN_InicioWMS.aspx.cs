@@ -403,6 +403,7 @@ namespace WMS_m
                                 reporteCarta.Run(Source, Target);
 
                             ArchivoPDFConcatenar[COnta] = RutaReporteHistorialMovimiento + "OrdenDistribucion" + Session["ID_Incidencia"].ToString().Trim() + COnta + ".xls";
+                            pdf = new FlexCelPdfExport();
                             pdf.Workbook = new XlsFile();
                             pdf.Workbook.Open(RutaReporteHistorialMovimiento + "OrdenDistribucion" + Session["ID_Incidencia"].ToString().Trim() + COnta + ".xls");
                             using (FileStream stream2 = new FileStream("c:\\WebFHPlantillas\\CartaRecoleccionDGI" + Session["ID_Incidencia"].ToString().Trim() + COnta + ".pdf", System.IO.FileMode.Create))
