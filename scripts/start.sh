@@ -9,7 +9,7 @@ RUN="$ROOT/.run"
 mkdir -p "$RUN/nginx-body" "$RUN/nginx-fastcgi" "$RUN/nginx-proxy" "$RUN/correo/tmp" "$RUN/correo/new" "$RUN/correo/cur"
 
 # Compilación
-(cd "$ROOT/007_WMSm" && [ -d node_modules/bootstrap ] || npm install --no-audit --no-fund --silent)
+(cd "$ROOT/WMS_m" && [ -d node_modules/bootstrap ] || npm install --no-audit --no-fund --silent)
 dotnet build "$ROOT/WMS.slnx" -nologo -v q -clp:ErrorsOnly
 dotnet build "$ROOT/stubs/sqlserver" -c Release -nologo -v q -clp:ErrorsOnly -o "$RUN/sqlserver"
 
@@ -31,7 +31,7 @@ nohup dotnet "$RUN/sqlserver/SqlServerStandIn.dll" > "$RUN/sqlserver.log" 2>&1 &
 echo $! > "$RUN/sqlserver.pid"
 
 # Aplicaciones web: ruta virtual y carpeta
-APPS="/:$ROOT/007_WMSm,/PriveLio:$ROOT/004_TalraNoC51/PriveLio,/FH_wsDMS:$ROOT/005_myTextDB/FH_wsDMS,/wsWMS_IXLATO:$ROOT/005_myTextDB/wsWMS_IXLATO,/PRIRORIX:$ROOT/stubs/PRIRORIX,/SIRPartes:$ROOT/stubs/SIRPartes"
+APPS="/:$ROOT/WMS_m,/PriveLio:$ROOT/004_TalraNoC51/PriveLio,/FH_wsDMS:$ROOT/005_myTextDB/FH_wsDMS,/wsWMS_IXLATO:$ROOT/005_myTextDB/wsWMS_IXLATO,/PRIRORIX:$ROOT/stubs/PRIRORIX,/SIRPartes:$ROOT/stubs/SIRPartes"
 nohup fastcgi-mono-server4 /applications="$APPS" /socket=tcp:127.0.0.1:9000 > "$RUN/fastcgi.log" 2>&1 &
 echo $! > "$RUN/fastcgi.pid"
 sed -e "s|RUNDIR|$RUN|g; s|ROOT|$ROOT|g" "$ROOT/scripts/nginx.conf" > "$RUN/nginx.conf"
