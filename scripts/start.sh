@@ -31,7 +31,7 @@ nohup dotnet "$RUN/sqlserver/SqlServerStandIn.dll" > "$RUN/sqlserver.log" 2>&1 &
 echo $! > "$RUN/sqlserver.pid"
 
 # Aplicaciones web: ruta virtual y carpeta
-APPS="/:$ROOT/WMS_m,/PriveLio:$ROOT/004_TalraNoC51/PriveLio,/FH_wsDMS:$ROOT/005_myTextDB/FH_wsDMS,/wsWMS_IXLATO:$ROOT/005_myTextDB/wsWMS_IXLATO,/PRIRORIX:$ROOT/stubs/PRIRORIX,/SIRPartes:$ROOT/stubs/SIRPartes"
+APPS="/:$ROOT/WMS_m,/PriveLio:$ROOT/PriveLio,/FH_wsDMS:$ROOT/FH_wsDMS,/wsWMS_IXLATO:$ROOT/wsWMS_IXLATO,/PRIRORIX:$ROOT/stubs/PRIRORIX,/SIRPartes:$ROOT/stubs/SIRPartes"
 nohup fastcgi-mono-server4 /applications="$APPS" /socket=tcp:127.0.0.1:9000 > "$RUN/fastcgi.log" 2>&1 &
 echo $! > "$RUN/fastcgi.pid"
 sed -e "s|RUNDIR|$RUN|g; s|ROOT|$ROOT|g" "$ROOT/scripts/nginx.conf" > "$RUN/nginx.conf"
