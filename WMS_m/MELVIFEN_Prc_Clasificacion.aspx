@@ -1,4 +1,4 @@
-<%@ Page Language="C#" AutoEventWireup="true" Inherits="WMS_m.Formulario_web1" %>
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="WMS_m.MELVIFEN_Prc_Clasificacion" %>
 <!DOCTYPE html>
 <html>
 <head runat="server">

@@ -1,4 +1,4 @@
--- Clasificación arancelaria de un producto (MELVIFEN_Prc_Clasificacion, clase Formulario_web1;
+-- Clasificación arancelaria de un producto (MELVIFEN_Prc_Clasificacion;
 -- clsMELVIFEN_Prc_ProductoClasificacion, clsMELVIFEN_Cat_Producto, clsMELVIFEN_Cat_Pais, clsMELVIFEN_Combo_Extensiones):
 -- la clasificación, Profepa, discrepancias, kits, catálogos de la clasificación, alta de productos y la bitácora
 -- del intercambio con SIR. Tablas de la cuenta FH_LORRENIA; las funciones leen las de la cuenta de la sesión.

@@ -14,7 +14,7 @@ using System.Web.Services;
 
 namespace WMS_m
 {
-    public class Formulario_web1 : System.Web.UI.Page
+    public class MELVIFEN_Prc_Clasificacion : System.Web.UI.Page
     {
         #region --[Clases]--
 
