@@ -21,19 +21,19 @@ static class Program
     static async Task Main()
     {
         int port = int.Parse(Env("WMS_TDS_PORT", "1433"));
-        string pg = Env("WMS_PG", "Host=127.0.0.1;Port=5432;Database=wms;Username=wms;Password=wms");
-        var mailer = new Mailer(pg, Env("WMS_SMTP_HOST", "127.0.0.1"), int.Parse(Env("WMS_SMTP_PORT", "2525")));
+        string pgConnectionString = Env("WMS_PG", "Host=127.0.0.1;Port=5432;Database=wms;Username=wms;Password=wms");
+        var mailer = new Mailer(pgConnectionString, Env("WMS_SMTP_HOST", "127.0.0.1"), int.Parse(Env("WMS_SMTP_PORT", "2525")));
         _ = mailer.RunAsync();
 
         var listener = new TcpListener(IPAddress.Loopback, port);
         listener.Start(512);
-        Console.WriteLine($"SQL Server stand-in listening on 127.0.0.1:{port}, PostgreSQL: {new NpgsqlConnectionStringBuilder(pg) { Password = null }}");
+        Console.WriteLine($"SQL Server stand-in listening on 127.0.0.1:{port}, PostgreSQL: {new NpgsqlConnectionStringBuilder(pgConnectionString) { Password = null }}");
         int spid = 50;
         while (true)
         {
             var client = await listener.AcceptTcpClientAsync();
             client.NoDelay = true;
-            var session = new TdsSession(client, pg, (ushort)Interlocked.Increment(ref spid), mailer);
+            var session = new TdsSession(client, pgConnectionString, (ushort)Interlocked.Increment(ref spid), mailer);
             _ = Task.Run(session.RunAsync);
         }
     }

@@ -140,7 +140,7 @@ static class TsqlRewriter
         "IF", "WHILE", "EXEC", "EXECUTE", "PRINT", "RETURN", "MERGE", "COPY", "EXPLAIN", "ANALYZE", "VACUUM", "LOCK",
         "LISTEN", "NOTIFY", "UNLISTEN", "FETCH", "CLOSE", "MOVE", "PREPARE", "DEALLOCATE", "DISCARD", "RESET", "COMMENT",
         "REFRESH", "REINDEX", "CLUSTER", "CHECKPOINT", "LOAD", "START", "END", "ABORT", "USE", "GO", "RAISERROR", "THROW",
-        "SECURITY", "IMPORT", "REASSIGN", "OPEN", "DEALLOCATE", "WAITFOR", "GOTO", "BREAK", "CONTINUE", "ELSE",
+        "SECURITY", "IMPORT", "REASSIGN", "OPEN", "WAITFOR", "GOTO", "BREAK", "CONTINUE", "ELSE",
     };
 
     // ---- passes -------------------------------------------------------------------------
