@@ -75,7 +75,7 @@ namespace WMS_m
 
             Consultas = new DataAccess();
             Consultas.DataBase = "MELVIFEN";
-            Consultas.Sentencia = "exec sp_MELVIFEN_OrdenDistribucionFirma_Consulta " + Session["ID_OrdenDistribucion"].ToString().ToString();
+            Consultas.Sentencia = "exec sp_MELVIFEN_OrdenDistribucionFirma_Consulta " + Session["ID_OrdenDistribucion"].ToString();
             Consultas.GetData(ref dsFirma);
 
             dsServicioAdcional.Tables[0].TableName = "ServAdicional";
