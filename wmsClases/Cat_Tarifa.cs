@@ -168,7 +168,7 @@ public class clsMELVIFEN_Cat_Tarifa
         {
             Pem_BaseDatos = ldsResultado.Tables[ldsResultado.Tables.Count - 1].Rows[0]["Pem_BaseDatos"].ToString().Trim();
             Pem_Servidor = ldsResultado.Tables[ldsResultado.Tables.Count - 1].Rows[0]["Pem_Servidor"].ToString().Trim();
-            StringConnection = "server='" + Pem_Servidor + "'; user id='sa'; password='<password>'; database='" + Pem_BaseDatos + "'";
+            StringConnection = DataAccess.CadenaConeccion(Pem_Servidor, Pem_BaseDatos);
             return true;
         }
         else

@@ -36,6 +36,19 @@ public class DataAccess
     }
 
     /// <summary>
+    ///     Cadena de conexion al servidor y la base de datos indicados, con el usuario y la contraseña del web.config.
+    /// </summary>
+    public static string CadenaConeccion(string servidor, string baseDeDatos)
+    {
+        SqlConnectionStringBuilder cadena = new SqlConnectionStringBuilder(ConfigurationManager.ConnectionStrings["WMS"].ConnectionString);
+
+        cadena.DataSource = servidor;
+        cadena.InitialCatalog = baseDeDatos;
+
+        return cadena.ConnectionString;
+    }
+
+    /// <summary>
     ///     Deja en Token1..Token4 el servidor, la base de datos, el usuario y la contraseña con que se llega a la
     ///     base de datos indicada (los informes se conectan con ellos).
     /// </summary>

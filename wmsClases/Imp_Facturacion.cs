@@ -177,7 +177,7 @@ public class clsMELVIFEN_Imp_Facturacion
         this.rutaGuardaArchivo = this.carpetaGuardaArchivo + this.fileName.Trim();
 
         XlsFile xls = new XlsFile(true);
-        this.StringConnection = "server='" + this.Pem_Servidor + "'; user id='sa'; password='<password>'; database='" + this.Pem_BaseDatos + "'";
+        this.StringConnection = DataAccess.CadenaConeccion(this.Pem_Servidor, this.Pem_BaseDatos);
         System.Data.IDbConnection cnn = new System.Data.SqlClient.SqlConnection(this.StringConnection);
         DataSet ds = new DataSet();
         cnn.Open();

@@ -37,7 +37,7 @@ public class clsMELVIFEN_Cat_Cedis
             else if (Pem_Servidor.Contains(".4.5"))
             {
                 Pem_BaseDatos = "MELVIFEN";
-                StringConnection = "server='" + Pem_Servidor + "'; user id='sa'; password='<password>'; database='" + Pem_BaseDatos + "'";
+                StringConnection = DataAccess.CadenaConeccion(Pem_Servidor, Pem_BaseDatos);
 
                 return generaResultado("EXEC sp_MELVIFEN_ConsultaCedis  '" + (Cedis_Descripcion ?? "").Replace("'", "''") + "'," + EnlazarCombo.ToString());
             }
@@ -60,7 +60,7 @@ public class clsMELVIFEN_Cat_Cedis
         {
             Pem_BaseDatos = dsEntidad.Tables[dsEntidad.Tables.Count - 1].Rows[0]["Pem_BaseDatos"].ToString().Trim();
             Pem_Servidor = dsEntidad.Tables[dsEntidad.Tables.Count - 1].Rows[0]["Pem_Servidor"].ToString().Trim();
-            StringConnection = "server='" + Pem_Servidor + "'; user id='sa'; password='<password>'; database='" + Pem_BaseDatos + "'";
+            StringConnection = DataAccess.CadenaConeccion(Pem_Servidor, Pem_BaseDatos);
             
             return true;
         }

@@ -127,7 +127,7 @@ public class clsMELVIFEN_Cat_EntidadNegocio :clsMELVIFEN_ClaseBase
         }
         else if (this.Pem_Servidor.Contains(".4.5"))
         {
-            this.StringConnection = "server='" + this.Pem_Servidor + "'; user id='sa'; password='<password>'; database='" + this.Pem_BaseDatos + "'";
+            this.StringConnection = DataAccess.CadenaConeccion(this.Pem_Servidor, this.Pem_BaseDatos);
             return this.generaResultado("Exec sp_MELVIFEN_ConsultaCatEntidadNegocio " + Tipo.ToString().Trim() + "," + ID_EntidadNegocio.ToString().Trim() + ",'" + Ene_RazonSocial.ToString().Trim().Replace("'", "''") + "'");
         }
         else
@@ -186,7 +186,7 @@ public class clsMELVIFEN_Cat_EntidadNegocio :clsMELVIFEN_ClaseBase
         if (emp.Tables.Count > 0 && emp.Tables[emp.Tables.Count - 1].Rows.Count > 0) {
             this.Pem_BaseDatos = emp.Tables[emp.Tables.Count - 1].Rows[0]["Pem_BaseDatos"].ToString().Trim();
             this.Pem_Servidor = emp.Tables[emp.Tables.Count - 1].Rows[0]["Pem_Servidor"].ToString().Trim();
-            this.StringConnection = "server='" + this.Pem_Servidor + "'; user id='sa'; password='<password>'; database='" + this.Pem_BaseDatos + "'";
+            this.StringConnection = DataAccess.CadenaConeccion(this.Pem_Servidor, this.Pem_BaseDatos);
             return true;
         }
         else

@@ -40,7 +40,7 @@ public class clsMELVIFEN_Cat_TipoServicioDistribucion : clsMELVIFEN_ClaseBase
         else if (Pem_Servidor.Contains(".4.5"))
         {
             Pem_BaseDatos = "MELVIFEN";
-            StringConnection = "server='" + Pem_Servidor + "'; user id='sa'; password='<password>'; database='" + Pem_BaseDatos + "'";
+            StringConnection = DataAccess.CadenaConeccion(Pem_Servidor, Pem_BaseDatos);
             return generaResultado("Exec sp_MELVIFEN_TipoServicioDistribucion " + this.TipoConsulta.ToString().Trim());
         }
         else
@@ -60,7 +60,7 @@ public class clsMELVIFEN_Cat_TipoServicioDistribucion : clsMELVIFEN_ClaseBase
         {
             Pem_BaseDatos = ldsResultado.Tables[ldsResultado.Tables.Count - 1].Rows[0]["Pem_BaseDatos"].ToString().Trim();
             Pem_Servidor = ldsResultado.Tables[ldsResultado.Tables.Count - 1].Rows[0]["Pem_Servidor"].ToString().Trim();
-            StringConnection = "server='" + Pem_Servidor + "'; user id='sa'; password='<password>'; database='" + Pem_BaseDatos + "'";
+            StringConnection = DataAccess.CadenaConeccion(Pem_Servidor, Pem_BaseDatos);
             return true;
         }
         else

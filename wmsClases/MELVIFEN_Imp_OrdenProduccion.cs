@@ -45,7 +45,7 @@ public class clsMELVIFEN_Imp_OrdenProduccion
             int EstatusGenerar = 0;
             int Error = 0;
             
-            str_cnx = "server='" + servidorpro.Trim() + "'; user id='sa'; password='<password>'; database='" + Entidad.Trim() + "'" ;
+            str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim()) ;
             IDbConnection Conn = new System.Data.SqlClient.SqlConnection(str_cnx);
             Conn.Open();
             IDbTransaction IDBtran = Conn.BeginTransaction();

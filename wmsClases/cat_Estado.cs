@@ -74,7 +74,7 @@ public class clsMELVIFEN_Cat_Estado : clsMELVIFEN_ClaseBase
         else if (Pem_Servidor.Contains(".4.5"))
         {
             Pem_BaseDatos = "MELVIFEN";
-            StringConnection = "server='" + Pem_Servidor + "'; user id='sa'; password='<password>'; database='" + Pem_BaseDatos + "'";
+            StringConnection = DataAccess.CadenaConeccion(Pem_Servidor, Pem_BaseDatos);
             return generaResultado("sp_MELVIFEN_ConsultaCatEstado " + ID_Estado.ToString().Trim()
              + ",'" + ID_Pais.ToString().Trim().Replace("'", "''")
             + "','" + Ciu_Descripcion.ToString().Trim().Replace("'", "''")
@@ -143,7 +143,7 @@ public class clsMELVIFEN_Cat_Estado : clsMELVIFEN_ClaseBase
         else if (Pem_Servidor.Contains(".4.5"))
         {
             Pem_BaseDatos = "MELVIFEN";
-            StringConnection = "server='" + Pem_Servidor + "'; user id='sa'; password='<password>'; database='" + Pem_BaseDatos + "'";
+            StringConnection = DataAccess.CadenaConeccion(Pem_Servidor, Pem_BaseDatos);
             return generaResultado("EXEC sp_MELVIFEN_EstadoContenidoEnTabulador " + ID_Estado.ToString().Trim()
              + ",'" + ID_Pais.ToString().Trim().Replace("'", "''")
             + "','" + Ciu_Descripcion.ToString().Trim().Replace("'", "''")
@@ -165,7 +165,7 @@ public class clsMELVIFEN_Cat_Estado : clsMELVIFEN_ClaseBase
         {
             Pem_BaseDatos = ds.Tables[ds.Tables.Count-1].Rows[0]["Pem_BaseDatos"].ToString().Trim();
             Pem_Servidor = ds.Tables[ds.Tables.Count-1].Rows[0]["Pem_Servidor"].ToString().Trim();
-            StringConnection = "server='" + Pem_Servidor + "'; user id='sa'; password='<password>'; database='" + Pem_BaseDatos + "'";
+            StringConnection = DataAccess.CadenaConeccion(Pem_Servidor, Pem_BaseDatos);
             return true;
         }
         else

@@ -51,7 +51,7 @@ public class clsMELVIFEN_Cat_Moneda
         else if (Pem_Servidor.Contains(".4.5"))
         {
             Pem_BaseDatos = "MELVIFEN";
-            StringConnection = "server='" + Pem_Servidor + "'; user id='sa'; password='CHANGE_ME'; database='" + Pem_BaseDatos + "'";
+            StringConnection = DataAccess.CadenaConeccion(Pem_Servidor, Pem_BaseDatos);
             return generaResultado("Exec sp_MELVIFEN_ConsultaCatModenaFacturacion ");
         }
         else
@@ -91,7 +91,7 @@ public class clsMELVIFEN_Cat_Moneda
         {
             Pem_BaseDatos = lds_Consulta.Tables[(lds_Consulta.Tables.Count - 1)].Rows[0]["Pem_BaseDatos"].ToString().Trim();
             Pem_Servidor = lds_Consulta.Tables[(lds_Consulta.Tables.Count - 1)].Rows[0]["Pem_Servidor"].ToString().Trim();
-            StringConnection = "server='" + Pem_Servidor + "'; user id='sa'; password='CHANGE_ME'; database='" + Pem_BaseDatos + "'";
+            StringConnection = DataAccess.CadenaConeccion(Pem_Servidor, Pem_BaseDatos);
             return true;
         }
         else

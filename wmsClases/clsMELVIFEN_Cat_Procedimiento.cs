@@ -52,7 +52,7 @@ public class clsFH_Cat_Procedimiento : clsMELVIFEN_ClaseBase
         else if (Pem_Servidor.Contains(".4.5"))
         {
             Pem_BaseDatos = "FH_GESTION";
-            StringConnection = "server='" + Pem_Servidor + "'; user id='sa'; password='<password>'; database='" + Pem_BaseDatos + "'";
+            StringConnection = DataAccess.CadenaConeccion(Pem_Servidor, Pem_BaseDatos);
             return this.generaResultado("sp_MELVIFEN_ConsultaCatProcedimientos 1,'" + EscapaTexto(this.lSt_Pro_Tipo) + "'");
         }
         else
@@ -192,7 +192,7 @@ public class clsFH_Cat_Procedimiento : clsMELVIFEN_ClaseBase
             DataRow drEntidad = dsEntidad.Tables[dsEntidad.Tables.Count - 1].Rows[0];
             Pem_BaseDatos = drEntidad["Pem_BaseDatos"].ToString().Trim();
             Pem_Servidor = drEntidad["Pem_Servidor"].ToString().Trim();
-            StringConnection = "server='" + Pem_Servidor + "'; user id='sa'; password='<password>'; database='" + Pem_BaseDatos + "'";
+            StringConnection = DataAccess.CadenaConeccion(Pem_Servidor, Pem_BaseDatos);
             return true;
         }
         else

@@ -105,7 +105,7 @@ public class clsMELVIFEN_Cat_VehiculoFamilia
         else if(Pem_Servidor.Contains(".4.5"))
         {
             Pem_BaseDatos = "MELVIFEN";
-            StringConnection = "server='" + Pem_Servidor + "'; user id='sa'; password='<password>'; database='" + Pem_BaseDatos + "'";
+            StringConnection = DataAccess.CadenaConeccion(Pem_Servidor, Pem_BaseDatos);
             return generaResultado("execute sp_MELVIFEN_CargaGridVehiculoFamilia '" +
                                                  Vif_Descripcion.Trim().Replace("'", "''") + "',1");
         }
@@ -155,7 +155,7 @@ public class clsMELVIFEN_Cat_VehiculoFamilia
         {
             Pem_BaseDatos = ds.Tables[ds.Tables.Count - 1].Rows[0]["Pem_BaseDatos"].ToString().Trim();
             Pem_Servidor = ds.Tables[ds.Tables.Count - 1].Rows[0]["Pem_Servidor"].ToString().Trim();
-            StringConnection = "server='" + Pem_Servidor + "'; user id='sa'; password='<password>'; database='" + Pem_BaseDatos + "'";
+            StringConnection = DataAccess.CadenaConeccion(Pem_Servidor, Pem_BaseDatos);
             return true;
         }
         else

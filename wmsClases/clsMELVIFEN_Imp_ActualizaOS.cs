@@ -61,7 +61,7 @@ public class clsMELVIFEN_Imp_ActualizaOS
 		string oss = "";
 		int Error1 = 0; int Error5 = 0; int Error7 = 0; int Error8 = 0;
 		int Error = 0;
-		str_cnx = @"server='" + servidorpro.Trim() + @"'; user id='sa'; password='<password>'; database='" + PersonaEntidad.Trim() + @"'";
+		str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), PersonaEntidad.Trim());
 
 		IDbConnection cnx = new SqlConnection(str_cnx);
 		cnx.Open();

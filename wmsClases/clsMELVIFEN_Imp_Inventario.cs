@@ -47,7 +47,7 @@ public class clsMELVIFEN_Imp_Inventario
         int consecutivo_error = 0;
         int idLog = 14;
         string savePath = @"c:\tmp\";
-            str_cnx = "server='" + servidorpro.Trim() + "'; user id='sa'; password='<password>'; database='" + Entidad.Trim() + "'";
+            str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
             System.Data.IDbConnection dbConnectionPack = new System.Data.SqlClient.SqlConnection(str_cnx);
             dbConnectionPack.Open();
             System.Data.IDbTransaction tran;

@@ -43,7 +43,7 @@ public class clsMELVIFEN_Imp_Localidades
     {
         int i = 0;
         InicializaValores();
-        str_cnx = "server='" + servidorpro.Trim() + "'; user id='sa'; password='<password>'; database='" + Entidad.Trim() + "'";
+        str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
         odbConnection = new System.Data.SqlClient.SqlConnection(str_cnx);
         odbConnection.Open();
         oTran = odbConnection.BeginTransaction();

@@ -65,7 +65,7 @@ public class clsMELVIFEN_Imp_Manifiesto
         int sError = 0;
         int iLineaEncontroOperador = 0;
 
-        this.str_cnx = "server='" + servidorpro.Trim() + "'; user id='sa'; password='<password>'; database='" + Entidad.Trim() + "'";
+        this.str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
         System.Data.IDbConnection DBCon;
         DBCon = new SqlConnection(str_cnx);
         DBCon.Open();

@@ -35,7 +35,7 @@ public class clsMELVIFEN_Imp_OrdenReubicacion
             int Error = 0;
             int existe_prod_err = 0;
             
-            str_cnx = "server='" + servidorpro.Trim() + "'; user id='sa'; password='<password>'; database='" + Entidad.Trim() + "'" ;
+            str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim()) ;
             IDbConnection Conn = new System.Data.SqlClient.SqlConnection(str_cnx);
             Conn.Open();
             IDbTransaction IDBtran = Conn.BeginTransaction();

@@ -344,7 +344,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
         v_error = 0;
         v_error_Fin = 0;
 
-        this.str_cnx = @"server='" + servidorpro.Trim() + @"'; user id='sa'; password='<password>'; database='" + Entidad.Trim() + "'";
+        this.str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
 
         System.Data.IDbConnection conn;
         System.Data.IDbTransaction tran;

@@ -28,7 +28,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
     {
 
 
-        str_cnx = "server='" +servidorpro.Trim() + "'; user id='sa'; password='<password>'; database='"+ Entidad.Trim() +"'";
+        str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
 
 
         string C ="";

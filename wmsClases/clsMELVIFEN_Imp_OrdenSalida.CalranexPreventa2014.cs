@@ -56,7 +56,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
         int Error = 0;
         int ErrorGeneral = 0;
         int Blanco = 0;
-        this.str_cnx = "server='" + servidorpro.Trim()  + "'; user id='sa'; password='<password>'; database='" + Entidad.Trim() + "'";
+        this.str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
         System.Data.IDbConnection dbConnection = new System.Data.SqlClient.SqlConnection(str_cnx);
         dbConnection.Open();
         System.Data.IDbTransaction trans = dbConnection.BeginTransaction();

@@ -66,7 +66,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
         Int32 ContadorTotalVacios = 0;
 
 
-        str_cnx = @"server='" + servidorpro.Trim() + @"'; user id='sa'; password='PASSWORD_PLACEHOLDER'; database='" + Entidad.Trim() + "'";
+        str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
         IDbConnection cnx = new SqlConnection(str_cnx);
         cnx.Open();
         IDbTransaction tran = cnx.BeginTransaction();

@@ -303,7 +303,7 @@ using FlexCel.Core;
             string path = "c:\\tmp\\";
             int error = 0;
 
-            str_cnx = "server='" + servidorpro.Trim() + "'; user id='sa'; password='<password>'; database='" + Entidad.Trim() + "'";
+            str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
             System.Data.IDbConnection cnx = new SqlConnection(str_cnx);
             cnx.Open();
             System.Data.IDbTransaction TransaccionSQL = cnx.BeginTransaction();

@@ -63,7 +63,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
         const string dir = @"c:\tmp\";
         int error = 0, error2 = 0, error3 = 0;
 
-        this.str_cnx = "server='" + servidorpro.Trim() + "'; user id='sa'; password='<password>'; database='" + Entidad.Trim() + "'";
+        this.str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
         IDbConnection cnx = new SqlConnection(this.str_cnx);  // usar cualquier proveedor.
         cnx.Open();
         IDbTransaction tr = cnx.BeginTransaction();

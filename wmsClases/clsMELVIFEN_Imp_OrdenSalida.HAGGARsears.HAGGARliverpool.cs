@@ -8,7 +8,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
 
     public bool OrdenSalidaHAGGARsears(string Server_MapPath, string IDPersona, AsyncFileUpload fuLEnt, System.Web.UI.Page oPagina, string Entidad, int id_entidad, string almacen, string servidorpro,string tipoSalida)
     {
-        str_cnx = "server='" + servidorpro.Trim() + "'; user id='sa'; password='PASSWORD_PLACEHOLDER'; database='" + Entidad.Trim() + "'";
+        str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
         String tipoproc, tipouni, Comentario = "", archivosalida, fecha, hora, fecha1, hora1 = "", fecha2 = "", hora2 = "", silabo=""
             , consumidor = "", tiievai = "", tokidivai = "", ICODART="", ICODALT = "", tipocond="", desart = "", estilo = ""
             , estilo1 = "", color="", color1 = "", talla="", numz = "", upc = "", uxc = "", numc = "", pv="", DJBE=""
@@ -260,7 +260,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
     
     public bool OrdenSalidaHAGGARliverpool(string Server_MapPath, string IDPersona, AsyncFileUpload fuLEnt, System.Web.UI.Page oPagina, string Entidad, int id_entidad, string almacen, string servidorpro,string tipoSalida)
     {
-        str_cnx = "server='" + servidorpro.Trim() + "'; user id='sa'; password='PASSWORD_PLACEHOLDER'; database='" + Entidad.Trim() + "'";
+        str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
         
         String  archivosalida, Comentario = "", tipocond, tipoproc;
         String fecha, hora, fecha1, hora1, fecha2 = "", hora2, silabo = "";

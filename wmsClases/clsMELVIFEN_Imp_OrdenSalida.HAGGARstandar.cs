@@ -79,7 +79,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
         int versalida = 0;
         int errlineas = 0;
 
-        this.str_cnx = @"server='" + servidorpro.Trim() + "'; user id='sa'; password='<db-password>'; database='" + Entidad.Trim() + "'";
+        this.str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
         IDbConnection conn;
         IDbTransaction cmdt;
         conn = new SqlConnection(str_cnx);

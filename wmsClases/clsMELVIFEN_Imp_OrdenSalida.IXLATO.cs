@@ -67,7 +67,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
         int finArchivo = 0;
         #endregion
         //Variables
-        str_cnx = "server='" + servidorpro.Trim() + "'; user id='sa'; password='<password>'; database='" + Entidad.Trim() + "'";
+        str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
 
         IDbConnection con = new SqlConnection(str_cnx);
 
@@ -588,7 +588,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
             try
             {
                 string excelconnectionstring = "provider=microsoft.jet.oledb.4.0;data source=" + Archivo + ";extended properties=\"excel 8.0;hdr=yes;\"";
-                string sqlconnectionstring = "server=10.10.4.4;user id=sa;password=<password>;database=fh_IXLATO;connection reset=false";
+                string sqlconnectionstring = DataAccess.CadenaConeccion("10.10.4.4", "fh_IXLATO") + ";connection reset=false";
                 Resultado = Resultado + "incio cadena conexion XLS y SQL <br/>";
 
 
@@ -699,7 +699,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
         try
         {
             string excelconnectionstring = "provider=microsoft.jet.oledb.4.0;data source=" + Archivo + ";extended properties=\"excel 8.0;hdr=yes;\"";
-            string sqlconnectionstring = "server=10.10.4.4;user id=sa;password=<password>;database=fh_IXLATO;connection reset=false";
+            string sqlconnectionstring = DataAccess.CadenaConeccion("10.10.4.4", "fh_IXLATO") + ";connection reset=false";
             string eliminacion = "delete from " + TablaSQL;
             SqlConnection verificar = new SqlConnection(sqlconnectionstring);
 

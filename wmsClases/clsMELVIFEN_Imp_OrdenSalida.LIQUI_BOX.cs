@@ -72,7 +72,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
         int bGenError = 0;
         int bLineaVacio = 0;
         Func<string, string> sqlTexto = v => v.Replace("'", "''");
-        str_cnx = "server='" + servidorpro.Trim() + "'; user id='sa'; password='<password>'; database='" + Entidad.Trim() + "'";
+        str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
 
         IDbConnection dbConnection;
         IDbTransaction dbTransaction;

@@ -60,7 +60,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
         int Error2 = 0;
 
         //DECALARA CONEXION
-        this.str_cnx = "server='" + servidorpro.Trim() + "'; user id='sa'; password='<password>'; database='" + Entidad.Trim() + "'";
+        this.str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
         IDbConnection oConn2 = new SqlConnection(this.str_cnx);
         oConn2.Open();
         IDbTransaction tx2 = oConn2.BeginTransaction();

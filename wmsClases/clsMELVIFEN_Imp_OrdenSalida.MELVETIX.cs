@@ -67,7 +67,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
         int error = 0;
         int salto = 0;
 
-        str_cnx = "server='" + servidorpro.Trim() + "'; user id='sa'; password='<password>'; database='" + Entidad.Trim() + "'";
+        str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
 
         System.Data.IDbConnection iConexion = new System.Data.SqlClient.SqlConnection(str_cnx);
         iConexion.Open();

@@ -73,7 +73,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
         int ibandera_blanco = 0;
 
 
-        str_cnx = "server='" + servidorpro.Trim() + "'; user id='sa'; password='YOUR_PASSWORD'; database='" + Entidad.Trim() + "'";
+        str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
         IDbConnection cnx = new SqlConnection(str_cnx);
         cnx.Open();
         IDbTransaction T = cnx.BeginTransaction();

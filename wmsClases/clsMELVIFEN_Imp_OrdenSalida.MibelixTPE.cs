@@ -58,7 +58,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida:clsMELVIFEN_ClaseBase_Importaci
             int errorLinea = 0;
             int errorGeneral = 0;
             int ivalida = 0;
-            str_cnx = "server='" + servidorpro.Trim() + "'; user id='sa'; password='YOUR_DB_PASSWORD'; database='" + Entidad.Trim() + "'";
+            str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
             IDbConnection oConn = new SqlConnection(str_cnx);
             oConn.Open();
             IDbTransaction oTran = oConn.BeginTransaction();

@@ -21,7 +21,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
       DataSet dsI = new DataSet();
       string rutaArchivo = "c:\\tmp\\";
       int flgC = 0; int flgT = 0; int cfila = 0;
-      str_cnx = "server='" + servidorpro.Trim() + "'; user id='sa'; password='<password>'; database='" + Entidad.Trim() + "'";
+      str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
       IDbConnection conexion = new System.Data.SqlClient.SqlConnection(str_cnx);
       conexion.Open();
       IDbTransaction transaccion = conexion.BeginTransaction();

@@ -108,7 +108,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
 
         int con = 0;
 
-        this.str_cnx = "server='" + servidorpro.Trim() + "'; user id='sa'; password='CHANGE_ME'; database='" + Entidad.Trim() + "'";
+        this.str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
 
         IDbConnection conexion = new System.Data.SqlClient.SqlConnection(str_cnx);
 

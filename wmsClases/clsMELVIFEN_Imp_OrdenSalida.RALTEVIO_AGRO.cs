@@ -61,7 +61,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
         int Error = 0;
         int ErrorSave = 0;
         int errorInformacionEnBlanco = 0;
-        this.str_cnx = "server='" + servidorpro.Trim() + "'; user id='sa'; password='<password>'; database='" + Entidad.Trim() + "'";
+        this.str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
         System.Data.IDbConnection conexionBaseDatos = new SqlConnection(str_cnx);
         conexionBaseDatos.Open();
         System.Data.IDbTransaction t = conexionBaseDatos.BeginTransaction();

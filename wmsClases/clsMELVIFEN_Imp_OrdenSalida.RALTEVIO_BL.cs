@@ -63,7 +63,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
         int FilaConERROR = 0;
         int ERROR = 0;
         int SalgaPorLineasVacias = 0;
-        str_cnx = "server='" + servidorpro.Trim() + "'; user id='sa'; password='<password>'; database='" + Entidad.Trim() + "'";
+        str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
 
 
         IDbConnection conn = new SqlConnection(str_cnx);

@@ -94,7 +94,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
             int bMuestraCabecera = 0;
             Boolean bExito = false;
 
-            this.str_cnx = "server='" + servidorpro.Trim() + "'; user id='sa'; password='<password>'; database='" + Entidad.Trim() + "'";
+            this.str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
 
             System.Data.IDbConnection oConnection = new System.Data.SqlClient.SqlConnection(str_cnx);
             oConnection.Open();

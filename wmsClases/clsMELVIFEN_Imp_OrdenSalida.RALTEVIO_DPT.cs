@@ -68,7 +68,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida:clsMELVIFEN_ClaseBase_Importaci
         String rutaOri = @"c:\tmp\";
         int banderaerror;
         int banderaerrorgeneral = 0;
-        str_cnx = "server='" + servidorpro.Trim() + "'; user id='sa'; password='<password>'; database='" + Entidad.Trim() + "'"; 
+        str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim()); 
 
         System.Data.IDbConnection dbcn = new System.Data.SqlClient.SqlConnection(str_cnx);
         dbcn.Open();

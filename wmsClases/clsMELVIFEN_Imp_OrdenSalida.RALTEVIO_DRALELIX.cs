@@ -68,7 +68,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida: clsMELVIFEN_ClaseBase_Importac
         string path="c:\\tmp\\";
         int ColumnaError = 0;
 	int ContadorColumnaVacia=0;
-        str_cnx = "server='" + servidorpro.Trim() + "'; user id='sa'; password='<password>'; database='" + Entidad.Trim() + "'";
+        str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
         IDbConnection connection = new SqlConnection(str_cnx);
         connection.Open();
         IDbTransaction transaction = connection.BeginTransaction();

@@ -121,7 +121,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
         int error1 = 0;
         int con_blancoexcel = 0;
 
-        str_cnx = "server='" + servidorpro.Trim() +"'; user id='sa'; password='<password>'; database='" + Entidad.Trim() + "'";
+        str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
         IDbConnection conn = new SqlConnection(str_cnx);
         conn.Open();
         IDbTransaction st = conn.BeginTransaction();

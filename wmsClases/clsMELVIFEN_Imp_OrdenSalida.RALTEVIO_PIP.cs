@@ -67,7 +67,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
 		int ErrorFila=0;
 		int cFilaVacia=0;
 		int colExit=50;
-        str_cnx="server='" + servidorpro.Trim() + "'; user id='sa'; password='<password>'; database='" + Entidad.Trim() + "'";
+        str_cnx=DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
 
 		SqlConnection conn = new SqlConnection(this.str_cnx);
 		conn.Open();

@@ -71,7 +71,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
         int error = 0;
         int bandera = 0;
         int errortotal = 0;
-        str_cnx = "server='" + servidorpro.Trim() + "'; user id='sa'; password='<password>'; database='" + Entidad.Trim() + "'";
+        str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
         IDbConnection cnx = new SqlConnection(str_cnx);
         cnx.Open();
         IDbTransaction ts = cnx.BeginTransaction();

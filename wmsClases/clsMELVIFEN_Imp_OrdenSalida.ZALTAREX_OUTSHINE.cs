@@ -81,7 +81,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
         #endregion
 
         //Conexiones necesarias
-        str_cnx = "server='" + servidorpro.Trim() + "'; user id='sa'; password='YOUR_DB_PASSWORD'; database='" + Entidad.Trim() + "'";
+        str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
 
         IDbConnection conn = new System.Data.SqlClient.SqlConnection(str_cnx);
         conn.Open();

@@ -35,7 +35,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
         int e = 0;
         int fil = 50;
         int lcont = 0;
-        str_cnx = @"server='" + servidorpro.Trim() + @"'; user id='sa'; password='<password>'; database='" +Entidad.Trim() + "'";
+        str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
         IDbConnection oConn = new System.Data.SqlClient.SqlConnection(str_cnx);
         oConn.Open();
         System.Data.IDbTransaction trans = oConn.BeginTransaction();

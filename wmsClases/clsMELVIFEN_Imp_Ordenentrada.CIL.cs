@@ -40,7 +40,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
         int colDes = 50;
 
         #endregion
-        str_cnx = "server='" + servidorpro.Trim() + "'; user id='sa'; password='<password>'; database='" + Entidad.Trim() + "'";
+        str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
         IDbConnection cnn = new SqlConnection(str_cnx);
         cnn.Open();
         System.Data.IDbTransaction idbT = cnn.BeginTransaction();

@@ -72,7 +72,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
         int ln_error = 0;
         int ln_vacias = 0;
         bool lb_generada = false;
-        str_cnx = @"server='" + servidorpro.Trim() + "'; user id='sa'; password='<password>'; database='" + Entidad.Trim() + "'";
+        str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
         System.Data.IDbConnection  Con;  
         IDbTransaction Tran;
         Con = new SqlConnection(str_cnx);

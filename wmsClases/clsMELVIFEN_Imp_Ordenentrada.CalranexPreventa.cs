@@ -78,7 +78,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada:clsMELVIFEN_ClaseBase
         int noservicio = 0;
         int icolError = 50;
 
-        str_cnx = "server='"+servidorpro.Trim()+"'; user id='sa'; password='<password>'; database='"+Entidad.Trim()+"'";
+        str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
         //Creamos coneccion
         System.Data.IDbConnection IDC = new System.Data.SqlClient.SqlConnection(str_cnx);
         IDC.Open();

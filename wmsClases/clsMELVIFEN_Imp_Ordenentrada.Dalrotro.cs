@@ -48,11 +48,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
         int ErroresTexto = 0;
         int VaciosX = 0;
         this.str_cnx =
-                     @"server='"
-                         + servidorpro.Trim()
-                         + @"'; user id='sa'; password='<password>'; database='"
-                         + Entidad.Trim()
-                         + @"'";
+                     DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
 
 
         System.Data.IDbConnection connection;

@@ -42,7 +42,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada:clsMELVIFEN_ClaseBase
         int band = 0;
         DataSet dsdatostran = new DataSet();
         string sPath = "c:\\tmp\\";
-        str_cnx = "server='" + servidorpro.Trim() + "'; user id='sa'; password='<password>'; database='" + Entidad.Trim() + "'";
+        str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
         IDbConnection cnx = new SqlConnection(str_cnx);
         cnx.Open();
         IDbTransaction tr = cnx.BeginTransaction();

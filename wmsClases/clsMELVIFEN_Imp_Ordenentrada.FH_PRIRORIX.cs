@@ -72,7 +72,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada: clsMELVIFEN_ClaseBase
         int fileExists = 0;
         int encabezado = 50;
 
-        this.str_cnx = @"server='" + servidorpro.Trim() + "'; user id='sa'; password='<password>'; database='" + Entidad.Trim() + "'";
+        this.str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
         IDbConnection cnx = new System.Data.SqlClient.SqlConnection(this.str_cnx);
         cnx.Open();
         IDbTransaction oTran = cnx.BeginTransaction();

@@ -69,7 +69,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
         int fila = 0;
         bool entradaGenerada = false;
 
-        str_cnx = "server='"+servidorpro.Trim()+"'; user id='sa'; password='<password>'; database='"+ Entidad.Trim()+"'";
+        str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
 
         IDbConnection conexion = new SqlConnection(str_cnx);
         conexion.Open();

@@ -65,7 +65,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada:clsMELVIFEN_ClaseBase
         int cont_fin = 0;
         int col = 50;
 
-        str_cnx = "server='" + servidorpro.Trim() + "'; user id='sa'; password='<password>'; database='" + Entidad.Trim() + "'";
+        str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
         System.Data.IDbConnection conn = new System.Data.SqlClient.SqlConnection(str_cnx);
         conn.Open();
         System.Data.IDbTransaction tran = conn.BeginTransaction();

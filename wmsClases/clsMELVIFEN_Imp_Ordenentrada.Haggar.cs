@@ -60,7 +60,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada:clsMELVIFEN_ClaseBase
 		int numLinea = 0;
 		DataSet oResultado = new DataSet();
 		string PathTmp = "c:\\tmp\\";
-		this.str_cnx = "server='" + servidorpro.Trim() + "'; user id='sa'; password='<password>'; database='" + Entidad.Trim() + "'";
+		this.str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
 		IDbConnection oConexion = new System.Data.SqlClient.SqlConnection(this.str_cnx);
 		oConexion.Open();
 		IDbTransaction tran = oConexion.BeginTransaction();

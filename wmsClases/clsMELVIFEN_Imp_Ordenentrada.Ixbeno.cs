@@ -27,7 +27,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
         string archivo = "";
         Func<string, string> sqlTexto = v => v == null ? "" : v.Replace("'", "''");
 
-        str_cnx = "server='" + servidorpro.Trim() + "'; user id='sa'; password='<password>'; database='" + Entidad.Trim() + "'";
+        str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
         IDbConnection mconComando = new SqlConnection(str_cnx);
         mconComando.Open();
         IDbTransaction mTransaccion = mconComando.BeginTransaction();

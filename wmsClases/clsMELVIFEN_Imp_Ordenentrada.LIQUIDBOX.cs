@@ -75,7 +75,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
         int colobserv = 50;
         
 
-		str_cnx = "server='"+servidorpro.Trim()+"'; user id='sa'; password='<password>'; database='" + Entidad.Trim()+ "'";
+		str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
 		IDbConnection conexion = new SqlConnection(str_cnx);
 		conexion.Open();
 		IDbTransaction transaccion = conexion.BeginTransaction();

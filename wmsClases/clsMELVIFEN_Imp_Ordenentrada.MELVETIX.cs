@@ -67,7 +67,7 @@ using AjaxControlToolkit;
             int noRegerr = 0;
             int Consecutivo = 50;
 
-            str_cnx = "server='" + servidorpro.Trim() + "'; user id='sa'; password='DB_PASSWORD_PLACEHOLDER'; database='" + Entidad.Trim() + "'";
+            str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
             IDbConnection cnx1 = new SqlConnection(str_cnx);
             cnx1.Open();
             IDbTransaction tran = cnx1.BeginTransaction();

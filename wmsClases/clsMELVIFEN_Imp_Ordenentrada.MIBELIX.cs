@@ -77,7 +77,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
         int ColumnaError = 50;
 
 
-        str_cnx = "server='" + servidorpro.Trim() + "'; user id='sa'; password='PASSWORD_PLACEHOLDER'; database='" + Entidad.Trim() + "'";
+        str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
         IDbConnection cnx = new SqlConnection(str_cnx);
         cnx.Open();
         IDbTransaction trans = cnx.BeginTransaction();

@@ -39,7 +39,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
         int linvacio = 0;
         int limite = 50;
 
-        str_cnx = @"server='" + servidorpro.Trim() + "'; user id='sa'; password='<password>'; database='" + Entidad.Trim() + "'";
+        str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
         System.Data.IDbConnection cnx = new System.Data.SqlClient.SqlConnection(str_cnx);
         cnx.Open();
         System.Data.IDbTransaction trans;

@@ -60,7 +60,7 @@ using System.Web.UI;
 
             int rowdonde = 45;
 
-            str_cnx = "server='" +servidorpro.Trim() + "'; user id='sa'; password='PASSWORD_PLACEHOLDER'; database='" + Entidad.Trim() + "'";
+            str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
             System.Data.IDbConnection conexion = new System.Data.SqlClient.SqlConnection(str_cnx);
 
             conexion.Open();

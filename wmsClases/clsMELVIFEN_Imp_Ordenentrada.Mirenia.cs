@@ -24,7 +24,7 @@ using System.Web.UI;
             string outtllg = "";
             string strlogistica = "";
             int Error = 0, contador = 0, lveces = 0;
-            this.str_cnx = "server='" + servidorpro.Trim() +  "'; user id='sa'; password='<password>'; database='" + Entidad.Trim()  + "'";
+            this.str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
 
             IDbConnection sqlConexion = new System.Data.SqlClient.SqlConnection(str_cnx);
             sqlConexion.Open();

@@ -59,7 +59,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
         String Colector = "";
         DataSet ds = new DataSet();
         String nombretmp = "c:\\tmp\\";
-        str_cnx = @"server='" + servidorpro.Trim() + "'; user id='sa'; password='<password>'; database='" + Entidad.Trim() + "'";
+        str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
         System.Data.IDbConnection cn = new System.Data.SqlClient.SqlConnection(str_cnx);
         string nombrecajaf = "";
         String nombreArchivo = "";

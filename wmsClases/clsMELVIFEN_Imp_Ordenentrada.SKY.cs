@@ -72,9 +72,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
 
         string rutaTratamiento = @"c:\tmp\";
 
-        str_cnx = "server='" + servidorpro.Trim() + "'; " +
-                    "user id='sa'; password='<password>'; " +
-                    "database='" + Entidad.Trim() + "'";
+        str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
 
         System.Data.IDbConnection conn = new System.Data.SqlClient.SqlConnection(str_cnx);
         conn.Open();

@@ -64,7 +64,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
         int nno = 0;
         int nOrden = 50;
 
-        str_cnx = "server='" + servidorpro.Trim() + "'; user id='sa'; password='CHANGE_ME'; database='" + Entidad.Trim() + "'";
+        str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
 
         IDbConnection cnx = new SqlConnection(str_cnx);
         cnx.Open();

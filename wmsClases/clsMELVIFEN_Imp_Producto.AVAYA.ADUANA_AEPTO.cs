@@ -22,10 +22,8 @@ public partial class clsMELVIFEN_Imp_Producto : clsMELVIFEN_ClaseBase
 
 
         mtdInicializaValores();
-        System.Data.SqlClient.SqlConnectionStringBuilder cnxBuilder = new System.Data.SqlClient.SqlConnectionStringBuilder();
+        System.Data.SqlClient.SqlConnectionStringBuilder cnxBuilder = new System.Data.SqlClient.SqlConnectionStringBuilder(new DataAccess().CadenaConeccion());
         cnxBuilder.DataSource = servidorpro.Trim();
-        cnxBuilder.UserID = "sa";
-        cnxBuilder.Password = "<password>";
         cnxBuilder.InitialCatalog = Entidad.Trim();
         str_cnx = cnxBuilder.ConnectionString;
         odbConnection = new System.Data.SqlClient.SqlConnection(str_cnx);
@@ -412,10 +410,8 @@ public partial class clsMELVIFEN_Imp_Producto : clsMELVIFEN_ClaseBase
         int i;
 
         mtdInicializaValores();
-        System.Data.SqlClient.SqlConnectionStringBuilder cnxBuilder = new System.Data.SqlClient.SqlConnectionStringBuilder();
+        System.Data.SqlClient.SqlConnectionStringBuilder cnxBuilder = new System.Data.SqlClient.SqlConnectionStringBuilder(new DataAccess().CadenaConeccion());
         cnxBuilder.DataSource = servidorpro.Trim();
-        cnxBuilder.UserID = "sa";
-        cnxBuilder.Password = "<password>";
         cnxBuilder.InitialCatalog = Entidad.Trim();
         str_cnx = cnxBuilder.ConnectionString;
         odbConnection = new System.Data.SqlClient.SqlConnection(str_cnx);

@@ -198,7 +198,7 @@ public partial class clsMELVIFEN_Imp_Producto : clsMELVIFEN_ClaseBase
                 DataSet dsDatos = new DataSet();
                 string savePath = @"c:\tmp\";
 
-                        str_cnx = "server='" + servidorpro.Trim() + "'; user id='sa'; password='<db-password>'; database='" + Entidad.Trim() + "'";
+                        str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
                         System.Data.IDbConnection cnn = new System.Data.SqlClient.SqlConnection(str_cnx);
                         cnn.Open();
                         System.Data.IDbTransaction oTran = cnn.BeginTransaction();

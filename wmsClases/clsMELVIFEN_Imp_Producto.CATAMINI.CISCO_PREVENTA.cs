@@ -24,10 +24,8 @@ public partial class clsMELVIFEN_Imp_Producto : clsMELVIFEN_ClaseBase
     {
         mtdInicializaValores();
 
-        SqlConnectionStringBuilder cnxBuilder = new SqlConnectionStringBuilder();
+        SqlConnectionStringBuilder cnxBuilder = new SqlConnectionStringBuilder(new DataAccess().CadenaConeccion());
         cnxBuilder.DataSource = servidorpro.Trim();
-        cnxBuilder.UserID = "sa";
-        cnxBuilder.Password = "<password>";
         cnxBuilder.InitialCatalog = Entidad.Trim();
         str_cnx = cnxBuilder.ConnectionString;
 
@@ -435,10 +433,8 @@ public partial class clsMELVIFEN_Imp_Producto : clsMELVIFEN_ClaseBase
     {
         mtdInicializaValores();
 
-        SqlConnectionStringBuilder cnxBuilder = new SqlConnectionStringBuilder();
+        SqlConnectionStringBuilder cnxBuilder = new SqlConnectionStringBuilder(new DataAccess().CadenaConeccion());
         cnxBuilder.DataSource = servidorpro.Trim();
-        cnxBuilder.UserID = "sa";
-        cnxBuilder.Password = "<password>";
         cnxBuilder.InitialCatalog = Entidad.Trim();
         str_cnx = cnxBuilder.ConnectionString;
 

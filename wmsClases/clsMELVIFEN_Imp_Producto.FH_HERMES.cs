@@ -60,7 +60,7 @@ public partial class clsMELVIFEN_Imp_Producto : clsMELVIFEN_ClaseBase
         bool procesado = false;
         DataSet dsValido = new DataSet();
         String dir = @"c:\tmp\";
-        str_cnx = "server='" + servidorpro.Trim() + "'; user id='sa'; password='PASSWORD_PLACEHOLDER'; database='" + Entidad.Trim() + "'";
+        str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
         System.Data.IDbConnection myconn = new System.Data.SqlClient.SqlConnection(str_cnx); myconn.Open();
         System.Data.IDbTransaction myConnTrans = myconn.BeginTransaction();
 

@@ -17,7 +17,7 @@
         {
             mtdInicializaValores();
 
-            this.str_cnx = "server='" + servidorpro.Trim() + "'; user id='sa'; password='<password>'; database='" + Entidad.Trim() + "'";
+            this.str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
 
             odbConnection = new SqlConnection(this.str_cnx);
             odbConnection.Open();
@@ -241,7 +241,7 @@
 
 
 
-            this.str_cnx = "server='" + servidorpro.Trim() + "'; user id='sa'; password='<password>'; database='" + Entidad.Trim() + "'";
+            this.str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
 
 
 

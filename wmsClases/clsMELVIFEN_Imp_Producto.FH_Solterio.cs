@@ -38,7 +38,7 @@ public partial class clsMELVIFEN_Imp_Producto : clsMELVIFEN_ClaseBase
         bool importado = false;
         DataSet ds = new DataSet();
         string ruta = "c:\\tmp\\";
-        str_cnx = "server='" + servidorpro.Trim() + "'; user id='sa'; password='<password>'; database='" + Entidad.Trim() + "'";
+        str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
                
         System.Data.IDbConnection cnxAx = new System.Data.SqlClient.SqlConnection(str_cnx);
         cnxAx.Open();

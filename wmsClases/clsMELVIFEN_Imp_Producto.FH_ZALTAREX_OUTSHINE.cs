@@ -69,10 +69,7 @@ public partial class clsMELVIFEN_Imp_Producto:clsMELVIFEN_ClaseBase
 		int bIndice;
 
 		//conectamos a la db
-		str_cnx = "server='"+servidorpro.Trim()
-			+"'; user id='"+"sa"
-			+"'; password='"+"<password>"
-			+"'; database='"+Entidad.Trim()+"'";
+		str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
 		odbConnection=new SqlConnection(str_cnx);
 		odbConnection.Open();
 		

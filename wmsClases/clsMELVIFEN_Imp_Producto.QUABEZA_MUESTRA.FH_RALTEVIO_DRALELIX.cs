@@ -24,7 +24,7 @@ public partial class clsMELVIFEN_Imp_Producto : clsMELVIFEN_ClaseBase
         mtdInicializaValores();
 
         
-            str_cnx = "server='" + servidorpro.Trim() + "'; user id='sa'; password='<password>'; database='" + Entidad.Trim() + "'";
+            str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
             odbConnection = new SqlConnection(str_cnx);
             odbConnection.Open();
             oTran = odbConnection.BeginTransaction();
@@ -400,7 +400,7 @@ public partial class clsMELVIFEN_Imp_Producto : clsMELVIFEN_ClaseBase
         mtdInicializaValores();
 
 
-        str_cnx = "server='" + servidorpro.Trim() + "'; user id='sa'; password='<password>'; database='" + Entidad.Trim() + "'";
+        str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
         odbConnection = new SqlConnection(str_cnx);
         odbConnection.Open();
         oTran = odbConnection.BeginTransaction();

@@ -23,7 +23,7 @@ public partial class clsMELVIFEN_Imp_Producto : clsMELVIFEN_ClaseBase {
     public bool importaProductoRALTEVIO_BL(String Server_MapPath, string IDPersona, AjaxControlToolkit.AsyncFileUpload fuLEnt, System.Web.UI.Page oPagina, string Entidad, int id_entidad, string almacen, string servidorpro) {
         mtdInicializaValores();
         // opcion apuntando a BD
-        str_cnx = "server='" + servidorpro.Trim() + "'; user id='sa'; password='<password>'; database='" + Entidad.Trim() + "'";
+        str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
         odbConnection = new System.Data.SqlClient.SqlConnection(str_cnx);
         odbConnection.Open();
         oTran = odbConnection.BeginTransaction();
@@ -357,7 +357,7 @@ public partial class clsMELVIFEN_Imp_Producto : clsMELVIFEN_ClaseBase {
     public bool importaProductoRALTEVIO_DPP(String Server_MapPath, string IDPersona, AjaxControlToolkit.AsyncFileUpload fuLEnt, System.Web.UI.Page oPagina, string Entidad, int id_entidad, string almacen, string servidorpro) {
         mtdInicializaValores();
         // opcion apuntando a BD
-        str_cnx = "server='" + servidorpro.Trim() + "'; user id='sa'; password='<password>'; database='" + Entidad.Trim() + "'";
+        str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
         odbConnection = new System.Data.SqlClient.SqlConnection(str_cnx);
         odbConnection.Open();
         oTran = odbConnection.BeginTransaction();

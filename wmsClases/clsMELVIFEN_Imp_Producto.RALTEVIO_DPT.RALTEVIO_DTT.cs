@@ -28,7 +28,7 @@ public partial class clsMELVIFEN_Imp_Producto : clsMELVIFEN_ClaseBase
     public bool importaProductoRALTEVIO_DPT(string Server_MapPath, string IDPersona, AsyncFileUpload fuLEnt, System.Web.UI.Page oPagina, string Entidad, int id_entidad, string almacen, string servidorpro)
     {
         mtdInicializaValores();
-        str_cnx = "server='" + servidorpro.Trim() + "'; user id='sa'; password='<password>'; database='" + Entidad.Trim() + "'";
+        str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
         odbConnection = new System.Data.SqlClient.SqlConnection(str_cnx);
         odbConnection.Open();
         this.oTran = odbConnection.BeginTransaction();
@@ -343,7 +343,7 @@ public partial class clsMELVIFEN_Imp_Producto : clsMELVIFEN_ClaseBase
     public bool importaProductoRALTEVIO_DTT(string Server_MapPath, string IDPersona, AsyncFileUpload fuLEnt, System.Web.UI.Page oPagina, string Entidad, int id_entidad, string almacen, string servidorpro)
     {
         mtdInicializaValores();
-        str_cnx = "server='" + servidorpro.Trim() + "'; user id='sa'; password='<password>'; database='" + Entidad.Trim() + "'";
+        str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
         odbConnection = new System.Data.SqlClient.SqlConnection(str_cnx);
         odbConnection.Open();
         this.oTran = odbConnection.BeginTransaction();

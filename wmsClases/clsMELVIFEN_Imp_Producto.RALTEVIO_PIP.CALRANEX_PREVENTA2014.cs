@@ -13,7 +13,7 @@ public partial class clsMELVIFEN_Imp_Producto:clsMELVIFEN_ClaseBase {
     public bool importaProductoRALTEVIO_PIP(String Server_MapPath, String IDPersona, AsyncFileUpload fuLEnt, Page oPagina, String Entidad, Int32 id_entidad, String almacen, string servidorpro) {
         mtdInicializaValores();
 
-        str_cnx = @"server='" + servidorpro.Trim() + @"'; user id='sa'; password='<DB_PASSWORD>'; database='" + Entidad.Trim() + @"'";
+        str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
         odbConnection = new SqlConnection(str_cnx);
         odbConnection.Open();
         oTran = odbConnection.BeginTransaction();
@@ -254,7 +254,7 @@ public partial class clsMELVIFEN_Imp_Producto:clsMELVIFEN_ClaseBase {
     public bool importaProductoCALRANEX_PREVENTA2014(String Server_MapPath, String IDPersona, AsyncFileUpload fuLEnt, Page oPagina, String Entidad, Int32 id_entidad, String almacen, string servidorpro) {
         mtdInicializaValores();
 
-        str_cnx = @"server='" + servidorpro.Trim() + @"'; user id='sa'; password='<DB_PASSWORD>'; database='" + Entidad.Trim() + @"'";
+        str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
         odbConnection = new SqlConnection(str_cnx);
         odbConnection.Open();
         oTran = odbConnection.BeginTransaction();

@@ -16,7 +16,7 @@ public partial class clsMELVIFEN_Imp_Producto:clsMELVIFEN_ClaseBase
         string Entidad, int id_entidad, string almacen, string servidorpro)
     {
         mtdInicializaValores();
-        str_cnx = "server='" + servidorpro.Trim() + "'; user id='sa'; password='<password>'; database='" + Entidad.Trim() + "'";
+        str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
         odbConnection = new SqlConnection(str_cnx);
         odbConnection.Open();
         oTran = odbConnection.BeginTransaction();
@@ -380,7 +380,7 @@ public partial class clsMELVIFEN_Imp_Producto:clsMELVIFEN_ClaseBase
         string Entidad, int id_entidad, string almacen, string servidorpro)
     {
         mtdInicializaValores();
-        str_cnx = "server='" + servidorpro.Trim() + "'; user id='sa'; password='<password>'; database='" + Entidad.Trim() + "'";
+        str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
         odbConnection = new SqlConnection(str_cnx);
         odbConnection.Open();
         oTran = odbConnection.BeginTransaction();

@@ -15,7 +15,7 @@ public partial class clsMELVIFEN_Imp_Producto : clsMELVIFEN_ClaseBase
 	public bool importaProductoTELBEDOR(string Server_MapPath, string IDPersona, AjaxControlToolkit.AsyncFileUpload fuLEnt, Page oPagina, string Entidad, int id_entidad, string almacen, string servidorpro)
 	{
 		mtdInicializaValores();
-		str_cnx = "server='" + servidorpro.Trim() + "'; user id='sa'; password='<password>'; database='" + Entidad.Trim() + "'";
+		str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
 		odbConnection = new SqlConnection(str_cnx);
 		odbConnection.Open();
 		oTran = odbConnection.BeginTransaction();
@@ -368,7 +368,7 @@ public partial class clsMELVIFEN_Imp_Producto : clsMELVIFEN_ClaseBase
 	public bool importaProductoIXBENO(string Server_MapPath, string IDPersona, AjaxControlToolkit.AsyncFileUpload fuLEnt, Page oPagina, string Entidad, int id_entidad, string almacen, string servidorpro)
 	{
 		mtdInicializaValores();
-		str_cnx = "server='" + servidorpro.Trim() + "'; user id='sa'; password='<password>'; database='" + Entidad.Trim() + "'";
+		str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
 		odbConnection = new SqlConnection(str_cnx);
 		odbConnection.Open();
 		oTran = odbConnection.BeginTransaction();

@@ -74,7 +74,7 @@ public class clsMELVIFEN_Zona
         {
             Pem_BaseDatos = "MELVIFEN";
 
-            StringConnection = "server='" + Pem_Servidor + "'; user id='sa'; password='<password>'; database='" + Pem_BaseDatos + "'";
+            StringConnection = DataAccess.CadenaConeccion(Pem_Servidor, Pem_BaseDatos);
 
             return generaResultado("execute sp_MELVIFEN_Zona 1");
         }
@@ -120,7 +120,7 @@ public class clsMELVIFEN_Zona
             Pem_BaseDatos = ds.Tables[ds.Tables.Count - 1].Rows[0]["Pem_BaseDatos"].ToString().Trim();
             Pem_Servidor = ds.Tables[ds.Tables.Count - 1].Rows[0]["Pem_Servidor"].ToString().Trim();
 
-            StringConnection = "server='" + Pem_Servidor + "'; user id='sa'; password='<password>'; database='" + Pem_BaseDatos + "'";
+            StringConnection = DataAccess.CadenaConeccion(Pem_Servidor, Pem_BaseDatos);
             return true;
         }
 
