@@ -1158,13 +1158,13 @@ public class clsImpresion
         bool returnValue = false;
 
         this.aTickets = this.Tickets.Split(',');
-        
+        oData.ObtieneTokens(this.BasedeDatos);
 
         CrystalDecisions.Shared.ConnectionInfo CRLogin = new CrystalDecisions.Shared.ConnectionInfo();
         CRLogin.DatabaseName = BasedeDatos;
         CRLogin.ServerName = Servidor;
-        CRLogin.UserID = "sa";
-        CRLogin.Password = "<DB_PASSWORD>";
+        CRLogin.UserID = oData.Token3;
+        CRLogin.Password = oData.Token4;
 
         if (!System.IO.Directory.Exists(this.CarpetaDestinoArchivo))
             System.IO.Directory.CreateDirectory(this.CarpetaDestinoArchivo);
@@ -1216,8 +1216,8 @@ public class clsImpresion
                                 connectionInfo.DatabaseName = "MELVIFEN";
                             else
                                 connectionInfo.DatabaseName = this.BasedeDatos;
-                            connectionInfo.UserID = "sa";
-                            connectionInfo.Password = "<DB_PASSWORD>";
+                            connectionInfo.UserID = oData.Token3;
+                            connectionInfo.Password = oData.Token4;
                             CrystalDecisions.Shared.TableLogOnInfo subTableLogonInfo = subTable.LogOnInfo;
                             subTableLogonInfo.ConnectionInfo = connectionInfo;
                             subTable.ApplyLogOnInfo(subTableLogonInfo);
@@ -1227,7 +1227,7 @@ public class clsImpresion
             }
 
 
-            CrDoc.SetDatabaseLogon("sa", "<DB_PASSWORD>", Servidor, BasedeDatos);
+            CrDoc.SetDatabaseLogon(oData.Token3, oData.Token4, Servidor, BasedeDatos);
             
             PARAMETER_FIELD_NAME1 = "@id_incidencia";
 
