@@ -45,7 +45,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
     }
     public int AfectaEntrada { get; set; }
     
-    private DataAccess oData;         
+    private DataAccess oData = new DataAccess();
          private string m_strServer;                // nombre de serivdor(compu)
     private string m_strDataBase;              //  nombre de la db donde se importa(cada cliente tiene su misma db)
     string str_cnx;
@@ -111,7 +111,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
         int val_ubicacion = 0;
         int val_cantidad = 0;
         int lineaInicial = 50;
-        str_cnx = "server='" + servidorpro.Trim() + "'; user id='sa'; password='<password>'; database='" + Entidad.Trim() + "'";
+        str_cnx = DataAccess.CadenaConeccion(servidorpro.Trim(), Entidad.Trim());
         System.Data.SqlClient.SqlConnection d_Conn;
         System.Data.SqlClient.SqlTransaction  d_Trans;
         d_Conn = new System.Data.SqlClient.SqlConnection(str_cnx);
