@@ -61,6 +61,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
         string TipSal = "";
         string EntOri = "";
         string DirEnt = "";
+        string DirEntDes = "";
         string EntDes = "";
         string DirMerEnt = "";
         string DirSal = "";
@@ -260,7 +261,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                         }
                         if ((xls.GetCellValue(fila, 14) != null))
                         {
-                            DirEnt = xls.GetCellValue(fila, 14).ToString();
+                            DirEntDes = xls.GetCellValue(fila, 14).ToString();
                             ctz = 0;
                         }
                         else
@@ -433,7 +434,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                        
                         if (b == 0)
                         {
-                            oData.Sentencia = " execute sp_MELVIFEN_ImpSal " + IDPersona.ToString() + ",'" + SqlTexto(Ped.Trim()) + "','" + SqlTexto(NoCte.Trim()) + "','" + SqlTexto(Alm.Trim()) + "','" + SqlTexto(Alm2.Trim()) + "','" + SqlTexto(Trans.Trim()) + "','" + SqlTexto(EntOri.Trim()) + "','" + SqlTexto(DirEnt.Trim()) + "','" + SqlTexto(EntDes.Trim()) + "','" + SqlTexto(DirEnt.Trim()) + "','" + SqlTexto(DirSal.Trim()) + "','" + SqlTexto(HorEnt.Trim()) + "','" + SqlTexto(HorSal.Trim()) + "','" + SqlTexto(Ref1.Trim()) + "','" + SqlTexto(Ref2.Trim()) + "','" + SqlTexto(NoProv.Trim()) + "','" + SqlTexto(Prior.Trim()) + "','" + SqlTexto(Poliza.Trim()) + "','" + SqlTexto(Cont.Trim()) + "','" + SqlTexto(Recol.Trim()) + "','" + SqlTexto(Notas.Trim()) + "','" + SqlTexto(Cont2.Trim()) + "','" + SqlTexto(InfContacto.Trim()) + "','" + SqlTexto(FecComIni.Trim()) + "','" + SqlTexto(FecComIni2.Trim()) + "','" + SqlTexto(FecComTerm.Trim()) + "','" + SqlTexto(Notas2.Trim()) + "','" + SqlTexto(Prod.Trim()) + "','" + SqlTexto(Prod2.Trim()) + "','" + SqlTexto(Lote.Trim()) + "','" + SqlTexto(Cant.Trim()) + "','" + SqlTexto(Peso.Trim()) + "','" + SqlTexto(Vol.Trim()) + "','" + SqlTexto(LPN.Trim()) + "','" + SqlTexto(Clave.Trim()) + "','" + SqlTexto(BoxMat.Trim()) + "','" + fila + "','" + SqlTexto(fileName.ToString().Trim()) + "', '" + SqlTexto(TipSal.Trim()) + "', '" + SqlTexto(Operador.Trim()) + "', '" + SqlTexto(Serie.Trim()) + "'";
+                            oData.Sentencia = " execute sp_MELVIFEN_ImpSal " + IDPersona.ToString() + ",'" + SqlTexto(Ped.Trim()) + "','" + SqlTexto(NoCte.Trim()) + "','" + SqlTexto(Alm.Trim()) + "','" + SqlTexto(Alm2.Trim()) + "','" + SqlTexto(Trans.Trim()) + "','" + SqlTexto(EntOri.Trim()) + "','" + SqlTexto(DirEnt.Trim()) + "','" + SqlTexto(EntDes.Trim()) + "','" + SqlTexto(DirEntDes.Trim()) + "','" + SqlTexto(DirSal.Trim()) + "','" + SqlTexto(HorEnt.Trim()) + "','" + SqlTexto(HorSal.Trim()) + "','" + SqlTexto(Ref1.Trim()) + "','" + SqlTexto(Ref2.Trim()) + "','" + SqlTexto(NoProv.Trim()) + "','" + SqlTexto(Prior.Trim()) + "','" + SqlTexto(Poliza.Trim()) + "','" + SqlTexto(Cont.Trim()) + "','" + SqlTexto(Recol.Trim()) + "','" + SqlTexto(Notas.Trim()) + "','" + SqlTexto(Cont2.Trim()) + "','" + SqlTexto(InfContacto.Trim()) + "','" + SqlTexto(FecComIni.Trim()) + "','" + SqlTexto(FecComIni2.Trim()) + "','" + SqlTexto(FecComTerm.Trim()) + "','" + SqlTexto(Notas2.Trim()) + "','" + SqlTexto(Prod.Trim()) + "','" + SqlTexto(Prod2.Trim()) + "','" + SqlTexto(Lote.Trim()) + "','" + SqlTexto(Cant.Trim()) + "','" + SqlTexto(Peso.Trim()) + "','" + SqlTexto(Vol.Trim()) + "','" + SqlTexto(LPN.Trim()) + "','" + SqlTexto(Clave.Trim()) + "','" + SqlTexto(BoxMat.Trim()) + "','" + fila + "','" + SqlTexto(fileName.ToString().Trim()) + "', '" + SqlTexto(TipSal.Trim()) + "', '" + SqlTexto(Operador.Trim()) + "', '" + SqlTexto(Serie.Trim()) + "'";
                             ttt = oData.GetData(oConexion, oTrans);
                             if (ttt.Tables[0].Rows.Count > 0)
                             {
