@@ -159,7 +159,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                 {
                     error1 = 0;
                     ImpSal_ClavePais = ""; ImpSal_ClaveEstado = ""; ImpSal_ClaveMunicipio = ""; ImpSal_Colonia = ""; ImpSal_CP = "";
-                    ImpSal_Calle = ""; ImpSal_Numero = ""; ImpSal_Telefono = ""; ImpSal_Email = ""; ImpSal_PO = ""; ImpSal_SalesOrder = "";
+                    ImpSal_Calle = ""; ImpSal_Numero = ""; ImpSal_Telefono = ""; ImpSal_Email = ""; ImpSal_PO = ""; ImpSal_SalesOrder = ""; ImpSal_Observaciones = ""; ImpSal_Tarima = "";
                     if (archivo.GetCellValue(x, 1) == null)
                     {
                         if (con_blancoexcel == 10)
