@@ -388,7 +388,7 @@ public partial class clsMELVIFEN_Imp_Producto  : clsMELVIFEN_ClaseBase
                 return false;
             }
         }
-        return true;
+        return proce == 0;
     }
 
     public bool importaProductoBENETTON(
@@ -763,7 +763,7 @@ public partial class clsMELVIFEN_Imp_Producto  : clsMELVIFEN_ClaseBase
                 return false;
             }
         }
-        return true;
+        return proce == 0;
     }
 
 

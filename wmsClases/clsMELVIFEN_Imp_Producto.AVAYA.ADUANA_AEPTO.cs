@@ -400,7 +400,7 @@ public partial class clsMELVIFEN_Imp_Producto : clsMELVIFEN_ClaseBase
                 return false;
             }
         }
-        return true;
+        return proce == 0;
     }
     #endregion
     #region Plantilla_ADUANA_AEPTO
@@ -782,7 +782,7 @@ public partial class clsMELVIFEN_Imp_Producto : clsMELVIFEN_ClaseBase
                 return false;
             }
         }
-        return true;
+        return proce == 0;
     }
     #endregion
 

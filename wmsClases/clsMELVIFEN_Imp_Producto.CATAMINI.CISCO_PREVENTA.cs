@@ -424,7 +424,7 @@ public partial class clsMELVIFEN_Imp_Producto : clsMELVIFEN_ClaseBase
           return false;  
     } 
     }
-        return true;
+        return proce == 0;
     }
         
     
@@ -833,7 +833,7 @@ public partial class clsMELVIFEN_Imp_Producto : clsMELVIFEN_ClaseBase
                 return false;
             }
         }
-        return true;
+        return proce == 0;
     }
 
 

@@ -169,7 +169,7 @@ public partial class clsMELVIFEN_Imp_Producto : clsMELVIFEN_ClaseBase
             }
         }//nohasfile
 
-        return true;
+        return proce == 0;
 
     }
 
@@ -338,7 +338,7 @@ public partial class clsMELVIFEN_Imp_Producto : clsMELVIFEN_ClaseBase
             }
         }//nohasfile
 
-        return true;
+        return proce == 0;
 
     }
 

@@ -231,7 +231,7 @@
                     return false;
                 }
             }
-            return true;
+            return proce == 0;
         }
 
         public bool importaProductoSKY(string Server_MapPath, string IDPersona, AsyncFileUpload fuLEnt, System.Web.UI.Page oPagina, string Entidad, int id_entidad, string almacen, string servidorpro)
@@ -507,6 +507,6 @@
                     return false;
                 }
             }
-            return true;
+            return proce == 0;
         }
     }

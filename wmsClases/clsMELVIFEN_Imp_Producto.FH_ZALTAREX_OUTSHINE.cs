@@ -438,6 +438,7 @@ public partial class clsMELVIFEN_Imp_Producto:clsMELVIFEN_ClaseBase
 							((FlexCel.Core.ExcelFile)flxlPartidas).SetCellValue(int.Parse(row["impP_lineaExcel"].ToString().Trim()),40,row["impP_Consumo"].ToString().Trim());
 						}
 						
+						proce=1;
 						oTran.Rollback();
 						odbConnection.Close();
 						((FlexCel.Core.ExcelFile)flxlPartidas).SetCellValue(1,40,"No se generaron los productos");
@@ -462,6 +463,7 @@ public partial class clsMELVIFEN_Imp_Producto:clsMELVIFEN_ClaseBase
 							((FlexCel.Core.ExcelFile)flxlPartidas).SetCellValue(int.Parse(row["impP_lineaExcel"].ToString().Trim()),40,row["impP_Consumo"].ToString().Trim());
 						}
 						
+						proce=1;
 						oTran.Rollback();
 						odbConnection.Close();
 						((FlexCel.Core.ExcelFile)flxlPartidas).SetCellValue(1,40,"No se generaron los productos");
@@ -469,6 +471,7 @@ public partial class clsMELVIFEN_Imp_Producto:clsMELVIFEN_ClaseBase
 					}
 					else
 					{
+						proce=1;
 						oTran.Rollback();
 						((FlexCel.Core.ExcelFile)flxlPartidas).SetCellValue(1,40,"No se generaron los productos");
 						((FlexCel.Core.ExcelFile)flxlPartidas).Save("c:\\tmp\\log_"+fileName);
@@ -478,6 +481,7 @@ public partial class clsMELVIFEN_Imp_Producto:clsMELVIFEN_ClaseBase
 			}
 			else
 			{
+				proce=1;
 				oTran.Rollback();
 				((FlexCel.Core.ExcelFile)flxlPartidas).SetCellValue(1,40,"Error al correr el sp_MELVIFEN_ImportacionProducto");
 				((FlexCel.Core.ExcelFile)flxlPartidas).Save("c:\\tmp\\log_"+fileName);

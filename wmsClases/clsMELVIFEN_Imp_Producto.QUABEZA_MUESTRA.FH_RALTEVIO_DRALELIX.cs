@@ -390,7 +390,7 @@ public partial class clsMELVIFEN_Imp_Producto : clsMELVIFEN_ClaseBase
             }
 
 
-        return true;
+        return proce == 0;
 
     }
 
@@ -767,7 +767,7 @@ public partial class clsMELVIFEN_Imp_Producto : clsMELVIFEN_ClaseBase
 
 
 
-        return true;
+        return proce == 0;
 
     }
 

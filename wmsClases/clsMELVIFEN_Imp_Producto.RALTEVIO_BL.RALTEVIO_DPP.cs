@@ -348,7 +348,7 @@ public partial class clsMELVIFEN_Imp_Producto : clsMELVIFEN_ClaseBase {
             oTran.Rollback();
             odbConnection.Close();
         }
-        return true;
+        return proce == 0;
     }
 
     /*
@@ -682,7 +682,7 @@ public partial class clsMELVIFEN_Imp_Producto : clsMELVIFEN_ClaseBase {
             oTran.Rollback();
             odbConnection.Close();
         }
-        return true;
+        return proce == 0;
     }
 
 }

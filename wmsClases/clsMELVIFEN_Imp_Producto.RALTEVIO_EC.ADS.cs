@@ -270,7 +270,7 @@ public partial class clsMELVIFEN_Imp_Producto : clsMELVIFEN_ClaseBase
                 return false;
             }
          }
-            return true;
+            return proce == 0;
     }
 
     public bool importaProductoADS(string Server_MapPath, string IDPersona, AsyncFileUpload fuLEnt, System.Web.UI.Page oPagina, string Entidad, int id_entidad, string almacen, string servidorpro)
@@ -530,6 +530,6 @@ public partial class clsMELVIFEN_Imp_Producto : clsMELVIFEN_ClaseBase
                 return false;
             }
          }
-         return true;
+         return proce == 0;
     }
 }

@@ -248,7 +248,7 @@ public partial class clsMELVIFEN_Imp_Producto:clsMELVIFEN_ClaseBase {
             oTran.Commit();
         }
         odbConnection.Close();
-        return true;
+        return proce == 0;
     }
 
     public bool importaProductoCALRANEX_PREVENTA2014(String Server_MapPath, String IDPersona, AsyncFileUpload fuLEnt, Page oPagina, String Entidad, Int32 id_entidad, String almacen, string servidorpro) {
@@ -489,7 +489,7 @@ public partial class clsMELVIFEN_Imp_Producto:clsMELVIFEN_ClaseBase {
             oTran.Commit();
         }
         odbConnection.Close();
-        return true;
+        return proce == 0;
     }
 
 }

@@ -373,7 +373,7 @@ public partial class clsMELVIFEN_Imp_Producto:clsMELVIFEN_ClaseBase
             oTran.Commit();
         }
         odbConnection.Close();
-        return true;
+        return proce == 0;
     }
 
     public Boolean importaProductoRALTEVIO_AGRO(String Server_MapPath, string IDPersona, AsyncFileUpload fuLEnt, System.Web.UI.Page oPagina,
@@ -737,7 +737,7 @@ public partial class clsMELVIFEN_Imp_Producto:clsMELVIFEN_ClaseBase
             oTran.Commit();
         }
         odbConnection.Close();
-        return true;
+        return proce == 0;
     }
     #endregion
 }

@@ -362,7 +362,7 @@ public partial class clsMELVIFEN_Imp_Producto : clsMELVIFEN_ClaseBase
 				return false;
 			}
 		}
-		return true;
+		return proce == 0;
 
 	}
 	public bool importaProductoIXBENO(string Server_MapPath, string IDPersona, AjaxControlToolkit.AsyncFileUpload fuLEnt, Page oPagina, string Entidad, int id_entidad, string almacen, string servidorpro)
@@ -715,7 +715,7 @@ public partial class clsMELVIFEN_Imp_Producto : clsMELVIFEN_ClaseBase
 				return false;
 			}
 		}
-		return true;
+		return proce == 0;
 
 	}
 }
