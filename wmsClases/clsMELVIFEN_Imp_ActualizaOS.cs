@@ -113,7 +113,7 @@ public class clsMELVIFEN_Imp_ActualizaOS
 					{ Error7 = 0; Error5 = 0; }
 
 					if (Result.GetCellValue(i, 2) != null) { os = Result.GetCellValue(i, 2).ToString(); } else { Result.SetCellValue(i, 12, "Es necesario el os"); Error1 = 1; iRetorno = 1; }
-					if (Result.GetCellValue(i, 3) != null) { TIPO = Result.GetCellValue(i, 3).ToString(); }
+					if (Result.GetCellValue(i, 3) != null) { TIPO = Result.GetCellValue(i, 3).ToString(); } else { TIPO = ""; }
 					if (Result.GetCellValue(i, 4) != null) { CAC = Result.GetCellValue(i, 4).ToString(); } else { Result.SetCellValue(i, 12, "Es necesario el cac"); Error1 = 1; iRetorno = 1; }
 					if (Result.GetCellValue(i, 5) != null) { ESTATUS = Result.GetCellValue(i, 5).ToString(); } else { Result.SetCellValue(i, 12, "Es necesario el estatus"); Error1 = 1; iRetorno = 1; }
 					if (Result.GetCellValue(i, 6) != null)
@@ -127,9 +127,9 @@ public class clsMELVIFEN_Imp_ActualizaOS
 
 						}
 					}
-					else { Error7 = 1; }
+					else { IncClave = ""; Error7 = 1; }
 					if (Result.GetCellValue(i, 7) != null) { Operador = Result.GetCellValue(i, 7).ToString(); } else { Result.SetCellValue(i, 12, "Es necesario el operador"); Error1 = 1; iRetorno = 1; }
-					if (Result.GetCellValue(i, 8) != null) { Contacto = Result.GetCellValue(i, 8).ToString(); }
+					if (Result.GetCellValue(i, 8) != null) { Contacto = Result.GetCellValue(i, 8).ToString(); } else { Contacto = ""; }
 					if (Result.GetCellValue(i, 10) != null) { Notas = Result.GetCellValue(i, 10).ToString(); } else { Notas = ""; }
 
 					if (Error1 == 0)
