@@ -118,6 +118,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                 for (int NumLinea = 3; NumLinea <= Sal.RowCount; NumLinea++)
                 {
                     reg = 0;
+                    TipoEnt = TipoReferencia = Recolectar = Sustituir = EmpaqueEnv = ClaveRef1 = ClaveRef2 = NomContacto = PuestoContacto = TelContacto = FaxContacto = CorreoContacto = FechaCompTermino = CveTarima = TipoProd = Estatus = Costo = PO = "";
                     if (Sal.GetCellValue(NumLinea, 1) == null)
                     {
                         if (RegistrosEnBlanco == 10) break;
@@ -549,6 +550,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
 
                             Sal.SetCellValue(1, error, "No se Genero las Salidas");
                             Sal.Save("c:\\tmp\\log_" + fileName);
+                            return false;
                         }
                         else
                         {
@@ -564,6 +566,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                         Sal.Save("c:\\tmp\\log_" + fileName);
                         tran.Rollback();
                         conn.Close();
+                        return false;
                     }
 
                 }
@@ -573,6 +576,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                     Sal.SetCellValue(1, error, "No se Realizaron la salidas");
                     Sal.Save("c:\\tmp\\log_" + fileName);
                     conn.Close();
+                    return false;
                 }
             }
             catch (Exception ex)
