@@ -250,6 +250,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                             Rollback();
                             XF.SetCellValue(1, fianza, "No se Genero las Salidas");
                             XF.Save(@"c:\tmp\log_" + fileName);
+                            return false;
                         }
                         else
                         {
@@ -279,6 +280,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                         XF.SetCellValue(1, fianza, "No se generaron las salidas");
                         XF.Save(@"c:\tmp\log_" + fileName);
                         Rollback();
+                        return false;
                     }
                 }
                 else
@@ -286,6 +288,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                     Rollback();
                     XF.SetCellValue(1, fianza, "No se Realizaron la salidas");
                     XF.Save(@"c:\tmp\log_" + fileName);
+                    return false;
                 }
             }
             catch (Exception ex)
@@ -589,6 +592,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                         XF.Save(@"c:\tmp\log_" + fileName);
                         tran.Rollback();
                         conn.Close();
+                        return false;
                     }
                 }
                 else
@@ -597,6 +601,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                     XF.SetCellValue(1, fianza, "No se Realizaron la salidas");
                     XF.Save(@"c:\tmp\log_" + fileName);
                     conn.Close();
+                    return false;
                 }
             }
             catch (Exception ex)

@@ -657,6 +657,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                                  xls.ActiveSheet = HojaEncabezado;
                                  xls.SetCellValue(1, ERRORES, "No se genero el pedido");
                                  xls.Save("c:\\tmp\\log_" + fileName);
+                                 return false;
 
                              }
                          }
@@ -667,6 +668,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                              xls.ActiveSheet = HojaEncabezado;
                              xls.SetCellValue(1, ERRORES, "No se genero el pedido");
                              xls.Save("c:\\tmp\\log_" + fileName);
+                             return false;
                          }
                      }
                      else
@@ -676,6 +678,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                          xls.ActiveSheet = HojaEncabezado;
                          xls.SetCellValue(1, ERRORES, "No se genero el pedido");
                          xls.Save("c:\\tmp\\log_" + fileName);
+                         return false;
                      }
                  
                     

@@ -480,6 +480,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                             oConexion.Close();
                             xls.SetCellValue(1, Col, "No se Genero las Salidas");
                             xls.Save(@"c:\tmp\log_" + fileName);
+                            return false;
                         }
                         else
                         {
@@ -495,6 +496,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                         xls.Save(@"c:\tmp\log_" + fileName);
                         oTrans.Rollback();
                         oConexion.Close();
+                        return false;
                     }
                 }
                 else
@@ -503,6 +505,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                     xls.SetCellValue(1, Col, "No se Realizaron la salidas");
                     xls.Save(@"c:\tmp\log_" + fileName);
                     oConexion.Close();
+                    return false;
                 }
             }
             catch (Exception ex)

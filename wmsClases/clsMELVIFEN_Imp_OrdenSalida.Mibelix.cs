@@ -578,6 +578,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
 
                                  excelfile.SetCellValue(1, ilinea, "No se Genero las Salidas");
                                  excelfile.Save(@"c:\tmp\log_" + fileName);
+                                 return false;
 
 
 
@@ -598,6 +599,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                              excelfile.Save(@"c:\tmp\log_" + fileName);
                              T.Rollback();
                              cnx.Close();
+                             return false;
 
                          }
 
@@ -608,6 +610,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                      excelfile.SetCellValue(1, ilinea, "No se Realizaron la salidas");
                      excelfile.Save(@"c:\tmp\log_" + fileName);
                      cnx.Close();
+                     return false;
 
 
                  }

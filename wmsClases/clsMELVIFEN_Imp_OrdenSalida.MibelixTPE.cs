@@ -423,6 +423,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida:clsMELVIFEN_ClaseBase_Importaci
                                 oConn.Close();
                                 xls.SetCellValue(1, columnaRespuesta, "No se Genero las Salidas");
                                 xls.Save("c:\\tmp\\log_" + fileName);
+                                return false;
                             }
                             else
                             {
@@ -438,6 +439,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida:clsMELVIFEN_ClaseBase_Importaci
                             xls.Save("c:\\tmp\\log_" + fileName);
                             oTran.Rollback();
                             oConn.Close();
+                            return false;
                         }
 
                     }
@@ -447,6 +449,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida:clsMELVIFEN_ClaseBase_Importaci
                         xls.SetCellValue(1, columnaRespuesta, "No se Realizaron la salidas");
                         xls.Save("c:\\tmp\\log_" + fileName);
                         oConn.Close();
+                        return false;
                     }
 
                 }

@@ -588,6 +588,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                             conn.Close();
                             excelDoc.SetCellValue(1, totalFilas, "No se Genero las Salidas");
                             excelDoc.Save("c:\\tmp\\log_" + fileName);
+                            return false;
                         }
                         else
                         {
@@ -604,6 +605,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
 
                         transa.Rollback();
                         conn.Close();
+                        return false;
                     }
                 }
                 else
@@ -612,6 +614,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                     excelDoc.SetCellValue(1, totalFilas, "No se Realizaron la salidas");
                     excelDoc.Save("c:\\tmp\\log_" + fileName);
                     conn.Close();
+                    return false;
                 }
             }
             catch (System.Exception ex)

@@ -636,6 +636,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                             cnx.Close();
                             Archivo1.SetCellValue(1, columnalog, "No se Genero las Salidas");
                             Archivo1.Save("c:\\tmp\\" + "log_" + fileName);
+                            return false;
                         }
                         else
                         {
@@ -652,6 +653,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                         Archivo1.Save("c:\\tmp\\" + "log_" + fileName);
                         IDTransaccion.Rollback();
                         cnx.Close();
+                        return false;
                     }
 
                 }
@@ -661,6 +663,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                     Archivo1.SetCellValue(1, columnalog, "No se Realizaron la salidas");
                     Archivo1.Save("c:\\tmp\\" + "log_" + fileName);
                     cnx.Close();
+                    return false;
                 }
             }
             catch (Exception ex)

@@ -581,6 +581,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                             cnx.Close();
                             xlsApp.SetCellValue(1, i_Key40, "No se Genero las Salidas");
                             xlsApp.Save("c:\\tmp\\log_" + fileName);
+                            return false;
                         }
                         else
                         {
@@ -596,6 +597,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                         xlsApp.Save("c:\\tmp\\log_" + fileName);
                         ts.Rollback();
                         cnx.Close();
+                        return false;
                     }
                 }
                 else
@@ -604,6 +606,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                     xlsApp.SetCellValue(1, i_Key40, "No se Realizaron la salidas");
                     xlsApp.Save("c:\\tmp\\log_" + fileName);
                     cnx.Close();
+                    return false;
                 }
             }
             catch (Exception ex)

@@ -626,6 +626,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada:clsMELVIFEN_ClaseBase
                                 IDC.Close();
                                 xls.SetCellValue(1, icolError, "No se Genero la entrada");
                                 xls.Save(@"c:\tmp\" + "log_" + ls_archivo);
+                                return false;
                             }
                             else
                             {
@@ -650,6 +651,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada:clsMELVIFEN_ClaseBase
                                 IDC.Close();
                                 xls.SetCellValue(1, icolError, "No se Genero la entrada");
                                 xls.Save(@"c:\tmp\" + "log_" + ls_archivo);
+                                return false;
                             }
                             else
                             {
@@ -657,6 +659,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada:clsMELVIFEN_ClaseBase
                                 xls.SetCellValue(1, icolError, "No se Genero la entrada");
                                 xls.Save(@"c:\tmp\" + "log_" + ls_archivo);
                                 IDC.Close();
+                                return false;
                             }                            
 
                         }
@@ -667,6 +670,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada:clsMELVIFEN_ClaseBase
                         xls.SetCellValue(1, icolError, "Error al correr el sp_MELVIFEN_GeneraOrdenEntradaImp");
                         xls.Save(@"c:\tmp\" + "log_" + ls_archivo);
                         IDC.Close();
+                        return false;
                     }
                 }
                 else
@@ -674,6 +678,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada:clsMELVIFEN_ClaseBase
                     xls.Save(@"c:\tmp\" + "log_" + ls_archivo);
                     IDT.Rollback();                    
                     IDC.Close();
+                    return false;
                 }
             }
             catch (Exception ex)

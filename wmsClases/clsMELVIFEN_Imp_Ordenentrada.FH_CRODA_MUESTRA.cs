@@ -573,6 +573,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
 								ConnectionClose();
 								xlBook.SetCellValue(1, 48, "No se Genero la entrada");
 								xlBook.Save("c:\\tmp\\log_" + archivo);
+								return false;
 							}
 							else
 							{
@@ -596,6 +597,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
 								ConnectionClose();
 								xlBook.SetCellValue(1, 48, "No se Genero la entrada");
 								xlBook.Save("c:\\tmp\\log_" + archivo);
+								return false;
 							}
 							else
 							{
@@ -603,6 +605,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
 								xlBook.SetCellValue(1, 48, "No se Genero la entrada");
 								xlBook.Save("c:\\tmp\\log_" + archivo);
 								ConnectionClose();
+								return false;
 							}
 						}
 
@@ -613,6 +616,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
 						xlBook.SetCellValue(1, 48, "Error al correr el sp_MELVIFEN_GeneraOrdenEntradaImp");
 						xlBook.Save("c:\\tmp\\log_" + archivo);
 						ConnectionClose();
+						return false;
 					}
 				}
 				else
@@ -620,6 +624,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
 					xlBook.Save("c:\\tmp\\log_" + archivo);
 					Rollback();
 					ConnectionClose();
+					return false;
 				}
 			}
 

@@ -223,6 +223,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada: clsMELVIFEN_ClaseBase
                                 lConn.Close();
                                 myCel.SetCellValue(1, clmConsumo, "No se Genero la entrada");
                                 myCel.Save(@"c:\tmp\log_" + szArchivoOri);
+                                return false;
                             }
                             else
                             {
@@ -248,6 +249,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada: clsMELVIFEN_ClaseBase
 
                                 myCel.SetCellValue(1, clmConsumo, "No se Genero la entrada");
                                 myCel.Save(@"c:\tmp\log_" + szArchivoOri);
+                                return false;
                             }
                             else
                             {
@@ -255,6 +257,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada: clsMELVIFEN_ClaseBase
                                 myCel.SetCellValue(1, clmConsumo, "No se Genero la entrada");
                                 myCel.Save(@"c:\tmp\log_" + szArchivoOri);
                                 lConn.Close();
+                                return false;
                             }
                         }
                     }
@@ -264,6 +267,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada: clsMELVIFEN_ClaseBase
                         myCel.SetCellValue(1, clmConsumo, "Error al correr el sp_MELVIFEN_GeneraOrdenEntradaImp");
                         myCel.Save(@"c:\tmp\log_" + szArchivoOri);
                         lConn.Close();
+                        return false;
                     }
                 }
                 else
@@ -271,6 +275,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada: clsMELVIFEN_ClaseBase
                     myCel.Save(@"c:\tmp\log_" + szArchivoOri);
                     lTrans.Rollback();
                     lConn.Close();
+                    return false;
                 }
             }
             catch (Exception axc)

@@ -587,6 +587,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                                 ConnectionClose();
                                 archivo.SetCellValue(1, 48, "No se Genero la entrada");
                                 archivo.Save(@"c:\tmp\log_" + fileNameFull);
+                                return false;
                             }
                             else
                             {
@@ -611,6 +612,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                                 ConnectionClose();
                                 archivo.SetCellValue(1, 48, "No se Genero la entrada");
                                 archivo.Save(@"c:\tmp\log_" + fileNameFull);
+                                return false;
                             }
                             else
                             {
@@ -618,6 +620,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                                 archivo.SetCellValue(1, 48, "No se Genero la entrada");
                                 archivo.Save(@"c:\tmp\log_" + fileNameFull);
                                 ConnectionClose();
+                                return false;
                             }
 
                         }
@@ -628,6 +631,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                         archivo.SetCellValue(1, 48, "Error al correr el sp_MELVIFEN_GeneraOrdenEntradaImp");
                         archivo.Save(@"c:\tmp\log_" + fileNameFull);
                         ConnectionClose();
+                        return false;
                     }
                 }
                 else
@@ -635,6 +639,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                     archivo.Save(@"c:\tmp\log_" + fileNameFull);
                     Rollback();
                     ConnectionClose();
+                    return false;
                 }
 
             }

@@ -331,6 +331,7 @@ using AjaxControlToolkit;
                                     cnx1.Close();
                                     templateArchivo.SetCellValue(1, Consecutivo, "No se Genero la entrada");
                                     templateArchivo.Save(@"c:\tmp\log_" + filename);
+                                    return false;
                                 }
                                 else
                                 {
@@ -357,11 +358,13 @@ using AjaxControlToolkit;
                                     cnx1.Close();
                                     templateArchivo.SetCellValue(1, Consecutivo, "No se Genero la entrada");
                                     templateArchivo.Save(@"c:\tmp\log_" + filename);
+                                    return false;
                                 }else{
                                     tran.Rollback();
                                     templateArchivo.SetCellValue(1, Consecutivo, "No se Genero la entrada");
                                     templateArchivo.Save(@"c:\tmp\log_" + filename);
                                     cnx1.Close();
+                                    return false;
                                 }
                             }
                         }
@@ -371,6 +374,7 @@ using AjaxControlToolkit;
                             templateArchivo.SetCellValue(1, Consecutivo, "Error al correr el sp_MELVIFEN_GeneraOrdenEntradaImp");
                             templateArchivo.Save(@"c:\tmp\log_" + filename);
                             cnx1.Close();
+                            return false;
                         }
                     }
                     else
@@ -378,6 +382,7 @@ using AjaxControlToolkit;
                         templateArchivo.Save(@"c:\tmp\log_" + filename);
                         tran.Rollback();
                         cnx1.Close();
+                        return false;
                     }
 
                 }

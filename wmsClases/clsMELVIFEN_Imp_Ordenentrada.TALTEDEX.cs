@@ -488,6 +488,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                                 conn.Close();
                                 xls.SetCellValue(1, log, "No se Genero la entrada");
                                 xls.Save(@"c:\tmp\log_" + nombre);
+                                return false;
 
 
                             }
@@ -515,6 +516,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                                 conn.Close();
                                 xls.SetCellValue(1, log, "No se Genero la entrada");
                                 xls.Save(@"c:\tmp\log_" + nombre);
+                                return false;
 
 
                             }
@@ -524,6 +526,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                                 xls.SetCellValue(1, log, "No se Genero la entrada");
                                 xls.Save(@"c:\tmp\log_" + nombre);
                                 conn.Close();
+                                return false;
                             }
                         }
                     }
@@ -533,6 +536,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                           xls.SetCellValue(1, log, "Error al correr el sp_MELVIFEN_GeneraOrdenEntradaImp");
                           xls.Save(@"c:\tmp\log_" + nombre);
                           conn.Close();
+                          return false;
                       }
                 }
                 else
@@ -540,6 +544,7 @@ public partial class clsMELVIFEN_Imp_Ordenentrada : clsMELVIFEN_ClaseBase
                     xls.Save(@"c:\tmp\log_" + nombre);
                     miTrans.Rollback();
                     conn.Close();
+                    return false;
                 }
             }
 
