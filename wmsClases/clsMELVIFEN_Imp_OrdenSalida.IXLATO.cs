@@ -122,6 +122,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                         #region recoleccion de datos
 
                         renglonError = 0;
+                        var_Columna5 = var_ID_AlmacenLDD = var_Columna14 = var_ID_Pais = var_Estado = var_DelegacionMunicipio = var_colonia = var_cp = var_calle = var_numero = var_telefono = var_email = var_cnotactp = var_ImpSal_Observaciones = var_episo = var_salesso = var_tarima = var_lote = "";
                         // Renglon
 
                         if (Arch.GetCellValue(i, 1) == null)    // columna 1
