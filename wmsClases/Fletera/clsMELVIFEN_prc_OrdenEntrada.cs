@@ -155,7 +155,7 @@ namespace Fletera
         {
             System.Data.DataSet ldsOrdenEntradaDetallaInconfoemidad= new System.Data.DataSet();
             loData.DataBase = BasedeDatos;
-            loData.Sentencia = "exec sp_MELVIFEN_OrdenentradaDetalleInconformidadConsulta '" + ID_Incidencia + "'," + ID_OrdenEntradaDetalle.ToString();
+            loData.Sentencia = "exec sp_MELVIFEN_OrdenentradaDetalleInconformidadConsulta '" + EscapaSql(ID_Incidencia) + "'," + ID_OrdenEntradaDetalle.ToString();
             loData.GetData(ref ldsOrdenEntradaDetallaInconfoemidad);
             return ldsOrdenEntradaDetallaInconfoemidad;
         }
@@ -167,7 +167,7 @@ namespace Fletera
         public System.Data.DataSet MuestraAgrupamiento()
         {
             loData.DataBase = BasedeDatos;
-            loData.Sentencia = "sp_MELVIFEN_OrdenEntradaAgrupamiento '" + ID_Incidencia + "',''";
+            loData.Sentencia = "sp_MELVIFEN_OrdenEntradaAgrupamiento '" + EscapaSql(ID_Incidencia) + "',''";
             loData.GetData(ref lds_Ordenentrada);
             return lds_Ordenentrada;
         }
@@ -177,7 +177,7 @@ namespace Fletera
         public System.Data.DataSet ConsultaAgrupamiento()
         {
             loData.DataBase = BasedeDatos;
-            loData.Sentencia = "Sp_MELVIFEN_OrdenEntradaDetConsulta '" + ID_Incidencia + "','0',"+"'Detalle'" +",'','"+ Oed_Lote + "'";
+            loData.Sentencia = "Sp_MELVIFEN_OrdenEntradaDetConsulta '" + EscapaSql(ID_Incidencia) + "','0',"+"'Detalle'" +",'','"+ Oed_Lote + "'";
             loData.GetData(ref lds_Ordenentrada);
             return lds_Ordenentrada;
         }
@@ -195,7 +195,7 @@ namespace Fletera
             loData.Sentencia += " left outer join MELVIFEN_EntidadNegocio en with (nolock) on en.ID_EntidadNegocio=oen.ID_EntidadNegocioCliente ";
             loData.Sentencia += " left outer join MELVIFEN_Almacen AL with (nolock) on oen.ID_Almacen=AL.ID_Almacen ";
             loData.Sentencia += " left outer join MELVIFEN_Procedimiento PR with (nolock) on oen.ID_Procedimiento=PR.ID_Procedimiento ";
-            loData.Sentencia +=  " where id_incidencia='" + ID_Incidencia + "'";
+            loData.Sentencia +=  " where id_incidencia='" + EscapaSql(ID_Incidencia) + "'";
             loData.GetData(ref lds_Ordenentrada);
             return lds_Ordenentrada;
         }
@@ -207,7 +207,7 @@ namespace Fletera
         public System.Data.DataSet ConsultaProductosAgrupadoOrdenesEntrada()
         {
             loData.DataBase = BasedeDatos;
-            loData.Sentencia = "sp_MELVIFEN_ConsultaOrdEntDetalleAgrupado '" + ID_Incidencia + "'";
+            loData.Sentencia = "sp_MELVIFEN_ConsultaOrdEntDetalleAgrupado '" + EscapaSql(ID_Incidencia) + "'";
             loData.GetData(ref lds_Ordenentrada);
             return lds_Ordenentrada;
         
@@ -250,7 +250,7 @@ namespace Fletera
         public System.Data.DataSet ConsultaOrdenEntradaDetalle(bool Detallado)
         {
             loData.DataBase = BasedeDatos;
-            loData.Sentencia = "Sp_MELVIFEN_OrdenEntradaDetConsulta '" + ID_Incidencia + "','" + ClaveProducto + "'," + (Detallado ? "'Detalle'" : "''") + ",'es-MX','" + Oed_Tarima + "'," + ID_OrdenEntradaDetalle.ToString() + "," + MostrarSoloCantidadRecibida;
+            loData.Sentencia = "Sp_MELVIFEN_OrdenEntradaDetConsulta '" + EscapaSql(ID_Incidencia) + "','" + ClaveProducto + "'," + (Detallado ? "'Detalle'" : "''") + ",'es-MX','" + Oed_Tarima + "'," + ID_OrdenEntradaDetalle.ToString() + "," + MostrarSoloCantidadRecibida;
             loData.GetData(ref lds_Ordenentrada);
             return lds_Ordenentrada;
         }
@@ -392,7 +392,7 @@ namespace Fletera
                                     loData.Sentencia += " inner join MELVIFEN_OrdenEntrada oe on oed.ID_Incidencia =oe.ID_Incidencia ";
                                     loData.Sentencia += " left outer join MELVIFEN_EntidadNegocio en on en.ID_EntidadNegocio =oed.ID_EntidadNegociocliente";
                                     loData.Sentencia += " inner join MELVIFEN_Almacen a on a.ID_Almacen =oed.ID_Almacen ";
-                                    loData.Sentencia += " where oed.ID_Incidencia='" + ID_Incidencia + "'";
+                                    loData.Sentencia += " where oed.ID_Incidencia='" + EscapaSql(ID_Incidencia) + "'";
                                     loData.Sentencia += " group by oe.Oen_Factura,oe.Oen_Documento,oe.Oen_Referencia,Ene_RazonSocial,Alm_Descripcion";
 
                                     loData.GetData(ref lds_Ordenentrada);
@@ -452,7 +452,7 @@ namespace Fletera
         {
             loData.DataBase = BasedeDatos;
             loData.Sentencia = "sp_MELVIFEN_OrdenentradaCabEdit " +
-                "@id_incidencia='" + ID_Incidencia + "'," +
+                "@id_incidencia='" + EscapaSql(ID_Incidencia) + "'," +
                 "@id_procedimiento=" + ID_Procedimiento + "," +
                 "@id_personaEntidad=" + ID_PersonaEntidad.ToString() + "," +
                 "@id_personaUsuario=" + ID_PersonaUsuario.ToString() + "," +
@@ -558,7 +558,7 @@ namespace Fletera
             }
 
             Sentencia = "EXEC sp_MELVIFEN_AfectaEntrada " +
-                "@ID_Incidencia = '" + ID_Incidencia + "'" +
+                "@ID_Incidencia = '" + EscapaSql(ID_Incidencia) + "'" +
                 ",@ID_Persona = " + ID_PersonaUsuario.ToString();
             try
             {
@@ -629,7 +629,7 @@ namespace Fletera
                 System.Data.DataSet ldsLocal = ConsultaOrdenesEntradaxIncidencia();
                 System.Data.DataSet ldsDetalles = ConsultaOrdenesEntradaxIncidencia();
                 loData.DataBase = BasedeDatos;
-                loData.Sentencia = "Sp_MELVIFEN_OrdenEntradaDetConsulta '" + ID_Incidencia + "','',''";
+                loData.Sentencia = "Sp_MELVIFEN_OrdenEntradaDetConsulta '" + EscapaSql(ID_Incidencia) + "','',''";
                 loData.GetData(ref ldsDetalles);
 
                 int ID_Almacen;
@@ -905,7 +905,7 @@ namespace Fletera
                     Oed_PrecioUnitarioCompra.ToString().Trim() + "," +
                     ID_PersonaUsuario.ToString().Trim() + "," +
                     ID_OrdenEntrada.ToString().Trim() + ",'" +
-                    ID_Incidencia + "'";
+                    EscapaSql(ID_Incidencia) + "'";
 
             loData.GetData(ref lds_Ordenentrada);
 
@@ -1004,7 +1004,7 @@ namespace Fletera
         {
             loData.DataBase = BasedeDatos;
             loData.Sentencia = "sp_MELVIFEN_OrdenentradaCabEdit " +
-                "@id_incidencia='" + ID_Incidencia + "'," +
+                "@id_incidencia='" + EscapaSql(ID_Incidencia) + "'," +
                 "@id_procedimiento=" + ID_Procedimiento + "," +
                 "@id_personaEntidad=" + ID_PersonaEntidad.ToString() + "," +
                 "@id_personaUsuario=" + ID_PersonaUsuario.ToString() + "," +
@@ -1090,7 +1090,7 @@ namespace Fletera
         {
             loData.DataBase = BasedeDatos;
             loData.Sentencia = "[sp_MELVIFEN_OrdenentradaCabEditUpdate] " +
-                "@id_incidencia='" + ID_Incidencia + "'" +
+                "@id_incidencia='" + EscapaSql(ID_Incidencia) + "'" +
                 ",@id_procedimiento=" + ID_Procedimiento +
                 ",@id_personaEntidad=" + ID_PersonaEntidad.ToString() +
                 ",@id_personaUsuario=" + ID_PersonaUsuario.ToString() +
@@ -1122,7 +1122,7 @@ namespace Fletera
             bool lb_Enviado = true;
             int li_ID_XMLSaliente = 0;
 
-            Sentencia = "exec sp_MELVIFEN_ObtieneMensajeAEnviar @id_incidencia ='" + ID_Incidencia + "', @Id_PersonaUsuario =" + ID_PersonaUsuario.ToString();
+            Sentencia = "exec sp_MELVIFEN_ObtieneMensajeAEnviar @id_incidencia ='" + EscapaSql(ID_Incidencia) + "', @Id_PersonaUsuario =" + ID_PersonaUsuario.ToString();
             lds_Ordenentrada = GeneraSet();
 
             if (lds_Ordenentrada.Tables[0].Rows.Count > 0)
