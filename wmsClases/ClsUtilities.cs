@@ -409,8 +409,8 @@ public class ClsUtilities
          */
         string hostFTP = "10.10.4.4";
         string carpetaFTP = "/fh_calranex/out/pendiente/";
-        String user = "ftp_usuario";
-        String password = "<FTP_PASSWORD>";
+        String user = System.Configuration.ConfigurationManager.AppSettings["FtpUsuario"];
+        String password = System.Configuration.ConfigurationManager.AppSettings["FtpPassword"];
         String ficheroSubido = "ftp://" + hostFTP + carpetaFTP + Path.GetFileName(ficheroEnviar);
 
 
