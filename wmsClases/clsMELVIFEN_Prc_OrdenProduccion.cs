@@ -176,6 +176,7 @@ public class clsMELVIFEN_Prc_OrdenProduccion {
 
 
    public DataSet ConsultaCabListadoGrid() {
+      string SentenciaAnterior = this.oData.Sentencia;
       this.oData.Sentencia = "EXEC sp_MELVIFEN_OrdenProduccionConsulta "
          + "@ID_OrdenProduccion = " + (this.ID_OrdenProduccion <= 0 ? "NULL" : this.ID_OrdenProduccion.ToString())
          + (this.ID_Incidencia == null || this.ID_Incidencia.Trim().Length == 0 ? "" : ",@ID_Incidencia = '" + this.ID_Incidencia.Trim().Replace("'", "''") + "'")
@@ -186,7 +187,7 @@ public class clsMELVIFEN_Prc_OrdenProduccion {
          + (this.FechaTerminoConsulta == DateTime.MinValue ? "" : ",@Opr_FechaTermino = '" + this.FechaTerminoConsulta.ToString("yyyyMMdd HH:mm:ss") + "'")
       ;
 
-      if (this.Sentencia != null && this.Sentencia.Trim().Length > 0) {
+      if (this.Sentencia != null && this.Sentencia.Trim().Length > 0 && this.Sentencia != SentenciaAnterior) {
          this.oData.Sentencia = this.Sentencia;
       }
       return this.GeneraSet();
