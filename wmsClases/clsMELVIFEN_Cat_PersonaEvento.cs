@@ -113,9 +113,11 @@ public class clsMELVIFEN_Cat_PersonaEvento : clsMELVIFEN_ClaseBase
             ldsPersonaEvento = GeneraSet();
             Commit();
         }
-        catch (Exception)
+        catch (Exception ex)
         {
             Rollback();
+            generaResultado(1, ex.Message);
+            ldsPersonaEvento = Resultado;
         }
         return ldsPersonaEvento;
     }
