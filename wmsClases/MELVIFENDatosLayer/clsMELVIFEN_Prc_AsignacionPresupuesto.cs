@@ -17,7 +17,7 @@ namespace MELVIFENDatosLayer
         string lSt_DataBase;
         DateTime vApr_FechaInicio;
         DateTime vApr_FechaTermino;
-        float vApr_MontoAsignado;
+        decimal vApr_MontoAsignado;
 
         public clsMELVIFEN_Prc_AsignacionPresupuesto()
         { }
@@ -41,7 +41,7 @@ namespace MELVIFENDatosLayer
                     this.ID_Estatus = int.Parse(dsAsignacionPresupuesto.Tables[0].Rows[0]["ID_Estatus"].ToString());
                     this.Apr_FechaInicio = DateTime.Parse(dsAsignacionPresupuesto.Tables[0].Rows[0]["Apr_FechaInicio"].ToString());
                     this.Apr_FechaTermino = DateTime.Parse(dsAsignacionPresupuesto.Tables[0].Rows[0]["Apr_FechaTermino"].ToString());
-                    this.Apr_MontoAsignado = float.Parse(dsAsignacionPresupuesto.Tables[0].Rows[0]["Apr_MontoAsignado"].ToString());
+                    this.Apr_MontoAsignado = decimal.Parse(dsAsignacionPresupuesto.Tables[0].Rows[0]["Apr_MontoAsignado"].ToString());
                     return true;
                 }
                 else
@@ -168,7 +168,7 @@ namespace MELVIFENDatosLayer
             set { vApr_FechaTermino = value; }
         }
 
-        public float Apr_MontoAsignado
+        public decimal Apr_MontoAsignado
         {
             get { return vApr_MontoAsignado; }
             set { vApr_MontoAsignado = value; }
