@@ -117,6 +117,9 @@ public class clsMELVIFEN_Cat_EntidadNegocioDireccion : clsMELVIFEN_ClaseBase
             + ",@End_ContactoTerciado = " + (End_ContactoTerciado == null || End_ContactoTerciado.Trim().Length == 0 ? "NULL" : "'" + SqlTexto(End_ContactoTerciado.Trim()) + "'")
             + ",@End_Area = " + (End_Area == null || End_Area.Trim().Length == 0 ? "NULL" : "'" + SqlTexto(End_Area.Trim()) + "'")
             + ",@End_ZonaCliente = " + (End_ZonaCliente == null || End_ZonaCliente.Trim().Length == 0 ? "NULL" : "'" + SqlTexto(End_ZonaCliente.Trim()) + "'")
+            + ",@End_ForaneoLocal = " + (End_ForaneoLocal <= 0 ? "NULL" : End_ForaneoLocal.ToString())
+            + ",@End_InstruccionesEntrega = " + (End_InstruccionesEntrega == null || End_InstruccionesEntrega.Trim().Length == 0 ? "NULL" : "'" + SqlTexto(End_InstruccionesEntrega.Trim()) + "'")
+            + (End_ClaveAx == null || End_ClaveAx.Trim().Length == 0 ? "" : ",@End_ClaveAx = '" + SqlTexto(End_ClaveAx.Trim()) + "'")
             + ((Ene_Referencia == null || Ene_Referencia.Trim().Length == 0 ? "" : ",@Ene_Referencia = '" + SqlTexto(Ene_Referencia.Trim())  + "'"));
 
         return ExecConResultadoStd();
