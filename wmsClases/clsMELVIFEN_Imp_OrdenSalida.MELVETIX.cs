@@ -121,6 +121,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                     }
                     else
                     {
+                        claveEntOrigen = sto_modelo = linea2 = Entidad_Origen_Cve_InterCia = claveEntDestino = Entidad_cveInterCia = clave = getTimeOut = claveTransportista = comentariosOrden = campo1 = campo2 = campo3 = fcp_ramo = fcp_subRamo = fcp_entidadLogistica = zona = claveProducto2 = claveProducto3 = rampa = area = "";
                         if (flxlPartidas.GetCellValue(i, 1) != null) // Clave de Servicio de Almacen
                         {
                             trax_tran = flxlPartidas.GetCellValue(i, 1).ToString();
