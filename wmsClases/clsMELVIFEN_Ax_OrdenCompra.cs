@@ -601,6 +601,9 @@ namespace MELVIFEN.wmsClases {
 
                 HttpContext.Current.Session["lst_ReporteAX"] = dst_Consulta;
             }
+            } catch (Exception ex) {
+                this.ErrorAx = ex.Message;
+                HttpContext.Current.Session["lst_ReporteAX"] = null;
             } finally {
                 CerrarConexionAX();
             }
@@ -747,6 +750,7 @@ namespace MELVIFEN.wmsClases {
 
             } catch (Exception ex) {
                 this.ErrorAx = ex.Message;
+                throw;
             } finally {
             }
 
