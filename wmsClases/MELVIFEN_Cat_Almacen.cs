@@ -76,7 +76,7 @@ public class clsMELVIFEN_Cat_Almacen
             loData.Sentencia = "sp_MELVIFEN_Almacen " + OptWeb.ToString() + "," + ID_Almacen.ToString() + "," + ID_AlmacenPadre;
             loData.Sentencia += "," + ID_PersonaUsuario.ToString() + ",'" + (ID_EntidadNegocio ?? "").Replace("'", "''") + "'" +
             "," + ID_Estatus.ToString();
-            loData.Sentencia+=",'" +Alm_Descripcion.ToString().Trim().Replace("'", "''") + "','" + Alm_Clave.ToString().Replace("'", "''") + "'," + Alm_DiferenciaZonaHoraria.ToString();
+            loData.Sentencia+=",'" +(Alm_Descripcion ?? "").Trim().Replace("'", "''") + "','" + (Alm_Clave ?? "").Replace("'", "''") + "'," + Alm_DiferenciaZonaHoraria.ToString();
             
             loData.GetData(ref ldsCatAlmacen);
             return ldsCatAlmacen;
