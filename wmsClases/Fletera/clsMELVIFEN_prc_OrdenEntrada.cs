@@ -385,7 +385,7 @@ namespace Fletera
 
                             switch (BasedeDatos)
                             {
-                                case "FH_Renvevel":
+                                case "FH_RENVEVEL":
                                     loData.Sentencia = "select SUM(oed_cantidadrecibida) Cantidadrecibida,SUM(isnull(Oed_CantidadAsn,0)) CantidadEsperada,isnull(oe.Oen_Factura,'') Factura, isnull(oe.Oen_Documento,'') oen_Documento, isnull(oe.Oen_Referencia,'') Oen_Referencia, isnull(Ene_RazonSocial  ,'') Cliente,";
                                     loData.Sentencia += " rtrim(Alm_Descripcion) Almacen";
                                     loData.Sentencia += " from MELVIFEN_OrdenEntradaDetalle oed";
@@ -523,6 +523,7 @@ namespace Fletera
                 {
                         Error_OrdenEntrada = lds_Ordenentrada.Tables[(lds_Ordenentrada.Tables.Count - 1)].Rows[0]["error"].ToString().Trim() + " " + lds_Ordenentrada.Tables[(lds_Ordenentrada.Tables.Count - 1)].Rows[0]["DescripcionError"].ToString().Trim();
                         lb_Retorno = false;
+                        EstatusBitacora = "1";
 
                 }
                 else
@@ -586,9 +587,13 @@ namespace Fletera
             {
                 Error_OrdenEntrada = ex.Message;
                 lb_Retorno = false;
+                if (BasedeDatos == "FH_PRIRORIX")
+                {
+                    Rollback();
+                }
             }
 
-            if (lb_Retorno && !BasedeDatos.Contains("renvevel"))
+            if (lb_Retorno && !BasedeDatos.ToUpper().Contains("RENVEVEL"))
             {
                 EnviaNotificacionEntradaAfectada();
             }
@@ -1069,6 +1074,7 @@ namespace Fletera
                 {
                     Error_OrdenEntrada = lds_Ordenentrada.Tables[(lds_Ordenentrada.Tables.Count - 1)].Rows[0]["error"].ToString().Trim() + " " + lds_Ordenentrada.Tables[(lds_Ordenentrada.Tables.Count - 1)].Rows[0]["DescripcionError"].ToString().Trim();
                     lb_Retorno = false;
+                    EstatusBitacora = "1";
                 }
                 else
                 {
@@ -1106,6 +1112,7 @@ namespace Fletera
                 loData.Sentencia = clsMELVIFEN_ClaseBase.RemoverUltimaComa(loData.Sentencia + "," + validarParametro("@ID_IncidenciaOrdenRecepcion", ID_IncidenciaRecepcion, true));
                 loData.GetData(ref lds_Ordenentrada);
                 lb_Retorno = true;
+                EstatusBitacora = "0";
             }
             catch (Exception ex)
             {
@@ -1165,6 +1172,7 @@ namespace Fletera
                 else
                 {
                     lb_Enviado = false;
+                    Error_OrdenEntrada = loInterfaz.ErrorInterFaz;
                     Rollback();
                 }
                 transaccionIniciada = false;
@@ -1496,8 +1504,8 @@ namespace Fletera
 
         public int ID_EntidadNegocioProveedorDetalle
         {
-            get { return lIn_ID_EntidadNegocioProveedor; }
-            set { lIn_ID_EntidadNegocioProveedor = value; }
+            get { return lIn_ID_EntidadNegocioProveedoretalle; }
+            set { lIn_ID_EntidadNegocioProveedoretalle = value; }
         }
 
         public int ID_EntidadNegocioCliente
