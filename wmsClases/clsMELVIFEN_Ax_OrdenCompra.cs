@@ -618,7 +618,7 @@ namespace MELVIFEN.wmsClases {
             Sentencia +=  clsMELVIFEN_ClaseBase.RemoverUltimaComa(clsMELVIFEN_ClaseBase.validarParametro("@OrdenCompra", Oc_NuOrdenCompra, true) 
                                                             + clsMELVIFEN_ClaseBase.validarParametro("@FechaInicio", Oc_FechaAlta.HasValue ? Oc_FechaAlta.Value.ToShortDateString() : "", true)
                                                             + clsMELVIFEN_ClaseBase.validarParametro("@FechaFin", Oc_FechaEntrega.HasValue ? Oc_FechaEntrega.Value.ToShortDateString() : "", true)
-                                                            + clsMELVIFEN_ClaseBase.validarParametro("@Oc_Cuenta", Oc_Empresa, false));
+                                                            + clsMELVIFEN_ClaseBase.validarParametro("@Oc_Cuenta", Oc_Empresa, true));
 
             GeneraSet();
             DateTime dt_result;

@@ -548,6 +548,7 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                                 else
                                 {
                                     XF.SetCellValue(i, fianza, dsExiste.Tables[0].Rows[0]["ErrorDesc"].ToString());
+                                    v_error_Fin = 1;
                                 }
                             }
                             else
@@ -578,13 +579,13 @@ public partial class clsMELVIFEN_Imp_OrdenSalida : clsMELVIFEN_ClaseBase_Importa
                            {
                                XF.SetCellValue(int.Parse(row2["ImpFtp_NumLinea"].ToString().Trim()), fianza, row2["ImpFtp_StatusConsumo"].ToString().Trim());
                            }
+                        }
                            
                             XF.SetCellValue(1, fianza, "Se generaron las Salidas");
                             XF.Save(@"c:\tmp\log_" + fileName);
                             tran.Commit();
                             conn.Close();
                             
-                        }
                     }
                     else
                     {
