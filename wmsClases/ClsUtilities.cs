@@ -197,7 +197,7 @@ public class ClsUtilities
                     }
                     catch
                     {
-                        return;
+                        throw;
                     }
 
                     attachment.ContentDisposition.FileName = Path.GetFileName(item);
@@ -217,6 +217,7 @@ public class ClsUtilities
             }
             catch (Exception)
             {
+                throw;
             }
             finally
             {

@@ -162,6 +162,11 @@ namespace WMS.Tests
             Assert.Contains("Subject: Documentos " + marca, correo);
             Assert.Matches("filename=\"?etiqueta" + marca + "_\\d+\\.png", correo);
             Assert.Matches("filename=\"?factura" + marca + "_\\d+\\.txt", correo);
+
+            campos[C + "txtEnviarPara"] = "cliente.lorrenia.test";
+            navegador.Envia(C + "btnEnviarCorreo", campos);
+            Assert.DoesNotContain("enviados correctamente", navegador.Html);
+            Assert.Contains("Revisar: ", navegador.Html);
         }
 
         [Fact]
